@@ -1,0 +1,2066 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Drawing;
+using System.Windows.Forms;
+
+#nullable disable
+namespace TallyConsoleApplication.Communication;
+
+/// <summary>
+/// Builds each request sent to the interface unit as an ASCII byte array ending in ETX (3).
+/// Builders catch and log their own exceptions, so a failure yields an empty or partial array
+/// rather than an exception to the caller.
+/// </summary>
+internal class TSIProtocol
+{
+  private const byte ETX = 3;
+  private const int GPI_PREFIX = 0;
+  private const int UMD_PREFIX = 1;
+  private const int RCP_PREFIX = 2;
+  private const int TXI_PREFIX = 3;
+  private const int PROPERTIES_MESSAGE_PREV_VER = 2;
+  private const int PROPERTIES_MESSAGE_VER = 3;
+  private const int IO_PROP_NONE = 0;
+  private const int IO_PROP_REDIRECT = 1;
+  private const int IO_PROP_REENTRY = 2;
+  private const int IO_PROP_RESERVED = 4;
+  private const int MAX_MESSAGE_LENGTH = 320 /*0x0140*/;
+  private const int NULL_CHAR_LENGTH = 1;
+  private string[] outputNamespacePrefix = new string[4]
+  {
+    "GPI~",
+    "UMD~",
+    "RCP~",
+    "TXI~"
+  };
+
+  /// <summary>
+  /// When prefixes are enabled, display names are namespaced with "UMD~". Otherwise no prefix is
+  /// added.
+  /// </summary>
+  public string GetUmdNamesPrefix() => Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "";
+
+  public static void AddETX(ref byte[] s) => ArrayOps.ByteAppend(ref s, (byte) 3);
+
+  private void AddSessionID(ref byte[] s, int sessionID) => ArrayOps.ByteAppend(ref s, sessionID.ToString());
+
+  public byte[] Ping()
+  {
+    byte[] ETX = Encoding.Default.GetBytes("ZPING1".ToCharArray());
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] StartUpload(string cmdData)
+  {
+    byte[] ETX = new byte[0];
+    if (Config.ConfigOpenCloseMsgs && !string.IsNullOrEmpty(cmdData))
+    {
+      ETX = Encoding.Default.GetBytes(cmdData.ToCharArray());
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Start Upload: Sending ZCFG:START");
+    }
+    return ETX;
+  }
+
+  public byte[] StopUpload(string cmdData)
+  {
+    byte[] ETX = new byte[0];
+    if (Config.ConfigOpenCloseMsgs && !string.IsNullOrEmpty(cmdData))
+    {
+      ETX = Encoding.Default.GetBytes(cmdData.ToCharArray());
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("End Upload: Sending ZCFG:END");
+    }
+    return ETX;
+  }
+
+  public byte[] RegisterID(int sessionID)
+  {
+    byte[] ETX = Encoding.Default.GetBytes(("ZZREG1" + sessionID.ToString()).ToCharArray());
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] UnRegisterID(int sessionID)
+  {
+    byte[] ETX = Encoding.Default.GetBytes(("ZZREG0" + sessionID.ToString()).ToCharArray());
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] RegisterConsole()
+  {
+    byte[] ETX = Encoding.Default.GetBytes("ZCONSOL1");
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] UnRegisterConsole()
+  {
+    byte[] ETX = Encoding.Default.GetBytes("ZCONSOL0");
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] ConsoleCapability()
+  {
+    byte[] ETX = new byte[0];
+    int num = 3;
+    // The capability word 3 is sent one nibble at a time, lowest first, after a two-digit version
+    // of 2. With num = 3 the nibbles are 3, 0, 0, 0, so the message reads "ZCONV:202;3000". Bits
+    // 12 to 15 are never sent, because the last shift is 16 and not 12.
+    ArrayOps.ByteAppend(ref ETX, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (num & 15), (object) (num >> 4 & 15), (object) (num >> 8 & 15), (object) (num >> 16 /*0x10*/ & 15)));
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public byte[] GetStatusRequest(UMDDevice umd)
+  {
+    byte[] ETX = new byte[0];
+    ArrayOps.ByteAppendSZ(ref ETX, string.Format("ZSRQ{0}", (object) this.GenerateDisplayUnitPreamble(umd, umd.Section)));
+    TSIProtocol.AddETX(ref ETX);
+    return ETX;
+  }
+
+  public void BuildResourceDeviceRequest(
+    ref byte[] s,
+    string deviceName,
+    PortDevice port,
+    int maxInputs,
+    int maxOutputs)
+  {
+    bool flag1 = false;
+    bool flag2 = false;
+    try
+    {
+      if (port.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return;
+      ResourceDeviceTemplate.ResourceDeviceInfo info = port.GetResourceDeviceInfo();
+      if (info == null)
+        return;
+      int interfaceIndex;
+      if (info.Port.UseComm && port.PrimaryCOMPort != null)
+      {
+        // COM port names are expected to be of the form "COMn". Substring(3) takes n, and one is
+        // subtracted to get a zero-based index, so "COM3" gives 2. A name shorter than 3
+        // characters or a non-numeric suffix throws, and the exception is caught below.
+        interfaceIndex = Convert.ToInt32(port.PrimaryCOMPort.Substring(3)) - 1;
+      }
+      else
+      {
+        int num = 0;
+        interfaceIndex = num;
+      }
+      // InterfaceNumber is 1-based. Interface 1 maps to the first entry of
+      // TSCTables.InterfaceIDList.
+      int uniquePos = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
+      char interfaceChar = TSCTables.InterfaceIDList[uniquePos];
+      ArrayOps.ByteAppend(ref s, string.Format("DR{0}{1:X}", (object) interfaceChar, (object) TSCTables.PortIndexList[interfaceIndex]));
+      if (info.Port.UseSecondaryComm)
+      {
+        if (string.IsNullOrEmpty(port.SecondaryCOMPort))
+        {
+          // A secondary serial port that has no COM assignment is sent as -1, which formats as
+          // "FFFFFFFF".
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) -1));
+        }
+        else
+        {
+          int secondaryInterface = Convert.ToInt32(port.SecondaryCOMPort.Substring(3)) - 1;
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) TSCTables.PortIndexList[secondaryInterface]));
+        }
+        ArrayOps.ByteAppend(ref s, "00000000");
+      }
+      else if (info.Port.UseDeviceAddress)
+      {
+        if (info.Port.UseTCPIP)
+        {
+          ArrayOps.ByteAppend(ref s, port.GetIPAddress1().Hex);
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) Convert.ToInt32(port.DeviceAddress)));
+        }
+        else
+        {
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) Convert.ToInt32(port.DeviceAddress)));
+          ArrayOps.ByteAppend(ref s, "00000000");
+        }
+      }
+      else
+      {
+        // The port flags are only set on the plain-IP path. The serial and device-address paths
+        // therefore always end with CommSettings rather than port overrides.
+        flag1 = port.GetIPAddress1().HasPort();
+        flag2 = port.GetIPAddress2().HasPort();
+        ArrayOps.ByteAppend(ref s, port.GetIPAddress1().Hex);
+        ArrayOps.ByteAppend(ref s, port.GetIPAddress2().Hex);
+      }
+      // The legacy device index is written as two hex digits and the input and output counts as
+      // three each, so 2048 inputs and 16 outputs give "800010".
+      ArrayOps.ByteAppend(ref s, string.Format("{0:X2}{1:X3}{2:X3}", (object) info.LegacyDeviceIndex, (object) maxInputs, (object) maxOutputs));
+      ArrayOps.ByteAppendSZ(ref s, deviceName);
+      string str = "";
+      // With no IP ports, the trailing field carries the serial comm settings. Otherwise it
+      // becomes ":primary:secondary", where a port is filled in only when it is both present and
+      // overridden. For example, ":5000:" overrides only the primary port.
+      if (!flag1 && !flag2)
+      {
+        str = port.CommSettings;
+      }
+      else
+      {
+        string str1 = str + ":";
+        if (port.OverridePrimaryIPPort & flag1)
+          str1 += port.GetIPAddress1().PortValue;
+        string str2 = str1 + ":";
+        if (port.OverrideSecondaryIPPort & flag2)
+          str2 += port.GetIPAddress2().PortValue;
+        str = str2;
+      }
+      ArrayOps.ByteAppendSZ(ref s, str);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+  }
+
+  public byte[] UpdateResourceDevice(PortDevice portDevice)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      // Router sizes of 4096 or more are sent as 2048, not as the largest value that fits. For
+      // example, 5000 is sent as 2048, while 3000 is sent unchanged. Three hex digits are used for
+      // these later, so values below 4096 always fit.
+      int maxInputs = Convert.ToInt32(portDevice.RouterInputSize) < 4096 /*0x1000*/ ? Convert.ToInt32(portDevice.RouterInputSize) : 2048 /*0x0800*/;
+      int maxOutputs = Convert.ToInt32(portDevice.RouterOutputSize) < 4096 /*0x1000*/ ? Convert.ToInt32(portDevice.RouterOutputSize) : 2048 /*0x0800*/;
+      this.BuildResourceDeviceRequest(ref ETX, portDevice.Name, portDevice, maxInputs, maxOutputs);
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Resource Device ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] RequestRouterConfigImport(PortDevice portDevice)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      Utils.WriteDebugOutput33("", Utils.__FUNCTION__("RequestRouterConfigImport"), Utils.__LINE__(371), true);
+      ArrayOps.ByteAppend(ref ETX, string.Format("ZRCFG{0}\0", (object) portDevice.Name));
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateResourceItemName(
+    ResourceItemIO item,
+    ResourceItemType ioType,
+    string deviceName,
+    string level)
+  {
+    byte[] numArray2 = this._UpdateResourceItemName(item, ioType, deviceName, level);
+    Utils.WriteErrorLog1(string.Format("type={0} dev={1} lvl={2} ", (object) ioType, (object) deviceName, (object) level), Utils.__FUNCTION__("UpdateResourceItemName"), Utils.__LINE__(397), Utils.ErrorLogMode.FILE);
+    return numArray2;
+  }
+
+  public byte[] _UpdateResourceItemName(
+    ResourceItemIO item,
+    ResourceItemType ioType,
+    string deviceName,
+    string level)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (item.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      string s;
+      if (ioType == ResourceItemType.INPUT)
+      {
+        // Inputs of the DA device are always sent. Other inputs are sent only when input-name
+        // upload is enabled.
+        if (deviceName == "*_DA")
+        {
+          s = "SN";
+        }
+        else
+        {
+          if (!Config.uploadInputNames)
+            return ETX;
+          s = "SN";
+        }
+      }
+      else
+      {
+        if (ioType != ResourceItemType.OUTPUT)
+          throw new Exception("Unrecognized resource item type");
+        if (Config.uploadOutputNames)
+          s = "DN";
+        else
+          return ETX;
+      }
+      // With SendOnlySrcWithShortLongName set, a source with neither a short nor a long name
+      // produces no message at all.
+      if (s == "SN" && Config.SendOnlySrcWithShortLongName && string.IsNullOrEmpty(item.ShortName) && string.IsNullOrEmpty(item.LongName))
+        return ETX;
+      ArrayOps.ByteAppend(ref ETX, s);
+      ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+      string str = item.Name;
+      if (!string.IsNullOrEmpty(level))
+        str = $"{str}[{level}]";
+      ArrayOps.ByteAppendSZ(ref ETX, str);
+      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(item.Priority)));
+      byte num1 = (byte) ResourceItem.GetItemStyle(item.StyleA);
+      byte num2 = (byte) ResourceItem.GetItemStyle(item.StyleB);
+      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X}", (object) num1));
+      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X}", (object) num2));
+      ArrayOps.ByteAppendSZ(ref ETX, item.ShortName);
+      ArrayOps.ByteAppendSZ(ref ETX, item.LongName);
+      // Two fixed zero bytes, sent as "00" twice, fill the slots between the long name and the
+      // alias.
+      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
+      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
+      ArrayOps.ByteAppendSZ(ref ETX, item.SourceAlias);
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Resource Name ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public List<byte[]> UpdateInterconnect(Interconnect signal)
+  {
+    List<byte[]> numArrayList = new List<byte[]>();
+    DynamicTableGridView dynamicTableGridView = null;
+    int num1 = 0;
+    int num2 = 0;
+    try
+    {
+      if (signal.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return numArrayList;
+      string str1 = "";
+      string str2 = "";
+      string str3 = "";
+      Utils.ReadSwitcherRouterName(signal.OriginName, ref str1, ref str2, ref str3);
+      DynamicTableGridView gridView1 = frmTallySystem.GetGridView(GridType.SIGNALS);
+      DynamicTableGridView gridView2 = frmTallySystem.GetGridView(GridType.SOURCE);
+      // For the distribution-amplifier device the values come from the source grid, keyed by the
+      // referenced source. Every other device reads the signals grid, keyed by the signal itself.
+      if (str1 == Session.DADeviceName)
+      {
+        if (signal.referencedSource != null)
+          num1 = gridView2.GetValueCount(signal.referencedSource.UniqueID);
+      }
+      else
+        num1 = gridView1.GetValueCount(signal.UniqueID);
+      SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
+      string deviceName = str1;
+      string str4 = str3;
+      if (str2 != null && str2 != "")
+        str4 = $"{str4}[{str2}]";
+      string primaryKey;
+      if (str1 == Session.DADeviceName)
+      {
+        Source sourceEntry = Tables.GetSourceEntry(str3);
+        // A DA interconnect with no matching source entry returns null rather than an empty list,
+        // so callers must handle both.
+        if (sourceEntry == null)
+          return (List<byte[]>) null;
+        dynamicTableGridView = gridView2;
+        primaryKey = sourceEntry.PrimaryKey;
+      }
+      else
+      {
+        dynamicTableGridView = gridView1;
+        primaryKey = signal.PrimaryKey;
+      }
+      int num3 = 0;
+      int num4 = 0;
+      int num5 = 0;
+      // Fixed overhead of each DS message before any value pairs: 2 for "DS", 4 for the usage
+      // digit plus the three-hex-digit count, and 3 for the three string fields written with
+      // ByteAppendSZ. For a 6-character name, a 5-character device and an 8-character IO this is
+      // 2+6+4+5+8+3 = 28 bytes.
+      num2 += "DS".Length + signal.Name.Length + 4 + deviceName.Length + str4.Length + 3;
+      while (true)
+      {
+        byte[] ETX = new byte[0];
+        byte[] numArray = new byte[0];
+        if (num3 >= num1 || num5 >= dynamicTableGridView.DynamicColumnCount)
+        {
+          if (num1 > 0)
+            break;
+          ArrayOps.ByteAppend(ref ETX, "DS");
+          ArrayOps.ByteAppendSZ(ref ETX, signal.Name);
+          ArrayOps.ByteAppend(ref ETX, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) 0));
+          ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+          ArrayOps.ByteAppendSZ(ref ETX, str4);
+          ArrayOps.ByteAppend(ref ETX, new byte[0]);
+          TSIProtocol.AddETX(ref ETX);
+          Trace.TraceEvent("Sending Interconnect ->");
+          Trace.WriteBytes(ETX);
+          numArrayList.Add(ETX);
+          break;
+        }
+        for (int index = num5; index < dynamicTableGridView.DynamicColumnCount; ++index)
+        {
+          DynamicColumnInfo byName = dynamicTableGridView.FindDynamicColumnName(dynamicTableGridView.Columns[dynamicTableGridView.DynamicColumnIndex + index].Name);
+          object obj = dynamicTableGridView.GetValue(primaryKey, byName.Name);
+          if (obj != null && obj.ToString() != "")
+          {
+            byte[] s = new byte[0];
+            string str6 = obj.ToString();
+            Utils.ReadSwitcherRouterName(byName.Target, ref str1, ref str2, ref str3);
+            if (str2 != null && str2 != "")
+              str6 = $"{str6}[{str2}]";
+            ArrayOps.ByteAppendSZ(ref s, str1);
+            ArrayOps.ByteAppendSZ(ref s, str6);
+            // Stop adding pairs once the next one would bring the message to MAX_MESSAGE_LENGTH
+            // (320). The extra 3 leaves room for the closing bytes. The index is remembered in
+            // num5 so the next pass of the outer loop resumes at this column.
+            if (num2 + numArray.Length + s.Length + 3 >= MAX_MESSAGE_LENGTH)
+            {
+              num5 = index;
+              break;
+            }
+            ArrayOps.ByteAppend(ref numArray, s);
+            ++num4;
+          }
+        }
+        ArrayOps.ByteAppend(ref ETX, "DS");
+        // A signal whose values fit in one message keeps its plain name. Once a split happens,
+        // num5 is already non-zero when the header is built, so every chunk is named with the
+        // count of messages queued so far. The first chunk becomes "Name_0", the next "Name_1",
+        // and so on.
+        string s1 = num5 != 0 ? $"{signal.Name}_{numArrayList.Count.ToString()}" : signal.Name;
+        ArrayOps.ByteAppendSZ(ref ETX, s1);
+        ArrayOps.ByteAppend(ref ETX, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) num4));
+        ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+        ArrayOps.ByteAppendSZ(ref ETX, str4);
+        ArrayOps.ByteAppend(ref ETX, numArray);
+        TSIProtocol.AddETX(ref ETX);
+        Trace.TraceEvent("Sending Interconnect ->");
+        Trace.WriteBytes(ETX);
+        numArrayList.Add(ETX);
+        // num3 counts the pairs sent so far and is compared against num1. This is how the outer
+        // loop knows every value has been emitted across the split messages.
+        num3 += num4;
+        num4 = 0;
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return numArrayList;
+  }
+
+  public byte[] UpdateResourceOutputControl(Destination dest)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (dest.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      // Since ControlStyleName is null on this path, the condition reduces to: skip when the
+      // destination is not a DA output, has no control style, and destination definitions are not
+      // being uploaded.
+      if (!dest.ToString().Contains("*_DA") && dest.ControlStyleName == null && (dest.ControlStyleName != null || !Config.uploadDestinationDef))
+        return ETX;
+      ArrayOps.ByteAppend(ref ETX, "OC");
+      string s = "";
+      string str = "";
+      string deviceName = "";
+      Utils.ReadSwitcherRouterName(dest.DeviceOutput, ref s, ref deviceName, ref str);
+      if (deviceName != null && deviceName != "")
+        str = $"{str}[{deviceName}]";
+      ArrayOps.ByteAppendSZ(ref ETX, s);
+      ArrayOps.ByteAppendSZ(ref ETX, str);
+      ArrayOps.ByteAppendSZ(ref ETX, dest.RawExpression);
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Resource Output Control ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  private string GenerateDisplayUnitPreamble(UMDDevice displayUnit, int section)
+  {
+    string str1 = "";
+    try
+    {
+      if (displayUnit != null)
+      {
+        PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
+        if (portDevice != null && portDevice.TSISystem != null)
+        {
+          StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.GetStatusDeviceInfo();
+          int num1 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          if (num1 >= 0)
+          {
+            char num2 = TSCTables.InterfaceIDList[num1];
+            int num3;
+            if (portDevice.PortUsage.UseComm && portDevice.PrimaryCOMPort != null)
+            {
+              num3 = Convert.ToInt32(portDevice.PrimaryCOMPort.Substring(3)) - 1;
+            }
+            else
+            {
+              // When no COM port is used, the display preamble falls back to port index 1, whereas
+              // the resource and GPI paths fall back to 0.
+              int num4 = 1;
+              num3 = num4;
+            }
+            int index = num3;
+            string str2 = str1 + $"{((object) num2).ToString()}{TSCTables.PortIndexList[index].ToString("X")}{displayUnit.SerialNumberOnTSI}";
+            // Device types with legacy index 22 or 13 always report section "1", whatever section
+            // the unit is configured with.
+            string str3 = statusDeviceInfo.LegacyDeviceIndex == 22 || statusDeviceInfo.LegacyDeviceIndex == 13 ? str2 + "1" : str2 + displayUnit.SectionString;
+            str1 = str3;
+          }
+        }
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return str1;
+  }
+
+  private void DisplayUnitPreamble(
+    ref byte[] s,
+    string command,
+    UMDDevice displayUnit,
+    int section)
+  {
+    ArrayOps.ByteAppend(ref s, command);
+    ArrayOps.ByteAppendSZ(ref s, this.GenerateDisplayUnitPreamble(displayUnit, section));
+  }
+
+  public byte[] UpdateDisplayUnit(
+    UMDDevice displayUnit,
+    bool removeDevice,
+    bool sendAsScreenDevice)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
+      if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
+        return ETX;
+      StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
+      if (statusDeviceInfo == null)
+        throw new Exception("Exception! Status Device ID is null ");
+      // Screen devices are redirected to their dynamic display entry unless the caller asks for
+      // them to be sent as a screen device. That entry supplies the index and the device ID used
+      // below.
+      if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
+        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+      if (statusDeviceInfo.LegacyDeviceIndex != 13)
+        this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, displayUnit.Section);
+      else
+        this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, 1);
+      byte num1;
+      // The device index is packed into one character: 0-9 become '0'-'9', 10-35 become 'A'-'Z',
+      // and anything larger becomes '/' (47). When '/' is used, the real index follows later as
+      // two hex digits. For example, 12 becomes 'C', and 40 becomes '/' followed by "28".
+      if (statusDeviceInfo.TSIDeviceIndex < 10)
+        num1 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+      else if (statusDeviceInfo.TSIDeviceIndex < 36)
+        num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+      else
+        num1 = (byte) 47;
+      ArrayOps.ByteAppend(ref ETX, num1);
+      // Removing a device keeps the start but sends a width of 0. For example, start 4 with width
+      // 8 becomes "0400".
+      ArrayOps.ByteAppend(ref ETX, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
+      string name;
+      if (sendAsScreenDevice)
+        name = displayUnit.Name;
+      else
+        name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
+      ArrayOps.ByteAppendSZ(ref ETX, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+      // Only the '/' escape carries the full index after the name. Direct characters already
+      // encode it.
+      if ((int) num1 == 47)
+        ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+      // Utils.False() gates this block, so the two extra zero fields are written only if that call
+      // ever returns true.
+      if (Utils.False() && !Config.legacySdMsgFormat)
+      {
+        ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
+        ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
+      }
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Display Unit [section " + displayUnit.Section.ToString() + "] ->");
+      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateDisplayUnitIP(
+    UMDDevice displayUnit,
+    bool removeDevice,
+    IPAddress ip,
+    bool sendAsScreenDevice)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
+      if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
+        return ETX;
+      this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, displayUnit.Section);
+      StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
+      if (statusDeviceInfo != null)
+      {
+        if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+        byte num1;
+        if (statusDeviceInfo.TSIDeviceIndex < 10)
+          num1 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+        else if (statusDeviceInfo.TSIDeviceIndex < 36)
+          num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+        else
+          num1 = (byte) 47;
+        ArrayOps.ByteAppend(ref ETX, num1);
+        ArrayOps.ByteAppend(ref ETX, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
+        ArrayOps.ByteAppend(ref ETX, ip.Hex);
+        if (ip.HasPort())
+        {
+          if (!portDevice.OverridePrimaryIPPort)
+          {
+            // A port is appended only when it is overridden and non-empty, or when it differs from
+            // the port type's default primary network port. A default port is therefore left
+            // implicit.
+            if (!string.IsNullOrEmpty(ip.PortValue) && portDevice.PortUsage.DefaultPrimaryNetworkPort.ToString() != ip.PortValue)
+              ArrayOps.ByteAppend(ref ETX, ":" + ip.PortValueHex);
+          }
+          else if (!string.IsNullOrEmpty(ip.PortValue))
+            ArrayOps.ByteAppend(ref ETX, ":" + ip.PortValueHex);
+        }
+        string name;
+        if (sendAsScreenDevice)
+          name = displayUnit.Name;
+        else
+          name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
+        ArrayOps.ByteAppendSZ(ref ETX, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+        if ((int) num1 == 47)
+          ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+        TSIProtocol.AddETX(ref ETX);
+        Trace.TraceEvent("Sending Display Unit (w/IP) [section " + displayUnit.Section.ToString() + "] ->");
+        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateDisplayUnitDeviceControl(
+    UMDDevice displayUnit,
+    StatusDeviceControlSelection statusSelection)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
+      if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
+        return ETX;
+      StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
+      if (statusDeviceInfo != null)
+      {
+        // Control and attribute messages always redirect screen devices. There is no
+        // sendAsScreenDevice option here, unlike the SD messages.
+        if (statusDeviceInfo.IsScreenDevice)
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+        if (statusDeviceInfo.LegacyDeviceIndex != 13)
+          this.DisplayUnitPreamble(ref ETX, "SC", displayUnit, displayUnit.Section);
+        else
+          this.DisplayUnitPreamble(ref ETX, "SC", displayUnit, 1);
+        ArrayOps.ByteAppendSZ(ref ETX, displayUnit.RawExpression);
+        ArrayOps.ByteAppend(ref ETX, $"{statusSelection.AnchorPosition:X4}{statusSelection.EditPosition:X4}");
+        TSIProtocol.AddETX(ref ETX);
+        Trace.TraceEvent("Sending Display Unit Control [section " + displayUnit.Section.ToString() + "] ->");
+        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateDisplayUnitDeviceAttribute(UMDDevice displayUnit)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
+      if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
+        return ETX;
+      StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
+      if (statusDeviceInfo != null)
+      {
+        if (statusDeviceInfo.IsScreenDevice)
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+        if (statusDeviceInfo.LegacyDeviceIndex != 13)
+          this.DisplayUnitPreamble(ref ETX, "SA", displayUnit, displayUnit.Section);
+        else
+          this.DisplayUnitPreamble(ref ETX, "SA", displayUnit, 1);
+        // The attribute payload is fixed: "00" followed by four zeros and an empty field separated
+        // by spaces, giving "000 0 0 0 ".
+        ArrayOps.ByteAppendSZ(ref ETX, string.Format("{0:X2}{1} {2} {3} {4} {5}", (object) 0, (object) 0, (object) 0, (object) 0, (object) 0, (object) ""));
+        TSIProtocol.AddETX(ref ETX);
+        Trace.TraceEvent("Sending Display Unit Attribute [section " + displayUnit.Section.ToString() + "] ->");
+        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  private void GPIOutputPreamble(
+    ref byte[] s,
+    string command,
+    StatusIndicatorOutputs statusOutput,
+    ParallelInterfaceDevice device)
+  {
+    try
+    {
+      int num1 = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+      if (num1 < 0)
+        return;
+      char num2 = TSCTables.InterfaceIDList[num1];
+      int num3;
+      if (device.Port.PrimaryCOMPort != null)
+      {
+        num3 = Convert.ToInt32(device.Port.PrimaryCOMPort.Substring(3)) - 1;
+      }
+      else
+      {
+        int num4 = 0;
+        num3 = num4;
+      }
+      int index = num3;
+      int num5 = Convert.ToInt32(device.Port.GPIBaseAddress);
+      int num6 = Convert.ToInt32(device.Address);
+      int num7 = Convert.ToInt32(statusOutput.Address);
+      ArrayOps.ByteAppend(ref s, string.Format("{0}{1}{2:X}", (object) command, (object) num2, (object) TSCTables.PortIndexList[index]));
+      // The address is relative to the port's GPI base: device address minus base plus output
+      // address, written as three hex digits. For example, base 0x100, device 0x120 and output 5
+      // give "025". A negative result would not format as three digits.
+      ArrayOps.ByteAppendSZ(ref s, string.Format("{0:X3}", (object) (num6 - num5 + num7)));
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+  }
+
+  private char GetReservedGPIOutputCode(ParallelInterfaceDeviceType Type)
+  {
+    switch (Type)
+    {
+      case ParallelInterfaceDeviceType.PARALLEL_4212:
+      case ParallelInterfaceDeviceType.VIRTUAL_GPI:
+        return 'S';
+      case ParallelInterfaceDeviceType.PARALLEL_EMBER_PLUS:
+        return 't';
+      case ParallelInterfaceDeviceType.PARALLEL_GRASS_VALLEY_LDK:
+        return 'u';
+      case ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU:
+        return 'v';
+      case ParallelInterfaceDeviceType.PARALLEL_SMPTE_2110:
+        return 'w';
+      case ParallelInterfaceDeviceType.PARALLEL_FUTURE:
+        return 'x';
+      default:
+        return char.MinValue;
+    }
+  }
+
+  public byte[] UpdateGPIOutput(
+    StatusIndicatorOutputs statusOutput,
+    bool removeDevice,
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    byte[] ETX = new byte[0];
+    char ch1 = device.ReservedGPOcode;
+    int num1 = 0;
+    byte num2;
+    int uniquePos = -1;
+    // Apart from 4211 and RCP devices, a GPO needs a non-zero reserved code. A missing code is
+    // reported to the user and logged, but the message is still built.
+    if (device.DeviceType != ParallelInterfaceDeviceType.PARALLEL_4211 && device.DeviceType != ParallelInterfaceDeviceType.RCP && Convert.ToInt32(device.ReservedGPOcode) == 0)
+    {
+      MessageBox.Show(string.Format("ZERO-LENGTH Reserved code in GPO"), "GPO upload error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+      Utils.WriteErrorLog(string.Format("ZERO-LENGTH Reserved code in GPO addr={0} name={1} devname={2} devIPA={3} devAddr={4}, devType={5} devPN={6}", (object) statusOutput.Address, (object) statusOutput.DisplayedName, (object) device.Name, (object) device.ParallelIPAddress, (object) device.Address, (object) device.DeviceType, (object) device.PortName), Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1321), Utils.ErrorLogMode.FILE, true);
+      Utils.Breakpoint();
+    }
+    Utils.WriteDebugOutput26(string.Format("{0} {1} [{2}] reserved=[0x{3:X}] ", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1328), (object) statusOutput.Name, (object) Convert.ToInt32(device.ReservedGPOcode)), true);
+    try
+    {
+      if (statusOutput != null)
+      {
+        if (!statusOutput.ReadOnly || Config.TransmitReadOnlyEntries)
+        {
+          if (device != null && device.Port != null && device.Port.TSISystem != null && startPortAddress != null)
+          {
+            int num4 = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+            if (num4 >= 0)
+            {
+              // Router, type-0 and RCP ports take their index from the resource template. All
+              // other ports use the status template.
+              if (device.Port.Type == PortDeviceType.ROUTER || (int) device.Port.Type == 0 || device.Port.Type == PortDeviceType.RCP)
+                uniquePos = device.Port.GetResourceDeviceInfo().TSIDeviceIndex;
+              else
+                uniquePos = device.Port.GetStatusDeviceInfo().TSIDeviceIndex;
+              // Same single-character index packing as for display units. An index of 36 or more
+              // is sent as '/' and then appended as two hex digits once the name has been written.
+              if (uniquePos < 10)
+                num2 = (byte) (48 /*0x30*/ + uniquePos);
+              else if (uniquePos < 36)
+                num2 = (byte) (65 + uniquePos - 10);
+              else
+                num2 = (byte) 47;
+              if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4211 || device.DeviceType == ParallelInterfaceDeviceType.RCP || device.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
+              {
+                this.GPIOutputPreamble(ref ETX, "SD", statusOutput, device);
+                ArrayOps.ByteAppend(ref ETX, num2);
+                // Prefix RCP outputs with "RCP~" and other GPI outputs with "GPI~" when
+                // status-device prefixes are enabled.
+                ArrayOps.ByteAppendSZ(ref ETX, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
+              }
+              else
+              {
+                char interfaceChar = TSCTables.InterfaceIDList[num4];
+                int num5 = startPortAddress.GetBaseAddress(device.Port);
+                int num6 = Convert.ToInt32(device.Address);
+                int num7 = Convert.ToInt32(statusOutput.Address);
+                // Third-party GPI ports use the id assigned in the port id mapper, which
+                // UpdateParallelPortDeviceType sets starting at 103. Other ports use the character
+                // '0'.
+                int num8 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                // Here the relative address is four hex digits rather than the three used by
+                // GPIOutputPreamble.
+                ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{(char) num8}{ch1}{num6 - num5 + num7:X4}");
+                StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = device.Port.GetStatusDeviceInfo();
+                if (!string.IsNullOrEmpty(statusDeviceInfo.GPIOutputDeviceID))
+                {
+                  // The GPI output device ID switches the device index to that of the linked
+                  // output device, choosing the TCP index for TCP devices.
+                  statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceInfoByGPIOutDevID(statusDeviceInfo.GPIOutputDeviceID);
+                  uniquePos = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
+                  if (uniquePos < 10)
+                    num2 = (byte) (48 /*0x30*/ + uniquePos);
+                  else if (uniquePos < 36)
+                    num2 = (byte) (65 + uniquePos - 10);
+                  else
+                    num2 = (byte) 47;
+                }
+                else
+                  Trace.LogError("No corresponding GPI Output Device ID was found for status device " + device.PortName + ". Check StatusDevice.dev file.");
+                string name;
+                // Naming precedence: the "TXI~" prefix wins. Next comes a "port::device::output"
+                // path for port-prefixed, screen-associated or third-party devices. Otherwise the
+                // bare output name is used.
+                if (Config.AddStatusDevicePrefix)
+                  name = this.outputNamespacePrefix[3] + statusOutput.Name;
+                else if (statusDeviceInfo.UsePortPrefixInName || statusDeviceInfo.IsAssociatedWithScreenDevice || statusDeviceInfo.Port.DeviceIs3rdPartyGPI)
+                  name = device.PortName + "::" + device.Name + "::" + statusOutput.Name;
+                else
+                  name = statusOutput.Name;
+                ArrayOps.ByteAppend(ref ETX, num2);
+                ArrayOps.ByteAppendSZ(ref ETX, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{name}");
+              }
+              // The appended index uses uniquePos, which the GPI output device lookup above may
+              // have replaced with the TCP or TSI index of another device.
+              if ((int) num2 == 47)
+                ArrayOps.ByteAppend(ref ETX, $"{uniquePos:X2}");
+              Utils.WriteDebugOutput50(string.Format("{0}-{1}", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1487)), "", "", true);
+              // Modbus devices append their device address as four hex digits after the name and
+              // the index.
+              if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
+              {
+                int num9 = Convert.ToInt32(device.DeviceAddress);
+                ArrayOps.ByteAppend(ref ETX, $"{num9:X4}");
+              }
+              TSIProtocol.AddETX(ref ETX);
+              string stringInternal = Encoding.UTF8.GetString(ETX, 0, ETX.Length);
+              Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1501), (object) stringInternal), true);
+              Trace.TraceEvent("Sending GPI Output/RCP LED define ->");
+              Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+            }
+          }
+        }
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateGPIOutputControl(
+    StatusIndicatorOutputs statusOutput,
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    byte[] ETX = new byte[0];
+    char ch = device.ReservedGPOcode;
+    if (device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
+      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} (vgpo found) ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1534), (object) device.Name), true);
+    else
+      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1536), (object) device.Name), true);
+    try
+    {
+      if (statusOutput != null)
+      {
+        if (!statusOutput.ReadOnly || Config.TransmitReadOnlyEntries)
+        {
+          if (device != null && device.Port != null && device.Port.TSISystem != null && startPortAddress != null)
+          {
+            int num = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+            if (num >= 0)
+            {
+              // 4212, virtual GPI over TCP/IP and the parallel types use the long SC form with the
+              // port id and the reserved code. All others use the short preamble.
+              if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4212 || device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP || PortDevice.isParallelInterfaceDeviceType(device.DeviceType))
+              {
+                char interfaceChar = TSCTables.InterfaceIDList[num];
+                int baseAddress = startPortAddress.GetBaseAddress(device.Port);
+                int num1 = Convert.ToInt32(device.Address);
+                int num2 = Convert.ToInt32(statusOutput.Address);
+                int num3 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                ArrayOps.ByteAppendSZ(ref ETX, $"SC{interfaceChar}{(char) num3}{ch}{num1 - baseAddress + num2:X4}");
+                Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1578), (object) device.Name, (object) interfaceChar, (object) num3, (object) ch, (object) (num1 - baseAddress + num2)), true);
+                ArrayOps.ByteAppendSZ(ref ETX, statusOutput.RawExpression);
+                ArrayOps.ByteAppend(ref ETX, $"{0:X4}{0:X4}");
+              }
+              else
+              {
+                this.GPIOutputPreamble(ref ETX, "SC", statusOutput, device);
+                ArrayOps.ByteAppendSZ(ref ETX, statusOutput.RawExpression);
+                // X2 is only a minimum width, so ushort.MaxValue writes "FFFF" twice, for eight F
+                // characters in total. The long form above sends eight zeros instead.
+                ArrayOps.ByteAppend(ref ETX, $"{ushort.MaxValue:X2}{ushort.MaxValue:X2}");
+              }
+              TSIProtocol.AddETX(ref ETX);
+              Trace.TraceEvent("Sending GPI Out control ->");
+              Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+            }
+          }
+        }
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateParallelEmberPlusDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    // Each of these wrappers marks the device as third-party, so its name is sent as
+    // "port::device". Only the 4212 wrapper passes false.
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallelGrassValleyLDKDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallelModbusRtuDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallelModbusAsciiDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallelSmpte2110Device(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallelFutureDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, true);
+  }
+
+  public byte[] UpdateParallel4212Device(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress)
+  {
+    return this.UpdateParallelDevice(device, startPortAddress, false);
+  }
+
+  public byte[] UpdateParallelDevice(
+    ParallelInterfaceDevice device,
+    PortAddressMapper startPortAddress,
+    bool gpi3rdParty = false)
+  {
+    byte[] ETX = new byte[0];
+    char ch1 = device.ReservedDeviceCode;
+    try
+    {
+      if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice port = device.Port;
+      int baseAddress = startPortAddress.GetBaseAddress(port);
+      int int32 = Convert.ToInt32(device.Address);
+      int num1 = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
+      if (num1 >= 0)
+      {
+        StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = port.GetStatusDeviceInfo();
+        int num2 = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
+        byte num3;
+        if (num2 < 10)
+          num3 = (byte) (48 /*0x30*/ + num2);
+        else if (num2 < 36)
+          num3 = (byte) (65 + num2 - 10);
+        else
+          num3 = (byte) 47;
+        char interfaceChar = TSCTables.InterfaceIDList[num1];
+        string name;
+        if (Config.AddStatusDevicePrefix)
+          name = this.outputNamespacePrefix[3] + device.Name;
+        else if (gpi3rdParty)
+          name = device.PortName + "::" + device.Name;
+        else
+          name = device.Name;
+        int num4 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+        ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{(char) num4}{ch1}{int32 - baseAddress:X4}");
+        IPAddress ip;
+        // A ParallelIPPort of "0" means no port, so the address is built without one and
+        // HexWithPort carries only the address.
+        if (device.ParallelIPPort == "0")
+        {
+          ip = new IPAddress(device.ParallelIPAddress);
+        }
+        else
+        {
+          ip = new IPAddress(device.ParallelIPAddress, device.ParallelIPPort);
+        }
+        ArrayOps.ByteAppend(ref ETX, num3);
+        int num6 = Convert.ToInt32(device.Size);
+        // Sizes above 255 do not fit two hex digits and are sent as 128 (0x80). For example, 300
+        // becomes "80" and 200 becomes "C8".
+        int num7 = num6 > (int) byte.MaxValue ? 128 /*0x80*/ : num6;
+        int num8 = 0;
+        ArrayOps.ByteAppendSZ(ref ETX, $"{num8:X2}{num7:X2}{ip.HexWithPort}{name}");
+        if ((int) num3 == 47)
+          ArrayOps.ByteAppend(ref ETX, $"{num2:X2}");
+        // Modbus devices always carry their device address. Other devices send four zeros instead,
+        // but only in the non-legacy format.
+        if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
+        {
+          int num9 = Convert.ToInt32(device.DeviceAddress);
+          ArrayOps.ByteAppend(ref ETX, $"{num9:X4}");
+        }
+        else if (!Config.legacySdMsgFormat)
+          ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
+        if (!Config.legacySdMsgFormat)
+        {
+          Utils.WriteDebugOutput50(string.Format("{0}-{1} (calling GpioDeviceEnableSupport) ", (object) Utils.__FUNCTION__("UpdateParallelDevice"), (object) Utils.__LINE__(1790)), "", "", true);
+          // The active flag is appended only when the unit firmware reports GPIO enable support,
+          // so the message length depends on that query.
+          if (frmTallySystem.TsiFirmware.GpioDeviceEnableSupport(device.Port.TSISystem.IPAddress, frmTallySystem.mainFormControl))
+            ArrayOps.ByteAppend(ref ETX, $"{(device.IsActive ? 1 : 0):X4}");
+        }
+        TSIProtocol.AddETX(ref ETX);
+      }
+      Trace.TraceEvent("Sending 4212 device definition ->");
+      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateVirtualGPIDevice(
+    ParallelInterfaceDevice device,
+    int deviceIdx,
+    PortAddressMapper startPortAddress)
+  {
+    byte[] ETX = new byte[0];
+    char ch = device.ReservedDeviceCode;
+    try
+    {
+      if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      PortDevice port = device.Port;
+      int baseAddress = startPortAddress.GetBaseAddress(port);
+      int int32 = Convert.ToInt32(device.Address);
+      int num1 = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
+      if (num1 >= 0)
+      {
+        StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = port.GetStatusDeviceInfo();
+        byte num2;
+        if (statusDeviceInfo.TSIDeviceIndex < 10)
+          num2 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+        else if (statusDeviceInfo.TSIDeviceIndex < 36)
+          num2 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+        else
+          num2 = (byte) 47;
+        char interfaceChar = TSCTables.InterfaceIDList[num1];
+        int index = 1;
+        // Each virtual GPI device gets its own code by offsetting the reserved code by its index.
+        // For example, 'a' with index 2 gives 'c'.
+        char ch1 = (char) ((uint) ch + (uint) deviceIdx);
+        // Virtual GPI devices always use port index 1 and a fixed size of 1.
+        ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{int32 - baseAddress:X4}");
+        IPAddress ip = new IPAddress(device.ParallelIPAddress);
+        ArrayOps.ByteAppend(ref ETX, num2);
+        ArrayOps.ByteAppendSZ(ref ETX, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[3] : "") + device.Name)}");
+        if ((int) num2 == 47)
+          ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+        TSIProtocol.AddETX(ref ETX);
+        string stringInternal = Encoding.UTF8.GetString(ETX, 0, ETX.Length);
+        Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateVirtualGPIDevice"), (object) Utils.__LINE__(1904), (object) stringInternal), true);
+      }
+      Trace.TraceEvent("Sending Virtual GPI device definition ->");
+      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  private byte[] BuildStaticVariableRequest(
+    UMDDevice umd,
+    string variableName,
+    string value)
+  {
+    char ch = 'S';
+    byte[] ETX = new byte[0];
+    try
+    {
+      // A unit without a port or interface yields an empty message, and so does a read-only unit
+      // when read-only entries are not transmitted.
+      if (umd.ReadOnly && !Config.TransmitReadOnlyEntries || umd.Port == null || umd.Port.TSISystem == null)
+        return ETX;
+      int index = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
+      char interfaceChar = TSCTables.InterfaceIDList[index];
+      ArrayOps.ByteAppend(ref ETX, "VS");
+      ArrayOps.ByteAppendSZ(ref ETX, variableName);
+      ArrayOps.ByteAppendSZ(ref ETX, value);
+      StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = umd.Port.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
+      // If the port has no status template, a partial message without ETX is returned.
+      if (statusDeviceInfo == null)
+        return ETX;
+      if (statusDeviceInfo.IsScreenDevice)
+        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+      string name = umd.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
+      // 'S' marks the target as a status device, and it is followed by the prefixed device name.
+      ArrayOps.ByteAppendSZ(ref ETX, $"{interfaceChar}{ch}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
+      ArrayOps.ByteAppendSZ(ref ETX, this.GenerateDisplayUnitPreamble(umd, umd.Section));
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateStatusDeviceOverride(UMDDevice umd)
+  {
+    byte[] staticVariableRequest = this.BuildStaticVariableRequest(umd, "__TEXT", umd.ControlOverride);
+    Trace.TraceEvent("Sending Status Device __TEXT override ->");
+    Trace.WriteBytes(staticVariableRequest);
+    return staticVariableRequest;
+  }
+
+  public byte[] UpdateStatusDeviceStaticVariable(
+    UMDDevice umd,
+    string variableName,
+    string value)
+  {
+    byte[] staticVariableRequest = this.BuildStaticVariableRequest(umd, variableName, value);
+    Trace.TraceEvent("Sending Status Device Static Variable ->");
+    Trace.WriteBytes(staticVariableRequest);
+    return staticVariableRequest;
+  }
+
+  public byte[] ClearTallyDestination(
+    Destination dest,
+    TallyTypeIndex tallyTypeIndex)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (dest.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      ArrayOps.ByteAppend(ref ETX, "DS");
+      ArrayOps.ByteAppendSZ(ref ETX, dest.Name);
+      SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
+      if (tallyTypeIndex == TallyTypeIndex.ON_AIR_IDX)
+        signalUsageType = SignalUsageType.SIGNAL_ONAIR;
+      else if (tallyTypeIndex == TallyTypeIndex.PRESET_IDX)
+        signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;
+      // A cleared destination sends a count of 000 and an empty IO. The usage digit still reflects
+      // on-air or preset.
+      ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000");
+      ArrayOps.ByteAppendSZ(ref ETX, "");
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Clear Tally Destination ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateTallyDestination(
+    Destination dest,
+    string signalName,
+    TallyTypeIndex tallyTypeIndex)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "DS");
+      ArrayOps.ByteAppendSZ(ref ETX, signalName);
+      SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
+      if (tallyTypeIndex == TallyTypeIndex.ON_AIR_IDX)
+        signalUsageType = SignalUsageType.SIGNAL_ONAIR;
+      else if (tallyTypeIndex == TallyTypeIndex.PRESET_IDX)
+        signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;
+      // A read-only destination, when read-only entries are not transmitted, leaves the "DS"+name
+      // bytes unterminated and without ETX.
+      if (dest != null)
+      {
+        if (!dest.ReadOnly || Config.TransmitReadOnlyEntries)
+        {
+          IOSpec ioSpec = new IOSpec(dest.DeviceOutput);
+          string io = ioSpec.IO;
+          if (!string.IsNullOrEmpty(ioSpec.Level))
+            io = $"{io}[{ioSpec.Level}]";
+          ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000{ioSpec.ResourceDevice}");
+          ArrayOps.ByteAppendSZ(ref ETX, io);
+          TSIProtocol.AddETX(ref ETX);
+        }
+      }
+      else
+      {
+        ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000");
+        ArrayOps.ByteAppendSZ(ref ETX, "");
+        TSIProtocol.AddETX(ref ETX);
+      }
+      Trace.TraceEvent("Sending Tally Destination ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateTallyAreaName(
+    TSISystem tsiSystem,
+    int tallyAreaIdx,
+    TallyArea tallyArea)
+  {
+    int index = Convert.ToInt32(tsiSystem.InterfaceNumber) - 1;
+    byte[] ETX = new byte[0];
+    if (index >= 0)
+    {
+      char interfaceChar = TSCTables.InterfaceIDList[index];
+      // Tally area numbers are written as two lowercase hex digits, so area 10 becomes "0a".
+      ArrayOps.ByteAppend(ref ETX, $"TAN{interfaceChar}{tallyAreaIdx:x2}");
+      ArrayOps.ByteAppendSZ(ref ETX, $"{tallyArea.Name}");
+      ArrayOps.ByteAppendSZ(ref ETX, $"{tallyArea.AliasName}");
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Tally Area Name ->");
+      Trace.WriteBytes(ETX);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateTallyArea(
+    TSISystem tsiSystem,
+    int tallyAreaIdx,
+    int tallyTypeIdx,
+    TallyArea tallyArea,
+    bool clearFlag)
+  {
+    byte[] ETX = new byte[0];
+    List<Destination> destinationList = (List<Destination>) null;
+    try
+    {
+      if (tallyArea != null)
+      {
+        // tallyTypeIdx is 1-based here. A value of 0 indexes -1, which throws and is caught,
+        // returning an empty message.
+        TallyAreaEntry tallyAreaEntry = tallyArea._entryTable[tallyTypeIdx - 1];
+        if (!tallyAreaEntry.ReadOnly || Config.TransmitReadOnlyEntries)
+        {
+          // Clearing sends type 0 with a count of 0 and no outputs.
+          if (clearFlag)
+          {
+            destinationList = new List<Destination>();
+            tallyTypeIdx = 0;
+          }
+          else
+            destinationList = tallyAreaEntry._destinationList;
+        }
+      }
+      else if (clearFlag)
+      {
+        destinationList = new List<Destination>();
+        tallyTypeIdx = 0;
+      }
+      if (destinationList != null)
+      {
+        int index = Convert.ToInt32(tsiSystem.InterfaceNumber) - 1;
+        if (index >= 0)
+        {
+          char interfaceChar = TSCTables.InterfaceIDList[index];
+          int num = 0;
+          // Null entries are skipped both in the count and in the list, so the two-hex-digit
+          // lowercase count always matches the outputs that follow.
+          foreach (Destination destination in destinationList)
+          {
+            if (destination != null)
+              ++num;
+          }
+          ArrayOps.ByteAppend(ref ETX, $"TA{interfaceChar}{tallyAreaIdx:x2}{tallyTypeIdx:x2}{num:x2}");
+          foreach (Destination destination in destinationList)
+          {
+            if (destination != null)
+              ArrayOps.ByteAppendSZ(ref ETX, destination.DeviceOutput);
+          }
+          TSIProtocol.AddETX(ref ETX);
+          Trace.TraceEvent("Sending Tally Area ->");
+          Trace.WriteBytes(ETX);
+        }
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateGlobalExpressions(GlobalExpression variable)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (variable.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      ArrayOps.ByteAppend(ref ETX, "VC");
+      ArrayOps.ByteAppendSZ(ref ETX, variable.Name);
+      ArrayOps.ByteAppendSZ(ref ETX, variable.Expression);
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Variable Control ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateLcpVariables(LCPVariable variable)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      // LCP variables are sent only when read-only entries are transmitted.
+      if (!Config.TransmitReadOnlyEntries)
+        return ETX;
+      ArrayOps.ByteAppend(ref ETX, "VC");
+      ArrayOps.ByteAppendSZ(ref ETX, variable.Name);
+      ArrayOps.ByteAppendSZ(ref ETX, variable.Expression);
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending LCP Variable ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdatePropertiesRouter(
+    PortDevice routerPort,
+    bool delete,
+    bool enableS,
+    bool enableL,
+    bool enableC,
+    bool createsAllInputs,
+    bool createsAllOutputs,
+    bool NonVolatileXpt,
+    bool routerCfgExportSupportedInFirmware,
+    string RouterInputSize,
+    string RouterOutputSize,
+    string levels)
+  {
+    byte[] ETX = new byte[0];
+    Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2425), true);
+    try
+    {
+      if (routerPort.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      // Version 3 of the properties message (PROPERTIES_MESSAGE_VER) is used when enableC is set.
+      // Otherwise version 2 is used, which omits the sizes and levels block.
+      ArrayOps.ByteAppend(ref ETX, $"PRR{(enableC ? 3 : 2).ToString()}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppendSZ(ref ETX, routerPort.Name);
+      RedirectItemStyle redirectItemStyle1 = RedirectItemStyle.NONE;
+      RedirectItemStyle redirectItemStyle2 = RedirectItemStyle.NONE;
+      // The DA device can be forced to create all inputs and outputs, which overrides the caller's
+      // flags.
+      if (routerPort.Name == Session.DADeviceName && Config.CreateAllSourceOverride)
+        createsAllInputs = createsAllOutputs = true;
+      if (!(enableS | enableL))
+      {
+        redirectItemStyle1 = RedirectItemStyle.NONE;
+        redirectItemStyle2 = RedirectItemStyle.NONE;
+      }
+      else if (enableS & enableL)
+      {
+        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
+        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+      }
+      else if (enableS)
+      {
+        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
+        redirectItemStyle2 = RedirectItemStyle.NONE;
+      }
+      else if (enableL)
+      {
+        redirectItemStyle1 = RedirectItemStyle.NONE;
+        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+      }
+      if (enableC)
+      {
+        Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2473), true);
+        // Version 3 appends a literal 1, the input and output sizes as four lowercase hex digits,
+        // and the levels string with its own terminator. For example, 256 and 64 give "01000040".
+        ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}{1}{Convert.ToInt32(RouterInputSize):x4}{Convert.ToInt32(RouterOutputSize):x4}{levels}\0");
+      }
+      else
+      {
+        Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2484), true);
+        ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}");
+      }
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Properties (Router) >");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdatePropertiesIO(
+    ResourceItemIO item,
+    ResourceItemType ioType,
+    string deviceName,
+    string level,
+    bool delete)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      if (item.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
+      RedirectItemStyle redirectStyle = ResourceItem.GetRedirectStyle(item.RedirectStyle);
+      RedirectItemStyle redirectItemStyle1;
+      RedirectItemStyle redirectItemStyle2;
+      int num = 0;
+      if (redirectStyle == RedirectItemStyle.NONE || redirectStyle == RedirectItemStyle.UNKNOWN)
+      {
+        redirectItemStyle1 = RedirectItemStyle.NONE;
+        redirectItemStyle2 = RedirectItemStyle.NONE;
+      }
+      else if (redirectStyle == RedirectItemStyle.SHORT_NAME)
+      {
+        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
+        redirectItemStyle2 = RedirectItemStyle.NONE;
+      }
+      else if (redirectStyle == RedirectItemStyle.LONG_NAME)
+      {
+        redirectItemStyle1 = RedirectItemStyle.NONE;
+        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+      }
+      else
+      {
+        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
+        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+      }
+      // The flag digit combines bit 1 for a changed redirect and bit 2 for a changed reentry, the
+      // latter only for inputs, matching IO_PROP_REDIRECT and IO_PROP_REENTRY. Both changed gives
+      // "3".
+      if (item.RedirectModified)
+        num |= 1;
+      if (item.IOType == ResourceItemType.INPUT)
+      {
+        if (item.ReentryModified)
+          num |= 2;
+        ArrayOps.ByteAppend(ref ETX, "PRI");
+      }
+      else
+        ArrayOps.ByteAppend(ref ETX, "PRO");
+      ArrayOps.ByteAppend(ref ETX, $"{num}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+      string str = item.Name;
+      if (!string.IsNullOrEmpty(level))
+        str = $"{str}[{level}]";
+      ArrayOps.ByteAppendSZ(ref ETX, str);
+      ArrayOps.ByteAppendSZ(ref ETX, item.ShortName);
+      ArrayOps.ByteAppendSZ(ref ETX, item.LongName);
+      int num1 = 0;
+      // A reentry input type is sent as 1 after the two redirect styles. Everything else is sent
+      // as 0.
+      if (ResourceItem.GetInputType(item.InputType) == ItemInputType.REENTRY)
+        num1 = 1;
+      ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{num1}");
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Properties (Inputs) ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdatePortDefinition(PortDevice pd, int portIndex)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      int index = Convert.ToInt32(pd.TSISystem.InterfaceNumber) - 1;
+      if (index >= 0)
+      {
+        char interfaceChar1 = TSCTables.InterfaceIDList[index];
+        // portIndex is zero-based into InterfaceIDList, whereas the interface number is 1-based.
+        char interfaceChar2 = TSCTables.InterfaceIDList[portIndex];
+        ArrayOps.ByteAppend(ref ETX, "PD");
+        ArrayOps.ByteAppendSZ(ref ETX, $"{interfaceChar1}{interfaceChar2}{pd.Name}");
+        int num1 = 0;
+        if (pd.PortUsage.UseTCPIP)
+        {
+          ++num1;
+          ArrayOps.ByteAppendSZ(ref ETX, $"IP{num1.ToString()}");
+          ArrayOps.ByteAppendSZ(ref ETX, pd.GetIPAddress1().Hex);
+        }
+        if (pd.PortUsage.UseSecondaryTCPIP)
+        {
+          ++num1;
+          ArrayOps.ByteAppendSZ(ref ETX, $"IP{num1.ToString()}");
+          ArrayOps.ByteAppendSZ(ref ETX, pd.GetIPAddress2().Hex);
+        }
+        int num4 = 0;
+        if (pd.PortUsage.UseComm)
+        {
+          ++num4;
+          string str = pd.PrimaryCOMPort.Substring(3);
+          ArrayOps.ByteAppendSZ(ref ETX, $"SP{num4.ToString()}");
+          // Serial settings are concatenated without separators. For example, "COM2" at 9600, even
+          // parity, 8 data bits and 1 stop bit gives "29600E81". An empty Parity string throws.
+          ArrayOps.ByteAppendSZ(ref ETX, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+        }
+        if (pd.PortUsage.UseSecondaryComm)
+        {
+          ++num4;
+          string str = pd.SecondaryCOMPort.Substring(3);
+          ArrayOps.ByteAppendSZ(ref ETX, $"SP{num4.ToString()}");
+          ArrayOps.ByteAppendSZ(ref ETX, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+        }
+        int num6 = 0;
+        if (pd.PortUsage.UseTCPIP)
+        {
+          ++num6;
+          ArrayOps.ByteAppendSZ(ref ETX, $"PT{num6.ToString()}");
+          ArrayOps.ByteAppendSZ(ref ETX, pd.PrimaryIPPort);
+        }
+        if (pd.PortUsage.UseSecondaryTCPIP)
+        {
+          ++num6;
+          ArrayOps.ByteAppendSZ(ref ETX, $"PT{num6.ToString()}");
+          ArrayOps.ByteAppendSZ(ref ETX, pd.SecondaryIPPort);
+        }
+        int num9 = 0;
+        ArrayOps.ByteAppendSZ(ref ETX, $"PR{num9.ToString()}");
+        ArrayOps.ByteAppendSZ(ref ETX, pd.Protocol);
+        int num10 = 0;
+        ArrayOps.ByteAppendSZ(ref ETX, $"PC{num10.ToString()}");
+        string s;
+        // Port class letter: R for router, D for display, G for 4211, 4212 or RCP, and V for
+        // everything else.
+        if (pd.Type == PortDeviceType.ROUTER || (int) pd.Type == 0)
+          s = "R";
+        else if (pd.Type == PortDeviceType.UMD)
+          s = "D";
+        else if (pd.Type == PortDeviceType.PARALLEL_4211 || pd.Type == PortDeviceType.PARALLEL_4212 || pd.Type == PortDeviceType.RCP)
+          s = "G";
+        else
+          s = "V";
+        ArrayOps.ByteAppendSZ(ref ETX, s);
+        TSIProtocol.AddETX(ref ETX);
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateTCPIP(int interfaceNumber, IPAddress currentIP, IPAddress newIP)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      int index = interfaceNumber - 1;
+      if (index >= 0)
+      {
+        char interfaceChar = TSCTables.InterfaceIDList[index];
+        ArrayOps.ByteAppend(ref ETX, "DI");
+        ArrayOps.ByteAppend(ref ETX, interfaceChar.ToString());
+        IPAddress ipAddress1;
+        // A missing current or new address is sent as 0.0.0.0.
+        if (currentIP == null)
+          ipAddress1 = new IPAddress("0.0.0.0");
+        else
+          ipAddress1 = currentIP;
+        IPAddress ipAddress2;
+        if (newIP == null)
+          ipAddress2 = new IPAddress("0.0.0.0");
+        else
+          ipAddress2 = newIP;
+        ArrayOps.ByteAppend(ref ETX, $"{ipAddress1.Hex}{ipAddress2.Hex}");
+        TSIProtocol.AddETX(ref ETX);
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateDirectDisplay(UMDDevice umd, object text)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      int index1 = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
+      if (index1 >= 0)
+      {
+        char interfaceChar = TSCTables.InterfaceIDList[index1];
+        int num;
+        if (umd.Port.PortUsage.UseComm && umd.Port.PrimaryCOMPort != null)
+        {
+          num = Convert.ToInt32(umd.Port.PrimaryCOMPort.Substring(3)) - 1;
+        }
+        else
+        {
+          int num1 = 0;
+          num = num1;
+        }
+        int index2 = num;
+        ArrayOps.ByteAppend(ref ETX, "XD");
+        ArrayOps.ByteAppend(ref ETX, $"{interfaceChar}{TSCTables.PortIndexList[index2]:X}");
+        ArrayOps.ByteAppendSZ(ref ETX, $"{((object) umd.SerialNumberOnTSI).ToString()}{umd.Section.ToString()}");
+        // Text may be a single raw byte or a string. Anything else throws on the cast and is
+        // caught.
+        if (text is byte)
+          ArrayOps.ByteAppend(ref ETX, (byte) text);
+        else
+          ArrayOps.ByteAppend(ref ETX, (string) text);
+        ArrayOps.ByteAppend(ref ETX, (byte) 0);
+      }
+      // ETX is appended even when the interface number is invalid, producing a message that
+      // contains only ETX.
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Direct Display Device Message ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] UpdateParallelPortDeviceType(List<PortDevice> pdList)
+  {
+    bool flag1 = false;
+    byte[] numArray1 = new byte[0];
+    byte[] numArray2 = new byte[0];
+    try
+    {
+      char ch1 = ' ';
+      List<PortDevice> parallelPortDeviceList = new List<PortDevice>();
+      if (Config.LegacyGPIDTSpec)
+      {
+        foreach (PortDevice gpiPortDevice in PortDeviceList.gpiPortDeviceList)
+          parallelPortDeviceList.Add(gpiPortDevice);
+      }
+      else if (pdList != null)
+        parallelPortDeviceList = pdList;
+      // Third-party GPI ports get sequential ids starting at 103, and each id is written as a
+      // single character, so 103 is 'g'. The counter restarts on every call, so both this method
+      // and the base-address method assign the same ids only when given the same list in the same
+      // order. Gpi3rdPartyId is updated on the port as a side effect.
+      int num1 = 103;
+      foreach (PortDevice portDevice in parallelPortDeviceList)
+      {
+        if (portDevice.TSISystem != null && !string.IsNullOrEmpty(portDevice.TSISystem.InterfaceNumber))
+        {
+          int num2 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          ch1 = TSCTables.InterfaceIDList[num2];
+          int primaryPortIdx = -1;
+          if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
+          {
+            portDevice.Gpi3rdPartyId = num1;
+            primaryPortIdx = num1++;
+          }
+          else if (portDevice.PortUsage.UseTCPIP)
+          {
+            // TCP/IP-attached parallel ports use port index 12, which is sent as "C".
+            primaryPortIdx = 12;
+          }
+          else if (portDevice.PortUsage.UseComm)
+          {
+            int num7 = 0;
+            if (portDevice.PortUsage.UseComm && portDevice.PrimaryCOMPort != null)
+              num7 = Convert.ToInt32(portDevice.PrimaryCOMPort.Substring(3)) - 1;
+            primaryPortIdx = num7;
+          }
+          if (primaryPortIdx >= 0)
+          {
+            int num8;
+            if (portDevice.Type == PortDeviceType.RCP)
+            {
+              num8 = ((DeviceTemplateInfo) frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["IMAGE_VIDEO_RCP_COM"]).GPIODeviceIndex;
+            }
+            else if (portDevice.Type == PortDeviceType.PARALLEL_4212)
+            {
+              int num9 = 0;
+              foreach (Parallel4212Device tableList4212Device in Tables.interfaceDevice4212List)
+              {
+                if (tableList4212Device.Port == portDevice && tableList4212Device.IsTCP)
+                  ++num9;
+              }
+              // A 4212 port with at least one TCP device reports device index 5 instead of its
+              // template value.
+              num8 = num9 <= 0 ? portDevice.deviceInfo.GPIODeviceIndex : 5;
+            }
+            else
+              num8 = portDevice.deviceInfo.GPIODeviceIndex;
+            try
+            {
+              if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
+              {
+                ArrayOps.ByteAppend(ref numArray2, $"{(char) primaryPortIdx}{num8:X4}");
+              }
+              else if (num8 > -1)
+              {
+                ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num8:X4}");
+              }
+              else if (portDevice.Type == PortDeviceType.PARALLEL_4212)
+              {
+                num8 = 2;
+                ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num8:X4}");
+              }
+            }
+            catch (Exception ex)
+            {
+              Trace.WriteException(ex);
+              Utils.WriteErrorLog("String Format Error", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2950), Utils.ErrorLogMode.FILE, true);
+            }
+            flag1 = true;
+          }
+          else
+            Utils.WriteErrorLog("Unkwnown primaryPortIdx", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2957), Utils.ErrorLogMode.FILE, true);
+        }
+      }
+      // The terminator is always added, but the message is sent only if some port produced an
+      // entry. The interface character is that of the last port processed.
+      ArrayOps.ByteAppend(ref numArray2, (byte) 0);
+      if (flag1)
+      {
+        ArrayOps.ByteAppend(ref numArray1, "DT");
+        ArrayOps.ByteAppend(ref numArray1, $"{ch1}");
+        ArrayOps.ByteAppend(ref numArray1, numArray2);
+        TSIProtocol.AddETX(ref numArray1);
+        Utils.WriteDebugOutput19(string.Format("{0} {1} {2}", (object) Utils.__FUNCTION__("UpdateParallelPortDeviceType"), (object) Utils.__LINE__(2970), (object) Encoding.Default.GetString(numArray1)), true);
+        Trace.TraceEvent("Sending Device Type Message ->");
+        Trace.WriteBytes(numArray1);
+      }
+    }
+    catch (Exception ex)
+    {
+      Utils.WriteErrorLog("Unkwnown Processing error", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2978), Utils.ErrorLogMode.FILE, true);
+      Trace.WriteException(ex);
+    }
+    return numArray1;
+  }
+
+  public byte[] UpdateParallelPortBaseAddress(List<PortDevice> pdList)
+  {
+    int num = -1;
+    bool flag = false;
+    byte[] numArray1 = new byte[0];
+    byte[] numArray2 = new byte[0];
+    try
+    {
+      char ch1 = ' ';
+      List<PortDevice> parallelPortDeviceList = new List<PortDevice>();
+      if (Config.LegacyGPIDTSpec)
+      {
+        foreach (PortDevice gpiPortDevice in PortDeviceList.gpiPortDeviceList)
+          parallelPortDeviceList.Add(gpiPortDevice);
+      }
+      else if (pdList != null)
+        parallelPortDeviceList = pdList;
+      int num1 = 103;
+      PortDeviceList.Gpi3rdPartyInConfiguration();
+      foreach (PortDevice portDevice in parallelPortDeviceList)
+      {
+        // Virtual GPI over TCP/IP is included only when the unit firmware supports third-party
+        // GPI.
+        if (portDevice.TSISystem != null && !string.IsNullOrEmpty(portDevice.TSISystem.InterfaceNumber) && (portDevice.Type != PortDeviceType.VIRTUAL_GPI_TCPIP || frmTallySystem.TsiFirmware.Gpi3rdPartySupport(portDevice.TSISystem.IPAddress, frmTallySystem.mainFormControl)))
+        {
+          int num2 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          ch1 = TSCTables.InterfaceIDList[num2];
+          int primaryPortIdx = -1;
+          if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
+          {
+            portDevice.Gpi3rdPartyId = num1;
+            primaryPortIdx = num1++;
+          }
+          else if (portDevice.PortUsage.UseTCPIP)
+          {
+            primaryPortIdx = 12;
+          }
+          else if (portDevice.PortUsage.UseComm)
+          {
+            int num7 = 0;
+            if (portDevice.PortUsage.UseComm && portDevice.PrimaryCOMPort != null)
+              num7 = Convert.ToInt32(portDevice.PrimaryCOMPort.Substring(3)) - 1;
+            primaryPortIdx = num7;
+          }
+          if (primaryPortIdx != -1)
+          {
+            num = Convert.ToInt32(portDevice.GPIBaseAddress);
+            if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
+              ArrayOps.ByteAppend(ref numArray2, $"{(char) primaryPortIdx}{num:X4}");
+            else
+              ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num:X4}");
+            Utils.WriteDebugOutput50(string.Format("{0}-{1} [{2}] ", (object) Utils.__FUNCTION__("UpdateParallelPortBaseAddress"), (object) Utils.__LINE__(3085), (object) Encoding.ASCII.GetString(numArray2)), "", "", true);
+            flag = true;
+          }
+        }
+      }
+      ArrayOps.ByteAppend(ref numArray2, (byte) 0);
+      if (flag)
+      {
+        ArrayOps.ByteAppend(ref numArray1, "DG");
+        ArrayOps.ByteAppend(ref numArray1, $"{ch1}");
+        ArrayOps.ByteAppend(ref numArray1, numArray2);
+        TSIProtocol.AddETX(ref numArray1);
+        Trace.TraceEvent("Sending Parallel Device Base Address Message ->");
+        Trace.WriteBytes(numArray1);
+      }
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return numArray1;
+  }
+
+  public byte[] QueryTSIDate()
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "QY");
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Query TSI Date ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] QueryTSITime()
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "QT");
+      TSIProtocol.AddETX(ref ETX);
+      Trace.TraceEvent("Sending Query TSI Time ->");
+      Trace.WriteBytes(ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] SetTSIDate(int mode, DateTime date)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "YS");
+      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      // DayOfWeek counts Sunday as 0, so the day digit runs from 1 (Sunday) to 7 (Saturday).
+      ArrayOps.ByteAppend(ref ETX, $"{date.Year:d4}{date.Month:d2}{date.Day:d2}{((int) date.DayOfWeek + 1).ToString()}");
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] SetTSIDate(int mode)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "YS");
+      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      // Nine spaces stand in for the nine characters of a date: four for the year, two each for
+      // month and day, and one for the weekday.
+      ArrayOps.ByteAppend(ref ETX, "         ");
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] SetTSITime(int mode, int hours, int mins, int secs, int frames, int fps)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "TS");
+      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      // Frame rate is sent minus one, so 25 fps is sent as "24" and 30 fps as "29".
+      ArrayOps.ByteAppend(ref ETX, $"{hours:d2}{mins:d2}{secs:d2}{frames:d2}{(fps - 1):d2}");
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  public byte[] SetTSITime(int mode, int fps)
+  {
+    byte[] ETX = new byte[0];
+    try
+    {
+      ArrayOps.ByteAppend(ref ETX, "TS");
+      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      // Eight spaces take the place of hours, minutes, seconds and frames, leaving only the frame
+      // rate.
+      ArrayOps.ByteAppend(ref ETX, $"        {(fps - 1):d2}");
+      TSIProtocol.AddETX(ref ETX);
+    }
+    catch (Exception ex)
+    {
+      Trace.WriteException(ex);
+    }
+    return ETX;
+  }
+
+  private enum IOPropertiesInfo
+  {
+    NONE = 0,
+    CONTAINS_REDIRECT = 1,
+    CONTAINS_REENTRY = 2,
+    CONTAINS_BOTH = 3,
+    RESERVED = 4,
+  }
+}

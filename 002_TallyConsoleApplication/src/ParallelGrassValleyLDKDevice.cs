@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+
+namespace TallyConsoleApplication
+{
+	/// <summary>
+	/// A network parallel device with the reserved codes 'U' and 'u'.
+	/// </summary>
+	public class ParallelGrassValleyLDKDevice : ParallelInterfaceDevice
+	{
+		private static char _reservedGPIOdevice = 'U';
+		private static char _reservedGPOcode = 'u';
+
+		private IPAddress _ipAddress;
+		private string _ipPort;
+		private String _ParallelSubType;
+		private bool _isTCP;
+
+		public ParallelGrassValleyLDKDevice()
+			: base(_reservedGPIOdevice, _reservedGPOcode)
+		{
+			_deviceType = ParallelInterfaceDeviceType.PARALLEL_GRASS_VALLEY_LDK;
+		}
+
+		/// <summary>
+		/// Copies only the address. Port, sub type and TCP flag are not copied.
+		/// </summary>
+		public override void CopyTo(TableEntry e)
+		{
+			base.CopyTo(e);
+			((ParallelGrassValleyLDKDevice)e)._ipAddress = this._ipAddress;
+		}//CopyTo
+
+		public override String GroupName
+		{
+            get
+            {
+                return _groupName;
+            }
+            set
+            {
+                _groupName = value;
+            }
+		}
+
+        public override String AliasName
+        {
+            get
+            {
+                return _aliasName;
+            }
+            set
+            {
+                _aliasName = value;
+            }
+        }
+
+		/// <summary>
+		/// This type has no device address. Reads return null and writes are ignored.
+		/// </summary>
+		public override string DeviceAddress
+		{
+			get { return null; }
+			set { }
+		}
+
+		public override string ParallelIPAddress
+		{
+            get 
+            {
+                if (_ipAddress != null)
+                    return _ipAddress.ToString();
+                else return null;
+            }
+            set 
+            {
+                _ipAddress = new IPAddress(value);
+            }
+		}//ParallelIPAddress
+
+		public override string ParallelIPPort
+		{
+            get { return _ipPort; }
+            set { _ipPort = value; }
+		}//ParallelIPPort
+
+		public override string ParallelSubType
+		{
+			get { return _ParallelSubType; }
+			set { _ParallelSubType = value; }
+		}//ParallelSubType
+
+		public override bool IsTCP
+		{
+			get { return _isTCP; }
+			set { _isTCP = value; }
+		}
+
+		/// <summary>
+		/// This device always reports itself as active, and writes are ignored.
+		/// </summary>
+		public override Boolean IsActive
+		{
+			get { return true; }
+			set { }
+		}
+
+		public override string Serial
+		{
+			get { return _serial; }
+            set { _serial = value; }
+		}//Serial
+
+        public override string PortName
+        {
+            get 
+            {
+                if (_port != null)
+                {
+                    // The port is looked up again on every read. It returns "" and clears the
+                    // stored port when the name is no longer in the port list.
+                    _port = PortDeviceList.GetPortDevice(_port.Name, PortDeviceType.PARALLEL_GRASS_VALLEY_LDK);
+                    if (_port != null) 
+                        return _port.Name;
+                    else return "";
+                }
+                else return "";
+            }
+            set 
+            { 
+                _port = PortDeviceList.GetPortDevice(value, PortDeviceType.PARALLEL_GRASS_VALLEY_LDK);
+				// This type uses a size of 256, while the other parallel network devices use 128.
+				// The size must be set before the ranges are worked out.
+				_size = "256";
+				CalculateRanges();
+            }
+        }//PortName
+
+		public override string EntryInfo
+		{
+			get {
+				return base.EntryInfo
+				+ string.Format("\r\nSerial #: {0}\r\nIP Address: {1}\r\n", Serial, ParallelIPAddress);
+			}
+		}//EntryInfo
+	}//ParallelGrassValleyLDKDevice
+}

@@ -1,0 +1,12 @@
+namespace TallyConsoleApplication
+{
+    /// <summary>
+    /// Holds no state and no behaviour.
+    /// </summary>
+    class Tsitest
+    {
+        public Tsitest()
+        {
+        }
+    }
+}
