@@ -3,7 +3,7 @@ using Glass;
 
 namespace TallyConsoleApplication
 {
-	public partial class frmConfiguration : System.Windows.Forms.Form
+	public partial class frmConfiguration
 	{
 		private void InitializeComponent()
 		{

@@ -16,8 +16,6 @@ using System.Runtime.Remoting.Channels;
 using System.Reflection.Emit;
 using System.Runtime.Remoting.Lifetime;
 using TallyConsoleApplication;
-using TallyConsoleApplication2;
-using TallyConsoleApplicationTests;
 using System.Security.Cryptography.X509Certificates;
 
 namespace TallyConsoleApplication

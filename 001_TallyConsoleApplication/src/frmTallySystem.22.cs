@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using GlassButton;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Net.Sockets;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
 
-using GlassButton;
 using StackExchange.Redis;
 
 namespace TallyConsoleApplication

@@ -9,7 +9,6 @@ using System.IO;
 using System.Reflection;
 
 using System.Xml;
-using GlassButton;
 
 using Microsoft.Win32;
 namespace TallyConsoleApplication

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Xml.XPath;
-using GlassButton;
 using System.Collections.Generic;
 
 namespace TallyConsoleApplication

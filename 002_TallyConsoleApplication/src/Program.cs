@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using TallyConsoleApplication.SSH_handler;
-using TallyConsoleApplication.TSL_handler;
 using static TallyConsoleApplication.frmTallySystem;
 using static TallyConsoleApplication.TSISystemList;
 

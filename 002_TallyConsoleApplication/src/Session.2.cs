@@ -10,8 +10,6 @@ using System.Windows.Forms;
 
 using TallyConsoleApplication.SecureConnect;
 
-using Utilities;
-using TallyConsoleApplication.TallyOperators.Quartz;
 
 namespace TallyConsoleApplication
 {

@@ -1,5 +1,3 @@
-using GlassButton;
-using GlassButton.Lib;
 using Newtonsoft.Json;
 using Renci.SshNet;
 using StackExchange.Redis;

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using LiveUpdate;
 using Renci.SshNet;
 using Newtonsoft.Json;
 

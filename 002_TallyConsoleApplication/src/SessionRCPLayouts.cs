@@ -7,13 +7,6 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Net.Configuration;
 
-using TCP_Server_Manager;
-using SourcesDestsName = System.Collections.Generic.List<ExternalToGridType<Source, UMDDevice>>;
-using SourcesDestsNameName = System.Collections.Generic.List<Pair<ExternalToGridType<Source, UMDDevice>, string>>;
-using SourcesDestsNameNone = System.Collections.Generic.List<Triple<Source, UMDDevice, UMDDevice.NameType>>;
-using SourcesDestsNameEx = System.Collections.Generic.List<ExternalToGridType<Device_Ex, UMDDevice>>;
-using SourcesDestsNameNameEx = System.Collections.Generic.List<Pair<ExternalToGridType<Device_Ex, UMDDevice>, string>>;
-using SourcesDestsNameNoneEx = System.Collections.Generic.List<Triple<Device_Ex, UMDDevice, UMDDevice.NameType>>;
 using UMDDescriptionList = System.Collections.Generic.List<string>;
 
 namespace TallyConsoleApplication

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
 using System.Threading;
-using Tally.Hash;
 using static TallyConsoleApplication.MonitorControl;
 
 namespace TallyConsoleApplication

@@ -10,7 +10,6 @@ using System.Diagnostics;
 using System.Security.Cryptography;
 using TallyConsoleApplication;
 using TallyConsoleApplication.Components;
-using TallyConsoleApplication.Triggers;
 using StackExchange.Redis;
 
 using Microsoft.Win32;

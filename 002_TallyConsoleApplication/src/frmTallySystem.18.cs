@@ -6,10 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using TallyConsoleApplication.Communication;
-using TallyConsoleApplication.HelperClass;
 using TallyConsoleApplication.Properties;
-using TallyConsoleApplication.RemoteAdmin;
-using TallyConsoleApplication.TsiPacket;
 
 namespace TallyConsoleApplication
 {

@@ -1,4 +1,3 @@
-using GlassButton;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Renci.SshNet;

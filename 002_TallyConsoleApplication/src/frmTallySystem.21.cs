@@ -1,4 +1,3 @@
-using GlassButton;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ using System.Linq;
 using Renci.SshNet;
 using System.Threading;
 using System.Threading.Tasks;
-using CyneNia.IP;
 using Newtonsoft.Json;
 
 

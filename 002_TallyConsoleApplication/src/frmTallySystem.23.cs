@@ -4,23 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using VideoHubApp.Settings;
-using VideoHubApp.VideoHub;
 using TallyConsoleApplication.Properties;
-using Grid.NetFramework;
-using VideoHubApp.UDP;
-using JuceTavernPluginTallyBridging.TallyBridge;
 using System.Collections;
-using TallyConsoleApplication.UI;
-using VideoHubApp.Settings.Devices;
-using VideoHubApp.TSL;
-using Cytezo.NetFramework.Controls;
-using VideoHubApp.Classes.TableExpressionEditor;
 using System.ComponentModel.Design;
-using VideoHubApp.UI;
-using VideoHubCore.HubEmulation;
-using VideoHubCore.Session;
-using VideoHubApp.USC;
 
 namespace TallyConsoleApplication
 {

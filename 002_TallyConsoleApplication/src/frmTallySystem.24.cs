@@ -11,7 +11,6 @@ using System.ComponentModel;
 using StackExchange.Redis;
 using Newtonsoft.Json;
 using Renci.SshNet;
-using TSGenIpLib;
 
 namespace TallyConsoleApplication
 {

@@ -11,20 +11,8 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Common;
-using Common.Config;
 using DataGridViewRichTextBox;
-using Tally.GPI;
-using Tally.Master.Specification;
-using Tally.SMPTE2110;
-using Tally.USBPort.Controller;
-using TallyConsoleApplication.Common.Duplication.ObjectSerialization;
-using Tally.Monitoring;
-using TallyConsoleApplication.Logging;
 using TallyConsoleApplication.Components;
-using TallyConsoleApplication.Tally;
-using TallyConsoleApplication.Tally.Utilities.Export;
-using TallyConsoleApplication.UI.Tally;
 using static TallyConsoleApplication.ConnectionTester.SerialConnectionForm;
 
 namespace TallyConsoleApplication

@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
 using TallyConsoleApplication.Communication.UDPProtocol;
-using TallyConsoleApplication.Communication.SSHProtocol;
 using System.Drawing.Printing;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;

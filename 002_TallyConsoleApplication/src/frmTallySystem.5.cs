@@ -3,10 +3,8 @@ using TallyConsoleApplication;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections;
-using TextTableConversion;
 using System.Reflection;
 using System.Resources;
-using GlassButton;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 

@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using CalradorsCustomButton;
 using CSharpCustomTabControl;
 using Newtonsoft.Json;
 using StackExchange.Redis;

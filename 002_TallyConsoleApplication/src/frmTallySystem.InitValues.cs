@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using System.Collections.Generic;
-using TallyConsoleApplication.IO.Types;
 
 namespace TallyConsoleApplication
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using GlassButton;
 using StackExchange.Redis;
 using Newtonsoft.Json;
 using System.Net.Sockets;

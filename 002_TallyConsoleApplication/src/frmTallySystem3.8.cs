@@ -9,8 +9,6 @@ using System.Diagnostics.Eventing.Reader;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Xml.Schema;
-using GlassButton;
-using SelectionGlow;
 using StackExchange.Redis;
 using Renci.SshNet;
 using Renci.SshNet.Common;

@@ -7,12 +7,7 @@ using System.Drawing.Printing;
 
 using System.Windows.Forms;
 
-using TallyConsoleApplication.CustomMarshalling;
 using TallyConsoleApplication.SSH_handler;
-using SslSocket;
-using SslSocket.Send_Message_Content;
-using SslSocket.Read_Message_Content;
-using SslSocket.Send_Message_Content.RequestField1;
 
 
 namespace TallyConsoleApplication

@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using TallyConsoleApplication.Ipc;
 
 namespace TallyConsoleApplication.Communication
 {

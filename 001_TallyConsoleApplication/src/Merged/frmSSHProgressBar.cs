@@ -1,0 +1,57 @@
+namespace TallyConsoleApplication
+{
+    using System;
+    using System.Threading;
+    using System.Windows.Forms;
+    using TallyConsoleApplication;
+
+    public partial class frmSSHProgressBar
+    {
+
+
+
+
+        public void UpdateProgresBarInvoked (UInt64 uploaded)
+        {
+            if (!frmSSHProgressBar.enabled)
+            {
+                return;
+            }
+
+            uint UploadedInt = (uint)uploaded;                                  // Cast it to unsigned integer
+            uint LengthInt = (uint)Length;                                      // Cast it to unsigned integer
+
+            // The multiply is done in Int64 so that uploaded times 1000 cannot overflow uint. For
+            // example, 250000 of 1000000 bytes gives 250.
+            uint progress = (uint) ((Int64) UploadedInt * SSHProgressBar.Maximum / LengthInt % SSHProgressBar.Maximum);
+            // A Value below Minimum (1) would throw ArgumentOutOfRangeException.
+            progress = (progress == 0) ? 1 : progress;
+            // Update the progress bar
+            SSHProgressBar.Value = (int)progress;
+            Uploaded = (long)uploaded;
+            // The first update starts the thread that shows the dialog. Later updates only close
+            // the form once it is complete.
+            if (Running == false)
+            {
+                if (Uploaded < Length)
+                {           // If the progress bar is running, don't start a new one.  This may introduce phantom progress bars.
+                    Running = true;
+                    // ShowDialog blocks until the form closes, so it is not run inside the
+                    // caller's update.
+                    Thread TaskThread = new Thread (Task1);        // Start up a new thread to monitor the progress bar to close when done
+                    TaskThread.Start ();
+                }
+                return;
+            }
+
+            if (uploaded >= (UInt64)Length)
+            {
+                Close ();
+                Running = false;
+            }
+        }   // UpdateProgressBarInvoked()
+
+
+
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.Remoting.Messaging;
+using System.Windows.Forms;
+using static TallyConsoleApplication.Global;
+
+namespace TallyConsoleApplication
+{
+    public partial class frmTallySystem : Form
+    {
+
+
+
+
+
+
+
+
+    }
+}
