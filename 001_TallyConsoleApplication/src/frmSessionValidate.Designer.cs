@@ -1,13 +1,13 @@
 namespace TallyConsoleApplication
 {
-	public class frmSessionValidate : Scan2DSimulator.ShadedForm
+	public class frmSessionValidate : ShadedForm
 	{
 		private const int COLLAPSED_FORM_HEIGHT = 136;
 		private const int EXPANDED_FORM_HEIGHT = 376;
 		private ValidationResult _result = null;
 		private bool formIsOpen = false;
 		private bool errorFormExpanded = false;
-		public TallySystemConsole.TableType currentTableType;
+		public TableType currentTableType;
 
 		private System.ComponentModel.IContainer components = null;
 		private System.Windows.Forms.ProgressBar progressBar;
@@ -33,79 +33,79 @@ namespace TallyConsoleApplication
 			alternateLabel.Text = "";
 		}
 
-		public void SetValidationSection(TallySystemConsole.ValidationSection vs)
+		public void SetValidationSection(ValidationSection vs)
 		{
 			if (!InvokeRequired)
 			{
 				switch( vs )
 				{
-				case TallySystemConsole.ValidationSection.NONE:
+				case ValidationSection.NONE:
 					this.statusLabel.Text = "";
 					break;
-				case TallySystemConsole.ValidationSection.TSI_SYSTEMS:
+				case ValidationSection.TSI_SYSTEMS:
 					this.statusLabel.Text = "Tally System Interface Units";
 					break;
-				case TallySystemConsole.ValidationSection.INTERCONNECTS:
+				case ValidationSection.INTERCONNECTS:
 					this.statusLabel.Text = "Interconnects";
 					break;
-				case TallySystemConsole.ValidationSection.PORT_DEVICES:
+				case ValidationSection.PORT_DEVICES:
 					this.statusLabel.Text = "Port Device Configuration";
 					break;
-				case TallySystemConsole.ValidationSection.PORT_CONFIG_PANEL:
+				case ValidationSection.PORT_CONFIG_PANEL:
 					this.statusLabel.Text = "Port Configuration Panel";
 					break;
-				case TallySystemConsole.ValidationSection.SOURCES:
+				case ValidationSection.SOURCES:
 					this.statusLabel.Text = "Sources";
 					break;
-				case TallySystemConsole.ValidationSection.DESTINATION_DEFINITIONS:
+				case ValidationSection.DESTINATION_DEFINITIONS:
 					this.statusLabel.Text = "Destination Definitions";
 					break;
-				case TallySystemConsole.ValidationSection.INPUT_DEFINITIONS:
+				case ValidationSection.INPUT_DEFINITIONS:
 					this.statusLabel.Text = "Input Definitions";
 					break;
-				case TallySystemConsole.ValidationSection.GPI_INPUT_DEFINITIONS:
+				case ValidationSection.GPI_INPUT_DEFINITIONS:
 					this.statusLabel.Text = "GPI Input Definitions";
 					break;
-				case TallySystemConsole.ValidationSection.GPI_OUTPUTS:
+				case ValidationSection.GPI_OUTPUTS:
 					this.statusLabel.Text = "GPI Outputs";
 					break;
-				case TallySystemConsole.ValidationSection.DISPLAY_UNITS:
+				case ValidationSection.DISPLAY_UNITS:
 					this.statusLabel.Text = "Display Units";
 					break;
-				case TallySystemConsole.ValidationSection.PARALLEL_INTERFACE_DEVICES:
+				case ValidationSection.PARALLEL_INTERFACE_DEVICES:
 					this.statusLabel.Text = "Parallel Interface Devices";
 					break;
-				case TallySystemConsole.ValidationSection.RESOURCE_ITEM_INPUTS:
+				case ValidationSection.RESOURCE_ITEM_INPUTS:
 					this.statusLabel.Text = "Resource Item Inputs";
 					break;
-				case TallySystemConsole.ValidationSection.RESOURCE_ITEM_OUTPUTS:
+				case ValidationSection.RESOURCE_ITEM_OUTPUTS:
 					this.statusLabel.Text = "Resource Item Outputs";
 					break;
-				case TallySystemConsole.ValidationSection.TALLY_AREAS_LIST:
+				case ValidationSection.TALLY_AREAS_LIST:
 					this.statusLabel.Text = "Available Tally Areas";
 					break;
-				case TallySystemConsole.ValidationSection.TALLY_AREA:
+				case ValidationSection.TALLY_AREA:
 					this.statusLabel.Text = "Tally Area";
 					break;
-				case TallySystemConsole.ValidationSection.CONTROL_EXPRESSIONS:
+				case ValidationSection.CONTROL_EXPRESSIONS:
 					this.statusLabel.Text = "Control Expressions";
 					break;
-				case TallySystemConsole.ValidationSection.OUTPUT_CONTROL_EXPRESSIONS:
+				case ValidationSection.OUTPUT_CONTROL_EXPRESSIONS:
 					this.statusLabel.Text = "Output Control Expressions";
 					break;
-				case TallySystemConsole.ValidationSection.GLOBAL_EXPRESSIONS:
+				case ValidationSection.GLOBAL_EXPRESSIONS:
 					this.statusLabel.Text = "Global Expressions";
 					break;
-				case TallySystemConsole.ValidationSection.MONITOR_WALL:
+				case ValidationSection.MONITOR_WALL:
 					this.statusLabel.Text = "Monitor Walls";
 					break;
-				case TallySystemConsole.ValidationSection.RCP_LAYOUT:
+				case ValidationSection.RCP_LAYOUT:
 					this.statusLabel.Text = "RCP Layouts";
 					break;
-				case TallySystemConsole.ValidationSection.RCP_MACROS:
+				case ValidationSection.RCP_MACROS:
 					this.statusLabel.Text = "RCP Layout Data (Macro Definitions)";
 					break;
-				case TallySystemConsole.ValidationSection.TALLY_MAP_INPUTS:
+				case ValidationSection.TALLY_MAP_INPUTS:
 					this.statusLabel.Text = "Tally Map Inputs";
 					break;
 				}
@@ -298,7 +298,7 @@ namespace TallyConsoleApplication
 
 		}
 
-		delegate void SetValidationSectionDelegate(TallySystemConsole.ValidationSection vs);
+		delegate void SetValidationSectionDelegate(ValidationSection vs);
 		delegate void SetAlternateTextDelegate(string m);
 		delegate void SetProgressDelegate(int progress);
 		delegate void PopulateErrorGridHandler(ValidationResult result);

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using TallyConsoleApplication.TSIConfigRead;
 
 namespace TallyConsoleApplication
 {
@@ -12,7 +11,7 @@ namespace TallyConsoleApplication
         /// grid by device output and I/O name. Calls from another thread are re-posted to the UI
         /// thread, so the caller returns before the import runs.
         /// </summary>
-        public void ProcessRouterImportItem(TopologyObject device, TSIConfigRead.TsiRtrCfgImportIO ioitem, bool isInput)
+        public void ProcessRouterImportItem(TopologyObject device, TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem, bool isInput)
         {
             // Grid and table edits must run on the UI thread; off it, the call is queued with
             // BeginInvoke in the else branch.
@@ -23,8 +22,8 @@ namespace TallyConsoleApplication
                     string levelName = ioitem.level_name;
 
                     // Only the list for the given direction is looked up; the other stays null.
-                    ResourceItemOutList resOutList = isInput ? null : device[levelName]._resourceItemOutList;
-                    ResourceItemInList resInList = isInput ? device[levelName]._resourceItemInList : null;
+                    SortableBindingList<ResourceItemIO> resOutList = isInput ? null : device[levelName]._resourceItemOutList;
+                    SortableBindingList<ResourceItemIO> resInList = isInput ? device[levelName]._resourceItemInList : null;
 
                     // A fresh item, so its Modified flags are still at their initial values when
                     // checked below.
@@ -225,7 +224,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// True when the router supplies a long or short name; the alias is not checked.
         /// </summary>
-        bool ImportIOHasOverrides(TSIConfigRead.TsiRtrCfgImportIO ioitem)
+        bool ImportIOHasOverrides(TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem)
         {
             return !string.IsNullOrEmpty(ioitem.long_name) || !string.IsNullOrEmpty(ioitem.short_name);
 
@@ -234,7 +233,7 @@ namespace TallyConsoleApplication
         /// The source name prefers the long name, then the short name, then the device and id
         /// joined with no separator, e.g. "RTR1" + "12" gives "RTR112". item is not used.
         /// </summary>
-        string GenerateSourceName(string deviceName, ResourceItemIO item, TSIConfigRead.TsiRtrCfgImportIO ioitem)
+        string GenerateSourceName(string deviceName, ResourceItemIO item, TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem)
         {
             string ret = "";
             if (!string.IsNullOrEmpty(ioitem.long_name))

@@ -210,7 +210,7 @@ namespace TallyConsoleApplication
 
                         foreach (LCPButtonOverlay lcpButtonOverlay in lcpProfile.ProfileObject.GetButtonOverlays())
                         {
-                            if (lcpButtonOverlay.LcpButtonType == LCPButtonOverlayType.NONE)
+                            if (lcpButtonOverlay.LcpButtonType == _ButtonOverlay.LCPSpecialButtonType.NONE)
                                 continue;
                          
                             // Overlays after the tenth are dropped with no notice.

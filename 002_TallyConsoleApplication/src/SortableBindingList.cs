@@ -136,7 +136,7 @@ namespace TallyConsoleApplication
 
                 // The comparer is chosen from Config on every sort, so changing the setting only
                 // affects later sorts.
-                if (Config.TableSortMethod == TableSortMethodType.SortingBySpecifiedOrder)
+                if (Config.TableSortMethod == TableSortMethods.BY_ORDERED_GROUP)
                     listRef.Sort(CompareMode1);
                 else
                     listRef.Sort(CompareMode2);

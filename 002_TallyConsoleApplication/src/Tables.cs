@@ -1523,7 +1523,7 @@ namespace TallyConsoleApplication
         public static TopologyObject GetSwitcherRouterEntry(BindingList<ResourceItemIO> itemTable, ref String levelName, ref IOTreeNodeType nodeType)
         {
             foreach (TopologyObject rd in switcherRouterDeviceList.GetUnfilteredList())
-                if (rd.GetDeviceType() == ResourceDeviceType.SWITCHER || rd.Levels.Count == 0)
+                if (rd.GetDeviceType() == PortDeviceType.SWITCHER || rd.Levels.Count == 0)
                 {
                     if (rd[null]._resourceItemInList == itemTable)
                     {

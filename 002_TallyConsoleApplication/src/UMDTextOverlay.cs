@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Windows.Forms;
-using StatusDeviceTemplate;
+using static TallyConsoleApplication.StatusDeviceTemplate;
 
 namespace TallyConsoleApplication
 {

@@ -1,4 +1,3 @@
-using StatusDeviceTemplate;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

@@ -356,7 +356,7 @@ namespace TallyConsoleApplication
         private static void reader_Finished(object sender, TSCReaderEventArgs e)
         {
             //Finish
-            if (e.Status == TSCReaderEndStatus.OK)
+            if (e.Status == ReadStatus.FINISHED)
             {
                 Thread mappingThread = new Thread(BeginMapping);
                 mappingThread.Start();

@@ -616,7 +616,7 @@ namespace TallyConsoleApplication
                 {
                     // Only virtual switcher/router devices hold default bus destinations that need
                     // clearing.
-                    if (Tables.switcherRouterDeviceList[devices].GetDeviceType() == SwitcherRouterDevice.SwitcherRouterDeviceType.VIRTUAL)
+                    if (Tables.switcherRouterDeviceList[devices].GetDeviceType() == PortDeviceType.NONE)
                     {
                         if (Tables.switcherRouterDeviceList[devices].DefaultProgramBusDestination == deletedDestination)
                         {

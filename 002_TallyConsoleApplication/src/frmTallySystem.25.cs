@@ -56,7 +56,7 @@ namespace TallyConsoleApplication
 
                 // Validation here is passive, so an invalid row keeps its new parameter but is not
                 // pushed to the live configuration.
-                DataGridViewRowValidateEventArgs rowValidateArgs = currentGridView.PassiveValidateRow(currentGridView, dragDropRecord.dropRowIndex + oi);
+                ValidationResult rowValidateArgs = currentGridView.PassiveValidateRow(currentGridView, dragDropRecord.dropRowIndex + oi);
 
                 if (rowValidateArgs.IsValid)
                 {

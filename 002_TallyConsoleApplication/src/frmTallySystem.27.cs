@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 
 using DataGridViewRichTextBox;
 using TallyConsoleApplication.Components;
-using static TallyConsoleApplication.ConnectionTester.SerialConnectionForm;
 
 namespace TallyConsoleApplication
 {
@@ -69,7 +68,7 @@ namespace TallyConsoleApplication
         /// </summary>
         private void CreateDefaultSwitcherOutputBus(TopologyObject switcher, SwitcherBusType busType)
         {
-            if (Config.CreateSwitcherBus && switcher.GetDeviceType() == TopologyDeviceType.SWITCHER)
+            if (Config.CreateSwitcherBus && switcher.GetDeviceType() == PortDeviceType.SWITCHER)
             {
                 ResourceDeviceTemplate.ResourceDeviceInfo deviceInfo = switcher.GetResourceDeviceInfo();
                 if (deviceInfo != null)

@@ -7,11 +7,8 @@ using System.Reflection;
 using System.Diagnostics;
 using DataGridViewRichTextBox;
 using System.Linq;
-using LocationManager = TallyConsoleApplication.FindReplace.LocationManager;
 using System.Linq.Expressions;
 using static System.Net.Mime.MediaTypeNames;
-using static TallyConsoleApplication.ExpressionGenerator;
-using static TallyConsoleApplication.InterfaceDevice;
 using static TallyConsoleApplication.Utils;
 using System.Drawing;
 

@@ -300,7 +300,7 @@ namespace TallyConsoleApplication
                                                string level,
                                                ResourceItemIO itemIO);
         delegate void ProcessRouterImportItemDelegate(TopologyObject device,
-                                                      TSIConfigRead.TsiRtrCfgImportIO ioitem,
+                                                      TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem,
                                                       bool isInput);
         /// <summary>
         /// Read-only pairing of a predefined tally type name with its index.

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Collections;
 using System.Collections.Generic;
-using TallyConsoleApplication.Communication.UDPProtocol;
+using static TallyConsoleApplication.Communication.UDPProtocol;
 using System.Drawing.Printing;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;

@@ -977,7 +977,7 @@ namespace TallyConsoleApplication
         private Glass.GlassButton clearSearchButton;
         private System.Windows.Forms.Panel moreColumnsPanel;
         private Glass.GlassButton acceleratorIconButton;
-        private Components.TabControlEx resourceTableTab;
+        private TabControl resourceTableTab;
         private System.Windows.Forms.DataGridViewTextBoxColumn SignalUniqueIDColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn SignalNameColumn;
         private System.Windows.Forms.DataGridViewComboBoxColumn SignalOriginDeviceColumn;

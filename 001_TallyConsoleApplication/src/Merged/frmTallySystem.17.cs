@@ -11,7 +11,7 @@ using Microsoft.Win32;
 using System.Net.Sockets;
 using StackExchange.Redis;
 using Renci.SshNet;
-using TallyConsoleApplication.Communication.UDPProtocol;
+using static TallyConsoleApplication.Communication.UDPProtocol;
 using TallyConsoleApplication.Communication;
 
 namespace TallyConsoleApplication

@@ -12,7 +12,7 @@ namespace TallyConsoleApplication {
 
 		private struct UpdateStatusOutputControlWrapper
 		{
-			public UpdateStatusOutputControlWrapper(InterfaceUnit device,
+			public UpdateStatusOutputControlWrapper(ParallelInterfaceDevice device,
 				StatusIndicatorOutputs statusOutput)
 			{
 				this.device = device;

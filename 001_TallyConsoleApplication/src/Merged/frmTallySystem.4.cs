@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.Remoting.Messaging;
 using System.Windows.Forms;
-using static TallyConsoleApplication.Global;
 
 namespace TallyConsoleApplication
 {

@@ -18,7 +18,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using Microsoft.Win32;
-using TallyConsoleApplication.TSIConfigRead;
 using Timer = System.Timers.Timer;
 using TreeView = System.Windows.Forms.TreeView;
 
@@ -82,7 +81,7 @@ namespace TallyConsoleApplication
                 return;
             }
 
-            TSIConfigRead.SrcObject.ExportSourceObject();
+            SrcObject.ExportSourceObject();
 
             // get first online TSI
             var firstOnlineTSI = getFirstOnlineTsi();

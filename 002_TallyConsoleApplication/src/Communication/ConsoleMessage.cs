@@ -44,13 +44,13 @@ namespace TallyConsoleApplication.Communication
                     {
                         // The import is applied immediately to the main form; the result is still
                         // returned with type UNKNOWN.
-                        var rtrConfigImport = Newtonsoft.Json.JsonConvert.DeserializeObject<TSIConfigRead.TsiRtrCfgImportMessage>(new string(System.Text.Encoding.ASCII.GetChars(jsonString)));
+                        var rtrConfigImport = Newtonsoft.Json.JsonConvert.DeserializeObject<TELDEVIAConfigRead.TeldeviaRtrCfgImportMessage>(new string(System.Text.Encoding.ASCII.GetChars(jsonString)));
 
                         TopologyObject rRef = Tables.GetSwitcherRouterEntry(rtrConfigImport.resource_device.name);
                         Session s = new Session(frmTallySystem.mainFormControl);
                         s.SetupSession();
 
-                        foreach (TSIConfigRead.TsiRtrCfgImportIO ioitem in rtrConfigImport.resource_device.ioitems)
+                        foreach (TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem in rtrConfigImport.resource_device.ioitems)
                         {
                             frmTallySystem.mainFormControl.ProcessRouterImportItem(rRef, ioitem, append);
                             object src1 = frmTallySystem.mainFormControl.GetSourceCell(0, 11);

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using TallyConsoleApplication.TSIConfigRead;
 
 namespace TallyConsoleApplication.Communication
 {

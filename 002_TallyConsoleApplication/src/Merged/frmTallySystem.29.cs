@@ -275,7 +275,7 @@ namespace TallyConsoleApplication
                                                string level,
                                                ResourceItemIO itemIO);
         delegate void ProcessRouterImportItemDelegate(TopologyObject device,
-                                                      TSIConfigRead.TsiRtrCfgImportIO ioitem,
+                                                      TELDEVIAConfigRead.TeldeviaRtrCfgImportIO ioitem,
                                                       bool isInput);
 
         private static Task TsiStatusPollTask = null;

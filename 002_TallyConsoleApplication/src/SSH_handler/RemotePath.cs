@@ -5,7 +5,7 @@ namespace TallyConsoleApplication.SSH_handler
         string path;
         bool translated;
         string translatedPath;
-        TeldeviaSSH _ssh;
+        TsiSSH _ssh;
         /// <summary>
         /// Caches the first answer regardless of ip, so a later call with a different host still
         /// returns the path resolved for the first host.
@@ -21,7 +21,7 @@ namespace TallyConsoleApplication.SSH_handler
             return translatedPath;
         }
 
-        public RemotePath(TeldeviaSSH ssh, string rp)
+        public RemotePath(TsiSSH ssh, string rp)
         {
             _ssh = ssh;
             path = rp;
