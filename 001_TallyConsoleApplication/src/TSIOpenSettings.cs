@@ -22,7 +22,7 @@ namespace TallyConsoleApplication
     /// One tally interface unit with up to two redundant addresses; an address that fails the IPv4
     /// check is skipped by every read, write, command and query below.
     /// </summary>
-    public class TSIOpenSettings
+    public partial class TSIOpenSettings
     {
         public string   TSIName     { get; set; }
         public string   IPAddress1  { get; set; }
@@ -200,7 +200,8 @@ namespace TallyConsoleApplication
             if (ip1Valid)
             {
                 TallyConsoleApplication.SSH_handler.TsiSSH ssh = new TallyConsoleApplication.SSH_handler.TsiSSH();
-                ssh.RunCommand(TSI.IPAddress1, CommandList, ResultList1, count);
+                if (new TallyConsoleApplication.SecureConnect.TsiPwEncrypt().GetPassword(TSI.IPAddress1, out string user, out string pw, TallyConsoleApplication.SecureConnect.CredentialType.ROOT))
+                    ssh.RunCommand(TSI.IPAddress1, CommandList, ResultList1, user, pw);
                 ret1 = true;
 
             }
@@ -208,7 +209,8 @@ namespace TallyConsoleApplication
             if (ip2Valid)
             {
                 TallyConsoleApplication.SSH_handler.TsiSSH ssh = new TallyConsoleApplication.SSH_handler.TsiSSH();
-                ssh.RunCommand(TSI.IPAddress2, CommandList, ResultList2, count);
+                if (new TallyConsoleApplication.SecureConnect.TsiPwEncrypt().GetPassword(TSI.IPAddress2, out string user, out string pw, TallyConsoleApplication.SecureConnect.CredentialType.ROOT))
+                    ssh.RunCommand(TSI.IPAddress2, CommandList, ResultList2, user, pw);
                 ret2 = true;
             }
 

@@ -153,7 +153,7 @@ namespace TallyConsoleApplication
         {
             if (((IMonitorControl) rowEntry).GetControlExpression() == newExpression)
             {
-                ExpressionLevelParameters expData = ((IMonitorControl) rowEntry).GetExpressionLevelParameters();
+                DescriptiveExpression expData = ((IMonitorControl) rowEntry).GetExpressionLevelParameters();
                 string oldDescription = expData.GetDescription();
 
                 ((IMonitorControl) rowEntry).ControlExpression = newExpression.Expression;

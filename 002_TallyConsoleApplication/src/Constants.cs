@@ -82,6 +82,15 @@ namespace TallyConsoleApplication
         public static readonly string[] STYLEB_TYPES = new string[] { "Primary", "Secondary", "Short", "Long", "Style A" };
 
         public static readonly string[] REDIRECT_TYPES = new string[] { "None", "Primary", "Secondary", "Short", "Long", "Both" };
+        /// <summary>
+        /// Indexes into REDIRECT_TYPES.
+        /// </summary>
+        public enum RedirectType : int { NONE, PRIMARY, SECONDARY, SHORT, LONG, BOTH }
+
+        /// <summary>
+        /// Kind of status device expression table (UMD, GPI output, panel LED output).
+        /// </summary>
+        public enum ExpressTypeIndex : int { UMDExpressionType, GPIOutExpressionType, PanelOutExpressionType }
 
         public static readonly string[] INPUT_TYPES = new string[] { "Standard", "Re-entry" };
 

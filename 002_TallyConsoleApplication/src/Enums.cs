@@ -90,6 +90,7 @@ namespace TallyConsoleApplication
         NONE,
         TOP,
         BOTTOM,
+        MIDDLE,
     }
 
     public enum CharacterType

@@ -199,7 +199,7 @@ namespace TallyConsoleApplication
 
                 foreach (TopologyObject swr in Tables.switcherRouterDeviceList)
                 {
-                    if (swr.GetDeviceType() == TopologyObject.DeviceType.SERIAL_SWITCHER)
+                    if (swr.GetDeviceType() == PortDeviceType.SWITCHER)
                         swr.AssignDefaultSwitcherBusFromNames();
                 }
 

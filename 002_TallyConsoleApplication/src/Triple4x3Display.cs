@@ -117,13 +117,13 @@ namespace TallyConsoleApplication
             _displayOverlay.Boundary = r;
             // The display and text overlays are anchored to opposite edges so the text sits below
             // or above the image according to TextIsBelow.
-            _displayOverlay.Anchor = (_textIsBelow ? Anchor.North : Anchor.South);
+            _displayOverlay.Anchor = (_textIsBelow ? Anchor.TOP : Anchor.BOTTOM);
             ((UMDTripleDisplayOverlay)_displayOverlay).SetDisplayAreas();
 
             // Text overlay
             _textOverlay.Boundary = r;
             _textOverlay.ResizeOnHeight = true;
-            _textOverlay.Anchor = (_textIsBelow ? Anchor.South : Anchor.North);
+            _textOverlay.Anchor = (_textIsBelow ? Anchor.BOTTOM : Anchor.TOP);
 
             // Layers are added in this order, display then info then text, and the info overlay is
             // built from the display overlay, so the display overlay must exist first.

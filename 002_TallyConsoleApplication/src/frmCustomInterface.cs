@@ -161,26 +161,26 @@ namespace TallyConsoleApplication
             // Kept ahead of tableColumnTree below. Each NodeNameColumnStruct copies its grid view,
             // column index and visibility from dgvColumnNames once, when it is constructed, and
             // never refreshes them.
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.TSI_SYSTEMS);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.PORT_DEVICE);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.RESOURCE_IO_ITEMS);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.UMD_DEVICE);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.PARALLEL_DEVICE_INTERFACE);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.GPI_OUTPUT);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.SIGNALS);
+            frmTallySystem.GetGridView(GridType.TSI_SYSTEMS);
+            frmTallySystem.GetGridView(GridType.PORT_DEVICE);
+            frmTallySystem.GetGridView(GridType.RESOURCE_IO_ITEMS);
+            frmTallySystem.GetGridView(GridType.UMD_DEVICE);
+            frmTallySystem.GetGridView(GridType.PARALLEL_DEVICE_INTERFACE);
+            frmTallySystem.GetGridView(GridType.GPI_OUTPUT);
+            frmTallySystem.GetGridView(GridType.SIGNALS);
 
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.SOURCE);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.INPUT_DEFINITIONS);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.DESTINATION);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.TALLY_AREAS_LIST);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.TALLY_AREA);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.MONITOR_WALL);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.STATUS_DEVICE_EXPRESSION);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.OUTPUT_CONTROL);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.GLOBAL_EXPRESSION);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.RCP_MACRO_DEFINITIONS);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.RCP_BUTTON_GROUPS);
-            frmTallySystem.GetGridView(DynamicTableGridView.GridType.TALLY_MAP_INPUTS);
+            frmTallySystem.GetGridView(GridType.SOURCE);
+            frmTallySystem.GetGridView(GridType.INPUT_DEFINITIONS);
+            frmTallySystem.GetGridView(GridType.DESTINATION);
+            frmTallySystem.GetGridView(GridType.TALLY_AREAS_LIST);
+            frmTallySystem.GetGridView(GridType.TALLY_AREA);
+            frmTallySystem.GetGridView(GridType.MONITOR_WALL);
+            frmTallySystem.GetGridView(GridType.STATUS_DEVICE_EXPRESSION);
+            frmTallySystem.GetGridView(GridType.OUTPUT_CONTROL);
+            frmTallySystem.GetGridView(GridType.GLOBAL_EXPRESSION);
+            frmTallySystem.GetGridView(GridType.RCP_MACRO_DEFINITIONS);
+            frmTallySystem.GetGridView(GridType.RCP_BUTTON_GROUPS);
+            frmTallySystem.GetGridView(GridType.TALLY_MAP_INPUTS);
 			// _tablePages counts table pages and always equals pageList.Count. The designer's
 			// page0Tree is page 1.
 			_tablePages = 1;

@@ -21,24 +21,12 @@ namespace TallyConsoleApplication
 
 
 
-		private struct UpdateVirtualGPIOutputWrapper
-		{
-			public VirtualGPIOutput sdi;
-			public string[] updateFields;
-		}
 
 
 
 		// For dynamic menu items
 
 
-		private struct HelpTopicItem
-		{
-
-			public TableType SourceTable {get; set;}
-
-			public string HtmlFileName {get; set;}
-		}
 
 
 

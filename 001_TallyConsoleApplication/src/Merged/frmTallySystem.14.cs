@@ -14,14 +14,6 @@ namespace TallyConsoleApplication
 {
     public partial class frmTallySystem : Form
     {
-        /// <summary>
-        /// Pairs a predefined tally type name with its fixed TallyTypeIndex.
-        /// </summary>
-        public struct TallyTypePredefStruct
-        {
-            public string TallyTypeName;
-            public TallyTypeIndex DefinedTallyTypeIndex;
-        }
         // ^ Users are no longer able to create new tally types.  These two remain predefined.
 
         #region **** Table Initialization *****

@@ -10,15 +10,6 @@ using System.Runtime.CompilerServices;
 namespace TallyConsoleApplication {
 	public partial class frmTallySystem : System.Windows.Forms.Form {
 
-		private struct UpdateStatusOutputControlWrapper
-		{
-			public UpdateStatusOutputControlWrapper(ParallelInterfaceDevice device,
-				StatusIndicatorOutputs statusOutput)
-			{
-				this.device = device;
-				this.statusOutput = statusOutput;
-			}
-		}
 
 		// General form the Destination table with device output DragDrop
 		private void DragDrop_IOSpecToSignalOrigin(int rowIndex, System.Windows.Forms.DragEventArgs e)

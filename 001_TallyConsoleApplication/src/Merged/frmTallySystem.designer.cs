@@ -19,7 +19,6 @@ namespace TallyConsoleApplication
     using System.Runtime.CompilerServices;
     using Microsoft.Win32;
     using System.Xml.Schema;
-    using DataGridViewAutoFilter;
     using DataGridViewRichTextBox;
     using System.Security.AccessControl;
     using System.Security.Principal;

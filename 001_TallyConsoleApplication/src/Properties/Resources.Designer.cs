@@ -170,6 +170,16 @@ namespace TallyConsoleApplication.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap down_arrow_12 {
+            get {
+                object obj = ResourceManager.GetObject("down_arrow_12", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap edit {
             get {
                 object obj = ResourceManager.GetObject("edit", resourceCulture);
@@ -508,6 +518,16 @@ namespace TallyConsoleApplication.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap right_arrow_12 {
+            get {
+                object obj = ResourceManager.GetObject("right_arrow_12", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap right_collapse_arrows {
             get {
                 object obj = ResourceManager.GetObject("right_collapse_arrows", resourceCulture);
@@ -601,6 +621,16 @@ namespace TallyConsoleApplication.Properties {
         internal static System.Drawing.Bitmap small_red_circle {
             get {
                 object obj = ResourceManager.GetObject("small_red_circle", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap small_yellow_circle {
+            get {
+                object obj = ResourceManager.GetObject("small_yellow_circle", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

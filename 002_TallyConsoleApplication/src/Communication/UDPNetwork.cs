@@ -10,6 +10,8 @@ using System.Net.NetworkInformation;
 
 namespace TallyConsoleApplication.Communication
 {
+    using IPAddress = System.Net.IPAddress;
+
     /// <summary>
     /// Owns one UdpClient and a background polling task that raises OnReceive for every datagram
     /// that arrives.

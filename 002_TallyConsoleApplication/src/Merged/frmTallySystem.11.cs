@@ -28,9 +28,9 @@ namespace TallyConsoleApplication
 
 
 
-        public PrimaryKeyTables uniqueIDPKTables;
+        public PrimaryKeyTables uniqueIDPKTables = new PrimaryKeyTables();
 
-        public static AvailableResourceDevices availableResourceDevices;
+        public static AvailableResourceDevices availableResourceDevices = new AvailableResourceDevices();
 
 
         /// <summary>

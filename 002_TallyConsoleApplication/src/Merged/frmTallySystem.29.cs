@@ -47,6 +47,8 @@ namespace TallyConsoleApplication
         private enum AutoConnectStateEnum
         {
             IDLE,
+            CONNECT,
+            DISCONNECT            
         };
 
         public static AvailableTallyMapInputStyles availableTallyMapInputStyles = new AvailableTallyMapInputStyles();
@@ -312,5 +314,50 @@ namespace TallyConsoleApplication
         public enum MsgGroups { DESTINATION_DEFINTIONS, SOURCE_DEFINITIONS, GPI_OUTPUTS, UMDS, TALLY_AREA,
             VARIABLES_SUBROUTINES, DEVICE_DEFINITIONS, INPUT_OUTPUT_NAMES, TEXT_OVERRIDES,
             SIGNAL_INTERCONNECT, OUTPUT_CONTROLS};
+            public struct UpdateVirtualGPIOutputWrapper
+        {
+            public ParallelInterfaceDevice device;
+            public int deviceIndex;
+        }
+        public struct UpdateStatusOutputControlWrapper
+        {
+            public ParallelInterfaceDevice device;
+            public StatusIndicatorOutputs statusOutput;
+        }
+        private struct HelpTopicItem
+        {
+            public TableType tableType;
+            public string helpTopic;
+
+            public HelpTopicItem(TableType tt, string topic)
+            {
+                this.tableType = tt;
+                this.helpTopic = topic;
+            }
+        }
+        /// <summary>
+        /// Read-only pairing of a predefined tally type name with its index.
+        /// </summary>
+        public struct TallyTypePredefStruct
+        {
+            string _tallyType;
+            TallyTypeIndex _tallyTypeIdx;
+
+            public string TallyTypeName
+            {
+                get { return _tallyType; }
+            }
+
+            public TallyTypeIndex TallyTypeIndex
+            {
+                get { return _tallyTypeIdx; }
+            }
+
+            public TallyTypePredefStruct(string tt, TallyTypeIndex tti)
+            {
+                _tallyType = tt;
+                _tallyTypeIdx = tti;
+            }
+        }
     };
 }

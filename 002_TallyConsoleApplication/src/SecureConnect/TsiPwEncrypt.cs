@@ -266,7 +266,7 @@ namespace TallyConsoleApplication.SecureConnect
                 TSI.AssumeOnline = false;
 
                 // save the settings
-                frmTallySystem.StoreTSISettings();
+                TSIOpenSettings.StoreTSISettings(frmTallySystem.TsiSettingsList);
 
                 ///
                 /// report to operator

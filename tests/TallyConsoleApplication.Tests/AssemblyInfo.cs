@@ -1,0 +1,2 @@
+// WinForms under mono crashes when test classes run in parallel (see toolchain notes).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
