@@ -76,9 +76,9 @@ namespace TallyConsoleApplication
                             // control are taken from the end of the unfiltered lists. Both must
                             // have been appended by the source creation in this same call, before
                             // any other row is added.
-                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, false, Tables.interconnectList.GetUnfilteredList()[Tables.interconnectList.GetUnfilteredList().Count - 1]),
-                                                  new TSIUpdate(UpdateTSIOutputControl, Tables.destList.GetUnfilteredList()[Tables.destList.GetUnfilteredList().Count - 1]),
-                                                  new TSIUpdate(UpdateTSIResourceItem, updateItemWrapper)
+                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, new object[] { false, Tables.interconnectList.GetUnfilteredList()[Tables.interconnectList.GetUnfilteredList().Count - 1] }),
+                                                  new TSIUpdate(UpdateTSIOutputControl, new object[] { Tables.destList.GetUnfilteredList()[Tables.destList.GetUnfilteredList().Count - 1] }),
+                                                  new TSIUpdate(UpdateTSIResourceItem, new object[] { updateItemWrapper })
                                                  );
 
                             Utils.WriteErrorLog1("Returned from UpdateTSIResourceItem: ", Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13152), Utils.ErrorLogMode.FILE);
@@ -154,7 +154,7 @@ namespace TallyConsoleApplication
                             updateItemWrapper.level = null;
                             updateItemWrapper.ioType = resourceItem.IOType;
 
-                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, updateItemWrapper));
+                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, new object[] { updateItemWrapper }));
 
                             Utils.WriteErrorLog1("Returned from UpdateTSIResourceItem: ", Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13258), Utils.ErrorLogMode.FILE);
                         }
@@ -188,17 +188,17 @@ namespace TallyConsoleApplication
                                 if (e.ColumnIndex == this.SourceShortNameColumn.Index)
                                 {
                                     resourceIO.ShortName = src.ShortName;
-                                    src.ShortNameModified = resourceIO.ShortNameModified = Modifier.User;
+                                    src.ShortNameModified = resourceIO.ShortNameModified = Modifier.CONSOLE;
                                 }
                                 else if (e.ColumnIndex == this.SourceLongNameColumn.Index)
                                 {
                                     resourceIO.LongName = src.LongName;
-                                    src.LongNameModified = resourceIO.LongNameModified = Modifier.User;
+                                    src.LongNameModified = resourceIO.LongNameModified = Modifier.CONSOLE;
                                 }
                                 else if (e.ColumnIndex == this.SourceAliasColumn.Index)
                                 {
                                     resourceIO.SourceAlias = src.SourceAlias;
-                                    src.AliasNameModified = resourceIO.AliasNameModified = Modifier.User;
+                                    src.AliasNameModified = resourceIO.AliasNameModified = Modifier.CONSOLE;
                                 }
                                 else if (e.ColumnIndex == this.SourcePriorityColumn.Index)
                                 {
@@ -219,7 +219,7 @@ namespace TallyConsoleApplication
 
                                     // The redirect style decides which names survive. SHORT_NAME
                                     // clears the long name, LONG_NAME clears the short name, and
-                                    // DISABLED clears both. The change is applied to the row and
+                                    // NONE clears both. The change is applied to the row and
                                     // to the resource item together so they stay equal.
                                     RedirectItemStyle redirStyle = ResourceItem.GetRedirectStyle(resourceIO.RedirectStyle);
                                     if (redirStyle == RedirectItemStyle.SHORT_NAME)
@@ -232,7 +232,7 @@ namespace TallyConsoleApplication
                                         resourceIO.ShortName = null;
                                         src.ShortName = null;
                                     }
-                                    else if (redirStyle == RedirectItemStyle.DISABLED)
+                                    else if (redirStyle == RedirectItemStyle.NONE)
                                     {
                                         resourceIO.ShortName = null;
                                         resourceIO.LongName = null;
@@ -256,16 +256,16 @@ namespace TallyConsoleApplication
                                     updateItemWrapper.level = null;
                                     updateItemWrapper.ioType = resourceIO.IOType;
 
-                                    UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, updateItemWrapper));
+                                    UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, new object[] { updateItemWrapper }));
 
                                     Utils.WriteErrorLog1("Returned from UpdateTSIResourceItem: ", Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13358), Utils.ErrorLogMode.FILE);
 
                                     // Input properties are pushed whenever redirect is active, or
                                     // when the redirect or reentry fields were marked modified.
                                     // This also covers switching redirect to disabled.
-                                    if (ResourceItem.GetRedirectStyle(updateItemWrapper.item.RedirectStyle) != RedirectItemStyle.DISABLED || resourceIO.RedirectModified || resourceIO.ReentryModified)
+                                    if (ResourceItem.GetRedirectStyle(updateItemWrapper.item.RedirectStyle) != RedirectItemStyle.NONE || resourceIO.RedirectModified || resourceIO.ReentryModified)
                                     {
-                                        UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIPropertiesInput, updateItemWrapper));
+                                        UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIPropertiesInput, new object[] { updateItemWrapper }));
                                     }
                                 }
                                 break;
@@ -534,11 +534,11 @@ namespace TallyConsoleApplication
                         // is "PST".
                         if (e.RowIndex == 0)
                         {
-                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSISingleTallyArea, "PGM"));
+                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSISingleTallyArea, new object[] { "PGM" }));
                         }
                         else
                         {
-                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSISingleTallyArea, "PST"));
+                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSISingleTallyArea, new object[] { "PST" }));
                         }
                     }
                     else if (Tables.multiCRTallyAreaList.Contains(this.currentTallyArea))
@@ -559,7 +559,7 @@ namespace TallyConsoleApplication
                                 }
                             }
                             uWrapper.tallyArea = this.currentTallyArea;
-                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIMultiTallyTypeEntry, uWrapper));
+                            UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIMultiTallyTypeEntry, new object[] { uWrapper }));
                         }
                     }
                 }

@@ -78,7 +78,7 @@ namespace TallyConsoleApplication
 						ResourceItemIO item = new ResourceItemIO(rd);
 						item.Name = _resourceInOutTarget.IO;
 						// Any node type other than "ResourceItemIn" is treated as an output here.
-						item.IOType = (_nodeType == "ResourceItemIn") ? ResourceItemType.ResourceItemIn : ResourceItemType.ResourceItemOut;
+						item.IOType = (_nodeType == "ResourceItemIn") ? ResourceItemType.INPUT : ResourceItemType.OUTPUT;
 						return item.GetFallbackName();
 					}
 					else

@@ -60,7 +60,7 @@ namespace TallyConsoleApplication
 				// Builds the device-level IO string that the input and destination tables use as
 				// their key.
 				string name = Utils.MakeSwitcherRouterName(_resourceDevice.ResourceDeviceObject.Name, _resourceDevice.Level, Name, false);
-				if (_ioType == ResourceItemType.Input)
+				if (_ioType == ResourceItemType.INPUT)
 				{
 					for (int i = 0; i < Tables.inputDefinitionList.Count; i++)
 					{

@@ -208,7 +208,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.METADATA);
 								}
 
-								loadSectionResult = LoadSessionMetadata(reader, isPrimarySession, isLibraryFile, out loadSectionException);
+								loadSectionResult = LoadSessionMetadata(reader, isPrimarySession, isLibraryFile, ref loadSectionException);
 								// The values assigned to m_nMaximumSection are progress-bar
 								// positions, not a count. They are not monotonic in file order
 								// (for example control_panel sets 75 while lcp_profile_setups sets
@@ -221,7 +221,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.METADATA);
 								}
 
-								loadSectionResult = LoadSessionOptionData(reader, out loadSectionException);
+								loadSectionResult = LoadSessionOptionData(reader, ref loadSectionException);
 								m_nMaximumSection = 7;
 								break;
 							case "tsi_systems":         // TSI systems
@@ -230,7 +230,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.TSI_SYSTEMS);
 								}
 
-								loadSectionResult = LoadSessionTSI(reader, s, loadFileAsReadOnly, out loadSectionException);
+								loadSectionResult = LoadSessionTSI(reader, s, loadFileAsReadOnly, ref loadSectionException);
 								m_nMaximumSection = SECTION_SOURCES;
 								break;
 							case "interface":           // Special task (formerly hardware/protocol)
@@ -239,7 +239,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.METADATA);
 								}
 
-								loadSectionResult = LoadSessionInterface(reader, out loadSectionException);
+								loadSectionResult = LoadSessionInterface(reader, ref loadSectionException);
 								m_nMaximumSection = SECTION_RCP_LAYOUTS;
 								break;
 							case "lcp_port":   // LCP (legacy device)
@@ -248,7 +248,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.PORT_DEVICES);
 								}
 
-								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly, PortDeviceList.lcpPortDeviceList, "lcp_port", PortDeviceType.LCP, out loadSectionException);
+								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly, PortDeviceList.lcpPortDeviceList, "lcp_port", PortDeviceType.LCP, ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
 							case "gpi_port":   // Parallel I/O (LiveUmdServer / NetDekSer)
@@ -259,7 +259,7 @@ namespace TallyConsoleApplication
 
 								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly,
 															 PortDeviceList.gpiPortDeviceList, "gpi_port", PortDeviceType.PARALLEL_4211,
-															 out loadSectionException);
+															 ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
 							case "switcher_port":    // TSI (or ???)
@@ -270,7 +270,7 @@ namespace TallyConsoleApplication
 
 								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly,
 									PortDeviceList.swrPortDeviceList, "switcher_port", PortDeviceType.SWITCHER,
-									out loadSectionException);
+									ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
 							case "router_port":    // Pro-bel router
@@ -281,7 +281,7 @@ namespace TallyConsoleApplication
 
 								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly,
 									PortDeviceList.rtrPortDeviceList, "router_port", PortDeviceType.ROUTER,
-									out loadSectionException);
+									ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
 							case "umd_port":   // LiveUmdServer / NetDekSer
@@ -292,7 +292,7 @@ namespace TallyConsoleApplication
 
 								loadSectionResult = LoadSessionPort(reader, s, loadFileAsReadOnly,
 															 PortDeviceList.umdPortDeviceList, "umd_port", PortDeviceType.UMD,
-															 out loadSectionException);
+															 ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
 							// Obsolete section: its whole subtree is skipped. loadSectionResult
@@ -329,7 +329,7 @@ namespace TallyConsoleApplication
 									// filter is reapplied afterwards so the visible list reflects
 									// the new rows.
 									loadSectionResult = LoadSessionControlExpression(reader, s, loadFileAsReadOnly, Tables.umdControlExpList.GetUnfilteredList(),
-										"umd_control_expression", out loadSectionException);
+										"umd_control_expression", ref loadSectionException);
 									Tables.umdControlExpList.ApplyFilter();
 									m_nMaximumSection = SECTION_CONTROL_PANELS;
 								}
@@ -342,7 +342,7 @@ namespace TallyConsoleApplication
 									}
 
 									loadSectionResult = LoadSessionControlExpression(reader, s, loadFileAsReadOnly, Tables.gpiControlExpList.GetUnfilteredList(),
-										"gpi_control_expression", out loadSectionException);
+										"gpi_control_expression", ref loadSectionException);
 									Tables.gpiControlExpList.ApplyFilter();
 									m_nMaximumSection = SECTION_CONTROL_PANELS;
 								}
@@ -355,7 +355,7 @@ namespace TallyConsoleApplication
 									}
 
 									loadSectionResult = LoadSessionControlExpression(reader, s, loadFileAsReadOnly, Tables.LEDControlExpList.GetUnfilteredList(),
-										"RCP_LED_control_expression", out loadSectionException);
+										"RCP_LED_control_expression", ref loadSectionException);
 									Tables.LEDControlExpList.ApplyFilter();
 									m_nMaximumSection = SECTION_CONTROL_PANELS;
 								}
@@ -367,7 +367,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.GLOBAL_EXPRESSIONS);
 									}
 
-									loadSectionResult = LoadSessionGlobalExpression(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionGlobalExpression(reader, s, loadFileAsReadOnly, ref loadSectionException);
 
 									// Tables with no entry list are skipped; each remaining table
 									// is refiltered after the global expressions load.
@@ -386,7 +386,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.OUTPUT_CONTROL_EXPRESSIONS);
 									}
 
-									loadSectionResult = LoadSessionOutputControlExpressions(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionOutputControlExpressions(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									Tables.outputControlExpList.ApplyFilter();
 									m_nMaximumSection = 28;
 								}
@@ -398,7 +398,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.RESOURCE_DEVICE);
 									}
 
-									loadSectionResult = LoadSessionSwitcherRouterDevices(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionSwitcherRouterDevices(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									Tables.switcherRouterDeviceList.ApplyFilter();
 
 									// The dynamic columns of the source and signal grids depend on
@@ -419,7 +419,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.RESOURCE_DEVICE);
 									}
-									loadSectionResult = LoadSessionResourceItems(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionResourceItems(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 32;
 								}
 								break;
@@ -429,7 +429,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.SOURCES);
 									}
-									loadSectionResult = LoadSessionSource(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionSource(reader, s, loadFileAsReadOnly, ref loadSectionException);
 
 									Trace.TraceEvent("Loading source: " + loadSectionResult);
 
@@ -443,7 +443,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESTINATION_DEFINITIONS);
 									}
 
-									loadSectionResult = LoadSessionDestination(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionDestination(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									Tables.destList.ApplyFilter();
 									m_nMaximumSection = 39;
 								}
@@ -454,7 +454,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.INTERCONNECTS);
 									}
-									loadSectionResult = LoadSessionInterconnects(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionInterconnects(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									Tables.interconnectList.ApplyFilter();
 									m_nMaximumSection = 42;
 								}
@@ -465,7 +465,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.MONITOR_WALL);
 									}
-									loadSectionResult = LoadSessionMonitorWalls(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionMonitorWalls(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 46;
 								}
 								break;
@@ -475,7 +475,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.RCP_LAYOUTS);
 									}
-									loadSectionResult = LoadSessionRCPLayouts(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionRCPLayouts(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 50;
 								}
 								break;
@@ -486,7 +486,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.TALLY_AREAS);
 									}
 
-									loadSectionResult = LoadSessionTallyAreas(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionTallyAreas(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 53;
 								}
 								break;
@@ -496,7 +496,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DISPLAY_UNITS);
 									}
-									loadSectionResult = LoadSessionUMDDevices(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionUMDDevices(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 57;
 								}
 								break;
@@ -507,7 +507,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.MONITOR_WALL_LAYOUT);
 									}
 
-									loadSectionResult = LoadSessionLayout(reader, out loadSectionException);
+									loadSectionResult = LoadSessionLayout(reader, ref loadSectionException);
 									m_nMaximumSection = 60;
 								}
 								break;
@@ -517,7 +517,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.PARALLEL_INTERFACE_DEVICES);
 									}
-									loadSectionResult = LoadSessionInterfaceDevices(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionInterfaceDevices(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 71;
 								}
 								break;
@@ -538,7 +538,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.PARALLEL_INTERFACE_DEVICES);
 									}
 
-									loadSectionResult = LoadSessionInterfaceDevices(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionInterfaceDevices(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 71;
 								}
 								break;
@@ -548,7 +548,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.LCP_PROFILES);
 									}
-									loadSectionResult = LoadSessionLCPProfileSetups(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionLCPProfileSetups(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 89;
 								}
 								break;
@@ -558,7 +558,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.CONTROL_PANELS);
 									}
-									loadSectionResult = LoadSessionControlPanel(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionControlPanel(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 75;
 								}
 								break;
@@ -568,7 +568,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.CONTROL_PANELS);
 									}
-									loadSectionResult = LoadSessionLEDOutputs(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionLEDOutputs(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 75;
 								}
 								break;
@@ -579,7 +579,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.GPI_OUTPUTS);
 									}
 
-									loadSectionResult = LoadSessionGPIOutput(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionGPIOutput(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 78;
 								}
 								break;
@@ -590,7 +590,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.GPI_OUTPUTS);
 									}
 
-									loadSectionResult = LoadSessionGPIOutputs(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionGPIOutputs(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 78;
 								}
 								break;
@@ -601,7 +601,7 @@ namespace TallyConsoleApplication
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.INPUT_DEFINITIONS);
 									}
 
-									loadSectionResult = LoadSessionInputDefinitions(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionInputDefinitions(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 82;
 								}
 								break;
@@ -611,7 +611,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionDestinationDescParams(reader, out loadSectionException);
+									loadSectionResult = LoadSessionDestinationDescParams(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -621,7 +621,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionUMDDescParams(reader, out loadSectionException);
+									loadSectionResult = LoadSessionUMDDescParams(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -631,7 +631,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionGPIOutputDescParams(reader, out loadSectionException);
+									loadSectionResult = LoadSessionGPIOutputDescParams(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -641,7 +641,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionGPIOutputParameterObjects(reader, out loadSectionException);
+									loadSectionResult = LoadSessionGPIOutputParameterObjects(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -651,7 +651,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionRCPDescParams(reader, out loadSectionException);
+									loadSectionResult = LoadSessionRCPDescParams(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -661,7 +661,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.DESCRIPTION_PARAMETERS);
 									}
-									loadSectionResult = LoadSessionLEDOutputParameterObjects(reader, out loadSectionException);
+									loadSectionResult = LoadSessionLEDOutputParameterObjects(reader, ref loadSectionException);
 									m_nMaximumSection = 85;
 								}
 								break;
@@ -674,7 +674,7 @@ namespace TallyConsoleApplication
 									// reader.Name is read before the call, while the reader is
 									// still on the section start, so the loader receives the
 									// section tag it must close.
-									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, out loadSectionException);
+									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, ref loadSectionException);
 									m_nMaximumSection = 64;
 								}
 								break;
@@ -684,7 +684,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.LCP_PANEL_LAYOUT);
 									}
-									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, out loadSectionException);
+									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, ref loadSectionException);
 									m_nMaximumSection = 92;
 								}
 								break;
@@ -694,7 +694,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.LCP_PROFILE_LAYOUT);
 									}
-									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, out loadSectionException);
+									loadSectionResult = LoadSessionPanelLayout(reader, reader.Name, ref loadSectionException);
 									m_nMaximumSection = 96;
 								}
 								break;
@@ -704,7 +704,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.RCP_BUTTON_GROUPS);
 									}
-									loadSectionResult = LoadSessionRCPButtonGroups(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionRCPButtonGroups(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -714,7 +714,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.TALLY_MAPS);
 									}
-									loadSectionResult = LoadSessionTallyMaps(reader, s, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionTallyMaps(reader, s, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -724,7 +724,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.TALLY_MAP_LAYOUTS);
 									}
-									loadSectionResult = LoadSessionTallyMapLayouts(reader, loadFileAsReadOnly, out loadSectionException);
+									loadSectionResult = LoadSessionTallyMapLayouts(reader, loadFileAsReadOnly, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -734,7 +734,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.FUNCTIONKEYS);
 									}
-									loadSectionResult = LoadSessionFuncKeyAssignment(reader, out loadSectionException);
+									loadSectionResult = LoadSessionFuncKeyAssignment(reader, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -744,7 +744,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.CONFIGUPLOAD);
 									}
-									loadSectionResult = LoadSessionConfigurationUpload(reader, out loadSectionException);
+									loadSectionResult = LoadSessionConfigurationUpload(reader, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -754,7 +754,7 @@ namespace TallyConsoleApplication
 									{
 										frmTallySystem.mainFormControl.sessionLoadForm.SetLoadingSection(LoadingSection.BACKUPQUERYTPES);
 									}
-									loadSectionResult = LoadSessionBackupQueryTypes(reader, out loadSectionException);
+									loadSectionResult = LoadSessionBackupQueryTypes(reader, ref loadSectionException);
 									m_nMaximumSection = 67;
 								}
 								break;
@@ -849,7 +849,7 @@ namespace TallyConsoleApplication
 				// point.
 				CheckTsiCredentials();
 
-				rs_result = result ? ReadStatus.FINISHED : ReadStatus.ERROR;
+				rs_result = result ? ReadStatus.FINISHED : ReadStatus.FAILED;
 
 				// Cleanup...
 				Tables.ResetAccessedNameHashTables();

@@ -1051,10 +1051,10 @@ namespace TallyConsoleApplication
                             }
                             else
                             {
-                                // In SOURCE and SWITCHER, a hidden dynamic column is stored by its
+                                // In SOURCE and SIGNALS, a hidden dynamic column is stored by its
                                 // Target rather than its index, so the record follows the column's
                                 // target instead of its position.
-                                if (tableId == GridType.SOURCE || tableId == GridType.SWITCHER)
+                                if (tableId == GridType.SOURCE || tableId == GridType.SIGNALS)
                                 {
                                     foreach (DynamicColumnInfo dInfo in gridView.dynamicColumnList)
                                     {

@@ -131,7 +131,7 @@ namespace TallyConsoleApplication
                                 // take the type of the list being loaded, whatever the file
                                 // contains.
                                 resourceItem_Entry.IOType = itemType;
-                                if (this.InsertTableMethodEx(s, resItemList, itemType == ResourceItemType.ITEM_INPUT ? resourceDevice[level].pkInputs : resourceDevice[level].pkOutputs, itemType == ResourceItemType.ITEM_INPUT ? resourceDevice[level].nameInputsHash : resourceDevice[level].nameOutputsHash, resourceItem_Entry, false) == TableOperationResult.CANCELLED)
+                                if (this.InsertTableMethodEx(s, resItemList, itemType == ResourceItemType.INPUT ? resourceDevice[level].pkInputs : resourceDevice[level].pkOutputs, itemType == ResourceItemType.INPUT ? resourceDevice[level].nameInputsHash : resourceDevice[level].nameOutputsHash, resourceItem_Entry, false) == TableOperationResult.CANCELLED)
                                     return false;
                                 // Clearing the entry means that elements found before the next
                                 // resource_item_entry are skipped instead of changing an item that
@@ -609,7 +609,7 @@ namespace TallyConsoleApplication
                                 // A reference is written only for these UMD display types. A
                                 // display object of another type that has a referenced object
                                 // writes no reference_name element.
-                                if (gridObject.LayoutObjectType == LayoutObjectType.UMD_NONE || gridObject.LayoutObjectType == LayoutObjectType.UMD_SINGLE || gridObject.LayoutObjectType == LayoutObjectType.UMD_SINGLE_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_DUAL_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_TRIPLE_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_SOLLENEX16_4x3)
+                                if (gridObject.LayoutObjectType == LayoutObjectType.UMD_NONE || gridObject.LayoutObjectType == LayoutObjectType.UMD_SINGLE_16x9 || gridObject.LayoutObjectType == LayoutObjectType.UMD_SINGLE_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_DUAL_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_TRIPLE_4x3 || gridObject.LayoutObjectType == LayoutObjectType.UMD_SOLLENEX16_4x3)
                                 {
                                     UMDDevice referencedObject = (UMDDevice)gridObject.ReferencedObject;
                                     WriteXMLElementSet(writer, "reference_name", referencedObject.UniqueID);

@@ -612,7 +612,7 @@ namespace TallyConsoleApplication
                                                             //
                                                             ///////////////////////////////////////////////////
 
-                                                            if (lcpGroup.groupType != _PanelObject.LCPGroup.GroupType.NONE && lcpGroup.ButtonList.Count > 0)
+                                                            if (lcpGroup.groupType != _PanelObject.LCPGroup.GroupType.NULL && lcpGroup.ButtonList.Count > 0)
                                                             {
                                                                 lcpProfileObject.LCPGroupAdd(lcpGroup);
                                                             }

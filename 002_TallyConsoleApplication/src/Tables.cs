@@ -415,7 +415,7 @@ namespace TallyConsoleApplication
                 }
                 else if (forceMerge || key.OwnerID != s)
                 {
-                    if (frmTallySystem.currentMergeMode == MergeType.OPTIONAL)
+                    if (frmTallySystem.currentMergeMode == MergeType.ASK_USER)
                     {
                         if (!forceMerge)
                         {
@@ -445,10 +445,10 @@ namespace TallyConsoleApplication
                         }
                     }
                     // Replace runs when the merge is forced, when the mode is OVERWRITE, or when
-                    // the user chose REPLACE or REPLACE_ALL in OPTIONAL mode. Any other OPTIONAL
+                    // the user chose REPLACE or REPLACE_ALL in ASK_USER mode. Any other ASK_USER
                     // result falls through to skip or cancel. dupResult starts as CANCEL, so an
-                    // OPTIONAL pass with no dialog and no "all" flag cancels.
-                    if (forceMerge || frmTallySystem.currentMergeMode == MergeType.OVERWRITE || (frmTallySystem.currentMergeMode == MergeType.OPTIONAL && (dupResult == DuplicateDialogResultTypes.REPLACE || dupResult == DuplicateDialogResultTypes.REPLACE_ALL)))
+                    // ASK_USER pass with no dialog and no "all" flag cancels.
+                    if (forceMerge || frmTallySystem.currentMergeMode == MergeType.OVERWRITE || (frmTallySystem.currentMergeMode == MergeType.ASK_USER && (dupResult == DuplicateDialogResultTypes.REPLACE || dupResult == DuplicateDialogResultTypes.REPLACE_ALL)))
                     {
                         Object replacedObject = ((NameKey)_nameHash[otherEntry.PrimaryName]).Entry;
                         string oldPK = ((ITableEntry)replacedObject).PrimaryKey;
@@ -618,7 +618,7 @@ namespace TallyConsoleApplication
                         frmTallySystem.availableResourceDevices.UpdateAvailabilityList();
                         frmTallySystem.availableTallyMapInputStyles.UpdateAvailabilityList();
                     }
-                    else if (frmTallySystem.currentMergeMode == MergeType.LEAVE || (frmTallySystem.currentMergeMode == MergeType.OPTIONAL && (dupResult == DuplicateDialogResultTypes.SKIP || dupResult == DuplicateDialogResultTypes.SKIP_ALL)))
+                    else if (frmTallySystem.currentMergeMode == MergeType.LEAVE || (frmTallySystem.currentMergeMode == MergeType.ASK_USER && (dupResult == DuplicateDialogResultTypes.SKIP || dupResult == DuplicateDialogResultTypes.SKIP_ALL)))
                         return TableOperationResult.IGNORED;  // Don't import this item, but continue to add/remove others
                     else // Cancel
                         return TableOperationResult.CANCELLED;       // Don't import any additional entries or anything else during this import
@@ -661,7 +661,7 @@ namespace TallyConsoleApplication
             if (!string.IsNullOrEmpty(otherEntry.PrimaryKey) && hash.ContainsKey(otherEntry.PrimaryKey))
             {
                 // May need to replace item in existing table, depending on user's duplicate results
-                if (frmTallySystem.currentMergeMode == MergeType.OPTIONAL)
+                if (frmTallySystem.currentMergeMode == MergeType.ASK_USER)
                 {
                     if (frmTallySystem.duplicateDialog.ApplyReplaceToAll)
                         dupResult = DuplicateDialogResultTypes.REPLACE_ALL;
@@ -681,7 +681,7 @@ namespace TallyConsoleApplication
                         dupResult = frmTallySystem.duplicateDialog.DuplicateDialogResult;
                     }
                 }
-                if (frmTallySystem.currentMergeMode == MergeType.OVERWRITE || (frmTallySystem.currentMergeMode == MergeType.OPTIONAL && (dupResult == DuplicateDialogResultTypes.REPLACE || dupResult == DuplicateDialogResultTypes.REPLACE_ALL)))
+                if (frmTallySystem.currentMergeMode == MergeType.OVERWRITE || (frmTallySystem.currentMergeMode == MergeType.ASK_USER && (dupResult == DuplicateDialogResultTypes.REPLACE || dupResult == DuplicateDialogResultTypes.REPLACE_ALL)))
                 {
                     // The existing object is found through the PK hash and then located in the
                     // list. A filtered list may not contain it.
@@ -702,7 +702,7 @@ namespace TallyConsoleApplication
 
                     }                    
                 }
-                else if (frmTallySystem.currentMergeMode == MergeType.LEAVE || (frmTallySystem.currentMergeMode == MergeType.OPTIONAL && (dupResult == DuplicateDialogResultTypes.SKIP || dupResult == DuplicateDialogResultTypes.SKIP_ALL)))
+                else if (frmTallySystem.currentMergeMode == MergeType.LEAVE || (frmTallySystem.currentMergeMode == MergeType.ASK_USER && (dupResult == DuplicateDialogResultTypes.SKIP || dupResult == DuplicateDialogResultTypes.SKIP_ALL)))
                     return TableOperationResult.IGNORED;  // Don't import this item, but continue to add/remove others
                 else // Cancel
                     return TableOperationResult.CANCELLED;       // Don't import any additional entries or anything else during this import
@@ -736,7 +736,7 @@ namespace TallyConsoleApplication
             DuplicateDialogResultTypes dupResult = DuplicateDialogResultTypes.CANCEL;
             if (!string.IsNullOrEmpty(otherEntry.PrimaryKey) && hash.ContainsKey(otherEntry.PrimaryKey))
             {
-                // There is no OPTIONAL mode check here, so a duplicate always goes through the
+                // There is no ASK_USER mode check here, so a duplicate always goes through the
                 // dialog unless an "all" flag already decides it.
                 if (frmTallySystem.duplicateDialog.ApplyReplaceToAll)
                     dupResult = DuplicateDialogResultTypes.REPLACE_ALL;
@@ -822,7 +822,7 @@ namespace TallyConsoleApplication
                     // selects between the device's input hashes and its output hashes.
                     ResourceItemType type = ((BindingList<ResourceItemIO>)table)[0].IOType;
                     ResourceDevice d = ((BindingList<ResourceItemIO>)table)[0].ResourceDevice;
-                    if (type == ResourceItemType.SOURCE)
+                    if (type == ResourceItemType.INPUT)
                     {
                         h = d.pkInputs;
                         n = d.nameInputsHash;
@@ -1000,7 +1000,7 @@ namespace TallyConsoleApplication
                     ResourceDevice d = ((BindingList<ResourceItemIO>)table)[0].ResourceDevice;
                     if (d != null)
                     {
-                        if (type == ResourceItemType.SOURCE)
+                        if (type == ResourceItemType.INPUT)
                         {
                             h = d.pkInputs;
                             n = d.nameInputsHash;

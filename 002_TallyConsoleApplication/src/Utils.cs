@@ -1535,6 +1535,14 @@ namespace TallyConsoleApplication
         /// Ungated. With newline it prefixes a new line, a 12-hour time and the two-digit managed
         /// thread id, as in "3:04:05 PM [07] msg".
         /// </summary>
+        public static void WriteDebugOutput(string msg, UInt64 VerbosityBitmap)
+        {
+            WriteDebugOutput12(msg, VerbosityBitmap);
+        }
+        public static void WriteDebugOutput(string msg, string function, string line, bool newline = true)
+        {
+            WriteDebugOutput33(msg, function, line, newline);
+        }
         public static void WriteDebugOutput(string msg, bool newline = true)
         {
             if (newline)

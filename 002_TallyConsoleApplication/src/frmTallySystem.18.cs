@@ -544,7 +544,7 @@ namespace TallyConsoleApplication
                                 // the value actually differs from the device's current one.
                                 if (!rawOverrideForm.IsDisposed && result != DialogResult.Cancel)
                                 {
-                                    if(Config.DisplayObjectOverrideMethod == DisplayObjectOverrideTypes.LEGACY_COLOR_TEXT
+                                    if(Config.DisplayObjectOverrideMethod == DisplayObjectOverrideTypes.TEXT_OVERRIDE
                                         && rawOverrideForm.UserTextOverride != assignDevice.ControlOverride)
                                     {
                                         ApplyTextOverrideAndUpdateTSI(assignDevice, rawOverrideForm.UserTextOverride);
@@ -611,7 +611,7 @@ namespace TallyConsoleApplication
 
                                     if (!rawOverrideForm.IsDisposed && result != DialogResult.Cancel)
                                     {
-                                        if(Config.DisplayObjectOverrideMethod == DisplayObjectOverrideTypes.LEGACY_COLOR_TEXT
+                                        if(Config.DisplayObjectOverrideMethod == DisplayObjectOverrideTypes.TEXT_OVERRIDE
                                             && rawOverrideForm.UserTextOverride != umdDevice.ControlOverride)
                                         {
                                             ApplyTextOverrideAndUpdateTSI(umdDevice, rawOverrideForm.UserTextOverride);

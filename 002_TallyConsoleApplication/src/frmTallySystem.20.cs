@@ -153,7 +153,7 @@ namespace TallyConsoleApplication
                                     {
                                         StatusDeviceTypes device = (StatusDeviceTypes)tempDevice.Port.GetStatusDeviceInfo().LegacyDeviceIndex;
 
-                                        if (device == StatusDeviceTypes.UT_QUAD_4X3)
+                                        if (device == StatusDeviceTypes.UT_SVXV)
                                         {
                                             // Once a quad group exists, a later quad section is
                                             // only appended to a group whose first member has the

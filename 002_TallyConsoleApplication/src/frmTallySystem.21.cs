@@ -401,7 +401,7 @@ namespace TallyConsoleApplication
     return TableType.SIGNALS;
    }
 
-   // Any resource item list is first matched against each router's and parallel interface's own in
+   // Any resource item list is first matched against each router's and null device's own in
    // and out lists by reference. A list owned by no such device gets the generic RESOURCE_IO_ITEMS
    // kind.
    if (table is BindingList<ResourceItemIO>)
@@ -443,7 +443,7 @@ namespace TallyConsoleApplication
       }
      }
      else
-     if (topoDevice.GetDeviceType() == PortDeviceType.PARALLEL_INTERFACE)
+     if (topoDevice.GetDeviceType() == PortDeviceType.NONE)
      {
       if (topoDevice[null]._resourceItemInList == table)
       {

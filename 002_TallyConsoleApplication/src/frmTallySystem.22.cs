@@ -23,7 +23,7 @@ namespace TallyConsoleApplication
         /// matching tree node; parameter names the item for per-item tables and showTable decides
         /// whether the tab comes forward.
         /// </summary>
-        public void NavigateToTable(TableType t, string parameter, bool showTable)
+        public void NavigateToTable(TableType t, string parameter = null, bool showTable = true)
         {
             string nodeName;
             bool modified;

@@ -220,8 +220,8 @@ namespace TallyConsoleApplication
                 }
 
                 // An unknown table type is only traced and navigation still goes ahead with
-                // UNDEFINED.
-                if (currentTableType == TableType.UNDEFINED)
+                // UNKNOWN.
+                if (currentTableType == TableType.UNKNOWN)
                 {
                     Trace.WriteException(new Exception("Unrecognized table type in SessionValidationNavigate"), false, false);
                 }

@@ -979,9 +979,9 @@ namespace TallyConsoleApplication
 
         private void ShowHelp(TableType tableType)
         {
-            // TABLE_TYPE_NONE, or a type with no topic, shows nothing. Otherwise the first
+            // NONE, or a type with no topic, shows nothing. Otherwise the first
             // matching topic is opened.
-            if (tableType != TableType.TABLE_TYPE_NONE)
+            if (tableType != TableType.NONE)
             {
                 foreach (HelpTopicItem hti in helpTopicItems)
                 {

@@ -54,23 +54,23 @@ namespace TallyConsoleApplication
 			// Each entry type is matched in order. An object of any unlisted type is ignored.
 			if (entry is Interconnect)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, false, (Interconnect)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, new object[] { false, (Interconnect)entry }));
 			}
 			else if (entry is Destination)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIOutputControl, (Destination)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIOutputControl, new object[] { (Destination)entry }));
 			}
 			else if (entry is UMDDevice)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIDisplayUnitStatusDeviceMessage, false, StatusDeviceControlSelection.NoSelection, new object[] { (UMDDevice)entry }));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIDisplayUnitStatusDeviceMessage, new object[] { false, StatusDeviceControlSelection.NoSelection, new object[] { (UMDDevice)entry } }));
 			}
 			else if (entry is UpdateStatusOutputControlWrapper)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputControl, (UpdateStatusOutputControlWrapper)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputControl, new object[] { (UpdateStatusOutputControlWrapper)entry }));
 			}
 			else if (entry is GlobalExpression)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIVariableControl, (GlobalExpression)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIVariableControl, new object[] { (GlobalExpression)entry }));
 			}
 			else if (entry is GPIOutput)
 			{
@@ -78,23 +78,23 @@ namespace TallyConsoleApplication
 				// go, so nothing is sent.
 				if (((GPIOutput)entry).GPIOutputUnit != null)
 				{
-					UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputMessages, (GPIOutput)entry));
+					UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputMessages, new object[] { (GPIOutput)entry }));
 				}
 			}
 			else if (entry is CPanelLED)
 			{
 				if (((CPanelLED)entry).ControlPanel != null)
 				{
-					UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputMessages, ((CPanelLED)entry)));
+					UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutputMessages, new object[] { ((CPanelLED)entry) }));
 				}
 			}
 			else if (entry is Parallel4212Device)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIParallelDevice, (Parallel4212Device)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIParallelDevice, new object[] { (Parallel4212Device)entry }));
 			}
 			else if (entry is UpdateVirtualGPIOutputWrapper)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIVirtualGPIDevice, entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIVirtualGPIDevice, new object[] { entry }));
 			}
 		}
 
@@ -102,16 +102,16 @@ namespace TallyConsoleApplication
 		{
 			if (entry is UMDDevice)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIDisplayUnitStatusDeviceMessage, true, StatusDeviceControlSelection.NoSelection, new object[] { (UMDDevice)entry }));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIDisplayUnitStatusDeviceMessage, new object[] { true, StatusDeviceControlSelection.NoSelection, new object[] { (UMDDevice)entry } }));
 			}
 			else if (entry is StatusIndicatorOutputs)
 			{
 				StatusIndicatorOutputs statOutput = (StatusIndicatorOutputs)entry;
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutput, true, new object[] { statOutput }));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIStatusOutput, new object[] { true, new object[] { statOutput } }));
 			}
 			else if (entry is Interconnect)
 			{
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, true, (Interconnect)entry));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIInterconnect, new object[] { true, (Interconnect)entry }));
 			}
 			else if (entry is Destination)
 			{
@@ -121,7 +121,7 @@ namespace TallyConsoleApplication
 				Destination deleteDestination = new Destination();
 				deleteDestination.Name = ((Destination)entry).Name;
 				deleteDestination.DeviceOutput = ((Destination)entry).DeviceOutput;
-				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIOutputControl, deleteDestination));
+				UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIOutputControl, new object[] { deleteDestination }));
 			}
 		}
 		#endregion

@@ -78,7 +78,7 @@ namespace TallyConsoleApplication
                         wrapper.ioType = __item.IOType;
                         // The new item is sent to the TSI configuration only after it is already
                         // in the local tables.
-                        UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, wrapper));
+                        UpdateTSIConfiguration(false, new TSIUpdate(UpdateTSIResourceItem, new object[] { wrapper }));
                         Utils.WriteErrorLog1("Returned from UpdateTSIResourceItem: ", Utils.__FUNCTION__("AddToResourceInputItem"), Utils.__LINE__());
 
                     }

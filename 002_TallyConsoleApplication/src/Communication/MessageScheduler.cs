@@ -214,7 +214,7 @@ namespace TallyConsoleApplication.Communication
         /// </summary>
         public void ScheduleRegisterConsole()
         {
-            Enqueue(MessageCommand.REGISTER_CONSOLE, null, null, 0, 0, ProgressState.NONE);
+            EnqueueKeepAlive(MessageCommand.REGISTER_CONSOLE);
         }
 
         public void ScheduleUnRegisterConsole()
@@ -227,7 +227,7 @@ namespace TallyConsoleApplication.Communication
         /// </summary>
         public void SchedulePing()
         {
-            Enqueue(MessageCommand.PING, null, null, 0, 0, ProgressState.NONE);
+            EnqueueKeepAlive(MessageCommand.PING);
         }
 
         /// <summary>
@@ -641,6 +641,21 @@ namespace TallyConsoleApplication.Communication
             _queueEvent.Set();
         }
 
+        /// <summary>
+        /// Keep-alives go ahead of a long upload queue, and one waiting is enough.
+        /// </summary>
+        private void EnqueueKeepAlive(MessageCommand cmd)
+        {
+            lock (_queueLock)
+            {
+                if (_requestQueue.Exists(r => r.cmd == cmd))
+                {
+                    return;
+                }
+            }
+            EnqueueFirst(cmd);
+        }
+
         private void EnqueueFirst(MessageCommand cmd)
         {
             MessageRequest request = new MessageRequest();
@@ -799,10 +814,10 @@ namespace TallyConsoleApplication.Communication
 
                 case MessageCommand.DISCONNECT_TSI:
                     // TSINet has dropped; TSCNet goes too, since the TSI cannot be used half way.
-                    CloseConnection(tscNet, tsiNet);
+                    CloseConnection(tscNet);
                     break;
                 case MessageCommand.DISCONNECT_TSC:
-                    CloseConnection(tsiNet, tscNet);
+                    CloseConnection(tsiNet);
                     break;
                 case MessageCommand.WAIT_TO_DISCONNECT:
                     WaitToDisconnect(tsiNet, tscNet);
@@ -820,7 +835,7 @@ namespace TallyConsoleApplication.Communication
                     break;
                 case MessageCommand.BACKUP_CONFIGURATION:
                     FlushPending();
-                    HandOver(tsiNet, request, null);
+                    HandOver(tsiNet, request, new byte[0]);
                     break;
 
                 case MessageCommand.QUERY_TSI_DATE:
@@ -1029,7 +1044,7 @@ namespace TallyConsoleApplication.Communication
         /// One socket has dropped: drop what is still queued, close the other socket and report
         /// the disconnect.
         /// </summary>
-        private void CloseConnection(Network remaining, Network dropped)
+        private void CloseConnection(Network remaining)
         {
             FlushMessageScheduler();
             _messageSender.FlushMessageSendQueue();
