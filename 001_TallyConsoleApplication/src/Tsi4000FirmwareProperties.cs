@@ -11,6 +11,7 @@ namespace TallyConsoleApplication
     {
         public enum DST { UNKNOWN=0, ACTIVE, OFF}
         private static bool Gpi3rdPartySupportedDefault = false;
+        private static bool GpioDeviceEnableSupportedDefault = false;
         private static bool RedisWebconsoleSupportedDefault = true;
         private static Boolean RouterAsConfigSourceSupportedDefault = false;
         private TSISystem tsi;
@@ -21,6 +22,7 @@ namespace TallyConsoleApplication
         private Boolean Updated;
 
         public Boolean Gpi3rdPartySupported = Gpi3rdPartySupportedDefault;
+        public Boolean GpioDeviceEnableSupported = GpioDeviceEnableSupportedDefault;
         public Boolean RedisWebconsoleSupported = RedisWebconsoleSupportedDefault;
         public Boolean RouterAsConfigSourceSupported = RouterAsConfigSourceSupportedDefault;
         /// <summary>
@@ -70,6 +72,7 @@ namespace TallyConsoleApplication
                 // Once the file is read, each flag is true only if its keyword appears in the
                 // file. This overrides the defaults, including the Redis default of true.
                 Gpi3rdPartySupported = false;
+                GpioDeviceEnableSupported = false;
                 RedisWebconsoleSupported = false;
                 RouterAsConfigSourceSupported = false;
                 // -1 marks "TimeZone not found" for the check after the loop.
@@ -85,6 +88,8 @@ namespace TallyConsoleApplication
                         Utils.WriteDebugOutput47($"{Utils.__FUNCTION__("DownloadFirmwareProperties")}-{Utils.__LINE__()} Gpi3rdPartySupported found ", "", "", true);
                         Gpi3rdPartySupported = true;
                     }
+                    else if (s == "GpioDeviceEnableSupported")
+                        GpioDeviceEnableSupported = true;
                     else if (s == "RedisWebconsoleSupported")
                         RedisWebconsoleSupported = true;
                     else if (s == "RouterAsConfigSourceSupported")

@@ -50,6 +50,15 @@ namespace TallyConsoleApplication
             Utils.WriteDebugOutput47($"{Utils.__FUNCTION__("Gpi3rdPartySupport")}-{Utils.__LINE__()} GenSupport={Config.Gpi3rdPartyFirmwareSupport},{(Config.Gpi3rdPartyFirmwareSupport == 1)}", "", "", true);
             return Config.Gpi3rdPartyFirmwareSupport == 1;
         }
+        public Boolean GpioDeviceEnableSupport(String IPAddress, frmTallySystem ts)
+        {
+            Update(IPAddress, ts);
+            // Same rule as for third-party GPI: 0 defers to the firmware, 1 forces support on, and
+            // any other value forces it off.
+            if (Config.GpioDeviceEnableFirmwareSupport == 0)
+                return Map[IPAddress].GpioDeviceEnableSupported;
+            return Config.GpioDeviceEnableFirmwareSupport == 1;
+        }
         public Boolean RouterConfigExportSupport(String IPAddress, frmTallySystem ts)
         {
             Update(IPAddress, ts);

@@ -720,7 +720,7 @@ namespace TallyConsoleApplication
             /// </summary>
             private void LoadRegistrySettings()
             {
-                Cursor.Current = Cursors.WaitCursor;
+                System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
 
                 Config.LoadDefaultDirectorySettings();
                 Config.LoadConfigRegistrySettings();
@@ -784,7 +784,7 @@ namespace TallyConsoleApplication
                 // Re-applying settings does not itself mark the session as modified; the current
                 // modified flag is kept.
                 SetModifiedSession(Session.Modified, false);
-                Cursor.Current = Cursors.Default;
+                System.Windows.Forms.Cursor.Current = Cursors.Default;
 
                 if (Config.NameColumnReadOnly)
                 {

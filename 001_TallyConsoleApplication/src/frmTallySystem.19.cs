@@ -377,9 +377,9 @@ namespace TallyConsoleApplication
                 PortDevice port = (PortDevice)((IList)portDeviceGridView.DataSource)[e.RowIndex];
                 if (e.ColumnIndex == PortProtocolColumn.Index)
                 {
-                    if (port.Type != PortDeviceType.NONE_SET)
+                    if (port.Type != PortDeviceType.NONE)
                     {
-                        if (port.Type == PortDeviceType.UMD || port.Type == PortDeviceType.ROUTER || port.Type == PortDeviceType.NONE_SET)
+                        if (port.Type == PortDeviceType.UMD || port.Type == PortDeviceType.ROUTER || port.Type == PortDeviceType.NONE)
                         {
                             // Flat pairs of device type and the table holding devices of that
                             // type. The loop steps by 2, reading the type at i and its list at i +
@@ -525,12 +525,12 @@ namespace TallyConsoleApplication
 
                 if (port.Device != null)
                 {
-                    if (port.Device.Type == PortDeviceType.NONE_SET || port.Device.Type == PortDeviceType.ROUTER)
+                    if (port.Device.Type == PortDeviceType.NONE || port.Device.Type == PortDeviceType.ROUTER)
                     {
-                        // A NONE_SET device with a non-empty primary-column value gets default
+                        // A NONE device with a non-empty primary-column value gets default
                         // PGM, PST and EXT output buses on its switcher/router entry, when one
                         // exists under that name.
-                        if ((port.Device.Type == PortDeviceType.NONE_SET) && (portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, portDeviceGridView.CurrentCell.RowIndex].Value != null))
+                        if ((port.Device.Type == PortDeviceType.NONE) && (portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, portDeviceGridView.CurrentCell.RowIndex].Value != null))
                         {
                             if (portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, portDeviceGridView.CurrentCell.RowIndex].Value.ToString() != "")
                             {

@@ -695,7 +695,7 @@ namespace TallyConsoleApplication
                             rawOverrideSelection = new StatusDeviceControlSelection(Tables.umdDeviceList[e.RowIndex].RawExpression.Length, (Tables.umdDeviceList[e.RowIndex]).RawExpression.Length);
                         }
 
-                        Utils.WriteDebugOutput05(Utils.CONSOLE_CHATTER_LEVEL_0x01, true, String.Format("{0} {1} {2} ", "Valid data entered to UMD Raw Control field ", Utils.__FUNCTION__("UMDGridView_CellValueChanged"), Utils.__LINE__()), true);
+                        Utils.WriteDebugOutput05(1, true, String.Format("{0} {1} {2} ", "Valid data entered to UMD Raw Control field ", Utils.__FUNCTION__("UMDGridView_CellValueChanged"), Utils.__LINE__()), true);
                         Trace.TraceEvent("Valid data entered to Raw Control field in the UMD editor");
 
                         // The raw control change is pushed as a display-unit status message for

@@ -660,11 +660,11 @@ namespace TallyConsoleApplication
                     // status.
                     if (RemoteInterface == null)
                         RemoteInterface = new TsiSSH();
-                    RemoteInterface.StatusUpdate(
+                    RemoteInterface.SshStatusUpdate(
                         ts, (errStatus == Constants.ErrorState.Error) ?
                         "TC2 file upload error" : "TC2 file upload successful", errStatus);
                     Thread.Sleep(5000);
-                    RemoteInterface.StatusUpdate(ts, "", Constants.ErrorState.Neutral);
+                    RemoteInterface.SshStatusUpdate(ts, "", Constants.ErrorState.Neutral);
                 }
             ); UploadStatus.Start(); // running thread ends itself five seconds later
         }

@@ -49,7 +49,7 @@ namespace TallyConsoleApplication
                         input.SourceAlias = ioitem.alias_name;
                         input.AliasNameModified = Modifier.ROUTER;
                     }
-                    input.IOType = isInput ? ResourceItemType.SOURCE : ResourceItemType.DESTINATION;
+                    input.IOType = isInput ? ResourceItemType.INPUT : ResourceItemType.OUTPUT;
                     // Passed empty to the session update.
                     string detailString = "";
 
@@ -113,7 +113,7 @@ namespace TallyConsoleApplication
                                         // The row index is used directly into Tables.sourceList,
                                         // so grid row order must match sourceList order.
                                         this.ApplyImportedNameOverrides(Tables.sourceList[row], input);
-                                        this.SetModifiedSession(true, false);
+                                        SetModifiedSession(true, false);
                                         Utils.WriteDebugOutput35(string.Format("(input found in dynamic column, name overrides assigned to this row)"), Utils.__FUNCTION__("ProcessRouterImportItem"), Utils.__LINE__(), false);
                                         break;
                                         
@@ -124,7 +124,7 @@ namespace TallyConsoleApplication
                                         Source srcTarget = Tables.GetSourceEntry(srcName);
                                         targetGridView.AddKeyValue(srcTarget.PrimaryKey, dest.Name, ioitem.id_name);
                                         this.ApplyImportedNameOverrides(Tables.sourceList[row], input);
-                                        this.SetModifiedSession(true, false);
+                                        SetModifiedSession(true, false);
                                         break;
                                     }
                                 }
@@ -296,8 +296,8 @@ namespace TallyConsoleApplication
                 {
 
                     // construct source objects supporting both destination control channels and output signal processors
-                    DynamicTableGridView srcGridView = this.GetGridView(GridType.SOURCE);
-                    DynamicTableGridView signalsGridView = this.GetGridView(GridType.SIGNALS);
+                    DynamicTableGridView srcGridView = GetGridView(GridType.SOURCE);
+                    DynamicTableGridView signalsGridView = GetGridView(GridType.SIGNALS);
 
                     Source src = new Source();
 
@@ -334,7 +334,7 @@ namespace TallyConsoleApplication
                     {
                         signalsGridView.AddKeyValue(src.referencedInterconnect.PrimaryKey, signalGroup.Name, srcDefIDName);
                     }
-                    this.SetModifiedSession(true, false);
+                    SetModifiedSession(true, false);
                 }
                 catch (Exception)
                 {
@@ -363,7 +363,7 @@ namespace TallyConsoleApplication
                 try
                 {
 
-                    DynamicTableGridView destGridView = this.GetGridView(GridType.DESTINATION);
+                    DynamicTableGridView destGridView = GetGridView(GridType.DESTINATION);
                     Destination dst = new Destination();
 
 
@@ -383,7 +383,7 @@ namespace TallyConsoleApplication
                     if (session.SessionTablesDestinationListUpdate("", dst, out row, false) == TableOperationResult.CANCELLED)
                         return;
 
-                    this.SetModifiedSession(true, false);
+                    SetModifiedSession(true, false);
                 }
                 catch (Exception)
                 {

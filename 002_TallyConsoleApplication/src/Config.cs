@@ -1705,7 +1705,7 @@ namespace TallyConsoleApplication
             Utils.WriteDebugOutput07(Utils.__FUNCTION__("FilePathIsRemoteTempFolder") + " " + Path.GetFileName(file) + " " + line + " " + filepath, true);
 
             // A bare file name with no directory part is never in the temp folder.
-            if (Utils.StringIsEmpty(Path.GetDirectoryName(filepath)))
+            if (string.IsNullOrEmpty(Path.GetDirectoryName(filepath)))
             {
                 Utils.WriteDebugOutput07(Utils.__FUNCTION__("FilePathIsRemoteTempFolder") + " " + Path.GetFileName(file) + " " + line + " " + filepath + " filepath has no path", true);
                 return false;
@@ -1721,7 +1721,7 @@ namespace TallyConsoleApplication
             string dirToTest = Path.GetDirectoryName(filepath);
 
             // since LocalTempFolder can point to a subdirectory  of the returned path, use the string copy approach
-            if (Utils.StringIsEmpty(dirToTest))
+            if (string.IsNullOrEmpty(dirToTest))
                 return false;
             try
             {

@@ -391,7 +391,7 @@ namespace TallyConsoleApplication
 			}
 
 			UpdateRawExpression();	// note this sets the rawExpression
-			frmTallySystem.mainFormControl.UpdateTELDEVIAConfiguration(this, "RestoreStyleParameters", 448);
+			frmTallySystem.mainFormControl.UpdateTSIConfiguration(this, "RestoreStyleParameters", 448);
 		}
 
 		public MonitorControl GetOriginalStyleControl()

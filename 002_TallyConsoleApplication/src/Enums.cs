@@ -258,7 +258,8 @@ namespace TallyConsoleApplication
         PARALLEL_MODBUS_ASCII,
         PARALLEL_SMPTE_2110,
         PARALLEL_FUTURE,
-        LCP
+        LCP,
+        DOWNSTREAM_KEY
     };
 
     public enum DeleteRowResultTypes

@@ -546,7 +546,7 @@ namespace TallyConsoleApplication
 
                 // The dialog stays open on failure and shows the error grid, with a details button
                 // bound to the failing grid and table.
-                mainForm.sessionValidationForm.SetErrorDescription("Validation errors were found");
+                mainForm.sessionValidationForm.SetAlternateText("Validation errors were found");
                 mainForm.sessionValidationForm.PopulateErrorGrid(result);
                 mainForm.sessionValidationForm.ShowDetailsButton(true);
             }

@@ -386,7 +386,7 @@ namespace TallyConsoleApplication
 
                 // Grid-level sort and filter state is then cleared, so the grids show the list
                 // order that was just applied.
-                foreach (DynamicTableGridView grid in this.GetGridViewList())
+                foreach (DynamicTableGridView grid in frmTallySystem.GetGridViewList())
                 {
                     // clears the per grid filter condition and updates the TreeList
                     // to display unsorted list
@@ -404,7 +404,7 @@ namespace TallyConsoleApplication
                 {
                     // this is the remote file we are connecting to
                     // AutoConnect to the TSI
-                    this._connectTSIMenuItem_Click(this, null, auto: false);
+                    this._connectTSIMenuItem_Click(this, null, false);
 
                     this.UpdateFileMenuItemState(true);
                 }
@@ -412,7 +412,7 @@ namespace TallyConsoleApplication
                 //usually this block entered for fresh session (ie. no remote file or empty dbpath-file)
                 {
                     Utils.WriteDebugOutput24(string.Format("{0} {1} (auto-connect) ", Utils.__FUNCTION__("UpdateUIAfterSessionLoad"), Utils.__LINE__(17922)), true);
-                    this._connectTSIMenuItem_Click(this, null, auto: false);
+                    this._connectTSIMenuItem_Click(this, null, false);
                     this.UpdateFileMenuItemState(false);
 
 
@@ -704,8 +704,8 @@ namespace TallyConsoleApplication
             }
 
             Session mySession = new Session(mainFormControl);
-            Exception tempException;
-            if (mySession.SaveSession(GetSessionFilename(), out tempException, this) == false)
+            Exception tempException = null;
+            if (mySession.SaveSession(GetSessionFilename(), ref tempException, this) == false)
             {
                 if (tempException is System.IO.IOException)
                     MessageBox.Show("IO exception occurred while saving file " + Session.Filename + ".  File might be locked or in use.", "Save File",
@@ -936,7 +936,7 @@ namespace TallyConsoleApplication
 
             // Make the call to dal save the session at session Path + Filename
             Session mySession = new Session(mainFormControl);
-            Exception saveResult;
+            Exception saveResult = null;
             string sFile;
             if (remote)
             {
@@ -948,7 +948,7 @@ namespace TallyConsoleApplication
             {
                 sFile = Utils.ConcatenatePathAndFile(GivenFilePath, Session.Filename);
             }
-            if (mySession.SaveSession(sFile, out saveResult, this) != true)
+            if (mySession.SaveSession(sFile, ref saveResult, this) != true)
             {
                 if (saveResult is System.IO.IOException)
                     MessageBox.Show("IO exception occurred while saving file " + Session.Filename + ".  File might be locked or in use.", "Save File",

@@ -857,7 +857,7 @@ namespace TallyConsoleApplication
 						}   // foreach(object item in outputAxis.GetItems())
 
 						// Save Selected Ports
-						List<object> rows = grid.GetRowItems();
+						IList rows = grid.GetRowItems();
 
 						// Each row with at least one selected crosspoint becomes one element. For
 						// example, columns 0 and 3 selected in row 2 give y="2" x="0,3". Rows with
@@ -865,7 +865,7 @@ namespace TallyConsoleApplication
 						for (int r = 0; r < rows.Count; r++)
 						{
 							string outputs = "";
-							List<object> cols = grid.GetColumnItems();
+							IList cols = grid.GetColumnItems();
 
 							for (int c = 0; c < cols.Count; c++)
 							{

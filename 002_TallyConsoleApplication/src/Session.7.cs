@@ -69,7 +69,7 @@ namespace TallyConsoleApplication
 
                 // Definitions are written in unsorted order. The grid's sort and filter are stored
                 // separately, just above.
-                List<GPIInputDefinition> list = device.GPIInputDefTable.GetUnsortedList();
+                IList list = device.GPIInputDefTable.GetUnsortedList();
                 foreach (GPIInputDefinition gpiInputDef in list)
                 {
                     // Each definition is one alias element carrying its values as attributes:
@@ -114,13 +114,13 @@ namespace TallyConsoleApplication
             WriteXMLElementSet(writer, "reentry_modified", ri.ReentryModified.ToString());
             WriteXMLElementSet(writer, "redirect", ri.RedirectStyle);
             WriteXMLElementSet(writer, "redirect_modified", ri.RedirectModified.ToString());
-            // These modifier elements are written only when their value is not NONE. A missing
-            // element therefore means NONE when the file is read back.
-            if (ri.ShortNameModified != Modifier.NONE)
+            // These modifier elements are written only when their value is not UNKNOWN. A missing
+            // element therefore means UNKNOWN when the file is read back.
+            if (ri.ShortNameModified != Modifier.UNKNOWN)
                 WriteXMLElementSet(writer, "short_name_modified", ri.ShortNameModified.ToString());
-            if (ri.LongNameModified != Modifier.NONE)
+            if (ri.LongNameModified != Modifier.UNKNOWN)
                 WriteXMLElementSet(writer, "long_name_modified", ri.LongNameModified.ToString());
-            if (ri.AliasNameModified != Modifier.NONE)
+            if (ri.AliasNameModified != Modifier.UNKNOWN)
                 WriteXMLElementSet(writer, "alias_name_modified", ri.AliasNameModified.ToString());
         }
         // ****************************************************************************

@@ -211,11 +211,11 @@ namespace TallyConsoleApplication
 		public static string GetPropertyName(SessionPropertyType sessionProperty)
 		{
 			// An out-of-range value, including a negative cast, falls back to the name stored for
-			// NONE.
+			// value 0 (LIB_VERSION).
 			if ((int)sessionProperty >= 0 && (int)sessionProperty < propertyNames.Length)
 				return propertyNames[(int)sessionProperty];
 			else
-				return propertyNames[(int)SessionPropertyType.NONE];
+				return propertyNames[(int)SessionPropertyType.LIB_VERSION];
 		}
 
 		public static string DADeviceName

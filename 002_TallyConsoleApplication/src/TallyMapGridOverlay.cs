@@ -737,7 +737,7 @@ namespace TallyConsoleApplication
                             {
                                 if (((TallyMapInput)rows[j]).Name == tmuObj.TallyMapInput.Name)
                                 {
-                                    List<TallyMapInput> tmInputs = ((TallyMapInput)rows[j]).TallyMap.GetTallyMapInputs();
+                                    SortableBindingList<TallyMapInput> tmInputs = ((TallyMapInput)rows[j]).TallyMap.GetTallyMapInputs();
 
                                     for (int k = 0; k < tmInputs.Count; k++)
                                     {
@@ -887,7 +887,7 @@ namespace TallyConsoleApplication
 
                         for (int j = 0; j < rows.Count && !tmoFound; j++)
                         {                           
-                            List<TallyMapInput> tmInputs = ((TallyMapInput)rows[j]).TallyMap.GetTallyMapInputs();
+                            SortableBindingList<TallyMapInput> tmInputs = ((TallyMapInput)rows[j]).TallyMap.GetTallyMapInputs();
 
                             foreach (TallyMapInput tmi in tmInputs)
                             {

@@ -67,7 +67,7 @@ namespace TallyConsoleApplication
         MonitorControl originalStyleControl;
         RichEdit50 userRawControlRTF = new RichEdit50();
         public StatusDeviceNameOnTSIInfo InfoStatusDeviceNameOnTSI;
-        private PrimaryKeyType _pkType = PrimaryKeyType.STRING;
+        private PrimaryKeyType _pkType = PrimaryKeyType.UNIQUE_ID;
         object lockUMDName;
 
         // constructors

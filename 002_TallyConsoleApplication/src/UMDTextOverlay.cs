@@ -513,7 +513,7 @@ namespace TallyConsoleApplication
 
                         if (info != null)
                         {
-                            ACProcessingType = info.UseGroupedACCodes ? ControlText.ACFunctionProcessingType.GROUPEDMODE : ControlText.ACFunctionProcessingType.NORMALMODE;
+                            ACProcessingType = info.UseGroupedACCodes ? ControlText.ACFunctionProcessingType.PROCESS_FIRST_AC : ControlText.ACFunctionProcessingType.PROCESS_EACH_AC;
                         }
                     }
                 }

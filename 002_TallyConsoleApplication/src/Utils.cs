@@ -1297,6 +1297,7 @@ namespace TallyConsoleApplication
                 AppendToDebugFile(msg);
             }
         }
+        public static void WriteDebugOutput37(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteDebugOutput37(msg, __FUNCTION__(function), __LINE__(line)); }
         /// <summary>
         /// enable bypasses only the bit 20 test. The notUsed and LiveEditLogEnable checks still
         /// apply, so writers 45 to 49 built on this one stay silent while notUsed is true.
@@ -1395,10 +1396,12 @@ namespace TallyConsoleApplication
         {
             WriteDebugOutput37(msg, function, line, ((Config.LiveEditLogVerbosityBitMap64_1 & ((ulong)1 << 28)) != 0), true);
         }
+        public static void WriteDebugOutput47(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteDebugOutput47(msg, __FUNCTION__(function), __LINE__(line)); }
         public static void WriteDebugOutput47(string msg, string function, string line, bool newline = true)
         {
             WriteDebugOutput37(msg, function, line, ((Config.LiveEditLogVerbosityBitMap64_1 & ((ulong)1 << 29)) != 0), true);
         }
+        public static void WriteDebugOutput48(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteDebugOutput48(msg, __FUNCTION__(function), __LINE__(line)); }
         public static void WriteDebugOutput48(string msg, string function, string line, bool newline = true)
         {
             WriteDebugOutput37(msg, function, line, true, true);
@@ -1408,6 +1411,7 @@ namespace TallyConsoleApplication
             WriteDebugOutput37(msg, function, line, true, true);
         }
 
+        public static void WriteDebugOutput50(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteDebugOutput50(msg, __FUNCTION__(function), __LINE__(line)); }
         public static void WriteDebugOutput50(string msg, string function, string line, bool newline = true)
         {
             if (!Config.LiveEditLogEnable) { return; }
@@ -1535,9 +1539,9 @@ namespace TallyConsoleApplication
         /// Ungated. With newline it prefixes a new line, a 12-hour time and the two-digit managed
         /// thread id, as in "3:04:05 PM [07] msg".
         /// </summary>
-        public static void WriteDebugOutput(string msg, UInt64 VerbosityBitmap)
+        public static void WriteDebugOutput(string msg, UInt64 VerbosityBitmap, bool newline = true, bool enable = true)
         {
-            WriteDebugOutput12(msg, VerbosityBitmap);
+            WriteDebugOutput12(msg, VerbosityBitmap, newline, enable);
         }
         public static void WriteDebugOutput(string msg, string function, string line, bool newline = true)
         {
@@ -1766,6 +1770,7 @@ namespace TallyConsoleApplication
         {
             _WriteErrorLog(msg, function, line, ErrorLogMode.ALL);
         }
+        static public void WriteErrorLog(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteErrorLog(msg, __FUNCTION__(function), __LINE__(line)); }
         /// <summary>
         /// setExitFlag is passed through as the ErrorLogWritten value. False writes the entry
         /// without arming the notice from checkErrorLog.
@@ -1830,6 +1835,7 @@ namespace TallyConsoleApplication
             _WriteErrorLogFile(msg);
         }
 
+        static public void WriteErrorLog7(string msg, [CallerMemberName] string function = "", [CallerLineNumber] int line = 0) { WriteErrorLog7(msg, __FUNCTION__(function), __LINE__(line)); }
         /// <summary>
         /// Not gated by any verbosity bit; always reaches _WriteErrorLog in FILE mode.
         /// </summary>

@@ -301,7 +301,7 @@ namespace TallyConsoleApplication
 
         private void SetActiveLibraryStates()
         {
-            List<string> activeLibsList = Config.GetActiveLibraries();
+            string[] activeLibsList = Config.GetActiveLibraries();
             foreach (string activeLibFilename in activeLibsList)
             {
                 // Entries are matched by file name only, and only the first match is marked. Flags

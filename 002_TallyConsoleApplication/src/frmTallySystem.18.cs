@@ -1068,5 +1068,15 @@ namespace TallyConsoleApplication
             // for its own size.
             customToolStripMenuItem.Checked = (tallySize == DisplayObject.TallySize.ENTIRE_DISPLAY);
         }
+
+        /// <summary>
+        /// Form the newer callers use: the flag is true only right after the auto-connect monitor
+        /// forced a reconnect. The menu and status text are rebuilt from the live socket states
+        /// either way.
+        /// </summary>
+        public void UpdateConnectionMenu(bool autoReconnect)
+        {
+            UpdateConnectionMenu();
+        }
     }
 }

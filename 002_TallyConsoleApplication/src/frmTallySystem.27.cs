@@ -424,7 +424,7 @@ namespace TallyConsoleApplication
                 // When the raw control changes, each output that refers to this input has its raw
                 // expression rebuilt. The innermost break stops after the first matching parameter
                 // for each output.
-                if (input.GetOutputDeviceType() == TallyMapInput.OPDeviceType.UMD_OUTPUT)
+                if (input.GetOutputDeviceType() == TallyMapInput.OPDeviceType.UMD_DEVICE)
                 {
                     foreach (UMDDevice umdDevice in Tables.umdDeviceList)
                     {

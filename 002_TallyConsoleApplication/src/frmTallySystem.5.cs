@@ -1039,7 +1039,7 @@ namespace TallyConsoleApplication
         {
             // Off the UI thread, the whole update is posted back to the UI thread with
             // BeginInvoke. The caller does not wait for it to finish.
-            if (this.mainFormControl.InvokeRequired == false)
+            if (mainFormControl.InvokeRequired == false)
             {
                 // Each device kind refreshes its own branch of the tree, followed by the GPI input
                 // and output units.

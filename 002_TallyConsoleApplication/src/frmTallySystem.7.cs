@@ -920,7 +920,7 @@ namespace TallyConsoleApplication
                 if (item != null && item.ResourceDevice != null)
                 {
                     // Locate the switcher router by fallback name (even if DG delete has already deleted the name) and Level (Switcher Routers only)
-                    TreeNode locatedDeviceNName = IOTreeLocateDeviceNameNode(item.ResourceDevice.ResourceDeviceObject, item.ResourceDevice.Level, item.IOType == ResourceItemType.INPUT ? IOTreeNodeType.DEST_SRC : IOTreeNodeType.EVNT_FUNC);
+                    TreeNode locatedDeviceNName = IOTreeLocateDeviceNameNode(item.ResourceDevice.ResourceDeviceObject, item.ResourceDevice.Level, item.IOType == ResourceItemType.INPUT ? IOTreeNodeType.INPUT : IOTreeNodeType.OUTPUT);
 
                     if (locatedDeviceNName != null)
                     {
@@ -993,7 +993,7 @@ namespace TallyConsoleApplication
                     foreach (string level in levels)
                     {
                         // Locate the switcher router by fallback name (even if DG delete has already deleted the name) and Level (Switcher Routers only)
-                        TreeNode locatedDeviceNName = IOTreeLocateDeviceNameNode(rtr_swr, level, ioType == ResourceItemType.INPUT ? IOTreeNodeType.DEST_SRC : IOTreeNodeType.EVNT_FUNC);
+                        TreeNode locatedDeviceNName = IOTreeLocateDeviceNameNode(rtr_swr, level, ioType == ResourceItemType.INPUT ? IOTreeNodeType.INPUT : IOTreeNodeType.OUTPUT);
                         if (locatedDeviceNName != null)
                         {
                             for (int i = 0; i < locatedDeviceNName.Nodes.Count; i++)

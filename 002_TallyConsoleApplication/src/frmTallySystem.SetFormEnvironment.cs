@@ -446,7 +446,7 @@ namespace TallyConsoleApplication
             IOTreeNodeType iotreeNodeType = IOTreeNodeType.INPUT;
             if (e.RowIndex >= 0)
             {
-                ((BindingList<ResourceItemIO>)this.resIOGridView.DataSource)[e.RowIndex].ResourceDevice = frmTallySystem.currentResourceDevice;
+                ((BindingList<ResourceItemIO>)this.resIOGridView.DataSource)[e.RowIndex].ResourceDevice = this.currentResourceDevice;
                 if (e.ColumnIndex == this.ResourceIONameColumn.Index && (topologyObject = Tables.GetSwitcherRouterEntry((BindingList<ResourceItemIO>)this.resIOGridView.DataSource, ref text, ref iotreeNodeType)) != null)
                 {
                     this.lastCellClicked = this.resIOGridView[e.ColumnIndex, e.RowIndex];
@@ -461,7 +461,7 @@ namespace TallyConsoleApplication
                             // column name.
                             text2 = text2 + "[" + text + "]";
                         }
-                        this.DisplayIOSelectionForm(this.resIOGridView, Utils.MakeDynamicColumnName(this.resIOGridView.DynamicColumnPrefix, 0, 0, text2), iotreeNodeType == IOTreeNodeType.OUTPUT ? IOListType.RESOURCE_DEVICE_OUTPUTS : IOListType.RESOURCE_DEVICE_INPUTS, false);
+                        this.DisplayIOSelectionForm(this.resIOGridView, Utils.MakeDynamicColumnName(this.resIOGridView.DynamicColumnPrefix, 0, 0, text2), iotreeNodeType == IOTreeNodeType.OUTPUT ? IOListType.OUTPUT : IOListType.INPUT, false);
                     }
                 }
             }
@@ -475,7 +475,7 @@ namespace TallyConsoleApplication
             ValidationResult validationResult = null;
             if (e.RowIndex >= 0)
             {
-                ((BindingList<ResourceItemIO>)this.resIOGridView.DataSource)[e.RowIndex].ResourceDevice = frmTallySystem.currentResourceDevice;
+                ((BindingList<ResourceItemIO>)this.resIOGridView.DataSource)[e.RowIndex].ResourceDevice = this.currentResourceDevice;
                 if (e.ColumnIndex == this.ResourceIONameColumn.Index)
                 {
                     if (this.resIOGridView[e.ColumnIndex, e.RowIndex].Value != null && this.resIOGridView[e.ColumnIndex, e.RowIndex].Value.ToString() != "")
@@ -511,7 +511,7 @@ namespace TallyConsoleApplication
                                 frmTallySystem.UpdateResourceItemWrapper updateResourceItemWrapper = default(frmTallySystem.UpdateResourceItemWrapper);
                                 updateResourceItemWrapper.item = ((BindingList<ResourceItemIO>)this.resIOGridView.DataSource)[e.RowIndex];
                                 updateResourceItemWrapper.resourceDevice = topologyObject;
-                                updateResourceItemWrapper.level = frmTallySystem.currentResourceDevice.Level;
+                                updateResourceItemWrapper.level = this.currentResourceDevice.Level;
                                 updateResourceItemWrapper.ioType = updateResourceItemWrapper.item.IOType;
                                 this.UpdateTSIConfiguration(false, new frmTallySystem.TSIUpdate[]
                                 {
@@ -591,7 +591,7 @@ namespace TallyConsoleApplication
                             frmTallySystem.UpdateResourceItemWrapper updateResourceItemWrapper = default(frmTallySystem.UpdateResourceItemWrapper);
                             updateResourceItemWrapper.item = resourceItemIO;
                             updateResourceItemWrapper.resourceDevice = topologyObject;
-                            updateResourceItemWrapper.level = frmTallySystem.currentResourceDevice.Level;
+                            updateResourceItemWrapper.level = this.currentResourceDevice.Level;
                             updateResourceItemWrapper.ioType = updateResourceItemWrapper.item.IOType;
                             this.UpdateTSIConfiguration(false, new frmTallySystem.TSIUpdate[]
                             {
@@ -621,7 +621,7 @@ namespace TallyConsoleApplication
                 {
                     this.ResourceIOGridView_PassiveValidation(sender, e.RowIndex);
                 }
-                this.SetModifiedSession(true, false);
+                frmTallySystem.SetModifiedSession(true, false);
             }
         }
 
@@ -697,7 +697,7 @@ namespace TallyConsoleApplication
                         gPIOutput.RenameInProgress = true;
                         if (Config.RestartSystemOnStatusDeviceRename)
                         {
-                            this.SetModifiedSession(true, true);
+                            frmTallySystem.SetModifiedSession(true, true);
                         }
                     }
                 }
@@ -725,9 +725,8 @@ namespace TallyConsoleApplication
                 {
                     statusIndicatorOutputs.ApplyPanelAndButtonObjectParameters();
                 }
-                // The configuration update is sent only for valid rows, and only when the
-                // live-edit handler returns false.
-                if (validationResult != null && validationResult.IsValid && !this.GPIOutGridView_LiveEdit(sender, e, frmTallySystem.LiveEditEvent.CELL_VALUE_CHANGED, "GPIOutGridView_CellValueChanged", 19369))
+                // The configuration update is sent only for valid rows.
+                if (validationResult != null && validationResult.IsValid)
                 {
                     this.GPIOutGridView_UpdateTSI(e.RowIndex, false);
                 }
@@ -740,7 +739,7 @@ namespace TallyConsoleApplication
                     {
                         this.GPIOutGridView_PassiveValidation(sender, e.RowIndex);
                     }
-                    this.SetModifiedSession(true, false);
+                    frmTallySystem.SetModifiedSession(true, false);
                 }
             }
         }

@@ -137,8 +137,8 @@ namespace TallyConsoleApplication
                                                     PathAndFilename,
                                                     true, ts, 
                                                     reboot == true ? 
-                                                    TSIRemoteSession.RebootMode.REBOOT_REQUIRED :
-                                                    TSIRemoteSession.RebootMode.NO_REBOOT_REQUIRED);
+                                                    TSIRemoteSession.RebootMode.Reboot :
+                                                    TSIRemoteSession.RebootMode.None);
 
 
 

@@ -64,7 +64,7 @@ namespace TallyConsoleApplication
 				editType = e;
 				umdDevice = umd;
 
-				if( editType == DisplayObjectOverrideTypes.TEXT )
+				if( editType == DisplayObjectOverrideTypes.TEXT_OVERRIDE )
 				{
 					textOverrideBox.Text = umd.ControlOverride;
 					textOverrideLabel.Visible = true;
@@ -152,7 +152,7 @@ namespace TallyConsoleApplication
 			UserRawControl = rawControlBox.Text;
 
 			// Apply the new override right away.
-			if( editType == DisplayObjectOverrideTypes.TEXT )
+			if( editType == DisplayObjectOverrideTypes.TEXT_OVERRIDE )
 			{
 				frmTallySystem.mainFormControl.ApplyTextOverrideAndUpdateTSI( umdDevice, UserTextOverride );
 			}

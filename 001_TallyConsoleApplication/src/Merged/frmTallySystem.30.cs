@@ -50,33 +50,6 @@ namespace TallyConsoleApplication
 
 
 
-		private void GPIOutGridView_UpdateTSI(int rowIndex)
-		{
-			if (GPIOutGridView.DataSource is BindingList<GPIOutput>)
-			{
-				foreach (GPIOutputUnit gpiOut in Tables.gpiOutList)
-				{
-					// The TSI is updated only if the bound list belongs to a known unit, matched
-					// by reference and not by contents.
-					if (gpiOut.GPIOutput == GPIOutGridView.DataSource)
-					{
-						UpdateTSIConfiguration(((BindingList<GPIOutput>)GPIOutGridView.DataSource)[rowIndex]);
-						break;
-					}
-				}
-			}
-			else if (GPIOutGridView.DataSource is BindingList<CPanelLED>)
-			{
-				foreach (CPanel controlPanel in Tables.controlPanelList)
-				{
-					if (controlPanel.PanelLEDs == GPIOutGridView.DataSource)
-					{
-						UpdateTSIConfiguration(((BindingList<CPanelLED>)GPIOutGridView.DataSource)[rowIndex]);
-						break;
-					}
-				}
-			}
-		}
 
 	}
 }

@@ -1256,7 +1256,7 @@ internal class TSIProtocol
       ArrayOps.ByteAppend(ref ETX, "DS");
       ArrayOps.ByteAppendSZ(ref ETX, dest.Name);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
-      if (tallyTypeIndex == TallyTypeIndex.ON_AIR_IDX)
+      if (tallyTypeIndex == TallyTypeIndex.PROGRAM_IDX)
         signalUsageType = SignalUsageType.SIGNAL_ONAIR;
       else if (tallyTypeIndex == TallyTypeIndex.PRESET_IDX)
         signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;
@@ -1286,7 +1286,7 @@ internal class TSIProtocol
       ArrayOps.ByteAppend(ref ETX, "DS");
       ArrayOps.ByteAppendSZ(ref ETX, signalName);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
-      if (tallyTypeIndex == TallyTypeIndex.ON_AIR_IDX)
+      if (tallyTypeIndex == TallyTypeIndex.PROGRAM_IDX)
         signalUsageType = SignalUsageType.SIGNAL_ONAIR;
       else if (tallyTypeIndex == TallyTypeIndex.PRESET_IDX)
         signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;

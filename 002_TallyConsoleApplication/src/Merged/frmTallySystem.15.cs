@@ -135,14 +135,14 @@ namespace TallyConsoleApplication
 
 
         /// <summary>
-        /// LOADING is ignored, since one session can report several partial loads for imported
+        /// FINISHED is ignored, since one session can report several partial loads for imported
         /// files. Any other status closes the progress form, and FAILED also shows the exception.
         /// </summary>
         static void session_FinishedLoad(object sender, SessionEventArgs e)
         {
             // If the session had errors during load, then display them in a message box and close the progress form.
             // Wait to close if stauts is ongoing since there can be multiple load calls for imported files.
-            if (e.Status != ReadStatus.LOADING)
+            if (e.Status != ReadStatus.FINISHED)
             {
                 // Close the progress window...
                 if (mainFormControl.sessionLoadForm != null && mainFormControl.sessionLoadForm.IsFormOpen())
@@ -167,7 +167,7 @@ namespace TallyConsoleApplication
 
             // If the session had errors during load, then display them in a message box and close the progress form.
             // Wait to close if stauts is ongoing since there can be multiple load calls for imported files.
-            if (e.Status != ReadStatus.LOADING)
+            if (e.Status != ReadStatus.FINISHED)
             {
 
                 // Close the progress window...

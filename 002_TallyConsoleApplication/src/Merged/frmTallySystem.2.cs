@@ -140,7 +140,7 @@ namespace TallyConsoleApplication
                             // qualified for probing. This happens at startup or after a failed
                             // connect. Disconnect is called first so connectTSIs starts from a
                             // cleared state.
-                            if (mainFormControl.GetCurrentConnectionsList().Count == 0)
+                            if (mainFormControl.currentTSIConnections.GetCurrentConnections().Count == 0)
                             {
                                 Utils.WriteDebugOutput65("No TSI connections list: retry connection", Utils.__FUNCTION__("AutoConnectTask"), Utils.__LINE__());
                                 mainFormControl.DisconnectSession(Utils.__FUNCTION__("AutoConnectTask"), Utils.__LINE__());    // clear state.

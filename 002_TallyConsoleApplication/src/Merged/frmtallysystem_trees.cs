@@ -647,7 +647,7 @@ namespace TallyConsoleApplication
                 string instance = "";
                 // The node's destination name is split into base object, level and instance. Only
                 // nodes with an empty instance are checked against the router table.
-                Utils.ReadSwitcherRouterName(nns.destNodeName, out baseObject, out baseLevel, out instance);
+                Utils.ReadSwitcherRouterName(nns.destNodeName, ref baseObject, ref baseLevel, ref instance);
                 
                 // Is the devNode associated with a router/switcher and remove it if the router/switcher is gone
                 if (String.IsNullOrEmpty(instance))
