@@ -2241,5 +2241,140 @@ namespace TallyConsoleApplication
             // pending interface-unit restart.
             SetModifiedSession(Session.Modified, requiresTsiRestart);
         }
+
+        /// <summary>
+        /// Seconds between two operating-status passes over the interface units.
+        /// </summary>
+        private const int TSI_STATUS_POLL_INTERVAL = 5;
+
+        /// <summary>
+        /// Starts the background poll that keeps the status columns of the interface-unit table
+        /// current. A poll that is still running (even one just asked to stop) simply carries on.
+        /// </summary>
+        private void TsiStatusPollThreadStart()
+        {
+            TsiStatusPollThreadRun = true;
+            if (TsiStatusPollTask != null && !TsiStatusPollTask.IsCompleted)
+            {
+                return;
+            }
+
+            TsiStatusPollTask = Task.Factory.StartNew(() =>
+            {
+                TsiStatusPollThreadId = Thread.CurrentThread;
+                while (TsiStatusPollThreadRun)
+                {
+                    // The first pass waits a full interval, since the table asks each unit once
+                    // as soon as it opens.
+                    for (int tick = 0; tick < TSI_STATUS_POLL_INTERVAL * 10 && TsiStatusPollThreadRun; tick++)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    List<TSISystem> tsiList = new List<TSISystem>(TSISystemList.tsiSystemList);
+                    foreach (TSISystem tsi in tsiList)
+                    {
+                        if (!TsiStatusPollThreadRun)
+                        {
+                            break;
+                        }
+                        TsiQueryOperatingStatus(tsi);
+                    }
+                }
+                TsiStatusPollThreadId = null;
+            }, TaskCreationOptions.LongRunning);
+        }
+
+        /// <summary>
+        /// Asks the poll to end; it stops after the unit it is querying, without blocking the
+        /// caller.
+        /// </summary>
+        private void TsiStatusPollThreadStop()
+        {
+            TsiStatusPollThreadRun = false;
+        }
+
+        /// <summary>
+        /// Queries the operating status of the unit in the given table row once, off the UI
+        /// thread.
+        /// </summary>
+        private void TsiGridView_GetOperatingStatus(int rowIndex)
+        {
+            if (rowIndex < 0 || rowIndex >= TSISystemList.tsiSystemList.Count)
+            {
+                return;
+            }
+
+            TSISystem tsi = TSISystemList.tsiSystemList[rowIndex];
+            Task.Run(() => TsiQueryOperatingStatus(tsi));
+        }
+
+        /// <summary>
+        /// A unit that answers a ping is Running when its configuration port accepts a connection
+        /// (or the console is already connected to it) and Stopped otherwise; a unit that does not
+        /// answer is Unknown. The state goes to the unit's command state machine and to the
+        /// Running column: green running, red stopped, grey unknown. No query is made while a
+        /// command on the unit forbids it.
+        /// </summary>
+        private void TsiQueryOperatingStatus(TSISystem tsi)
+        {
+            if (tsi == null || string.IsNullOrEmpty(tsi.IPAddress)
+                || !tsi.StatusQueryAllowed(tsi, TsiControlCmd.CmdPollType.OPERATING_STATUS))
+            {
+                return;
+            }
+
+            TSISystem.TsiState state = TSISystem.TsiState.Unknown;
+            try
+            {
+                if (Pinger.PingHost(tsi.IPAddress))
+                {
+                    bool running = tsi.TSISocket != null && tsi.TSISocket.IsConnected();
+                    if (!running)
+                    {
+                        using (System.Net.Sockets.TcpClient client = new System.Net.Sockets.TcpClient())
+                        {
+                            running = client.ConnectAsync(tsi.IPAddress, Config.TSIConnectionPort()).Wait(2000) && client.Connected;
+                        }
+                    }
+                    state = TSISystem.TsiState.Pingable | (running ? TSISystem.TsiState.Running : TSISystem.TsiState.Stopped);
+                }
+            }
+            catch (Exception ex)
+            {
+                // A refused connection ends up here too; the unit answered a ping, so it is
+                // reachable but not running.
+                Trace.WriteException(ex, false, false);
+                state = TSISystem.TsiState.Pingable | TSISystem.TsiState.Stopped;
+            }
+
+            TsiStatusPollMutex.WaitOne();
+            try
+            {
+                tsi.OperatingStateChange(tsi.OperatingState, state);
+                tsi.OperatingState = state;
+                if ((state & TSISystem.TsiState.Running) == TSISystem.TsiState.Running)
+                {
+                    tsi.StatusRunning = new LiveStatus(true, "green");
+                }
+                else if ((state & TSISystem.TsiState.Stopped) == TSISystem.TsiState.Stopped)
+                {
+                    tsi.StatusRunning = new LiveStatus(true, "red");
+                }
+                else
+                {
+                    tsi.StatusRunning = new LiveStatus(false);
+                }
+            }
+            finally
+            {
+                TsiStatusPollMutex.ReleaseMutex();
+            }
+
+            if (IsHandleCreated)
+            {
+                BeginInvoke((MethodInvoker)delegate { TSIGridView.Invalidate(); });
+            }
+        }
     }
 }

@@ -300,7 +300,7 @@ namespace TallyConsoleApplication
             public UpdateTSIFunctionDelegate UpdateFunction;
             public object[] updateFunctionArgs;
 
-            public TSIUpdate(UpdateTSIFunctionDelegate function, object[] args)
+            public TSIUpdate(UpdateTSIFunctionDelegate function, params object[] args)
             {
                 this.UpdateFunction = function;
                 this.updateFunctionArgs = args;
