@@ -1567,7 +1567,7 @@ namespace TallyConsoleApplication
 			// 
 			// discoveredImageList
 			// 
-			this.discoveredImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("discoveredImageList.ImageStream")));
+			this.discoveredImageList.Images.AddRange(new System.Drawing.Image[] { Properties.Resources.package, Properties.Resources.bullet_green, Properties.Resources.bullet_red, Properties.Resources.bullet_black });
 			this.discoveredImageList.TransparentColor = System.Drawing.Color.Transparent;
 			this.discoveredImageList.Images.SetKeyName(0, "package.png");
 			this.discoveredImageList.Images.SetKeyName(1, "bullet_green.png");

@@ -2037,7 +2037,7 @@ namespace TallyConsoleApplication
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            this.imageList1.Images.AddRange(new System.Drawing.Image[] { Properties.Resources.x_mark_12, Properties.Resources.x_mark_12, Properties.Resources.x_mark_12 });
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "x-mark-12.png");
             this.imageList1.Images.SetKeyName(1, "x-mark-12.png");
