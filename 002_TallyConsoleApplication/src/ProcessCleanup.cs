@@ -28,9 +28,9 @@ namespace TallyConsoleApplication
 
             foreach (Process p in TC2ProcessArray)
             {
-                // Only windowless processes are killed, so any copy with a window, including a
-                // normal running console, is left alone.
-                if (p.MainWindowHandle == System.IntPtr.Zero)
+                // Only windowless copies are killed, so any copy with a window is left alone, and so
+                // is this process, whose window is not shown yet while the form loads.
+                if (p.MainWindowHandle == System.IntPtr.Zero && p.Id != Process.GetCurrentProcess().Id)
                 {
                     Utils.WriteErrorLog("Null TC3 process stopped", "", "", Utils.ErrorLogMode.ALL);
                     p.Kill();

@@ -148,7 +148,7 @@ namespace TallyConsoleApplication
         public void UpdateTreeListGPIOutputNames()
         {
             // Nothing happens, on any thread, while the grid's UpdateTree flag is off.
-            if (GPIOutGridView.UpdateTree)
+            if (GPIOutGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
@@ -283,7 +283,7 @@ namespace TallyConsoleApplication
         /// </summary>
         public void UpdateTreeListInputDefinitionNames()
         {
-            if (inputDefnGridView.UpdateTree)
+            if (inputDefnGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
@@ -337,7 +337,7 @@ namespace TallyConsoleApplication
         /// </summary>
         public void UpdateTreeListExtendedGlobalExpressionTableNames()
         {
-            if (globExpGridView.UpdateTree)
+            if (globExpGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
@@ -412,7 +412,7 @@ namespace TallyConsoleApplication
         /// </summary>
         public void UpdateTreeListExtendedGlobalExpressions()
         {
-            if (globExpGridView.UpdateTree)
+            if (globExpGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
@@ -600,7 +600,7 @@ namespace TallyConsoleApplication
         public void UpdateTreeListTallyTypesForTallyArea(TallyArea tallyArea)
         {
 
-            if (tallyAreaGridView.UpdateTree)
+            if (tallyAreaGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
@@ -1051,7 +1051,7 @@ namespace TallyConsoleApplication
         /// </summary>
         public void UpdateTreeListRCPButtonGroups()
         {
-            if (RCPButtonGroupsGridView.UpdateTree)
+            if (RCPButtonGroupsGridView.UpdateTree && (mainFormControl != null))
             {
                 if (mainFormControl.InvokeRequired == false)
                 {
