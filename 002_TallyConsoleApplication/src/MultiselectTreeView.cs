@@ -65,8 +65,22 @@ namespace TallyConsoleApplication
         public bool VScrollVisible()
         {
 
-            // Style flags fit in the low 32 bits, so ToInt32 is used on 64-bit too.
-            return (GetWindowLong(this.Handle, GWL_STYLE).ToInt32() & WS_VSCROLL) != 0;
+            try
+            {
+                // Style flags fit in the low 32 bits, so ToInt32 is used on 64-bit too.
+                return (GetWindowLong(this.Handle, GWL_STYLE).ToInt32() & WS_VSCROLL) != 0;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // Mono has no user32 window styles: the bar is shown when the expanded nodes
+                // don't fit.
+                int shown = 0;
+                for (TreeNode node = Nodes.Count > 0 ? Nodes[0] : null; node != null; node = node.NextVisibleNode)
+                {
+                    shown++;
+                }
+                return shown > VisibleCount;
+            }
         }
         /// <summary>
         /// Returns the live list; changing it bypasses highlighting.

@@ -79,7 +79,7 @@ namespace TallyConsoleApplication
             // Colours of the dark theme the grids, the tab control and the tree drawing use.
             Color windowBackColor = Color.FromArgb(33, 37, 41);
             Color headerNodeBackColor = Color.FromArgb(67, 74, 86);
-            Color headerNodeBorderColor = Color.FromArgb(38, 42, 47);
+            Color headerNodeForeColor = Color.FromArgb(160, 168, 180);
 
             this.mainSplitContainer.Panel1.SuspendLayout();
             this.mainSplitContainer.SuspendLayout();
@@ -167,13 +167,15 @@ namespace TallyConsoleApplication
                 NewTreeNode("outputControlNode", "Crosspoint Control Expressions"),
                 NewTreeNode("globalControlNode", "Subroutines")});
 
-            // Top-level nodes are drawn as bars in their own colours (DrawNodesForTrees).
+            // Top-level nodes are drawn as bars in their own colours (DrawNodesForTrees: the
+            // ForeColor is the bar outline, and the text colour until the node is registered as a
+            // header node).
             foreach (MultiselectTreeView tree in new MultiselectTreeView[] { this.hardwareTree, this.displaysTree, this.GPIInputTree, this.sourceSignalTree, this.layoutTree, this.expressionTree })
             {
                 foreach (TreeNode node in tree.Nodes)
                 {
                     node.BackColor = headerNodeBackColor;
-                    node.ForeColor = headerNodeBorderColor;
+                    node.ForeColor = headerNodeForeColor;
                 }
             }
 
@@ -246,7 +248,9 @@ namespace TallyConsoleApplication
             this.areaSelectionTab.Controls.Add(this.layoutTabPage);
             this.areaSelectionTab.Controls.Add(this.expressionsTabPage);
             this.areaSelectionTab.Dock = DockStyle.Fill;
+            this.areaSelectionTab.ItemSize = new Size(101, 18);
             this.areaSelectionTab.Multiline = true;
+            this.areaSelectionTab.SizeMode = TabSizeMode.Fixed;
             this.areaSelectionTab.ForeColor = Color.Gainsboro;
             this.areaSelectionTab.Name = "areaSelectionTab";
             this.areaSelectionTab.SelectedIndex = 0;
@@ -448,8 +452,10 @@ namespace TallyConsoleApplication
             this.splitContainerConsole.Panel2.Controls.Add(this.mainSplitContainer);
 
             // ---- The form ----
-            this.AutoScaleDimensions = new SizeF(6F, 13F);
-            this.AutoScaleMode = AutoScaleMode.Font;
+            // Scaled by screen DPI, so the 1280 x 800 layout keeps its size whatever the default
+            // font measures on the system.
+            this.AutoScaleDimensions = new SizeF(96F, 96F);
+            this.AutoScaleMode = AutoScaleMode.Dpi;
             this.BackColor = windowBackColor;
             this.ClientSize = new Size(1280, 800);
             this.Controls.Add(this.splitContainerConsole);

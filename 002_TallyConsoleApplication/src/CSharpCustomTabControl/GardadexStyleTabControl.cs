@@ -206,7 +206,7 @@ namespace CSharpCustomTabControl
             {
                 img = ImageList.Images[this.TabPages[index].ImageIndex];
             }
-            else if (TabPages[index].ImageKey.Trim().Length > 0 && ImageList != null)
+            else if (!string.IsNullOrWhiteSpace(TabPages[index].ImageKey) && ImageList != null)
             {
                 img = ImageList.Images[this.TabPages[index].ImageKey];
             }
