@@ -248,12 +248,13 @@ namespace TallyConsoleApplication
             this.areaSelectionTab.Controls.Add(this.layoutTabPage);
             this.areaSelectionTab.Controls.Add(this.expressionsTabPage);
             this.areaSelectionTab.Dock = DockStyle.Fill;
-            this.areaSelectionTab.ItemSize = new Size(101, 18);
+            this.areaSelectionTab.ItemSize = new Size(104, 18);
             this.areaSelectionTab.Multiline = true;
             this.areaSelectionTab.SizeMode = TabSizeMode.Fixed;
             this.areaSelectionTab.ForeColor = Color.Gainsboro;
             this.areaSelectionTab.Name = "areaSelectionTab";
             this.areaSelectionTab.SelectedIndex = 0;
+            this.areaSelectionTab.Size = new Size(310, 754);
             this.areaSelectionTab.TabIndex = 0;
             this.areaSelectionTab.KeyDown += new KeyEventHandler(this.areaSelectionTab_KeyDown);
             this.areaSelectionTab.SelectedIndexChanged += new EventHandler(this.areaSelectionTab_SelectedIndexChanged);

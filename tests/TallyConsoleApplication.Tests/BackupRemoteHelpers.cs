@@ -24,7 +24,6 @@ namespace TallyConsoleApplication.Tests
         readonly TcpListener _listener = new TcpListener(NetIPAddress.Loopback, 0);
         public readonly ConcurrentDictionary<string, byte[]> Files = new ConcurrentDictionary<string, byte[]>();
         public readonly ConcurrentDictionary<string, bool> Dirs = new ConcurrentDictionary<string, bool>();
-        public readonly ConcurrentQueue<string> Commands = new ConcurrentQueue<string>();
 
         public BackupRemoteFtpServer()
         {
@@ -69,7 +68,6 @@ namespace TallyConsoleApplication.Tests
                 {
                     while ((line = reader.ReadLine()) != null)
                     {
-                        Commands.Enqueue(line);
                         int sp = line.IndexOf(' ');
                         string cmd = (sp < 0 ? line : line.Substring(0, sp)).ToUpperInvariant();
                         string arg = sp < 0 ? "" : line.Substring(sp + 1);

@@ -14,19 +14,22 @@ namespace TallyConsoleApplication.Tests
     /// Backup and restore of sessions on a TSI (FTP, TSIBCKUP folder), the TSI list and the
     /// console's use of the TSI's Redis server.
     /// </summary>
-    public class BackupRemoteTests
+    public class BackupRemoteTests : IDisposable
     {
+        // Message boxes the code opens are acknowledged, so a test fails instead of hanging.
+        readonly BackupRemoteDialogs _dialogs = new BackupRemoteDialogs();
+
+        public void Dispose() { _dialogs.Dispose(); }
+
         // ---- restore (jobs 7 and 8) ----
 
-        /// <summary>
-        /// Runs a restore and returns "finished", "failed: reason" or "ftp: reason". Message boxes
-        /// it opens are acknowledged and added to dialogs.
-        /// </summary>
+        /// <summary>Runs a restore and returns "finished", "failed: reason" or "ftp: reason".</summary>
         static string RunRestore(Func<TSIRestore, bool> start)
         {
             return RunRestoreSeeingDialogs(start, new List<string>());
         }
 
+        /// <summary>As RunRestore; the message boxes the restore opened are added to dialogs.</summary>
         static string RunRestoreSeeingDialogs(Func<TSIRestore, bool> start, List<string> dialogs)
         {
             var restore = new TSIRestore();
@@ -487,6 +490,7 @@ namespace TallyConsoleApplication.Tests
 
                     string msg;
                     Assert.False(received.TryTake(out msg, 500), "published without credentials: " + msg);
+                    Assert.Contains(_dialogs.Seen, d => d.Contains("Unknown TSI"));
                 }
             }
         }
