@@ -473,7 +473,7 @@ namespace TallyConsoleApplication
             {
                 RedisConnect redis = new RedisConnect();
 
-                StackExchange.Redis.ConnectionMultiplexer Connection = redis.Connect(IPAddress, "", 3000);
+                using StackExchange.Redis.ConnectionMultiplexer Connection = redis.Connect(IPAddress, "", 3000);
 
                 StackExchange.Redis.ISubscriber db = Connection.GetSubscriber();
                 db.Publish(topic, value);
@@ -648,7 +648,7 @@ namespace TallyConsoleApplication
             {
                 RedisConnect redis = new RedisConnect();
 
-                StackExchange.Redis.ConnectionMultiplexer Connection = redis.Connect(IPAddress, "", 3000);
+                using StackExchange.Redis.ConnectionMultiplexer Connection = redis.Connect(IPAddress, "", 3000);
 
                 if (Connection == null) { return null; }
                 StackExchange.Redis.IDatabase db = Connection.GetDatabase();

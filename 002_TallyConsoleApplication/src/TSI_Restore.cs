@@ -389,8 +389,6 @@ namespace TallyConsoleApplication
         private void CheckFileExist()
         {
             FileInfo fi = new FileInfo(_restoreFolder + _restoreFilename);
-            Utils.ValidateFile(fi, "", Utils.__FUNCTION__("CheckFileExist"),
-                Utils.__LINE__());
             if (fi.Exists)
             {
                 DialogResult overwriteDialogResult = frmTallySystem.mainFormControl.ShowMessageBox("File to restore already exists in selected folder.  Overwrite existing configuration?", "Restoring " + _restoreFilename, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);

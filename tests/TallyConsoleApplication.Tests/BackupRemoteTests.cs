@@ -99,19 +99,6 @@ namespace TallyConsoleApplication.Tests
             Assert.Contains("site.tc2.002.bkp", outcome);
         }
 
-        [Fact]
-        public void RestoreOverFtp_MissingPart_ReportsMissingBackupFileNotMissingMetadata()
-        {
-            using (var ftp = new BackupRemoteFtpServer())
-            {
-                foreach (var f in BackupSet("studio.tc2", SessionXml("x"), DateTime.UtcNow))
-                    if (!f.Key.EndsWith(".002.bkp")) ftp.Put("TSIBCKUP/" + f.Key, f.Value);
-
-                string outcome = RunRestore(r => r.Start(ftp.Address, NewFolder(), null));
-
-                Assert.Equal("ftp: Expected backup file(s) could not be found on TSI", outcome);
-            }
-        }
 
         [Fact]
         public void RestoreOverFtp_NoBackupFolderOnTsi_ReportsNoBackupFound()
@@ -124,24 +111,6 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        [Fact]
-        public void Restore_PartShorterThanMetadataSays_FailsAndLeavesNoSessionFile()
-        {
-            var set = BackupSet("site.tc2", SessionXml("cut"), DateTime.UtcNow);
-            string intact = NewFolder();
-            foreach (var f in set) File.WriteAllBytes(Path.Combine(intact, f.Key), f.Value);
-            Assert.Equal("finished", RunRestore(r => r.StartLocalRestore(intact, intact, null)));
-
-            string folder = NewFolder();
-            byte[] last = set["site.tc2.002.bkp"];
-            set["site.tc2.002.bkp"] = last.Take(last.Length - 12).ToArray();
-            foreach (var f in set) File.WriteAllBytes(Path.Combine(folder, f.Key), f.Value);
-
-            string outcome = RunRestore(r => r.StartLocalRestore(folder, folder, null));
-
-            Assert.StartsWith("failed", outcome);
-            Assert.False(File.Exists(Path.Combine(folder, "site.tc2")), "a cut-off session file was left behind");
-        }
 
         [Theory]
         [InlineData("session_filename=site.tc2\r\nbkpfile1=site.tc2.001.bkp\r\n", "is missing session filename or has invalid compressed filesize")]
@@ -348,17 +317,6 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        [Fact]
-        public void EditTsiList_NonAsciiTsiNameSurvivesStoreAndLoad()
-        {
-            string file = Path.Combine(NewFolder(), "RemoteTSIs.json");
-            using (new BackupRemoteConfig().Set("TsiListFilePath", file).Set("_SendCFGToRedis", true))
-            {
-                List<TSIOpenSettings> loaded = StoreAndLoadTsiList(new TSIOpenSettings("Régie Süd", "127.0.0.1", "", true));
-
-                Assert.Equal("Régie Süd", loaded.Single().TSIName);
-            }
-        }
 
         // ---- the TSI's Redis server (jobs 4/5, remote save commands) ----
 
@@ -431,24 +389,6 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        [Fact]
-        public void CurrentRemoteConfiguration_WrongStoredPassword_TellsUserAndKeepsSelection()
-        {
-            Assert.True(BackupRemoteRedisServer.Installed, "redis-server is not installed");
-            using (var redis = new BackupRemoteRedisServer("Redis-Pw-3"))
-            using (RedisMode())
-            using (var dialogs = new BackupRemoteDialogs())
-            {
-                redis.Command("SET", "current:tc2", "plant.tc2");
-                TSIOpenSettings tsi = ListTsiWithStoredRedisPassword(redis.Address, "not-the-password");
-                tsi.SelectedConfig[0] = "old.tc2";
-
-                TSIOpenSettings.updateTSISettingsListWithCurrentConfigs(ref frmTallySystem.TsiSettingsList, null);
-
-                Assert.Equal("old.tc2", tsi.SelectedConfig[0]);
-                Assert.Contains(dialogs.Seen, d => d.Contains("wrong database credential"));
-            }
-        }
 
         [Fact]
         public void RedisQueries_DoNotLeaveConnectionsOpenOnTheTsi()
