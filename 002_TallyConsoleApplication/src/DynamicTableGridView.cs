@@ -1735,15 +1735,16 @@ namespace TallyConsoleApplication
                 keyIndexHashTable[rowKey] = (int)keyIndexHashTable[rowKey] - rowCount;
             }
         }
-        // Mono's DataGridView raises RowsRemoved when it clears all rows to rebind, and when it
-        // drops and re-adds its new-row placeholder after the columns or the current row change;
-        // the .NET grid the handlers were written for does neither. Those removals are not passed on.
+        // Mono's DataGridView raises RowsRemoved when it clears all rows (to rebind, or when the
+        // list resets), and when it drops and re-adds its new-row placeholder after the columns or
+        // the current row change; the .NET grid the handlers were written for does neither. Those
+        // removals are not passed on.
         protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
         {
             foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace().GetFrames())
             {
                 System.Reflection.MethodBase method = frame.GetMethod();
-                if (method != null && method.DeclaringType == typeof(DataGridView) && (method.Name == "ClearBinding" || method.Name == "RemoveEditingRow"))
+                if (method != null && ((method.DeclaringType == typeof(DataGridViewRowCollection) && method.Name == "Clear") || (method.DeclaringType == typeof(DataGridView) && method.Name == "RemoveEditingRow")))
                 {
                     return;
                 }
