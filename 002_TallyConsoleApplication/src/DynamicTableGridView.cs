@@ -1821,8 +1821,17 @@ namespace TallyConsoleApplication
         /// of the dynamic block. The start stays equal to the column count minus the dynamic column
         /// count.
         /// </summary>
+        public void UiDebugDump(string tag) // UIDEBUG
+        { // UIDEBUG
+            System.Reflection.FieldInfo fer = typeof(DataGridView).GetField("editing_row", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); // UIDEBUG
+            System.Reflection.FieldInfo fne = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); // UIDEBUG
+            object er = fer.GetValue(this); // UIDEBUG
+            Console.Error.WriteLine("UIDEBUG " + tag + " " + Name + " cols=" + Columns.Count + " rows=" + Rows.Count + " newIdx=" + NewRowIndex + " nre=" + fne.GetValue(this) + " ds=" + (DataSource == null ? "null" : DataSource.GetType().Name) + " erIdx=" + (er == null ? "null" : ((DataGridViewRow)er).Index.ToString()) + " tmplCells=" + RowTemplate.Cells.Count); // UIDEBUG
+            for (int i = 0; i < Rows.Count; i++) Console.Error.WriteLine("UIDEBUG   row " + i + " cells=" + Rows[i].Cells.Count + " isNew=" + Rows[i].IsNewRow + " isEr=" + ReferenceEquals(Rows[i], er)); // UIDEBUG
+        } // UIDEBUG
         protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
         {
+            UiDebugDump("colAdded " + e.Column.Name); // UIDEBUG
             if (dynamicColumnList.Count == 0)
             {
                 _dynamicColumnIndex = -1;

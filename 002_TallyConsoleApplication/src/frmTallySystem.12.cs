@@ -9,8 +9,6 @@ using System.Net.Sockets;
 using System.Net.NetworkInformation;
 
 using TallyConsoleApplication.Components;
-using SwitcherControlConsole;
-using LicensingConsoleApplication;
 using Renci.SshNet;
 
 
@@ -364,6 +362,23 @@ namespace TallyConsoleApplication
 
             } // end if this is not the header row
         } // end ParallelDeviceGridView_CellValueChanged
+
+        /// <summary>
+        /// The Active column is shown only for TXI (4212) devices. The bound IsActive flag travels
+        /// in the 4212 device definition, so a toggled checkbox resends that definition to the
+        /// connected units.
+        /// </summary>
+        private void ParallelDeviceGridView_ProcessActiveCHeckbox(object sender, int rowIndex)
+        {
+            object item = ((IList)((DynamicTableGridView)sender).DataSource)[rowIndex];
+            if (item is Parallel4212Device)
+            {
+                UpdateParallel4212DeviceWrapper updateWrapper = new UpdateParallel4212DeviceWrapper();
+                updateWrapper.device = (Parallel4212Device)item;
+                updateWrapper.deviceIndex = rowIndex;
+                UpdateTSIConfiguration(updateWrapper, "ParallelDeviceGridView_ProcessActiveCHeckbox");
+            }
+        }
 
         private void ParallelDeviceGridView_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {

@@ -1,7 +1,3 @@
-using ExecSQL;
-using GlassButton;
-using MaxLib;
-using NodeGrids;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,7 +14,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Timers;
 using System.Windows.Forms;
-using TallyDataBaseNamespace;
 
 namespace TallyConsoleApplication
 {
@@ -301,7 +296,7 @@ namespace TallyConsoleApplication
             usedTemplates.ExtractDeviceIOListTemplates(Config.DefinitionsFolder +  resourceIOListTemplateDefinition);
             usedTemplates.ExtractStatusDeviceTemplates(Config.DefinitionsFolder + statusDevTemplateDefinition);
            
-            Utils.WriteDebugOutput15("Calling SubscribeToRedis: " + Utils.__FUNCTION__("MergeMultipleSessionsCmdLine") + " " + Utils.__LINE__() + " ");
+            Utils.WriteDebugOutput15("Calling SubscribeToRedis: " + Utils.__FUNCTION__("MergeMultipleSessionsCmdLine") + " " + Utils.__LINE__() + " ", 4);
             // The event object is created once and kept. Later loads only rebind it to the newest
             // Session through SetSession.
             if (ExtensionFileChangeEvent == null)
@@ -765,7 +760,7 @@ namespace TallyConsoleApplication
 
 
                 Trace.WriteLine2("PrintGridViewRowCount " + sourceGridView.RowCount.ToString() + " " + Utils.__FUNCTION__("ThreadedLoadSession") + Utils.__LINE__());
-                Utils.WriteDebugOutput15("Calling SubscribeToRedis: " + Utils.__FUNCTION__("ThreadedLoadSession") + " " + Utils.__LINE__() + " ");
+                Utils.WriteDebugOutput15("Calling SubscribeToRedis: " + Utils.__FUNCTION__("ThreadedLoadSession") + " " + Utils.__LINE__() + " ", 4);
 
                 // the final command to do for the loaded session to go live is sub redis events.
                 ExtensionFileChangeEvent.SubscribeToRedis(this);
@@ -780,14 +775,14 @@ namespace TallyConsoleApplication
 
 
         /// <summary>
-        /// LOADING is ignored, since one session can report several partial loads for imported
+        /// FINISHED is ignored, since one session can report several partial loads for imported
         /// files. Any other status closes the progress form, and FAILED also shows the exception.
         /// </summary>
         static void session_FinishedLoad(object sender, SessionEventArgs e)
         {
             // If the session had errors during load, then display them in a message box and close the progress form.
             // Wait to close if stauts is ongoing since there can be multiple load calls for imported files.
-            if (e.Status != ReadStatus.LOADING)
+            if (e.Status != ReadStatus.FINISHED)
             {
                 // Close the progress window...
                 if (mainFormControl.sessionLoadForm != null && mainFormControl.sessionLoadForm.IsFormOpen())
@@ -812,7 +807,7 @@ namespace TallyConsoleApplication
 
             // If the session had errors during load, then display them in a message box and close the progress form.
             // Wait to close if stauts is ongoing since there can be multiple load calls for imported files.
-            if (e.Status != ReadStatus.LOADING)
+            if (e.Status != ReadStatus.FINISHED)
             {
 
                 // Close the progress window...

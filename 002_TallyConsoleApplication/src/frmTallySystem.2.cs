@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices;
 
-using TallyConsoleApplication.Resources;
 
 using Trace = TallyConsoleApplication.Trace;
 
@@ -18,28 +17,16 @@ using System.IO.Ports;
 using System.Threading;
 
 using StackExchange.Redis;
-using TallyConsoleApplication.Delayed_Coils;
 using System.Net.Sockets;
 using Renci.SshNet;
-using TallyConsoleApplication.Web_Output;
-using WMI_Utility;
-using SqlAPI;
 using System.Threading.Tasks;
 using System.Runtime;
 
 namespace TallyConsoleApplication
 {
-    using ExceptionInfo = System.Tuple<Trace.ExceptionInfo, System.Collections.Generic.List<Trace.ExceptionInfo>>;
-    using Table = System.Tuple<System.Data.DataTable, NameDependency>;
 
     public partial class frmTallySystem : Form
     {
-        enum AutoConnectStateEnum 
-        {
-            INIT, 
-            CONNECT, 
-            DISCONNECT
-        };
 
         /// <summary>
         /// Entry point for the auto-connect monitor. It does nothing unless AutoConnectEnable is
@@ -153,7 +140,7 @@ namespace TallyConsoleApplication
                             // qualified for probing. This happens at startup or after a failed
                             // connect. Disconnect is called first so connectTSIs starts from a
                             // cleared state.
-                            if (mainFormControl.GetCurrentConnectionsList().Count == 0)
+                            if (mainFormControl.currentTSIConnections.GetCurrentConnections().Count == 0)
                             {
                                 Utils.WriteDebugOutput65("No TSI connections list: retry connection", Utils.__FUNCTION__("AutoConnectTask"), Utils.__LINE__());
                                 mainFormControl.DisconnectSession(Utils.__FUNCTION__("AutoConnectTask"), Utils.__LINE__());    // clear state.

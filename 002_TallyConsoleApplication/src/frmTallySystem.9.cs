@@ -10,7 +10,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Security.Cryptography;
 using System.Resources;
-using TallyConsoleApplication.Helpers;
 
 namespace TallyConsoleApplication
 {
@@ -86,7 +85,6 @@ namespace TallyConsoleApplication
         TallyConsoleApplication.Communication.TSIProtocol tsiProtocol = new TallyConsoleApplication.Communication.TSIProtocol();
 
         // this is used for the global names TableList, which is where primary key unique ids are stored.
-        public PrimaryKeyTables uniqueIDPKTables = new PrimaryKeyTables();
         public PrimaryKeyTables namePKTables = new PrimaryKeyTables();
 
         private string _titleText = "";

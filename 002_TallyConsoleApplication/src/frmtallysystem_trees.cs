@@ -16,66 +16,6 @@ namespace TallyConsoleApplication
     public partial class frmTallySystem : Form
     {
         #region LCP
-        /// <summary>
-        /// Generic form of the tree sync: getObject decides which child nodes are dropped, and
-        /// iterate with getObjectName decides which are added under deviceName.
-        /// </summary>
-        public void UpdateTreeListLCP<T>(LCPListIterate<T> iterate, LCPGetObject<T> getObject, LCPGetObjectName<T> getObjectName, string deviceName, DynamicTableGridView tgv)
-        {
-            T profWrapper = default(T);
-            if (!ParallelDeviceGridView.UpdateTree)
-            {
-                return;
-            }
-
-            if (mainFormControl.InvokeRequired)
-            {
-                BeginInvoke(new UpdateTreeListInterfaceDeviceDelegate(UpdateTreeListInterfaceDevice), iterate, getObject, deviceName);
-                return;
-            }
-
-            // paintTree stays false while nodes are removed and inserted, and is set back to true
-            // once the tree matches the table.
-            paintTree = false;
-            TreeNode deviceNode = tgv.ParentTreeListNode.Nodes[deviceName];
-            if (deviceNode == null)
-            {
-                return;
-            }
-
-            // Pass 1 drops nodes whose object is gone. After a removal, i steps back so that the
-            // node which moved into slot i is checked too.
-            for (int i = 0; i < deviceNode.Nodes.Count; i++)
-            {
-                TreeNode profNode = deviceNode.Nodes[i];
-                // A node is removed only when getObject returns true and hands back null. When
-                // getObject returns false, the node stays.
-                if (getObject(profNode.Name, out profWrapper) && profWrapper == null)
-                {
-                    deviceNode.Nodes.Remove(profNode);
-                    i--;
-                    continue;
-                }
-            }
-
-            // Pass 2: iterate fills profWrapper and moves devIndex on until it returns false. Each
-            // new node is inserted at devIndex as it stands after the call.
-            int devIndex = 0;
-            while (iterate(deviceName, ref devIndex, out profWrapper))
-            {
-                if (!String.IsNullOrEmpty(getObjectName(profWrapper)))
-                {
-                    var nodeName = getObjectName(profWrapper);
-                    // The ContainsKey check keeps a second run from adding a duplicate node for an
-                    // object already shown.
-                    if (!deviceNode.Nodes.ContainsKey(nodeName))
-                    {
-                        deviceNode.Nodes.Insert(devIndex, nodeName, getObjectName(profWrapper));
-                    }
-                }
-            }
-            paintTree = true;
-        }
         #endregion
         #region Interface 
 
@@ -707,7 +647,7 @@ namespace TallyConsoleApplication
                 string instance = "";
                 // The node's destination name is split into base object, level and instance. Only
                 // nodes with an empty instance are checked against the router table.
-                Utils.ReadSwitcherRouterName(nns.destNodeName, out baseObject, out baseLevel, out instance);
+                Utils.ReadSwitcherRouterName(nns.destNodeName, ref baseObject, ref baseLevel, ref instance);
                 
                 // Is the devNode associated with a router/switcher and remove it if the router/switcher is gone
                 if (String.IsNullOrEmpty(instance))
