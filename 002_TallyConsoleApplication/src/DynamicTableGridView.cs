@@ -1816,22 +1816,64 @@ namespace TallyConsoleApplication
                 }
             }
         }
+        CurrencyManager _monoListManager;
+        // For Mono: its grid adds the rows of the bound list without raising RowsAdded, which .NET
+        // raises for them and which the key index and the table handlers rely on. The rows of a
+        // binding are reported once the new-row placeholder follows them; later ones as the list
+        // adds them (the grid's own list handler, subscribed before this, has added the row).
+        protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
+        {
+            base.OnDataBindingComplete(e);
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                return;
+            }
+            if (_monoListManager != null)
+            {
+                _monoListManager.ListChanged -= MonoListManager_ListChanged;
+            }
+            _monoListManager = (CurrencyManager)BindingContext[DataSource, DataMember];
+            _monoListManager.ListChanged += MonoListManager_ListChanged;
+            object boundList = DataSource;
+            MethodInvoker reportRows = delegate
+            {
+                if (DataSource == boundList && Rows.Count > 0)
+                {
+                    OnRowsAdded(new DataGridViewRowsAddedEventArgs(0, Rows.Count));
+                }
+            };
+            if (IsHandleCreated)
+            {
+                BeginInvoke(reportRows);
+            }
+            else
+            {
+                reportRows();
+            }
+        }
+        private void MonoListManager_ListChanged(object sender, ListChangedEventArgs e)
+        {
+            if (sender != _monoListManager || e.NewIndex >= Rows.Count)
+            {
+                return;
+            }
+            if (e.ListChangedType == ListChangedType.ItemAdded)
+            {
+                OnRowsAdded(new DataGridViewRowsAddedEventArgs(e.NewIndex, 1));
+            }
+            else if (e.ListChangedType == ListChangedType.Reset && Rows.Count > 0)
+            {
+                OnRowsAdded(new DataGridViewRowsAddedEventArgs(0, Rows.Count));
+            }
+        }
+
         /// <summary>
         /// A column added with dynamic columns present that is not itself dynamic moves the start
         /// of the dynamic block. The start stays equal to the column count minus the dynamic column
         /// count.
         /// </summary>
-        public void UiDebugDump(string tag) // UIDEBUG
-        { // UIDEBUG
-            System.Reflection.FieldInfo fer = typeof(DataGridView).GetField("editing_row", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); // UIDEBUG
-            System.Reflection.FieldInfo fne = typeof(DataGridView).GetField("new_row_editing", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); // UIDEBUG
-            object er = fer.GetValue(this); // UIDEBUG
-            Console.Error.WriteLine("UIDEBUG " + tag + " " + Name + " cols=" + Columns.Count + " rows=" + Rows.Count + " newIdx=" + NewRowIndex + " nre=" + fne.GetValue(this) + " ds=" + (DataSource == null ? "null" : DataSource.GetType().Name) + " erIdx=" + (er == null ? "null" : ((DataGridViewRow)er).Index.ToString()) + " tmplCells=" + RowTemplate.Cells.Count); // UIDEBUG
-            for (int i = 0; i < Rows.Count; i++) Console.Error.WriteLine("UIDEBUG   row " + i + " cells=" + Rows[i].Cells.Count + " isNew=" + Rows[i].IsNewRow + " isEr=" + ReferenceEquals(Rows[i], er)); // UIDEBUG
-        } // UIDEBUG
         protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
         {
-            UiDebugDump("colAdded " + e.Column.Name); // UIDEBUG
             if (dynamicColumnList.Count == 0)
             {
                 _dynamicColumnIndex = -1;
@@ -1847,6 +1889,13 @@ namespace TallyConsoleApplication
             }
 
             _mappedColumn.BuildMap(this);
+            // For Mono: its grid gives every row but the new-row placeholder a cell for the new
+            // column and rebuilds the placeholder only after ColumnAdded, so a handler that sizes
+            // the column would read past the placeholder's cells. Give it the cell now.
+            if (NewRowIndex >= 0 && e.Column.CellTemplate != null && Rows.SharedRow(NewRowIndex).Cells.Count < Columns.Count)
+            {
+                Rows.SharedRow(NewRowIndex).Cells.Insert(e.Column.Index, (DataGridViewCell)e.Column.CellTemplate.Clone());
+            }
             base.OnColumnAdded(e);
 
             // Disable sorting by default on columns added, since it prevents
@@ -3426,6 +3475,7 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
         {
+            _monoUneditedNewEntry = null;
             _originalValue = this[e.ColumnIndex, e.RowIndex].Value;
             _originalPrimaryKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey;
             _originalNameKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryName;
@@ -3474,6 +3524,34 @@ namespace TallyConsoleApplication
             base.OnCellValidated(e);
         }
 
+        // For Mono: on entering the new-row placeholder its grid drops the placeholder and adds the
+        // list entry, so the entry's row counts as the new row; every later current-cell move in
+        // that row, and the end of its first edit, raise this again and add more entries. As in
+        // .NET, add one entry before the placeholder, which stays below it.
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (Type.GetType("Mono.Runtime") != null && DataSource != null)
+            {
+                CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
+                manager.AddNew();
+                _monoUneditedNewEntry = manager.Current;
+                return;
+            }
+            base.OnUserAddedRow(e);
+        }
+        object _monoUneditedNewEntry;
+        // For Mono: .NET drops the entry added on entering the new row when the row is left
+        // unedited. Done once the current cell has moved.
+        protected override void OnRowLeave(DataGridViewCellEventArgs e)
+        {
+            object entry = _monoUneditedNewEntry;
+            _monoUneditedNewEntry = null;
+            if (entry != null && e.RowIndex < ((IList)DataSource).Count && ((IList)DataSource)[e.RowIndex] == entry)
+            {
+                BeginInvoke(new MethodInvoker(delegate { ((IList)DataSource).Remove(entry); }));
+            }
+            base.OnRowLeave(e);
+        }
         protected override void OnCellEnter(DataGridViewCellEventArgs e)
         {
             if (DataSource == null)
@@ -3482,7 +3560,9 @@ namespace TallyConsoleApplication
                 return;
             }
             _originalValue = this[e.ColumnIndex, e.RowIndex].Value;
-            _originalPrimaryKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey;
+            // For Mono: it adds the list entry for the new-row placeholder just after CellEnter,
+            // not before as .NET does, so the entry and its key may not exist yet.
+            _originalPrimaryKey = e.RowIndex < ((IBindingList)DataSource).Count ? ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey : null;
  
             base.OnCellEnter(e);
             if (_dragSelect == false)
@@ -5169,7 +5249,8 @@ namespace TallyConsoleApplication
             int startPosCol = -1;
             int startColIdx;
             int startPosRow;
-            int displayColCount = Columns.GetColumnCount(DataGridViewElementStates.Visible);
+            // For Mono, whose GetColumnCount(Visible) returns 0, the visible columns are counted here.
+            int displayColCount = System.Linq.Enumerable.Count(System.Linq.Enumerable.Cast<DataGridViewColumn>(Columns), c => c.Visible);
             int i;
 
             if (DataSource != null)

@@ -175,8 +175,9 @@ namespace TallyConsoleApplication
             StopRTFEditBoxRepaint(box);
             try
             {
-                using (Font regular = new Font(box.Font, FontStyle.Regular))
-                using (Font bold = new Font(box.Font, FontStyle.Bold))
+                // Not disposed: Mono's RichTextBox keeps the Font objects it is given.
+                Font regular = new Font(box.Font, FontStyle.Regular);
+                Font bold = new Font(box.Font, FontStyle.Bold);
                 {
                     box.SelectAll();
                     box.SelectionColor = textColor;

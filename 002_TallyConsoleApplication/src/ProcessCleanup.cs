@@ -21,6 +21,9 @@ namespace TallyConsoleApplication
 
             // Does nothing unless the config switch is on.
             if (!Config.EnableNullProcessDetect) return;
+            // For Mono: the process name is "mono" and MainWindowHandle is always zero, so every
+            // other Mono program would count as a windowless copy.
+            if (Type.GetType("Mono.Runtime") != null) return;
 
             TC2ProcessArray = Process.GetProcessesByName(Config.ProcessName);// Get all processes corresponding to the current TC2 name
 

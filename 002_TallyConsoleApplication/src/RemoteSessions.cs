@@ -105,9 +105,10 @@ namespace TallyConsoleApplication
 
         public static bool ValidLocalFileName(string Filename)
         {
-            // Accepts "\", "C:\" or "\\" prefixes; a device-style name like "dev:x.tc2" does not
-            // match because its colon follows more than one letter.
-            Regex regex = new Regex(@"^(\\|[a-zA-Z]:\\|\\\\)");
+            // Accepts "\", "C:\" or "\\" prefixes, and "/" for a rooted path on Mono; a
+            // device-style name like "dev:x.tc2" does not match because its colon follows more
+            // than one letter.
+            Regex regex = new Regex(@"^(\\|/|[a-zA-Z]:\\|\\\\)");
             return regex.IsMatch(Filename);
         }
 

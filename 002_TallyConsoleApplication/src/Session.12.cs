@@ -639,11 +639,8 @@ namespace TallyConsoleApplication
             Path = Utils.GetDirectoryWithTrailingBackslash(Config.BackupFilesFolder);
 
             var dt = DateTime.Now;
-            // The "hh" specifier is the 12-hour clock with no AM/PM marker, so a backup made at
-            // 09:15:00 and one made at 21:15:00 on the same day both get the stamp
-            // yyyyMMdd_091500, and the second File.Copy throws because the overwrite flag is not
-            // passed.
-            string dts = dt.ToString("yyyyMMdd_hhmmss");
+            // 24-hour stamp, so a morning and an evening backup get different names.
+            string dts = dt.ToString("yyyyMMdd_HHmmss");
 
             if (Directory.Exists(Config.BackupFilesFolder))
             {
@@ -654,10 +651,8 @@ namespace TallyConsoleApplication
                     if (File.Exists(Session.Filename))//copy to backup folder
                     {
                         string sessionFile = System.IO.Path.GetFileNameWithoutExtension(Session.Filename);
-                        // File.Copy without the overwrite flag throws IOException if a backup with
-                        // the same stamp already exists, for example two backups within the same
-                        // second.
-                        File.Copy(Session.Filename, (Path + sessionFile + "-" + dts + Constants.tc2File_default_extension));
+                        // Two backups within the same second share a name; the later one replaces it.
+                        File.Copy(Session.Filename, (Path + sessionFile + "-" + dts + Constants.tc2File_default_extension), true);
                     }
                 }
                 else
@@ -670,7 +665,7 @@ namespace TallyConsoleApplication
                     string path_widthSessionFileName = Path + sessionFile + "-" + dts + Constants.tc2File_default_extension;
                     // If that temp copy is absent, nothing is backed up and nothing is reported.
                     if (File.Exists(downloaded_sessionFile))//copy to backup folder
-                        File.Copy(downloaded_sessionFile, path_widthSessionFileName);
+                        File.Copy(downloaded_sessionFile, path_widthSessionFileName, true);
                 }
             }
         }

@@ -302,11 +302,13 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void InsertItem(int sortedIndex, T item)
         {
-            base.InsertItem(sortedIndex, item);
+            // unsortedItems is updated first: a bound grid may add a row from the ListChanged
+            // event that base.InsertItem raises (Mono's grid does), which inserts again.
             if (unsortedItems != null)
             {
                 unsortedItems.Insert(sortedIndex, item);
             }
+            base.InsertItem(sortedIndex, item);
         }
 
         /// <summary>

@@ -220,7 +220,7 @@ namespace TallyConsoleApplication
 			    new NodeKeywordPair("replicatedRowToolStripMenuItem", "ReplicatedRowMenu"),//26                
 			    new NodeKeywordPair("nReplicatedRowsToolStripMenuItem", "ReplicatedNRowsMenu"),//27                
 			    new NodeKeywordPair("usingCommandWindowToolStripMenuItem", "CmdWindowMenu"),//28                
-			    new NodeKeywordPair("navigateToLeftControlToolStrip MenuItem", "NavLeftMenu"),//29                
+			    new NodeKeywordPair("navigateToLeftControlToolStripMenuItem", "NavLeftMenu"),//29                
 			    new NodeKeywordPair("navigateToRightControlToolStripMenuItem", "NavRightMenu"),//30                
 			    new NodeKeywordPair("navigateToUpperControlToolStripMenuItem", "NavUpperMenu"),//31                
 			    new NodeKeywordPair("navigateToLowerControlToolStripMenuItem", "NavLowerMenu"),//32                

@@ -31,11 +31,6 @@ namespace TallyConsoleApplication
 
             sessionFileLabel.Text = Session.Filename;
 
-            foreach (string propertyName in Session.GetSessionPropertyList())
-            {
-                fieldNameColumn.Items.Add(propertyName);
-            }
-
             foreach (SessionMetadataEntry entry in Session.metadataEntries)
             {
                 // A field name unknown to this version is still shown and kept.
@@ -165,6 +160,11 @@ namespace TallyConsoleApplication
             this.fieldNameColumn.HeaderText = "Property";
             this.fieldNameColumn.Name = "fieldNameColumn";
             this.fieldNameColumn.Width = 160;
+            // Filled before the column joins the grid: Mono's grid fails to add combo items after.
+            foreach (string propertyName in Session.GetSessionPropertyList())
+            {
+                this.fieldNameColumn.Items.Add(propertyName);
+            }
             // 
             // valueColumn
             // 

@@ -86,7 +86,6 @@ namespace TallyConsoleApplication
                     // down into it. The loop ends when the dynamic column count reaches zero.
                     while (gridView.DynamicColumnCount > 0)
                     {
-                        gridView.UiDebugDump("clear"); // UIDEBUG
                         gridView.Columns.RemoveAt(gridView.DynamicColumnIndex);
                     }
                     gridView.Clear();
