@@ -73,7 +73,8 @@ namespace TallyConsoleApplication.Tests
 
                 app.ClickAndPick("openToolStripMenuItem", file);
 
-                Assert.True(Session.Filename == file, "session is '" + Session.Filename + "'; dialogs: " + app.Dialogs.ShownText);
+                // The program joins the folder and the file with '\\' (mapped by MONO_IOMAP on Linux).
+                Assert.True(Path.GetFullPath(Session.Filename.Replace('\\', '/')) == Path.GetFullPath(file), "session is '" + Session.Filename + "'; dialogs: " + app.Dialogs.ShownText);
                 TSISystem tsi = SessionJobApp.Tsi("TSI-A");
                 Assert.Equal("127.0.0.1", tsi.IPAddress);
                 Assert.Equal("7", tsi.InterfaceNumber);
