@@ -1853,7 +1853,7 @@ namespace TallyConsoleApplication
         }
         private void MonoListManager_ListChanged(object sender, ListChangedEventArgs e)
         {
-            if (sender != _monoListManager || e.NewIndex >= Rows.Count)
+            if (sender != _monoListManager || DataSource == null || e.NewIndex >= Rows.Count)
             {
                 return;
             }

@@ -41,6 +41,20 @@ namespace TallyConsoleApplication
             | ControlStyles.AllPaintingInWmPaint, true);
         }
 
+        // For Mono: before a node is owner drawn its TreeView paints the node's bounds white, where
+        // Windows leaves the tree background. The background is put back first.
+        protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+        {
+            if (Type.GetType("Mono.Runtime") != null && DrawMode == TreeViewDrawMode.OwnerDrawAll)
+            {
+                using (SolidBrush brush = new SolidBrush(BackColor))
+                {
+                    e.Graphics.FillRectangle(brush, e.Node.Bounds);
+                }
+            }
+            base.OnDrawNode(e);
+        }
+
         protected override void OnHandleCreated(EventArgs e)
         {
             // Native double buffering can only be set once a window handle exists, so it is

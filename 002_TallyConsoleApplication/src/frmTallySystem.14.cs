@@ -515,7 +515,8 @@ namespace TallyConsoleApplication
                 // When the name holds no backslash, the open folder and working directory stay as
                 // they were, and the load below still joins the old folder with the bare file
                 // name.
-                int lastSlashIndex = openDialog.FileName.LastIndexOf('\\');
+                // For Mono: its dialog returns '/' paths; on Windows the separator is the backslash.
+                int lastSlashIndex = openDialog.FileName.LastIndexOf(Path.DirectorySeparatorChar);
                 if (lastSlashIndex >= 0)
                 {
                     Config.OpenFolder = openDialog.FileName.Substring(0, lastSlashIndex);
