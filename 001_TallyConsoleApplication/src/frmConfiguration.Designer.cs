@@ -2493,6 +2493,7 @@ namespace TallyConsoleApplication
 			this.tabPage1.ResumeLayout(false);
 			this.tabPage1.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)(this.PrecheckTimeout_NumericUpDown)).EndInit();
+			InitializeNewerControls();
 			this.ResumeLayout(false);
 		}
 	}
