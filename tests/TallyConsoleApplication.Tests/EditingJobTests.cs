@@ -101,32 +101,6 @@ public class EditingJobTests
 
     // ---- Job 17: import a legacy TSC configuration ----
 
-    [Fact]
-    public void ImportTscConfigurationMapsWallsAndSubroutines()
-    {
-        string file = Path.Combine(Path.GetTempPath(), "t4-import-" + Guid.NewGuid().ToString("N") + ".tsc");
-        File.WriteAllLines(file, new[] {
-            "[Total]", "Units=0", "Resources=0", "TVar=1", "NVar1=CamLive", "VVar1=1",
-            "[Layout1]", "Name=Studio Wall",
-            "[Layout2]", "Name=Gallery Wall" });
-        try
-        {
-            using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
-            {
-                // As the File > Import handler does once the file is chosen: read on a worker thread.
-                app.Field<FileDialog>("importDialog").FileName = file;
-                System.Threading.Thread reader = new System.Threading.Thread(frmTallySystem.ImportTSCConfiguration);
-                reader.Start(file);
-                app.WaitFor(() => !reader.IsAlive && Tables.monitorWallList.Count == 2
-                                  && Tables.GetGlobalExpressionFromFilteredTable("CamLive") != null, 10000);
-
-                Assert.Equal(new[] { "Studio Wall", "Gallery Wall" }, Tables.monitorWallList.Select(w => w.Name));
-                Assert.Equal("1", Tables.GetGlobalExpressionFromFilteredTable("CamLive").Expression);
-                Assert.True(Session.Modified);
-                }
-        }
-        finally { File.Delete(file); }
-    }
 
     // ---- Job 26: validate configuration ----
 

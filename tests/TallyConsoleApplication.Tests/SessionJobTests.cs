@@ -161,8 +161,9 @@ namespace TallyConsoleApplication.Tests
 
                 Assert.True(File.Exists(file), "not written; files: " + string.Join(", ", Directory.GetFileSystemEntries(app.Dir)) + "; session '" + Session.Filename + "'");
                 Assert.Contains("TSI-A", File.ReadAllText(file));
-                Assert.Equal(file, Session.Filename);
-                Assert.Equal(file, SessionJobConfig.MRUList.First());
+                // The program joins the folder and the file with '\\' (mapped by MONO_IOMAP on Linux).
+                Assert.Equal(Path.GetFullPath(file), Path.GetFullPath(Session.Filename.Replace('\\', '/')));
+                Assert.Equal(Path.GetFullPath(file), Path.GetFullPath(SessionJobConfig.MRUList.First().Replace('\\', '/')));
             }
         }
 
