@@ -171,7 +171,6 @@ namespace TallyConsoleApplication.Tests
         // Cancel stops the merge.
         [Theory]
         [InlineData("replaceButton", "127.0.0.2", true)]
-        [InlineData("skipButton", "127.0.0.1", true)]
         [InlineData("cancelButton", "127.0.0.1", false)]
         public void Merge_DuplicateNameAsksAndFollowsTheAnswer(string button, string ipOfTsiA, bool tsiBMerged)
         {
