@@ -1137,11 +1137,9 @@ namespace TallyConsoleApplication
                 Load(key, TSCNET_CONNECT_PORT, ref TSCNetConnectPort, DEFAULT_TSCNET_PORT, Convert.ToInt32);
 
                 Load(key, TSI_CONNECT_PORT, ref TSIConnectPort, DEFAULT_TSI_PORT, Convert.ToInt32);
-                // Default here is the install folder. LoadConfigRegistrySettings uses "" for the
-                // same two keys, so the result depends on which loader runs last when the value is
-                // absent.
-                Load(key, STARTUP_SESSION, ref StartupSessionFile, InstallFolder, Convert.ToString);
-                Load(key, STARTUP_SESSION_TSINAME, ref StartupSessionTsiName, InstallFolder, Convert.ToString);
+                // No startup session by default, as in LoadConfigRegistrySettings.
+                Load(key, STARTUP_SESSION, ref StartupSessionFile, "", Convert.ToString);
+                Load(key, STARTUP_SESSION_TSINAME, ref StartupSessionTsiName, "", Convert.ToString);
 
                 Load(key, SAVE_CONFIG_FOLDER, ref SavedCfgFolder, InstallFolder, Convert.ToString);
 
