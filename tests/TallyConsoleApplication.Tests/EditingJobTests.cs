@@ -451,7 +451,8 @@ public class EditingJobTests
             {
                 Form dlg = Application.OpenForms.OfType<frmLicenseActivation>().FirstOrDefault();
                 string text = dlg == null ? null : ((Label)EditingJobApp.Get(dlg, "statusLabel")).Text;
-                if (!string.IsNullOrEmpty(text)) { status = text; after.Stop(); EditingJobApp.ClickButton(dlg, "Close"); }
+                // Closed only once the failure message box has been shown and answered too.
+                if (!string.IsNullOrEmpty(text) && app.Messages.Any(m => m.Contains("Licence activation failed"))) { status = text; after.Stop(); EditingJobApp.ClickButton(dlg, "Close"); }
             };
             after.Start();
             app.Click("licenseActivationMenuItem");
