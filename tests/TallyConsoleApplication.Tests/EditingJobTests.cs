@@ -434,30 +434,28 @@ public class EditingJobTests
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
             string status = null;
-            bool clicked = false;
+            // Each tick of the dialog handler: type a key and press Activate until the refusal shows
+            // (a press before the dialog can take it is retried), then close once its message is answered.
             app.OnDialogUntil<frmLicenseActivation>(dlg =>
             {
-                if (!clicked)
+                string text = ((Label)EditingJobApp.Get(dlg, "statusLabel")).Text;
+                if (string.IsNullOrEmpty(text))
                 {
-                    ((TextBox)EditingJobApp.Get(dlg, "activationKeyTextBox")).Text = "AAAA-BBBB-CCCC";
+                    TextBox key = (TextBox)EditingJobApp.Get(dlg, "activationKeyTextBox");
+                    if (key.Text.Length == 0) key.Text = "AAAA-BBBB-CCCC";
                     EditingJobApp.ClickButton(dlg, "Activate");
-                    return clicked = true;
+                    return false;
                 }
-                return false;
+                if (!app.Messages.Any(m => m.Contains("Licence activation failed")))
+                    return false;
+                status = text;
+                EditingJobApp.ClickButton(dlg, "Close");
+                return true;
             });
             app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1" });
-            System.Windows.Forms.Timer after = new System.Windows.Forms.Timer { Interval = 50 };
-            after.Tick += (s, e) =>
-            {
-                Form dlg = Application.OpenForms.OfType<frmLicenseActivation>().FirstOrDefault();
-                string text = dlg == null ? null : ((Label)EditingJobApp.Get(dlg, "statusLabel")).Text;
-                // Closed only once the failure message box has been shown and answered too.
-                if (!string.IsNullOrEmpty(text) && app.Messages.Any(m => m.Contains("Licence activation failed"))) { status = text; after.Stop(); EditingJobApp.ClickButton(dlg, "Close"); }
-            };
-            after.Start();
             app.Click("licenseActivationMenuItem");
-            after.Stop();
 
+            Assert.True(status != null, "not refused: " + string.Join("; ", app.Unexpected.Concat(app.Errors.Select(e => e.ToString()))));
             Assert.Contains("failed", status);
             Assert.Contains(app.Messages, m => m.Contains("Licence activation failed"));
         }

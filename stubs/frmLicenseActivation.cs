@@ -1,3 +1,4 @@
+// Stand-in for the licence activation dialog of an outside licensing assembly that is not here: it opens and always refuses activation.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
