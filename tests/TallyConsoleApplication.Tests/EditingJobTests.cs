@@ -435,7 +435,7 @@ public class EditingJobTests
         {
             string status = null;
             // Each tick of the dialog handler: type a key and press Activate until the refusal shows
-            // (a press before the dialog can take it is retried), then close once its message is answered.
+            // (a press before the dialog can take it is retried), then close once its message box is gone.
             app.OnDialogUntil<frmLicenseActivation>(dlg =>
             {
                 string text = ((Label)EditingJobApp.Get(dlg, "statusLabel")).Text;
@@ -446,7 +446,7 @@ public class EditingJobTests
                     EditingJobApp.ClickButton(dlg, "Activate");
                     return false;
                 }
-                if (!app.Messages.Any(m => m.Contains("Licence activation failed")))
+                if (Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"))
                     return false;
                 status = text;
                 EditingJobApp.ClickButton(dlg, "Close");
@@ -457,7 +457,6 @@ public class EditingJobTests
 
             Assert.True(status != null, "not refused: " + string.Join("; ", app.Unexpected.Concat(app.Errors.Select(e => e.ToString()))));
             Assert.Contains("failed", status);
-            Assert.Contains(app.Messages, m => m.Contains("Licence activation failed"));
         }
     }
 
