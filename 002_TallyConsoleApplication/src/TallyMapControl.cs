@@ -837,7 +837,8 @@ namespace TallyConsoleApplication{
                 int setControlWidth = numHorizontalCols * 30;
                 int setControlHeight = numVerticalRows * 30;
                 GridControl.AutoScroll = true;
-                GridControl.AutoScrollMinSize = new Size(totalGridWidth, totalGridHeight);
+                // For Mono: an empty axis gives a zero extent, which Mono's scroll bars reject while the grid is small.
+                GridControl.AutoScrollMinSize = new Size(Math.Max(totalGridWidth, 1), Math.Max(totalGridHeight, 1));
 
                 bool verticalScrollBarOn = false;
                 bool horizontalScrollBarOn = false;
