@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TallyConsoleApplication;
@@ -18,16 +19,9 @@ public class LayoutEditorTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            RCPDevice rcp = AddRcpLayout(app);
-            CPLayoutControl wall = app.Field<CPLayoutControl>("CPLayoutWall");
+            _PanelObject panel = AddRcpPanelWithButton(app);
             Assert.Equal(20, app.Field<TabControl>("resourceTableTab").SelectedIndex);
-
-            Drop(app, wall, Node(app, "GPIInputTree", "ParallelInputs", "RCPDevice", "RCP1"), new Point(200, 100));
-            _PanelObject panel = (_PanelObject)wall.LayoutSource.GridObjects.Single();
-            Assert.Same(panel, wall.GetRCPPanelObject(rcp));
-            Rectangle slot = panel.GetButtonOverlays()[4].Boundary;
-            Point at = new Point(slot.X + slot.Width / 2, slot.Y + slot.Height / 2);
-            Drop(app, wall, Node(app, "expressionTree", "Expressions", "RCPLEDExpression", "OnAir"), at);
+            Assert.Same(panel, app.Field<CPLayoutControl>("CPLayoutWall").GetRCPPanelObject(Tables.interfaceDeviceRCPList.Single()));
             _PButton button = panel.GetButtonOverlays()[4].PButton;
             Assert.Equal("OnAir", button.ButtonStyleName);
 
@@ -45,7 +39,8 @@ public class LayoutEditorTests
                 return true;
             });
             Session.Modified = false;
-            EditingJobApp.Invoke(wall, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
+            Point at = Centre(panel.GetButtonOverlays()[4].Boundary);
+            EditingJobApp.Invoke(app.Field<CPLayoutControl>("CPLayoutWall"), "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, at.X, at.Y, 0));
             app.Pump(200);
 
             Assert.True(removed != null, string.Join("\n", app.Errors.Concat<object>(app.Unexpected)));
@@ -60,22 +55,9 @@ public class LayoutEditorTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            app.AddRows(Tables.sourceList, new Source("Cam1"));
-            app.Form.UpdateTreeListSourceNames();
-            // Plant Layout > Tally Maps: a name typed in the new row makes the map and its editor.
-            TypeName(app, TableType.TALLY_MAPS, "Map1");
-            app.Call("ShowTallyMapLayout", "Map1");
+            TallyMap map = AddTallyMapWithOutput(app);
             Assert.Equal(22, app.Field<TabControl>("resourceTableTab").SelectedIndex);
-
-            // Cam1 dropped on the "Drag-drop Outputs" slot of the output axis.
-            TallyMap map = Tables.GetTallyMap("Map1");
-            TallyMapScrollControl outputs = map.GetTallyMapControl().OutputAxisControl;
-            RectangleF slot = ((List<GraphicsPath>)EditingJobApp.Get(outputs.ObjectOverlay, "chippedRectangles"))[0].GetBounds();
-            Point at = outputs.PointToScreen(new Point((int)(slot.X + slot.Width / 2), (int)(slot.Y + slot.Height / 2)));
-            TreeNode node = Node(app, "sourceSignalTree", "Signals&Sources", "Source", "Cam1");
-            EditingJobApp.Invoke(outputs, "OnDragDrop", new DragEventArgs(new DataObject(new List<TreeNode> { node }), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy));
-            app.Pump();
-            Assert.Equal("Cam1", ((TallyMapAxisOverlay)outputs.ObjectOverlay).GetItems().Cast<object>().Single().ToString());
+            Assert.Equal(new[] { "Cam1" }, Outputs(map));
             Assert.Empty(app.Errors);
 
             // The strip's Properties button: a new input axis font size is kept by the map.
@@ -90,18 +72,78 @@ public class LayoutEditorTests
         }
     }
 
-    static RCPDevice AddRcpLayout(EditingJobApp app)
+    [Fact]
+    public void RcpLayoutAndTallyMapComeBackFromTheSessionFile()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid().ToString("N") + ".tc2");
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                _PanelObject panel = AddRcpPanelWithButton(app);
+                AddTallyMapWithOutput(app);
+                Exception ex = null;
+                Assert.True(new Session(app.Form).SaveSession(file, ref ex, app.Form), Convert.ToString(ex));
+                app.Click("newToolStripMenuItem");
+                Assert.Null(Tables.GetRCPLayout("Panel1"));
+
+                // What File > Open runs once the file is picked.
+                app.Call("InitializeSessionLoad", file);
+                app.WaitFor(() => Tables.GetTallyMap("Map1") != null, 20000);
+                app.Pump(200);
+                _PanelObject loaded = (_PanelObject)Tables.GetRCPLayout("Panel1").Layout.GridObjects.Single();
+                Assert.Equal(new Point(panel.Left, panel.Top), new Point(loaded.Left, loaded.Top));
+                Assert.Equal("OnAir", loaded.GetButtonOverlays()[4].PButton.ButtonStyleName);
+                Assert.Equal(new[] { "Cam1" }, Outputs(Tables.GetTallyMap("Map1")));
+            }
+            finally { File.Delete(file); }
+        }
+    }
+
+    /// <summary>
+    /// An RCP panel RCP1 dropped from the GPIs tree on the layout Panel1, and the LED style OnAir
+    /// dropped from the Tally Logic tree on its fifth button.
+    /// </summary>
+    static _PanelObject AddRcpPanelWithButton(EditingJobApp app)
     {
         TypeName(app, TableType.RCP_DEVICES, "RCP1");
-        RCPDevice rcp = Tables.interfaceDeviceRCPList.Single();
-        rcp.Size = "20";
+        Tables.interfaceDeviceRCPList.Single().Size = "20";
         app.Form.UpdateTreeListRCPInterfaceDevice();
         app.AddRows(Tables.LEDControlExpList, new LEDControlExpression { Name = "OnAir" });
         app.Form.UpdateTreeListLEDExpressions();
         TypeName(app, TableType.RCP_LAYOUTS, "Panel1");
         app.Call("ShowRCPLayout", "Panel1");
-        return rcp;
+        CPLayoutControl wall = app.Field<CPLayoutControl>("CPLayoutWall");
+        Drop(app, wall, Node(app, "GPIInputTree", "ParallelInputs", "RCPDevice", "RCP1"), new Point(200, 100));
+        _PanelObject panel = (_PanelObject)wall.LayoutSource.GridObjects.Single();
+        Drop(app, wall, Node(app, "expressionTree", "Expressions", "RCPLEDExpression", "OnAir"), Centre(panel.GetButtonOverlays()[4].Boundary));
+        return panel;
     }
+
+    /// <summary>A tally map Map1 with the source Cam1 dropped on the "Drag-drop Outputs" slot of its output axis.</summary>
+    static TallyMap AddTallyMapWithOutput(EditingJobApp app)
+    {
+        app.AddRows(Tables.sourceList, new Source("Cam1"));
+        app.Form.UpdateTreeListSourceNames();
+        // Plant Layout > Tally Maps: a name typed in the new row makes the map and its editor.
+        TypeName(app, TableType.TALLY_MAPS, "Map1");
+        app.Call("ShowTallyMapLayout", "Map1");
+        TallyMap map = Tables.GetTallyMap("Map1");
+        TallyMapScrollControl outputs = map.GetTallyMapControl().OutputAxisControl;
+        RectangleF slot = ((List<GraphicsPath>)EditingJobApp.Get(outputs.ObjectOverlay, "chippedRectangles"))[0].GetBounds();
+        Point at = outputs.PointToScreen(Centre(Rectangle.Round(slot)));
+        TreeNode node = Node(app, "sourceSignalTree", "Signals&Sources", "Source", "Cam1");
+        EditingJobApp.Invoke(outputs, "OnDragDrop", new DragEventArgs(new DataObject(new List<TreeNode> { node }), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+        app.Pump();
+        return map;
+    }
+
+    static string[] Outputs(TallyMap map)
+    {
+        return ((TallyMapAxisOverlay)map.GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => o.ToString()).ToArray();
+    }
+
+    static Point Centre(Rectangle r) { return new Point(r.X + r.Width / 2, r.Y + r.Height / 2); }
 
     /// <summary>Types a name into the new row of the table the navigation tree opens.</summary>
     static void TypeName(EditingJobApp app, TableType table, string name)
