@@ -314,7 +314,7 @@ namespace TallyConsoleApplication
 				ClearSectionReferences();
 				// reassign new section references
 				UMDDevice umdDevice = (UMDDevice)ReferencedObject;
-				if (umdDevice != null)
+				if (umdDevice != null && umdDevice.Port != null)
 				{
 					int index = umdDevice.Port.GetStatusDeviceInfo().LegacyDeviceIndex;
 					// This device type uses one entry for all sections; other types keep one entry

@@ -609,6 +609,7 @@ namespace TallyConsoleApplication
             {
                 return _originalValue;
             }
+            set { _originalValue = value; }
         }
 
         public object OriginalPrimaryKey

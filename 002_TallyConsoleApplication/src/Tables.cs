@@ -951,7 +951,7 @@ namespace TallyConsoleApplication
                         n.Remove(entry.PrimaryName);
                         // Add another item of this type back into hash, if another exists
                         foreach (ITableEntry te in (IList)table)
-                            if (entry != te && !n.ContainsKey(te.PrimaryName))
+                            if (entry != te && te.PrimaryName == entry.PrimaryName)
                             {
                                 n[entry.PrimaryName] = te;
                                 break;
@@ -1149,7 +1149,7 @@ namespace TallyConsoleApplication
                             n.Remove(entry.PrimaryName);
                             // Add another item of this type back into hash, if another exists
                             foreach (ITableEntry te in (IList)table)
-                                if (entry != te && !n.ContainsKey(te.PrimaryName))
+                                if (entry != te && te.PrimaryName == entry.PrimaryName)
                                 {
                                     n[entry.PrimaryName] = te;
                                     break;

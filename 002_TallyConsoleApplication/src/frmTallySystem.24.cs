@@ -90,9 +90,7 @@ namespace TallyConsoleApplication
                         else // Copy text from cells in the selection the cell group attached to the borders
                         {
                             // Rows are joined with CRLF and fields with tabs, which the paste
-                            // methods split back apart. Empty cells add a separator only once some
-                            // text precedes them on the row, so leading empty cells produce no
-                            // leading tabs.
+                            // methods split back apart.
                             string clipboardString = "";
                             bool firstValue = true;
                             for (int i = start.RowIndex; i <= end.RowIndex; i++)
@@ -105,7 +103,7 @@ namespace TallyConsoleApplication
                                         DataGridViewCell cell = currentGridView[col.Index, i];
                                         if (cell.Value != null && cell.Value.ToString() != "")
                                         {
-                                            if (firstValue == false && clipboardString != "")
+                                            if (firstValue == false)
                                                 clipboardString += "\t";
                                             if (currentGridView.ExpressionColumns.Contains(cell.OwningColumn) == true && cell.OwningColumn is DataGridViewRichTextBox.DataGridViewRichTextBoxColumn)
                                             {
@@ -119,7 +117,7 @@ namespace TallyConsoleApplication
                                                 clipboardString += cell.Value.ToString();
                                             }
                                         }
-                                        else if (clipboardString != "")
+                                        else if (firstValue == false)
                                         {
                                             clipboardString += "\t";
                                         }

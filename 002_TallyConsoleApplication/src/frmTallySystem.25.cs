@@ -110,6 +110,7 @@ namespace TallyConsoleApplication
         private void removeRowToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // CurrentRow must be set. Only a confirmed delete marks the session as modified.
+            currentGridView.OriginalValue = currentGridView[currentGridView.DeleteColumnIndex, currentGridView.CurrentRow.Index].Value;
             DeleteStatus status = currentGridView.DeleteRowConfirm(currentGridView.CurrentRow.Index);
 
             if (status == DeleteStatus.YES || status == DeleteStatus.YES_TO_ALL)

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using TallyConsoleApplication;
+using Xunit;
+
+/// <summary>Rules and error paths the editing and communication jobs rest on.</summary>
+public class RuleTests
+{
+    static IList<GlobalExpression> Subroutines()
+    {
+        return Tables.GetExtendedGlobalTable("").globalExpressionTableEntries.GetUnfilteredList();
+    }
+
+    static DynamicTableGridView ShowSubroutines(EditingJobApp app, params GlobalExpression[] rows)
+    {
+        app.AddRows(Tables.GetExtendedGlobalTable("").globalExpressionTableEntries, rows);
+        app.Form.NavigateToTable(TableType.GLOBAL_EXPRESSIONS, "");
+        app.Pump();
+        return app.Form.currentGridView;
+    }
+
+    static int Col(EditingJobApp app, string column)
+    {
+        return app.Field<DataGridViewColumn>(column).Index;
+    }
+
+    [Fact]
+    public void RemoveRowAnsweredNoKeepsTheName()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = ShowSubroutines(app, new GlobalExpression { Name = "S1", Comment = "note" });
+            grid.CurrentCell = grid[Col(app, "SubroutineCommentColumn"), 0];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "No"));
+            app.Click("removeRowToolStripMenuItem");
+            Assert.Equal("S1", Subroutines()[0].Name);
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    [Fact]
+    public void RemoveRowBesideInsertedBlankRow()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = ShowSubroutines(app, new GlobalExpression { Name = "S1" }, new GlobalExpression { Name = "S2" });
+            app.Form.UpdateTreeListExtendedGlobalExpressions();
+            int name = Col(app, "SubroutineNameColumn");
+            grid.CurrentCell = grid[name, 1];
+            app.Click("rowsToolStripMenuItem");
+            grid.CurrentCell = grid[name, 0];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            app.Click("removeRowToolStripMenuItem");
+            Assert.Equal(new[] { null, "S2" }, Subroutines().Select(g => g.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    [Fact]
+    public void CopiedBlockKeepsEmptyCellsInPlace()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1") { LongName = "L1" }, new Source("S2") { LongName = "L2" });
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.selectedCellGroupStart = grid[Col(app, "SourceShortNameColumn"), 0];
+            grid.selectedCellGroupEnd = grid[Col(app, "SourceLongNameColumn"), 1];
+            app.Click("copyToolStripMenuItem");
+            Assert.Equal("\tL1\r\n\tL2", Clipboard.GetText());
+        }
+    }
+
+    [Fact]
+    public void UmdWithoutPortDropsOntoWallDisplay()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            MonitorWall wall = new MonitorWall();
+            wall.Name = "Wall";
+            app.AddRows(Tables.monitorWallList, wall);
+            app.Call("ShowMonitorWall", "Wall");
+            app.Click("DisplayDual4x3MenuItem");
+            UMDDevice umd = new UMDDevice { Name = "UMD1", SerialID = "1", Section = 1, Port = null };
+            app.AddRows(Tables.umdDeviceList, umd);
+            app.Form.UpdateTreeListUMDNames();
+            TreeNode node = EditingJobApp.Descendants(app.Form).OfType<TreeView>()
+                .SelectMany(t => All(t.Nodes)).First(n => n.Text == "UMD1");
+            LayoutObject display = wall.Layout.GridObjects[0];
+            Control control = app.Field<Control>("monitorWallControl");
+            Point at = control.PointToScreen(new Point(display.Left + 5, display.Top + 5));
+            app.Call("monitorWallControl_DragDrop", control, new DragEventArgs(new DataObject(new List<TreeNode> { node }), 0, at.X, at.Y, DragDropEffects.All, DragDropEffects.Copy));
+            Assert.Same(umd, display.ReferencedObject);
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+    {
+        foreach (TreeNode n in nodes)
+        {
+            yield return n;
+            foreach (TreeNode c in All(n.Nodes)) yield return c;
+        }
+    }
+}
