@@ -597,8 +597,8 @@ namespace TallyConsoleApplication
         {
             // Markers follow the prefix in order of precedence: "(R) " for restart required, then
             // "**" for differs from TSI, then "*" for modified. For example "Tally System Console
-            // 3.5 - (R) TSI1: show.tsc (current)".
-            string title = "Tally System Console 3.5 - ";
+            // 3.8 - (R) TSI1: show.tsc (current)".
+            string title = "Tally System Console 3.8 - ";
 
             if (Config._SendCFGToRedis)
             {

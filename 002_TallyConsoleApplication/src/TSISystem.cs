@@ -1156,7 +1156,7 @@ namespace TallyConsoleApplication
 			}
 
 			if (TSCSocket != null)
-				TSCSocket.Stop();
+				TSCSocket.Disconnect();
 			if (TSISocket != null)
 				TSISocket.Stop();
 			if (this.OnConnectFailed != null)

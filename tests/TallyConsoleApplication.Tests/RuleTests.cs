@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using TallyConsoleApplication;
+using TallyConsoleApplication.Communication;
+using TallyConsoleApplication.Tests;
 using Xunit;
 
 /// <summary>Rules and error paths the editing and communication jobs rest on.</summary>
@@ -25,6 +29,15 @@ public class RuleTests
     static int Col(EditingJobApp app, string column)
     {
         return app.Field<DataGridViewColumn>(column).Index;
+    }
+
+    [Fact]
+    public void WindowTitleNamesProductVersion()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.WaitFor(() => app.Form.Text.StartsWith("Tally System Console 3.8 - "));
+        }
     }
 
     [Fact]
@@ -96,6 +109,53 @@ public class RuleTests
             app.Call("monitorWallControl_DragDrop", control, new DragEventArgs(new DataObject(new List<TreeNode> { node }), 0, at.X, at.Y, DragDropEffects.All, DragDropEffects.Copy));
             Assert.Same(umd, display.ReferencedObject);
             Assert.Empty(app.Errors);
+        }
+    }
+
+    [Fact]
+    public void RefusedTsiNetClosesTscNet()
+    {
+        Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
+        string[] names = { "_SendCFGToRedis", "TSIConnectPort", "TSCNetConnectPort" };
+        object[] saved = names.Select(n => EditingJobApp.Get(config, n)).ToArray();
+        using (TsiTestPeer peer = new TsiTestPeer(listenTsiNet: false))
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                // The unit refuses TSINet (nothing listens there) and accepts TSCNet.
+                EditingJobApp.SetConfig(names[0], false);
+                EditingJobApp.SetConfig(names[1], TsiTestPeer.FreeTcpPort());
+                EditingJobApp.SetConfig(names[2], peer.TscNet.Port);
+                app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1", Active = true });
+                app.Click("connectTSIMenuItem");
+                Assert.True(peer.TscNet.WaitConnected());
+                app.WaitFor(() => peer.TscNet.ClosedByConsole, 6000);
+            }
+            finally
+            {
+                for (int i = 0; i < names.Length; i++) EditingJobApp.SetConfig(names[i], saved[i]);
+            }
+        }
+    }
+
+    [Fact]
+    public void SendTakesMessageLongerThanPacketBuffer()
+    {
+        using (TsiTestPeer peer = new TsiTestPeer(listenTscNet: false))
+        {
+            Network net = new Network(Network.TsiNetworkType.TSINET);
+            try
+            {
+                net.NonAsyncConnect("127.0.0.1", peer.TsiNet.Port, 3000);
+                string text = "VC" + new string('A', 1600);
+                Assert.True(net.Send(Encoding.ASCII.GetBytes(text + "\x03")));
+                Assert.True(SpinWait.SpinUntil(() => peer.TsiNet.Messages.Contains(text), 5000));
+            }
+            finally
+            {
+                net.Disconnect();
+            }
         }
     }
 

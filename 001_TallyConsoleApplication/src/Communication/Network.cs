@@ -768,8 +768,9 @@ namespace TallyConsoleApplication.Communication
 				SendAlways(buffer);
 				return true;
 			}
-			// The buffer is appended without a size check; txBuffer holds 1500 bytes, and a Flush
-			// happens at 1000.
+			// txBuffer grows for a message that does not fit; a Flush happens at 1000.
+			if (this.txBufferPut + buffer.Length > this.txBuffer.Length)
+				Array.Resize(ref this.txBuffer, this.txBufferPut + buffer.Length);
 			Array.Copy(buffer, 0, this.txBuffer, this.txBufferPut, buffer.Length);
 			this.txBufferPut += buffer.Length;
 			this.KeepAliveTimer.Interval = KeepAliveMessageTimeout; // no keep-alives needed while connected
