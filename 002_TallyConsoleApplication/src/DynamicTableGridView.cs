@@ -955,6 +955,10 @@ namespace TallyConsoleApplication
         {
             if (!frmTallySystem.mainFormControl.InvokeRequired)
             {
+                // For Mono: its grid sizes the columns before the new-row placeholder has a cell
+                // for the new column (see OnColumnAdded), so the placeholder gets it first.
+                if (Type.GetType("Mono.Runtime") != null && NewRowIndex >= 0 && column.CellTemplate != null)
+                    Rows.SharedRow(NewRowIndex).Cells.Insert(indexPosition, (DataGridViewCell)column.CellTemplate.Clone());
                 Columns.Insert(indexPosition, column);
             }
             else

@@ -22,7 +22,9 @@ namespace TallyConsoleApplication
         protected override void WndProc(ref Message m)
         {
             base.WndProc(ref m);
-            HideCaret(this.Handle);
+            // For Mono: there is no user32 to hide the caret with.
+            if (Type.GetType("Mono.Runtime") == null)
+                HideCaret(this.Handle);
         }
     }
 }
