@@ -450,6 +450,7 @@ namespace TallyConsoleApplication
                 key.SetValue(STARTUP_SESSION_TSINAME, GetStartupSessionTSIName(), RegistryValueKind.String);                    // allow remote TSI connection to web file
                 key.SetValue(SAVE_CONFIG_FOLDER, SavedCfgFolder, RegistryValueKind.String);
                 key.SetValue(INSTALL_FOLDER, InstallFolder, RegistryValueKind.String);
+                key.SetValue(CUSTOM_INTERFACE, (CustomInterfaceFile != null ? CustomInterfaceFile : ""), RegistryValueKind.String);
                 key.SetValue(LOCAL_BACKUP_FOLDER, LocalBackupFolder, RegistryValueKind.String);
                 key.SetValue(CONNECT_TIMEOUT, ConnectTimeout, RegistryValueKind.DWord);
                 key.SetValue(LICENSE_TIMEOUT, LicenseTimeout, RegistryValueKind.DWord);
