@@ -7,8 +7,8 @@ using TallyConsoleApplication;
 using Xunit;
 
 /// <summary>
-/// Menu jobs of the main window: columns, select all and edit cell, pane navigation, wizards,
-/// help, third-party licences, and every table opened from its tree node.
+/// Menu jobs of the main window: columns, select all and edit cell, pane navigation, licences,
+/// help, wizards, a custom interface kept for the next start, and every table from its tree node.
 /// </summary>
 public class MenuJobTests
 {
@@ -176,8 +176,10 @@ public class MenuJobTests
             using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
             {
                 int step = 0;
+                Form shown = null;
                 app.OnDialogUntil<frmCustomInterface>(dlg =>
                 {
+                    shown = dlg;
                     if (step == 0)
                     {
                         ((TreeView)EditingJobApp.Get(dlg, "menuInterfaceTree")).Nodes["Menu"].Nodes["FileMenu"].Nodes["ImportMenu"].Checked = false;
@@ -193,6 +195,7 @@ public class MenuJobTests
                     else if (step == 2 && app.Messages.Any(m => m.Contains("next time")))
                     {
                         EditingJobApp.ClickButton(dlg, "Close");
+                        step++;
                         return true;
                     }
                     return false;
@@ -204,7 +207,7 @@ public class MenuJobTests
                     return true;
                 });
                 app.Click("customizeInterfaceToolStripMenuItem");
-                app.WaitFor(() => step == 2 && !app.Form.OwnedForms.Any() && Application.OpenForms.OfType<frmCustomInterface>().Count() == 0, 15000);
+                app.WaitFor(() => step == 3 && !shown.Visible, 15000);
                 Assert.Contains("importToolStripMenuItem=False", File.ReadAllLines(ini));
             }
             // The program is closed and started again: the choice comes back from the registry.
