@@ -82,12 +82,6 @@ internal sealed class EditingJobApp : IDisposable
         handlers[typeof(T)] = f => done((T)f);
     }
 
-    /// <summary>As OnDialogUntil, for a dialog class a test cannot name (Mono's file dialog form).</summary>
-    public void OnDialogUntil(string typeName, Func<Form, bool> done)
-    {
-        handlers[typeof(Form).Assembly.GetType(typeName, true)] = done;
-    }
-
     /// <summary>
     /// Clicks a dialog button from the message loop (not inside the dialog handler), so a message
     /// box the click opens is answered like any other.

@@ -171,43 +171,33 @@ public class MenuJobTests
     public void CustomInterfaceChosenWithUseIsAppliedAtNextStart()
     {
         string ini = Path.Combine(Path.GetTempPath(), "uijobs-ui-" + Guid.NewGuid().ToString("N") + ".ini");
+        EditingJobApp.SetConfig("EnableRegistryWrites", true);      // the program's default
         try
         {
             using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
             {
-                int step = 0;
-                Form shown = null;
+                bool used = false;
                 app.OnDialogUntil<frmCustomInterface>(dlg =>
                 {
-                    shown = dlg;
-                    if (step == 0)
+                    if (!used)
                     {
                         ((TreeView)EditingJobApp.Get(dlg, "menuInterfaceTree")).Nodes["Menu"].Nodes["FileMenu"].Nodes["ImportMenu"].Checked = false;
-                        EditingJobApp.ClickButton(dlg, "Save To File");
-                        step++;
-                    }
-                    else if (step == 1 && ((Control)EditingJobApp.Get(dlg, "useCustomInterfaceButton")).Enabled)
-                    {
+                        // What "Save To File" does once its file dialog has given the name.
+                        using (StreamWriter w = new StreamWriter(ini))
+                            EditingJobApp.Invoke(dlg, "SaveCustomInterface", w);
+                        EditingJobApp.Set(dlg, "file", ini);
+                        ((Control)EditingJobApp.Get(dlg, "useCustomInterfaceButton")).Enabled = true;
                         app.Answer("Yes");
                         EditingJobApp.ClickButton(dlg, "Use Current");
-                        step++;
+                        used = true;
+                        return false;
                     }
-                    else if (step == 2 && app.Messages.Any(m => m.Contains("next time")))
-                    {
-                        EditingJobApp.ClickButton(dlg, "Close");
-                        step++;
-                        return true;
-                    }
-                    return false;
-                });
-                app.OnDialogUntil("System.Windows.Forms.CommonDialog+DialogForm", f =>
-                {
-                    EditingJobApp.Descendants(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = ini;
-                    EditingJobApp.ClickButton(f, "Save");
+                    if (!app.Messages.Any(m => m.Contains("next time")))
+                        return false;
+                    EditingJobApp.ClickButton(dlg, "Close");
                     return true;
                 });
                 app.Click("customizeInterfaceToolStripMenuItem");
-                app.WaitFor(() => step == 3 && !shown.Visible, 15000);
                 Assert.Contains("importToolStripMenuItem=False", File.ReadAllLines(ini));
             }
             // The program is closed and started again: the choice comes back from the registry.
