@@ -3527,12 +3527,14 @@ namespace TallyConsoleApplication
         // For Mono: on entering the new-row placeholder its grid drops the placeholder and adds the
         // list entry, so the entry's row counts as the new row; every later current-cell move in
         // that row, and the end of its first edit, raise this again and add more entries. As in
-        // .NET, add one entry before the placeholder, which stays below it.
+        // .NET, add one entry before the placeholder, which stays below it. It also moves there
+        // when the program adds the first entry of an empty list, before that entry's row: none then.
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
             if (Type.GetType("Mono.Runtime") != null && DataSource != null)
             {
                 CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
+                if (NewRowIndex < manager.Count) return;
                 manager.AddNew();
                 _monoUneditedNewEntry = manager.Current;
                 return;

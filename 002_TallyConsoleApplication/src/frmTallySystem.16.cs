@@ -283,7 +283,8 @@ namespace TallyConsoleApplication
             {
                 // The folder is everything before the last backslash. For "C:\cfg\site.tsc" it is
                 // "C:\cfg".
-                Config.OpenFolder = importDialog.FileName.Substring(0, importDialog.FileName.LastIndexOf("\\"));
+                // For Mono: its dialog returns '/' paths; on Windows the separator is the backslash.
+                Config.OpenFolder = importDialog.FileName.Substring(0, importDialog.FileName.LastIndexOf(Path.DirectorySeparatorChar));
 
                 Config.ValidateOpenFolder(Utils.__FUNCTION__("importToolStripMenuItem_Click"), Utils.__LINE__(19692));
 

@@ -263,6 +263,26 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 17: File > Import asks for the DA device name, reads the legacy TSC file on a worker
+        // thread behind the progress dialog and maps it into a new unsaved session.
+        [Fact]
+        public void ImportTsc_MapsTheFileIntoANewUnsavedSession()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("site.tsc");
+                File.WriteAllLines(file, new[] { "[Total]", "TVar=1", "NVar1=CamLive", "VVar1=1", "[Layout1]", "Name=Studio Wall", "[Layout2]", "Name=Gallery Wall" });
+                app.Dialogs.Answer = f => f is frmTSCProgress || (f is frmDADevicName && ClickButton(f, "OKButton"));
+
+                app.ClickAndPick("importToolStripMenuItem", file);
+
+                Assert.True(Tables.monitorWallList.Select(w => w.Name).SequenceEqual(new[] { "Studio Wall", "Gallery Wall" }), "walls: " + string.Join(",", Tables.monitorWallList.Select(w => w.Name)) + "; dialogs: " + app.Dialogs.ShownText);
+                Assert.Equal("1", Tables.GetGlobalExpressionFromFilteredTable("CamLive").Expression);
+                Assert.True(Session.Modified);
+                Assert.Equal(SessionJobApp.Unsaved, Session.Filename);
+            }
+        }
+
         // Job 27: File > Properties edits the session metadata; it is saved and read back.
         [Fact]
         public void SessionProperties_EditedInTheDialog_AreSavedAndReadBack()
