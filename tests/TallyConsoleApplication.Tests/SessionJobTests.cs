@@ -283,6 +283,40 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 19: closing the window with unsaved changes asks to save, then whether to load the
+        // session at the next start; answered Yes, the file is written and the registry names it.
+        [Fact]
+        public void Exit_SavesAndStoresTheSessionForTheNextStart()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("show.tc2");
+                app.Form.SetActiveSession(file);
+                app.Build(() => SessionJobApp.AddTsi("TSI-A", "1", "127.0.0.1"));
+                frmTallySystem.SetModifiedSession(true);
+                SessionJobConfig.Set("ShowSaveConfigOnExitPrompt", true);
+                SessionJobConfig.Set("ShowSetDefaultConfigOnExitPrompt", true);
+                app.Dialogs.MessageBoxAnswer = DialogResult.Yes;
+                SessionJobConfig.Set("EnableRegistryWrites", true);
+                try
+                {
+                    app.Form.Close();
+
+                    Assert.Contains(app.Dialogs.Shown, s => s.Contains("Save changes to current session before exiting"));
+                    Assert.Contains(app.Dialogs.Shown, s => s.Contains("Load this session on startup"));
+                    Assert.Contains("TSI-A", File.ReadAllText(file));
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
+                        Assert.Equal(file, key.GetValue("StartupSessionFilename"));
+                }
+                finally
+                {
+                    SessionJobConfig.Set("StartupSessionFile", "");
+                    SessionJobConfig.Call("SaveAppRegistrySettings");
+                    SessionJobConfig.Set("EnableRegistryWrites", false);
+                }
+            }
+        }
+
         // Job 27: File > Properties edits the session metadata; it is saved and read back.
         [Fact]
         public void SessionProperties_EditedInTheDialog_AreSavedAndReadBack()
