@@ -317,6 +317,34 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 16: "/ro shared.tc2 -set_tsi_ip:TSI-A,127.0.0.1" merges the file read-only (it does
+        // not name the session) and then gives the named TSI the address from the switch.
+        [Fact]
+        public void CommandLine_ReadOnlyFileAndTsiAddressSwitch()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string shared = app.WriteSessionFile("shared.tc2", "TSI-A", "");
+                // What Form1_Load stores for the switch and builds for the file.
+                typeof(frmTallySystem).GetField("cmdLineReplaceTSIName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, "TSI-A");
+                typeof(frmTallySystem).GetField("cmdLineReplaceTSIIP", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, "127.0.0.1");
+                SessionJobConfig.Set("ReplaceTSIIP", true);
+                try
+                {
+                    app.Form.MergeMultipleSessionsCmdLine(new List<MergeSessionInfo> { new MergeSessionInfo(shared, true, MergeType.ASK_USER) });
+
+                    TSISystem tsi = SessionJobApp.Tsi("TSI-A");
+                    Assert.True(tsi != null && tsi.ReadOnly, "TSIs: " + string.Join(",", SessionJobApp.TsiNames()) + "; dialogs: " + app.Dialogs.ShownText);
+                    Assert.Equal("127.0.0.1", tsi.IPAddress);
+                    Assert.Equal(SessionJobApp.Unsaved, Session.Filename);
+                }
+                finally
+                {
+                    SessionJobConfig.Set("ReplaceTSIIP", false);
+                }
+            }
+        }
+
         // Job 27: File > Properties edits the session metadata; it is saved and read back.
         [Fact]
         public void SessionProperties_EditedInTheDialog_AreSavedAndReadBack()
