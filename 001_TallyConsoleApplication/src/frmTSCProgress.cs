@@ -58,6 +58,9 @@ namespace TallyConsoleApplication
 				this.Invoke(new MethodInvoker(HideProgressForm));
 				return;
 			}
+			// For Mono: hiding a modal form ends ShowDialog but leaves the other windows disabled;
+			// ending it through DialogResult, as .NET does on Hide, enables them again.
+			DialogResult = DialogResult.Cancel;
 			Hide();
 		}
 

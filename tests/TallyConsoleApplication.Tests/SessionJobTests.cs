@@ -280,6 +280,8 @@ namespace TallyConsoleApplication.Tests
                 Assert.Equal("1", Tables.GetGlobalExpressionFromFilteredTable("CamLive").Expression);
                 Assert.True(Session.Modified);
                 Assert.Equal(SessionJobApp.Unsaved, Session.Filename);
+                // The main window takes input again once the progress dialog has gone (mono's own window state).
+                Assert.True((bool)typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsEnabled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(null, new object[] { app.Form.Handle }));
             }
         }
 
