@@ -263,6 +263,90 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 17: File > Import asks for the DA device name, reads the legacy TSC file on a worker
+        // thread behind the progress dialog and maps it into a new unsaved session.
+        [Fact]
+        public void ImportTsc_MapsTheFileIntoANewUnsavedSession()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("site.tsc");
+                File.WriteAllLines(file, new[] { "[Total]", "TVar=1", "NVar1=CamLive", "VVar1=1", "[Layout1]", "Name=Studio Wall", "[Layout2]", "Name=Gallery Wall" });
+                app.Dialogs.Answer = f => f is frmTSCProgress || (f is frmDADevicName && ClickButton(f, "OKButton"));
+
+                app.ClickAndPick("importToolStripMenuItem", file);
+
+                Assert.True(Tables.monitorWallList.Select(w => w.Name).SequenceEqual(new[] { "Studio Wall", "Gallery Wall" }), "walls: " + string.Join(",", Tables.monitorWallList.Select(w => w.Name)) + "; dialogs: " + app.Dialogs.ShownText);
+                Assert.Equal("1", Tables.GetGlobalExpressionFromFilteredTable("CamLive").Expression);
+                Assert.True(Session.Modified);
+                Assert.Equal(SessionJobApp.Unsaved, Session.Filename);
+                // The main window takes input again once the progress dialog has gone (mono's own window state).
+                Assert.True((bool)typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsEnabled", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(null, new object[] { app.Form.Handle }));
+            }
+        }
+
+        // Job 19: closing the window with unsaved changes asks to save, then whether to load the
+        // session at the next start; answered Yes, the file is written and the registry names it.
+        [Fact]
+        public void Exit_SavesAndStoresTheSessionForTheNextStart()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("show.tc2");
+                app.Form.SetActiveSession(file);
+                app.Build(() => SessionJobApp.AddTsi("TSI-A", "1", "127.0.0.1"));
+                frmTallySystem.SetModifiedSession(true);
+                SessionJobConfig.Set("ShowSaveConfigOnExitPrompt", true);
+                SessionJobConfig.Set("ShowSetDefaultConfigOnExitPrompt", true);
+                app.Dialogs.MessageBoxAnswer = DialogResult.Yes;
+                SessionJobConfig.Set("EnableRegistryWrites", true);
+                try
+                {
+                    app.Form.Close();
+
+                    Assert.Contains(app.Dialogs.Shown, s => s.Contains("Save changes to current session before exiting"));
+                    Assert.Contains(app.Dialogs.Shown, s => s.Contains("Load this session on startup"));
+                    Assert.Contains("TSI-A", File.ReadAllText(file));
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
+                        Assert.Equal(file, key.GetValue("StartupSessionFilename"));
+                }
+                finally
+                {
+                    SessionJobConfig.Set("StartupSessionFile", "");
+                    SessionJobConfig.Call("SaveAppRegistrySettings");
+                    SessionJobConfig.Set("EnableRegistryWrites", false);
+                }
+            }
+        }
+
+        // Job 16: "/ro shared.tc2 -set_tsi_ip:TSI-A,127.0.0.1" merges the file read-only (it does
+        // not name the session) and then gives the named TSI the address from the switch.
+        [Fact]
+        public void CommandLine_ReadOnlyFileAndTsiAddressSwitch()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string shared = app.WriteSessionFile("shared.tc2", "TSI-A", "");
+                // What Form1_Load stores for the switch and builds for the file.
+                typeof(frmTallySystem).GetField("cmdLineReplaceTSIName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, "TSI-A");
+                typeof(frmTallySystem).GetField("cmdLineReplaceTSIIP", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(app.Form, "127.0.0.1");
+                SessionJobConfig.Set("ReplaceTSIIP", true);
+                try
+                {
+                    app.Form.MergeMultipleSessionsCmdLine(new List<MergeSessionInfo> { new MergeSessionInfo(shared, true, MergeType.ASK_USER) });
+
+                    TSISystem tsi = SessionJobApp.Tsi("TSI-A");
+                    Assert.True(tsi != null && tsi.ReadOnly, "TSIs: " + string.Join(",", SessionJobApp.TsiNames()) + "; dialogs: " + app.Dialogs.ShownText);
+                    Assert.Equal("127.0.0.1", tsi.IPAddress);
+                    Assert.Equal(SessionJobApp.Unsaved, Session.Filename);
+                }
+                finally
+                {
+                    SessionJobConfig.Set("ReplaceTSIIP", false);
+                }
+            }
+        }
+
         // Job 27: File > Properties edits the session metadata; it is saved and read back.
         [Fact]
         public void SessionProperties_EditedInTheDialog_AreSavedAndReadBack()
