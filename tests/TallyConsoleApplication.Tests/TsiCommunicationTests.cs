@@ -341,6 +341,36 @@ namespace TallyConsoleApplication.Tests
         }
 
 
+        /// <summary>UMD "T2UMD" (serial 123, section 1) on a UMD port of the test TSI.</summary>
+        private UMDDevice AddUmd(TSISystem tsi)
+        {
+            var port = new PortDevice { Name = "T2UMDPORT", Type = PortDeviceType.UMD };
+            port.TSIName = tsi.Name;
+            port.deviceInfo = new StatusDeviceTemplate.StatusDeviceInfo { DeviceID = "T2_UMD", Port = new PortUsage() };
+            PortDeviceList.umdPortDeviceList.Add(port);
+            var umd = new UMDDevice { Name = "T2UMD", Port = port, SerialID = "123", Section = 1 };
+            Tables.umdDeviceList.Add(umd);
+            _cleanup.Add(() => { Tables.umdDeviceList.Remove(umd); PortDeviceList.umdPortDeviceList.Remove(port); });
+            return umd;
+        }
+
+        // Job 55: an SR status message from the unit on TSCNet becomes the UMD's live text, the
+        // value of the UMD grid's live-display column.
+        [Fact]
+        public void TsiComm_StatusMessage_ShowsAsUmdLiveText()
+        {
+            using (var peer = new TsiTestPeer())
+            {
+                TSISystem tsi = AddTsi(peer);
+                UMDDevice umd = AddUmd(tsi);
+                ConnectViaMenu(peer, tsi);
+
+                peer.TscNet.Send("SR011231\0T2UMD\0CAM ON\0");
+
+                Assert.True(Pump(() => umd.LiveDisplayContent?.DisplayText == "CAM ON"), "live text not shown");
+            }
+        }
+
         // Job 41: Tools → UMD Direct Entry: starting direct entry for a selected UMD sends the enter
         // command, a preset button its command string, closing the dialog the end command.
         // StatusDevices.dev is not shipped, so the UMD port gets a plain status-device template.
@@ -350,13 +380,7 @@ namespace TallyConsoleApplication.Tests
             using (var peer = new TsiTestPeer())
             {
                 TSISystem tsi = AddTsi(peer);
-                var port = new PortDevice { Name = "T2UMDPORT", Type = PortDeviceType.UMD };
-                port.TSIName = tsi.Name;
-                port.deviceInfo = new StatusDeviceTemplate.StatusDeviceInfo { DeviceID = "T2_UMD", Port = new PortUsage() };
-                PortDeviceList.umdPortDeviceList.Add(port);
-                var umd = new UMDDevice { Name = "T2UMD", Port = port, SerialID = "123", Section = 1 };
-                Tables.umdDeviceList.Add(umd);
-                _cleanup.Add(() => { Tables.umdDeviceList.Remove(umd); PortDeviceList.umdPortDeviceList.Remove(port); });
+                AddUmd(tsi);
                 ConnectViaMenu(peer, tsi);
 
                 var dlg = new frmUMDDirectControl();
