@@ -4168,7 +4168,10 @@ namespace TallyConsoleApplication
                             ((IBindingList)this.DataSource).AddNew();
                             this.CurrentCell = this[colIndex, rowIndex];
                         }
-                        this.CurrentCell.Value = ((DataGridViewComboBoxEditingControl)e.Control).SelectedItem;
+                        object item = ((DataGridViewComboBoxEditingControl)e.Control).SelectedItem;
+                        // For Mono: its grid does not convert the item for a string-typed bound property as .NET does.
+                        PropertyDescriptor prop = TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName];
+                        this.CurrentCell.Value = item != null && prop != null && prop.PropertyType == typeof(string) ? item.ToString() : item;
                     }
                     cb.DrawMode = DrawMode.OwnerDrawFixed;
                     cb.DrawItem -= new DrawItemEventHandler(this.cb_DrawItem);
