@@ -4171,7 +4171,7 @@ namespace TallyConsoleApplication
                         object item = ((DataGridViewComboBoxEditingControl)e.Control).SelectedItem;
                         // For Mono: its grid does not convert the item for a string-typed bound property as .NET does.
                         PropertyDescriptor prop = TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName];
-                        this.CurrentCell.Value = item != null && prop != null && prop.PropertyType == typeof(string) ? item.ToString() : item;
+                        this.CurrentCell.Value = item != null && prop != null && prop.PropertyType == typeof(string) ? cb.GetItemText(item) : item;
                     }
                     cb.DrawMode = DrawMode.OwnerDrawFixed;
                     cb.DrawItem -= new DrawItemEventHandler(this.cb_DrawItem);
