@@ -26,6 +26,9 @@ namespace TallyConsoleApplication.Tests
 
         private readonly Dictionary<string, object> _savedConfig = new Dictionary<string, object>();
         private readonly List<Action> _cleanup = new List<Action>();
+        private static bool _inTest;
+
+        public TsiCommunicationTests() { _inTest = true; }
 
         #region helpers
 
@@ -43,12 +46,13 @@ namespace TallyConsoleApplication.Tests
                     // Without a handler Mono ends the application on the first exception thrown
                     // while painting (Application.Exit from OnThreadException).
                     Application.ThreadException += (s, e) => { };
-                    // Safety net: a dialog nobody expected is closed after 3 s instead of
-                    // blocking the run.
+                    // Safety net: a dialog nobody expected in these tests is closed after 3 s
+                    // instead of blocking the run.
                     var seen = new Dictionary<Form, DateTime>();
                     var guard = new System.Windows.Forms.Timer { Interval = 250 };
                     guard.Tick += (s, e) =>
                     {
+                        if (!_inTest) { seen.Clear(); return; }
                         foreach (Form d in new ArrayList(Application.OpenForms))
                         {
                             if (!d.Modal) continue;
@@ -191,6 +195,7 @@ namespace TallyConsoleApplication.Tests
 
         public void Dispose()
         {
+            _inTest = false;
             for (int i = _cleanup.Count - 1; i >= 0; i--)
             {
                 try { _cleanup[i](); } catch { }
