@@ -104,21 +104,27 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        /// <summary>Opens the configuration Redis names current (current:tc2) with job 5.</summary>
-        static void OpenCurrent(EditingJobApp app, string file, string marker)
+        /// <summary>
+        /// Starts the console with file current on the TSI's Redis (current:tc2, read at start-up)
+        /// and opens it with job 5.
+        /// </summary>
+        static EditingJobApp OpenCurrent(string file, string marker)
         {
-            Remote(file, SessionWithSource(app, marker));
             SftpServers.Redis("SET", "current:tc2", file);
-            frmTallySystem.TsiSettingsList.List[0].SelectedConfig = new string[100];
+            EditingJobApp app = StartApp();
+            Remote(file, SessionWithSource(app, marker));
+            // In the test host start-up stops at the definition-file check (no .dev files beside
+            // it) before it enables this item; the settings reload enables it as start-up would.
+            app.Call("ControlRedisFeatures");
             app.Click("openCurrentRemoteConfigurationToolStripMenuItem");
             AssertLoaded(app, file, marker);
+            return app;
         }
 
         [Fact]
         public void OpenCurrentRemoteConfiguration_LoadsTheTsisCurrentConfiguration()
         {
-            using (EditingJobApp app = StartApp())
-                OpenCurrent(app, "current.tc2", "CAM-CURRENT");
+            using (OpenCurrent("current.tc2", "CAM-CURRENT")) { }
         }
 
         [Fact]
@@ -143,9 +149,8 @@ namespace TallyConsoleApplication.Tests
         [Fact]
         public void SaveAndReboot_UploadsCurrentConfigurationAndRootFile()
         {
-            using (EditingJobApp app = StartApp())
+            using (EditingJobApp app = OpenCurrent("reboot.tc2", "CAM-BEFORE"))
             {
-                OpenCurrent(app, "reboot.tc2", "CAM-BEFORE");
                 File.Delete(SftpServers.Tc2 + "TSIROOT.TXT");
                 app.AddRows(Tables.sourceList, new Source("CAM-AFTER"));
                 app.Answer("Yes");
