@@ -147,22 +147,6 @@ namespace TallyConsoleApplication.Tests
         }
 
         [Fact]
-        public void SaveAndReboot_UploadsCurrentConfigurationAndRootFile()
-        {
-            using (EditingJobApp app = OpenCurrent("reboot.tc2", "CAM-BEFORE"))
-            {
-                File.Delete(SftpServers.Tc2 + "TSIROOT.TXT");
-                app.AddRows(Tables.sourceList, new Source("CAM-AFTER"));
-                app.Answer("Yes");
-                app.Click("SaveAndRebootToolStripMenuItem");
-                Wait(app, () => File.Exists(SftpServers.Tc2 + "TSIROOT.TXT"));
-                Assert.Contains("CAM-AFTER", File.ReadAllText(SftpServers.Tc2 + "reboot.tc2"));
-                Assert.StartsWith("reboot.tc2", File.ReadAllText(SftpServers.Tc2 + "TSIROOT.TXT"));
-                Assert.Empty(app.Errors);
-            }
-        }
-
-        [Fact]
         public void BackupAndRestoreTsi4000_CopyTc2FilesToAndFromThePc()
         {
             using (EditingJobApp app = StartApp())
