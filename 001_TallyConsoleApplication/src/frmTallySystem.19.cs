@@ -503,15 +503,16 @@ namespace TallyConsoleApplication
             {
                 int i = ((ComboBox)sender).SelectedIndex;
                 PortDevice port = (PortDevice)((IList)portDeviceGridView.DataSource)[portDeviceGridView.CurrentCell.RowIndex];
-                // SelectedIndex -1 means no selection. An index outside the column items also
+                // SelectedIndex -1 means no selection. An index outside the combo items also
                 // clears deviceInfo instead of throwing.
                 if (i == -1)
                 {
                     port.deviceInfo = null;
                 }
-                else if (i < PortProtocolColumn.Items.Count)
+                // For Mono: a column with a DataSource keeps Items empty; its editing combo holds them.
+                else if (i < ((ComboBox)sender).Items.Count)
                 {
-                    DeviceTemplateInfo r = ((DeviceTemplateInfo)PortProtocolColumn.Items[i]);
+                    DeviceTemplateInfo r = ((DeviceTemplateInfo)((ComboBox)sender).Items[i]);
                     port.deviceInfo = r;
                 }
                 else

@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using TallyConsoleApplication;
+using Xunit;
+
+/// <summary>Port configuration: the Protocol picked for a port in the port grid.</summary>
+public class PortConfigTests
+{
+    [Fact]
+    public void DisplayPortKeepsProtocolPickedInGrid()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            // The test host is not the program's folder; the display protocols come from the copy beside the tests.
+            string dir = Path.GetDirectoryName(new Uri(typeof(PortConfigTests).Assembly.CodeBase).LocalPath);
+            ((StatusDeviceTemplate)app.Call("GetStatusDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
+            app.Form.NavigateToTable(TableType.UMD_PORTS);
+            PortDevice port = new PortDevice { Name = "UMDP1", Type = PortDeviceType.UMD };
+            app.AddRows(PortDeviceList.umdPortDeviceList, port);
+            DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
+            grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
+            grid.BeginEdit(true);
+            // A click on the item in the open drop-down list, as the combo box raises it.
+            EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
+            app.Pump();
+
+            Assert.Equal("Generic UMD (TCP/IP)", port.Protocol);
+        }
+    }
+}
