@@ -14,7 +14,11 @@ namespace TallyConsoleApplication.Tests
         public const int SshPort = 2222;
         public const string Tc2 = "/run/tsi-servers/root/gardadex/tally/home/TSICFG/TC2/";
 
-        public SftpServers() { Run("start"); }
+        public SftpServers()
+        {
+            Run("start");
+            for (int i = 0; i < 100 && Redis("PING") != "PONG"; i++) System.Threading.Thread.Sleep(50);
+        }
 
         public void Dispose() { Run("stop"); }
 
@@ -125,6 +129,22 @@ namespace TallyConsoleApplication.Tests
         public void OpenCurrentRemoteConfiguration_LoadsTheTsisCurrentConfiguration()
         {
             using (OpenCurrent("current.tc2", "CAM-CURRENT")) { }
+        }
+
+        [Fact]
+        public void SaveAndReboot_UploadsSessionToTsi()
+        {
+            using (EditingJobApp app = OpenCurrent("current.tc2", "CAM-CURRENT"))
+            {
+                app.AddRows(Tables.sourceList, new Source("CAM-REBOOTED"));
+                // The session names no TSI of the list; the Configuration setting lets it use Redis.
+                EditingJobApp.SetConfig("NoRedisForUnknownTSIs", false);
+                app.Answer("Yes");
+                app.Click("SaveAndRebootToolStripMenuItem");
+                Wait(app, () => File.ReadAllText(SftpServers.Tc2 + "current.tc2").Contains("CAM-REBOOTED"));
+                Assert.Contains(app.Messages, m => m.Contains("reboot"));
+                Assert.Empty(app.Errors);
+            }
         }
 
         [Fact]
