@@ -85,7 +85,9 @@ public class LayoutEditorTests
                 Exception ex = null;
                 Assert.True(new Session(app.Form).SaveSession(file, ref ex, app.Form), Convert.ToString(ex));
                 app.Click("newToolStripMenuItem");
-                Assert.Null(Tables.GetRCPLayout("Panel1"));
+                // The session is new once the title names it and the layouts are gone.
+                try { app.WaitFor(() => Tables.GetRCPLayout("Panel1") == null && app.Form.Text.Contains("<New Unsaved Session>"), 20000); }
+                catch (TimeoutException) { Assert.True(false, "File > New left the session; shown: " + string.Join(" | ", app.Messages.Concat(app.Unexpected).Concat(app.Errors.Select(e => e.ToString())))); }
 
                 // What File > Open runs once the file is picked.
                 app.Call("InitializeSessionLoad", file);

@@ -69,7 +69,16 @@ namespace TallyConsoleApplication.Tests
             return EditingJobApp.Start().WithNewSession();
         }
 
-        static void Remote(string file, string content) { File.WriteAllText(SftpServers.Tc2 + file, content); }
+        /// <summary>
+        /// A file of the TSI's, owned by its user as the files the TSI writes are: one the test host
+        /// (root) made would stay root's, and the SFTP upload over it would fail (servers.sh start
+        /// hands the files already there to the user, so only a first run saw that).
+        /// </summary>
+        static void Remote(string file, string content)
+        {
+            File.WriteAllText(SftpServers.Tc2 + file, content);
+            Process.Start("chown", "ultritouch " + SftpServers.Tc2 + file).WaitForExit();
+        }
 
         /// <summary>A session file written by the console itself, with one source named marker.</summary>
         static string SessionWithSource(EditingJobApp app, string marker)
