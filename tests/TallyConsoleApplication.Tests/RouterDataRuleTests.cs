@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using TallyConsoleApplication;
+using TallyConsoleApplication.Tests;
+using Xunit;
+
+/// <summary>Router data that must reach the saved session: named router inputs (with the shipped definitions) and a flagged interconnect row.</summary>
+public class RouterDataRuleTests
+{
+    static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(RouterDataRuleTests).Assembly.CodeBase).LocalPath);
+
+    /// <summary>
+    /// Opens (File > Open) a session with TSI1 and router RTR1 (level V) of the given protocol, after
+    /// loading the shipped definitions (copied beside the tests) as Form1_Load loads them.
+    /// </summary>
+    static void OpenRouterSession(SessionJobApp app, string deviceId, string level = "V")
+    {
+        EditingJobApp.Invoke(EditingJobApp.Get(app.Form, "rIO"), "LoadXMLDefinition", Path.Combine(Dir, "DeviceIOList.dev"));
+        ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(Dir, "ResourceDevices.dev"));
+        string file = app.PathOf("rtr.tc2");
+        File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session>" +
+            "<tsi_systems><system><active>true</active><name>TSI1</name><ip_address>127.0.0.1</ip_address><interface_id>1</interface_id></system></tsi_systems>" +
+            "<router_port><router_port_entry><name>RTR1</name><port_type>ROUTER</port_type><device_id>" + deviceId + "</device_id><tsi>TSI1</tsi></router_port_entry></router_port>" +
+            "<swr_rtr_devices><device><name>RTR1</name><port_name>RTR1</port_name><level>" + level + "</level></device></swr_rtr_devices>" +
+            "</session></TallyConsoleApplication>");
+        app.ClickAndPick("openToolStripMenuItem", file);
+    }
+
+    static TreeNode Node(SessionJobApp app, string text)
+    {
+        return EditingJobApp.Descendants(app.Form).OfType<TreeView>().SelectMany(t => t.Nodes.Cast<TreeNode>()).First(n => n.Text == text);
+    }
+
+    // Issue 20, item 1: with the shipped definitions a router input typed as a number is named
+    // with the device's prefix, offered in a Sources cell's I/O list, saved and read back.
+    [Fact]
+    public void RouterInputIsNamedPickedSavedAndReadBack()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            OpenRouterSession(app, "GENERIC_ROUTER_IP");
+            TopologyObject rtr = Tables.GetSwitcherRouterEntry("RTR1");
+            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
+            Application.DoEvents();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            // A row as the grid's new-row click adds it (grid unbound meanwhile, see EditingJobApp.AddRows).
+            object list = grid.DataSource;
+            grid.DataSource = null;
+            ((IBindingList)list).AddNew();
+            grid.DataSource = list;
+            Application.DoEvents();
+            grid[app.Field<DataGridViewColumn>("ResourceIONameColumn").Index, 0].Value = "5";
+            Assert.Equal("IN5", rtr["V"]._resourceItemInList[0].Name);
+
+            app.AddSource("S1");
+            app.Form.NavigateToTable(TableType.SOURCES);
+            Application.DoEvents();
+            grid = app.Form.currentGridView;
+            int col = grid.Columns.Cast<DataGridViewColumn>().First(c => c.Index >= grid.DynamicColumnIndex && c.HeaderText.Contains("RTR1")).Index;
+            List<string> offered = null;
+            app.Dialogs.Answer = f =>
+            {
+                DataGridView list = SessionJobDialogs.All(f).OfType<DataGridView>().First();
+                offered = list.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Where(c => c.Value != null).Select(c => ((IOSpec)c.Value).IO).ToList();
+                EditingJobApp.Set(f, "_selectedObject", list.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Value != null && ((IOSpec)c.Value).IO == "IN5").Value);
+                f.DialogResult = DialogResult.OK;
+                return true;
+            };
+            grid.CurrentCell = grid[col, 0];
+            EditingJobApp.Invoke(app.Form, "sourceGridView_CellClick", grid, new DataGridViewCellEventArgs(col, 0));
+            Assert.Contains("IN1", offered);
+            Assert.Equal("IN5", grid[col, 0].Value);
+
+            string file = app.PathOf("named.tc2");
+            app.SaveTo(file);
+            app.Click("newToolStripMenuItem");
+            app.ClickAndPick("openToolStripMenuItem", file);
+            Assert.Contains(Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList, i => i.Name == "IN5");
+        }
+    }
+
+    // Issue 20, item 2: the Configuration Source box (offered by the shipped TCP/IP router) stays
+    // ticked when the row's Level is committed after it.
+    [Fact]
+    public void ConfigurationSourceTickSurvivesLevelCommit()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            OpenRouterSession(app, "GENERIC_ROUTER_IP", "");
+            app.Form.NavigateToTable(TableType.RTR_PORTS);
+            Application.DoEvents();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.Focus();
+            grid.CurrentCell = grid[1, 0];
+            Application.DoEvents();
+            CheckBox box = app.Field<CheckBox>("routerCfgImportCheckbox");
+            Assert.True(box.Enabled);
+            box.Checked = true;
+            int level = app.Field<DataGridViewColumn>("RouterLevelColumn").Index;
+            grid.CurrentCell = grid[level, 0];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "V";
+            grid.EndEdit();
+            grid.CurrentCell = grid[0, 0];
+            Application.DoEvents();
+            Assert.True(PortDeviceList.rtrPortDeviceList[0].UsedAsConfigurationSource);
+        }
+    }
+
+    // Issue 20, item 3: an interconnect row without an origin device does not stop File > Save;
+    // the sections after it are saved too.
+    [Fact]
+    public void InterconnectWithoutOriginDoesNotCutTheSave()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            string file = app.PathOf("ic.tc2");
+            app.Form.SetActiveSession(file);
+            app.Build(() =>
+            {
+                Tables.Add(Tables.interconnectList, new Interconnect { Name = "IC1" });
+                app.AddSource("S1");
+            });
+            frmTallySystem.SetModifiedSession(true);
+            app.Click("saveToolStripMenuItem");
+            Assert.DoesNotContain(app.Dialogs.Shown, s => s.Contains("exception"));
+            XElement session = XDocument.Load(file).Root.Element("session");
+            Assert.Equal("IC1", (string)session.Element("interconnects").Element("interconnect_entry").Element("name"));
+            Assert.Contains(session.Element("source").Elements("source_entry"), e => (string)e.Element("name") == "S1");
+        }
+    }
+}
