@@ -811,9 +811,9 @@ namespace TallyConsoleApplication
             foreach (Interconnect entry in Tables.interconnectList.GetUnsortedList())
             {
                 // Read-only entries, unnamed entries, and entries whose origin begins with the DA
-                // device name and "::" are not saved. OriginName must not be null, because
-                // StartsWith is called on it directly.
-                if (entry != null && entry.ReadOnly == false && !string.IsNullOrEmpty(entry.Name) && !entry.OriginName.StartsWith(DADeviceName + "::")) //don't save DA device objects (should be discovered)
+                // device name and "::" are not saved. An entry without an origin device has a
+                // null OriginName and is saved with an empty origin.
+                if (entry != null && entry.ReadOnly == false && !string.IsNullOrEmpty(entry.Name) && !(entry.OriginName ?? "").StartsWith(DADeviceName + "::")) //don't save DA device objects (should be discovered)
                 {
                     writer.WriteStartElement("interconnect_entry");
                     WriteXMLElementSet(writer, "name", entry.Name);
