@@ -783,7 +783,9 @@ namespace TallyConsoleApplication
             // Process name is later used by OpenTempFolder to count sibling consoles. It must be
             // set before that call.
             ProcessName = Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName);
-            HelpfileName = ProcessName + ".chm";
+            // For Mono: the process is mono-sgen; the help file takes the program's name, which is
+            // the process name on Windows.
+            HelpfileName = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + ".chm";
 
             RegistryKey key = null;
 

@@ -801,7 +801,9 @@ namespace TallyConsoleApplication
             string directory;
             if (isfile)
             {
-                int index = path.LastIndexOf(Path.DirectorySeparatorChar);
+                // For Mono: the program's own folders end in '\\' after a '/' path; on Windows the
+                // separator is the backslash.
+                int index = path.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar });
                 if (index >= 0)
                 {
                     directory = path.Substring(0, index + 1);

@@ -515,8 +515,9 @@ namespace TallyConsoleApplication
                 // When the name holds no backslash, the open folder and working directory stay as
                 // they were, and the load below still joins the old folder with the bare file
                 // name.
-                // For Mono: its dialog returns '/' paths; on Windows the separator is the backslash.
-                int lastSlashIndex = openDialog.FileName.LastIndexOf(Path.DirectorySeparatorChar);
+                // For Mono: its dialog returns '/' paths, with the '\\' that ends a folder the program
+                // stored (Save As) kept before the name; on Windows the separator is the backslash.
+                int lastSlashIndex = openDialog.FileName.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar });
                 if (lastSlashIndex >= 0)
                 {
                     Config.OpenFolder = openDialog.FileName.Substring(0, lastSlashIndex);

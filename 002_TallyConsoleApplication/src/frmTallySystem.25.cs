@@ -988,7 +988,9 @@ namespace TallyConsoleApplication
                 {
                     if (hti.tableType == tableType)
                     {
-                        Help.ShowHelp(mainFormControl, Config.InstallFolder + @"\" + Config.HelpfileName, HelpNavigator.Topic, hti.helpTopic);
+                        // For Mono: its ShowHelp with a HelpNavigator does nothing; the keyword
+                        // overload opens the same topic (on Windows it calls HelpNavigator.Topic).
+                        Help.ShowHelp(mainFormControl, Config.InstallFolder + @"\" + Config.HelpfileName, hti.helpTopic);
                         return;
                     }
                 }
