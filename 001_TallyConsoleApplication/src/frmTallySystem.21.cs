@@ -278,6 +278,9 @@ namespace TallyConsoleApplication
                 {
                     // Bindings must be cleared before UpdateDevicePortBindings adds new ones,
                     // because adding a second binding for the same property of a control throws.
+                    // For Mono: a cleared binding still writes the control's value to its source,
+                    // so it is stopped first (the resets below wrote into the previous or next device).
+                    foreach (Binding b in c.DataBindings) b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
                     c.DataBindings.Clear();
 
                     if (c is CheckBox)
@@ -637,6 +640,7 @@ namespace TallyConsoleApplication
             {
                 foreach (Control c in deviceConfigurationPanelControls)
                 {
+                    foreach (Binding b in c.DataBindings) b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
                     c.DataBindings.Clear();
                     c.Enabled = false;
                     c.BackColor = CommGroupBox.BackColor;

@@ -679,6 +679,9 @@ namespace TallyConsoleApplication
                 comboBox.TabIndex = tabIndex;
                 comboBox.Enabled = false;
                 comboBox.BackColor = panelBackColor;
+                // For Mono: a DropDownList combo box raises no TextChanged when its item changes,
+                // so the bound Text is written here.
+                comboBox.SelectedIndexChanged += (s, e) => { foreach (Binding b in comboBox.DataBindings) b.WriteValue(); };
             }
 
             void InitPanelCheckBox(CheckBox checkBox, string name, string text, int x, int y, int width, int tabIndex)
