@@ -274,9 +274,6 @@ namespace TallyConsoleApplication
         {
             if (deviceConfigurationPanelControls != null)
             {
-                // For Mono: a cleared binding still writes its control's changes to the item bs
-                // holds, so bs lets go of the item before the check boxes are unchecked.
-                bs.DataSource = null;
                 foreach (Control c in deviceConfigurationPanelControls)
                 {
                     // Bindings must be cleared before UpdateDevicePortBindings adds new ones,
