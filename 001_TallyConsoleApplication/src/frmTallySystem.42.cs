@@ -494,6 +494,11 @@ namespace TallyConsoleApplication
 								}
 							}
 						}
+						if (UnClusterResults == 1)
+						{
+							RemoveFromCluster(tsiA, tsiA.InterfaceNumber, tsiA.IPAddress);
+							return;
+						}
 					}
 				}
 			}
