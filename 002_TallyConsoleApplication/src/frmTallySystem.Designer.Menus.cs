@@ -614,9 +614,7 @@ namespace TallyConsoleApplication
             this.editTSIListToolStripMenuItem.Text = "&Edit TSI List...";
             //
             // getTSIPasswordsToolStripMenuItem
-            // No handler exists for this item in the project, so it stays disabled.
             //
-            this.getTSIPasswordsToolStripMenuItem.Enabled = false;
             this.getTSIPasswordsToolStripMenuItem.Name = "getTSIPasswordsToolStripMenuItem";
             this.getTSIPasswordsToolStripMenuItem.Text = "Set Up TSI &Passwords...";
             this.getTSIPasswordsToolStripMenuItem.Visible = false;
@@ -637,9 +635,7 @@ namespace TallyConsoleApplication
             this.restoreToTSI4000ToolStripMenuItem.Text = "Restore To TSI-4000s";
             //
             // installTSICertificatesForDashBoardToolStripMenuItem
-            // No handler exists for this item in the project, so it stays disabled.
             //
-            this.installTSICertificatesForDashBoardToolStripMenuItem.Enabled = false;
             this.installTSICertificatesForDashBoardToolStripMenuItem.Name = "installTSICertificatesForDashBoardToolStripMenuItem";
             this.installTSICertificatesForDashBoardToolStripMenuItem.Text = "Install TSI Certificates for Dashboard";
             this.installTSICertificatesForDashBoardToolStripMenuItem.Visible = false;
@@ -1138,9 +1134,11 @@ namespace TallyConsoleApplication
             this.clearTSIBackupDirectoryToolStripMenuItem.Click += new System.EventHandler(this.clearTSIBackupDirectoryToolStripMenuItem_Click);
             this.backupSessionToTSIToolStripMenuItem.Click += new System.EventHandler(this.backupSessionToTSIToolStripMenuItem_Click);
             this.editTSIListToolStripMenuItem.Click += new System.EventHandler(this.editTSIListToolStripMenuItem_Click);
+            this.getTSIPasswordsToolStripMenuItem.Click += new System.EventHandler(this.getTSIPasswordsToolStripMenuItem_Click);
             this.selectConfigDirectOnTSITSMenuItem.Click += new System.EventHandler(this.selectConfigDirectOnTSITSMenuItem_Click);
             this.backUpFromTSI4000ToolStripMenuItem.Click += new System.EventHandler(this.backUpFromTSI4000_Click);
             this.restoreToTSI4000ToolStripMenuItem.Click += new System.EventHandler(this.restoreToTSI4000_Click);
+            this.installTSICertificatesForDashBoardToolStripMenuItem.Click += new System.EventHandler(this.installTSICertificatesForDashBoardToolStripMenuItem_Click);
             this.clusterActiveTSIsToolStripMenuItem.Click += new System.EventHandler(this.ClusterActiveTSIs_MentuItem_Clicked);
             this.unClusterActiveTSIsToolStripMenuItem.Click += new System.EventHandler(this.unClusterActiveTSIs_MentuItem_Clicked);
             this.UpdateTsiRedisMode_MenuItem.Click += new System.EventHandler(this.UpdateTsiRedisMode_MenuItem_Clicked);
