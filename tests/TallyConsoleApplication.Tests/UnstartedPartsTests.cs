@@ -1,0 +1,121 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using TallyConsoleApplication;
+using TallyConsoleApplication.Tests;
+using Xunit;
+
+/// <summary>
+/// Tools menu parts whose work stood in the code with nothing calling it: uncluster of a single
+/// active TSI, Set Up TSI Passwords and Install TSI Certificates for Dashboard.
+/// </summary>
+public class UnstartedPartsTests : IDisposable
+{
+    static string TsiList { get { return SessionJobConfig.Get<string>("TsiListFilePath"); } }
+
+    public void Dispose() { File.Delete(TsiList); }
+
+    [Fact]
+    public void UnclusterSingleActiveTsi_ResetsItsDefinition()
+    {
+        string[] names = { "_SendCFGToRedis", "TSIConnectPort", "TSCNetConnectPort" };
+        Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
+        object[] saved = names.Select(n => EditingJobApp.Get(config, n)).ToArray();
+        using (TsiTestPeer peer = new TsiTestPeer())
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                EditingJobApp.SetConfig(names[0], false);
+                EditingJobApp.SetConfig(names[1], peer.TsiNet.Port);
+                EditingJobApp.SetConfig(names[2], peer.TscNet.Port);
+                // The second active TSI does not answer (nothing listens on 127.0.0.2).
+                app.AddRows(TSISystemList.tsiSystemList,
+                    new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1", Active = true },
+                    new TSISystem { Name = "TSI2", InterfaceNumber = "2", IPAddress = "127.0.0.2", Active = true });
+                app.Click("connectTSIMenuItem");
+                Assert.True(peer.TsiNet.WaitConnected());
+                app.Answer("Yes");
+                app.Call("unClusterActiveTSIs_MentuItem_Clicked", null, EventArgs.Empty);
+                app.WaitFor(() => peer.TsiNet.Messages.Contains("DI0000000007F000001"));
+            }
+            finally
+            {
+                for (int i = 0; i < names.Length; i++) EditingJobApp.SetConfig(names[i], saved[i]);
+            }
+        }
+    }
+
+    [Fact]
+    public void SetUpTsiPasswords_AsksForTheListedTsisPassword()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                // A TSI added to the TSI list as Tools > Edit TSI List adds it.
+                frmTallySystem.TsiSettingsList.List.Add(new TSIOpenSettings("TSI-1", "127.0.0.1", "", true));
+                EditingJobApp.SetConfig("CredentialsRefreshEnable", true);
+                EditingJobApp.SetConfig("UseDefaultCredentials", false);
+                app.OnDialog<Password_Dialog>(d => EditingJobApp.ClickButton(d, "Cancel"));
+                app.Click("getTSIPasswordsToolStripMenuItem");
+                Assert.Contains(app.Messages, m => m.Contains("TSI(s) TSI-1 is now assumed offline.\n 'Edit TSI List' or 'Set Up TSI Passwords' after"));
+                Assert.Contains("\"AssumeOnline\":false", File.ReadAllText(TsiList).Replace(" ", ""));
+            }
+            finally
+            {
+                EditingJobApp.SetConfig("CredentialsRefreshEnable", false);
+                EditingJobApp.SetConfig("UseDefaultCredentials", true);
+            }
+        }
+    }
+
+}
+
+/// <summary>Install TSI Certificates for Dashboard against the TSI's sshd of stubs/servers.sh.</summary>
+public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
+{
+    static string TsiList { get { return SessionJobConfig.Get<string>("TsiListFilePath"); } }
+
+    public void Dispose() { File.Delete(TsiList); }
+
+    /// <summary>Starts the console with one online BCS TSI at 127.0.0.1 in its TSI list, reached on the servers' SSH port.</summary>
+    static EditingJobApp StartWithTsiList()
+    {
+        SessionJobConfig.Call("LoadDefaultDirectorySettings");
+        File.WriteAllText(TsiList, "[{\"TSIName\":\"TSI-1\",\"IPAddress1\":\"127.0.0.1\",\"IPAddress2\":\"\",\"AssumeOnline\":true,\"PlatformIsBCS\":true}]");
+        using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
+            key.SetValue("SSHConnectPort", SftpServers.SshPort, Microsoft.Win32.RegistryValueKind.DWord);
+        return EditingJobApp.Start().WithNewSession();
+    }
+
+    [Fact]
+    public void InstallTsiCertificates_AddsTheTsisCertificateToTheRootStore()
+    {
+        string dir = "/run/tsi-servers/root/opt/app/rosscert/";
+        Directory.CreateDirectory(dir);
+        Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=TSI-1 -keyout /dev/null -out " + dir + "cert.pem")
+        { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+        X509Certificate2 cert = new X509Certificate2(dir + "cert.pem");
+        X509Store store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
+        try
+        {
+            using (EditingJobApp app = StartWithTsiList())
+            {
+                app.Click("installTSICertificatesForDashBoardToolStripMenuItem");
+                store.Open(OpenFlags.ReadOnly);
+                Assert.NotEmpty(store.Certificates.Find(X509FindType.FindByThumbprint, cert.Thumbprint, false));
+                store.Close();
+            }
+        }
+        finally
+        {
+            store.Open(OpenFlags.ReadWrite);
+            store.Remove(cert);
+            store.Close();
+            Directory.Delete("/run/tsi-servers/root/opt", true);
+        }
+    }
+}
