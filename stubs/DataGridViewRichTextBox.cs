@@ -263,6 +263,12 @@ namespace DataGridViewRichTextBox
             if (DataGridViewRichTextBoxCell.IsRtf(content))
             {
                 Rtf = content;
+                // As the rich edit control, the closing \par ends the text; Mono's reader gives it a line of its own.
+                if (Text.EndsWith("\n"))
+                {
+                    Select(TextLength - 1, 1);
+                    SelectedText = "";
+                }
             }
             else
             {

@@ -3354,8 +3354,8 @@ namespace TallyConsoleApplication
                         fa = new frmFuncAssist(frmTallySystem.mainFormControl.frmFuncAssistSize, frmTallySystem.mainFormControl.frmFuncAssistFontSize);
                         fa.SetFuncList(frmTallySystem.mainFormControl.expressionDefinition.GetFunctionDefinitionList());
                     }
-                    RichTextBox tb = new RichTextBox();
-                    RichTextBox origTb = new RichTextBox();
+                    RichEdit50 tb = new RichEdit50();
+                    RichEdit50 origTb = new RichEdit50();
 
                     tb.Font = new System.Drawing.Font("Tahoma", 9);
                     if (CurrentCell != null)
@@ -3406,6 +3406,8 @@ namespace TallyConsoleApplication
                                     {
                                         CurrentCell.Value = tb.Text;
                                     }
+                                    // For Mono: its grid leaves the old text in an open editor, which EndEdit below would commit over the value.
+                                    RefreshEdit();
                                     frmTallySystem.deviceExpGridViewKeyPress(true);
                                     OnCellEndEdit(new DataGridViewCellEventArgs(this.CurrentCell.ColumnIndex, this.CurrentCell.RowIndex));
                                 }

@@ -34,6 +34,25 @@ namespace TallyConsoleApplication
             return msftEditModule != IntPtr.Zero;
         }
 
+        /// <summary>
+        /// For Mono: its RTF reader gives the closing \par a line of its own, where the rich edit
+        /// control ends the text; that line break is dropped so the text reads back as written.
+        /// </summary>
+        public new string Rtf
+        {
+            get { return base.Rtf; }
+            set { base.Rtf = value; DropClosingParLine(this); }
+        }
+
+        internal static void DropClosingParLine(RichTextBox box)
+        {
+            if (Type.GetType("Mono.Runtime") != null && box.Text.EndsWith("\n"))
+            {
+                box.Select(box.TextLength - 1, 1);
+                box.SelectedText = "";
+            }
+        }
+
         protected override CreateParams CreateParams
         {
             get

@@ -38,6 +38,12 @@ namespace TallyConsoleApplication
             // reads this flag.
             context = !string.IsNullOrEmpty(parameter);
 
+            // For Mono: its TabControl takes the focus whenever its page changes (Windows leaves
+            // the focus where it is), so the focused control is given it back at the end.
+            Control focused = ActiveControl;
+            while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
+                focused = ((ContainerControl)focused).ActiveControl;
+
             if (t == TableType.NONE)
             {
                 HideTitlePanels();
@@ -2240,6 +2246,8 @@ namespace TallyConsoleApplication
             // Restores the restart flag captured at entry, so navigating never drops or sets a
             // pending interface-unit restart.
             SetModifiedSession(Session.Modified, requiresTsiRestart);
+            if (Type.GetType("Mono.Runtime") != null && focused != null && resourceTableTab.Focused)
+                focused.Focus();
         }
 
         /// <summary>

@@ -551,6 +551,8 @@ namespace TallyConsoleApplication
                     if (isRTF)
                     {
                         rtb.Rtf = s;
+                        // For Mono: drop the line break its RTF reader adds (see RichEdit50.Rtf).
+                        RichEdit50.DropClosingParLine(rtb);
                     }
                     else
                     {

@@ -319,8 +319,7 @@ public class EditingJobTests
             });
             EditingJobApp.Invoke(grid, "showFuncAssist_Click", grid, EventArgs.Empty);
 
-            // Mono's RichTextBox ends its Text with a line feed.
-            Assert.Equal("CAM1 & CAM2", g.Expression.TrimEnd('\n'));
+            Assert.Equal("CAM1 & CAM2", g.Expression);
         }
     }
 
