@@ -3730,6 +3730,9 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
+            // For Mono: a value given without an edit (as the I/O list gives it) to the entry added on
+            // entering the new row keeps that entry, as an edit does (see OnRowLeave).
+            _monoUneditedNewEntry = null;
             if (CellContentOnChange == true)
             {
                 if (e.RowIndex >= 0)

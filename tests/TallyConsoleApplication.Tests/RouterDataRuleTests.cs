@@ -84,6 +84,32 @@ public class RouterDataRuleTests
         }
     }
 
+    // Issue 20, item 1: an input picked from the I/O list in the grid's new row stays a row
+    // once the row is left (on Mono the row's entry is added on entering the new row).
+    [Fact]
+    public void RouterInputPickedFromTheListKeepsItsRow()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            OpenRouterSession(app, "GENERIC_ROUTER_IP");
+            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
+            Application.DoEvents();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            int name = app.Field<DataGridViewColumn>("ResourceIONameColumn").Index;
+            app.Dialogs.Answer = f =>
+            {
+                DataGridView list = SessionJobDialogs.All(f).OfType<DataGridView>().First();
+                EditingJobApp.Set(f, "_selectedObject", list.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Value != null && ((IOSpec)c.Value).IO == "IN5").Value);
+                f.DialogResult = DialogResult.OK;
+                return true;
+            };
+            grid.CurrentCell = grid[name, grid.NewRowIndex];
+            EditingJobApp.Invoke(app.Form, "resIOGridView_CellClick", grid, new DataGridViewCellEventArgs(name, grid.CurrentCell.RowIndex));
+            Application.DoEvents();
+            Assert.Contains(Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList, i => i.Name == "IN5");
+        }
+    }
+
     // Issue 20, item 2: the Configuration Source box (offered by the shipped TCP/IP router) stays
     // ticked when the row's Level is committed after it.
     [Fact]
