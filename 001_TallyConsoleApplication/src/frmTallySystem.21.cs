@@ -274,13 +274,13 @@ namespace TallyConsoleApplication
         {
             if (deviceConfigurationPanelControls != null)
             {
-                // For Mono: a cleared binding still writes its control's changes to the item bs
-                // holds, so bs lets go of the item before the check boxes are unchecked.
-                bs.DataSource = null;
                 foreach (Control c in deviceConfigurationPanelControls)
                 {
                     // Bindings must be cleared before UpdateDevicePortBindings adds new ones,
                     // because adding a second binding for the same property of a control throws.
+                    // For Mono: a cleared binding still writes the control's value to its source,
+                    // so it is stopped first (the resets below wrote into the previous or next device).
+                    foreach (Binding b in c.DataBindings) b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
                     c.DataBindings.Clear();
 
                     if (c is CheckBox)
@@ -640,6 +640,7 @@ namespace TallyConsoleApplication
             {
                 foreach (Control c in deviceConfigurationPanelControls)
                 {
+                    foreach (Binding b in c.DataBindings) b.DataSourceUpdateMode = DataSourceUpdateMode.Never;
                     c.DataBindings.Clear();
                     c.Enabled = false;
                     c.BackColor = CommGroupBox.BackColor;
