@@ -3533,13 +3533,14 @@ namespace TallyConsoleApplication
         // list entry, so the entry's row counts as the new row; every later current-cell move in
         // that row, and the end of its first edit, raise this again and add more entries. As in
         // .NET, add one entry before the placeholder, which stays below it. It also moves there
-        // when the program adds the first entry of an empty list, before that entry's row: none then.
+        // when the program adds the first entry of an empty list, before that entry's row, and
+        // when the current last row's entry is removed, before that row goes: none then.
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
             if (Type.GetType("Mono.Runtime") != null && DataSource != null)
             {
                 CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
-                if (NewRowIndex < manager.Count) return;
+                if (NewRowIndex != manager.Count) return;
                 manager.AddNew();
                 _monoUneditedNewEntry = manager.Current;
                 return;

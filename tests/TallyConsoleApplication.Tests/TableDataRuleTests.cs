@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using TallyConsoleApplication;
+using TallyConsoleApplication.Tests;
 using Xunit;
 
 /// <summary>Table data that must reach the saved session: values entered in the tables and their panels.</summary>
@@ -35,6 +37,46 @@ public class TableDataRuleTests
             Assert.Equal(new object[] { "COM3", true, "38400" }, new object[] { first.PrimaryCOMPort, first.OverrideCommSettings, first.BaudRate });
             Assert.False(second.OverrideCommSettings);
             Assert.True(string.IsNullOrEmpty(second.PrimaryCOMPort));
+        }
+    }
+
+    static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(TableDataRuleTests).Assembly.CodeBase).LocalPath);
+
+    static string Input(string name)
+    {
+        return "<resource_item_entry><name>" + name + "</name><short_name><![CDATA[S" + name + "]]></short_name></resource_item_entry>";
+    }
+
+    // Issue 20, item 5: Ctrl+Del and Yes on the last router input row removes the row without
+    // leaving a blank one, and the table can be left and entered again.
+    [Fact]
+    public void DeletingLastRouterInputLeavesNoBlankRow()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(Dir, "ResourceDevices.dev"));
+            string file = app.PathOf("io.tc2");
+            File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session>" +
+                "<router_port><router_port_entry><name>RTR1</name><port_type>ROUTER</port_type><device_id>GENERIC_ROUTER_IP</device_id></router_port_entry></router_port>" +
+                "<swr_rtr_devices><device><name>RTR1</name><port_name>RTR1</port_name><level>V</level></device></swr_rtr_devices>" +
+                "<resource_device_items><resource_device device=\"RTR1\" level=\"V\"><name>RTR1</name><level>V</level><input_items>" + Input("1") + Input("2") + Input("3") +
+                "</input_items><output_items /></resource_device></resource_device_items></session></TallyConsoleApplication>");
+            app.ClickAndPick("openToolStripMenuItem", file);
+            TreeNode inputs = EditingJobApp.Descendants(app.Form).OfType<TreeView>().SelectMany(t => t.Nodes.Cast<TreeNode>()).First(n => n.Text == "RTR1 Level V - Input Names");
+            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, inputs.Name);
+            Application.DoEvents();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[1, 2];
+            app.Dialogs.Answer = f => { EditingJobApp.ClickButton(f, "Yes"); return true; };
+            // Ctrl+Del, as the grid's key handler takes it.
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
+            Application.DoEvents();
+            Assert.Equal(new[] { "1", "2" }, Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList.Select(i => i.Name));
+            // The next tree click: another table, then this one again.
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, inputs.Name);
+            Assert.Equal(3, grid.Rows.Count);
+            Assert.Empty(app.Dialogs.Unhandled);
         }
     }
 }
