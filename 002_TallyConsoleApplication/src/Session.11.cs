@@ -1079,17 +1079,11 @@ namespace TallyConsoleApplication
 										if (outputType ==
 											"UMD")
 										{
+											// The name is the UniqueID the writer stores. A UMD
+											// read without a port keeps an unnamed port, which a
+											// lookup by port, serial and section does not match.
 											deviceEntry = Tables.
-												GetUMDDeviceByUnformattedSerial(
-													UMDDevice.
-														GetPortFromUniqueID
-															(outputName),
-													UMDDevice.
-														GetSerialFromUniqueID
-															(outputName),
-													UMDDevice.
-														GetSectionFromUniqueID
-															(outputName));
+												GetUMDDeviceByUniqueID(outputName);
 										}
 										else if (outputType ==
 											"GPIOUT")

@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -77,6 +80,61 @@ public class TableDataRuleTests
             app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, inputs.Name);
             Assert.Equal(3, grid.Rows.Count);
             Assert.Empty(app.Dialogs.Unhandled);
+        }
+    }
+
+    // Issue 20, item 7: UMDs dropped as tally map outputs, one without a port and one with,
+    // come back with the session.
+    [Fact]
+    public void TallyMapKeepsUmdOutputWithoutPort()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "umdmap-" + Guid.NewGuid().ToString("N") + ".tc2");
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                PortDevice port = new PortDevice { Name = "P1", Type = PortDeviceType.UMD };
+                app.AddRows(PortDeviceList.umdPortDeviceList, port);
+                UMDDevice umd = new UMDDevice { Name = "UMD11", SerialID = "11", Section = 1 };
+                UMDDevice withPort = new UMDDevice { Name = "UMD12", SerialID = "12", Section = 1, Port = port };
+                app.AddRows(Tables.umdDeviceList, umd, withPort);
+                app.Form.UpdateTreeListUMDNames();
+                app.Form.NavigateToTable(TableType.TALLY_MAPS);
+                DynamicTableGridView grid = app.Form.currentGridView;
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "Map1";
+                grid.NotifyCurrentCellDirty(true);
+                grid.EndEdit();
+                app.Pump();
+                app.Call("ShowTallyMapLayout", "Map1");
+                // Dropped as an output column (as the output axis adds a dropped UMD).
+                Tables.GetTallyMap("Map1").GetTallyMapControl().GetOutputAxisOverlay().AddItem(umd);
+                Tables.GetTallyMap("Map1").GetTallyMapControl().GetOutputAxisOverlay().AddItem(withPort);
+                Exception ex = null;
+                Assert.True(new Session(app.Form).SaveSession(file, ref ex, app.Form), Convert.ToString(ex));
+                app.Click("newToolStripMenuItem");
+                app.WaitFor(() => Tables.GetTallyMap("Map1") == null, 20000);
+                app.Call("InitializeSessionLoad", file);
+                app.WaitFor(() => Tables.GetTallyMap("Map1") != null, 20000);
+                app.Pump(200);
+                Assert.Equal(new[] { "UMD11", "UMD12" }, Outputs());
+            }
+            finally { File.Delete(file); }
+        }
+    }
+
+    static string[] Outputs()
+    {
+        return ((TallyMapAxisOverlay)Tables.GetTallyMap("Map1").GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => ((UMDDevice)o).Name).ToArray();
+    }
+
+    static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+    {
+        foreach (TreeNode n in nodes)
+        {
+            yield return n;
+            foreach (TreeNode c in All(n.Nodes)) yield return c;
         }
     }
 }
