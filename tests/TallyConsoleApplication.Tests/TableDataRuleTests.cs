@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -127,14 +124,5 @@ public class TableDataRuleTests
     static string[] Outputs()
     {
         return ((TallyMapAxisOverlay)Tables.GetTallyMap("Map1").GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => ((UMDDevice)o).Name).ToArray();
-    }
-
-    static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
-    {
-        foreach (TreeNode n in nodes)
-        {
-            yield return n;
-            foreach (TreeNode c in All(n.Nodes)) yield return c;
-        }
     }
 }
