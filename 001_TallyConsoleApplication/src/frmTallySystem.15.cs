@@ -1054,8 +1054,11 @@ namespace TallyConsoleApplication
 
             private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
             {
-                frmAbout myform = new frmAbout();
-                myform.ShowDialog();
+                // For Mono: disposed once closed; left to the finalizer, the form throws there and ends the program.
+                using (frmAbout myform = new frmAbout())
+                {
+                    myform.ShowDialog();
+                }
             }
     }
 }

@@ -562,8 +562,11 @@ namespace TallyConsoleApplication
 
         private void customizeInterfaceToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            frmCustomInterface intForm = new frmCustomInterface();
-            intForm.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmCustomInterface intForm = new frmCustomInterface())
+            {
+                intForm.ShowDialog();
+            }
         }
 
         private void copyToolStripMenuItem_Click(object sender, System.EventArgs e)

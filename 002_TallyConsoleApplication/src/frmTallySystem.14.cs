@@ -416,8 +416,11 @@ namespace TallyConsoleApplication
                 return;
             }
             Utils.WriteDebugOutput01(string.Format("Calling InitSessionLoad {0} {1} ", Utils.__LINE__(16019), Utils.__FUNCTION__("openFromTsiToolStripMenuItem_Click")));
-            frmTSIOpen tsiOpenForm = new frmTSIOpen(this, new dlgInitializeSessionLoad(InitializeSessionLoad));
-            tsiOpenForm.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmTSIOpen tsiOpenForm = new frmTSIOpen(this, new dlgInitializeSessionLoad(InitializeSessionLoad)))
+            {
+                tsiOpenForm.ShowDialog();
+            }
         }
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)

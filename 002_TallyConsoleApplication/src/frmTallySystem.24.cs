@@ -639,8 +639,11 @@ namespace TallyConsoleApplication
 
         private void licenseActivationMenuItem_Click(object sender, EventArgs e)
         {
-            frmLicenseActivation frm = new frmLicenseActivation();
-            frm.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmLicenseActivation frm = new frmLicenseActivation())
+            {
+                frm.ShowDialog();
+            }
         }
 
         private void mergeLibrariesToolStripMenuItem_Click(object sender, EventArgs e)

@@ -660,8 +660,11 @@ namespace TallyConsoleApplication
 
         private void propertiesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            frmSessionProperties props = new frmSessionProperties();
-            props.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmSessionProperties props = new frmSessionProperties())
+            {
+                props.ShowDialog();
+            }
             return;
         }
 
@@ -930,8 +933,11 @@ namespace TallyConsoleApplication
 
         private void directSendToUMDToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            frmUMDDirectControl frm = new frmUMDDirectControl();
-            frm.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmUMDDirectControl frm = new frmUMDDirectControl())
+            {
+                frm.ShowDialog();
+            }
         }
 
         // delete monitor wall table 

@@ -1039,14 +1039,20 @@ namespace TallyConsoleApplication
 
         private void selectConfigDirectOnTSITSMenuItem_Click(object sender, EventArgs e)
         {
-            TallyConsoleApplication.frmTSI4000ConfigDirectory frmDct = new frmTSI4000ConfigDirectory();
-            frmDct.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (TallyConsoleApplication.frmTSI4000ConfigDirectory frmDct = new frmTSI4000ConfigDirectory())
+            {
+                frmDct.ShowDialog();
+            }
         }
 
         private void licensesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            TallyConsoleApplication.ShowLicensesDialog frmLicenses = new ShowLicensesDialog();
-            frmLicenses.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (TallyConsoleApplication.ShowLicensesDialog frmLicenses = new ShowLicensesDialog())
+            {
+                frmLicenses.ShowDialog();
+            }
         }
 
 

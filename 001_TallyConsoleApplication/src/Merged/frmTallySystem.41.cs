@@ -117,9 +117,11 @@ namespace TallyConsoleApplication
                 return;
             }
 
-            frmTSIOpen openTSIDialog = new frmTSIOpen(this, true, false);
-
-            openTSIDialog.ShowDialog();
+            // For Mono: disposed once closed (see aboutToolStripMenuItem_Click).
+            using (frmTSIOpen openTSIDialog = new frmTSIOpen(this, true, false))
+            {
+                openTSIDialog.ShowDialog();
+            }
         }
 
         public void UpdateSourceCellLongName(DynamicTableGridView sourceGridView, int row, string value)
