@@ -195,7 +195,7 @@ namespace TallyConsoleApplication
 			foreach (TSISystem list_tsi in TSISystemList.tsiSystemList)
 			{
 				// Only send to connected TSIs that are considered Active
-				if (list_tsi.Active && (list_tsi.IPAddress != null) && (list_tsi.TSISocket != null))
+				if (list_tsi.Active && (list_tsi.IPAddress != null) && (list_tsi.TSISocket != null) && list_tsi.TSISocket.IsConnected())
 				{
 					// The confirmation is asked only once, at the first unit that qualifies.
 					// Answering anything but Yes returns before any unit is sent the command, so
@@ -221,7 +221,7 @@ namespace TallyConsoleApplication
                     }
 				}
 			}
-			// A unit is counted only if it is Active, has an IP address and has a socket. This
+			// A unit is counted only if it is Active, has an IP address and is connected. This
 			// message therefore also appears when units exist but none are connected.
 			if (TsisReadyCnt == 0)
 				System.Windows.Forms.MessageBox.Show("No TSIs online: Set one or more TSIs active \nand press Ctrl-K to connect", "Configuration Mode Change", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
