@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using TallyConsoleApplication;
+using TallyConsoleApplication.Tests;
+using Xunit;
+
+/// <summary>Menu dialogs and the TC2/TC3 switch as they run under Mono (issue 16, items 6 and 7).</summary>
+public class MonoDialogRuleTests
+{
+    [Fact]
+    public void HelpDialogsAreDisposedWhenClosed()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            List<Form> shown = new List<Form>();
+            app.OnDialog<frmAbout>(d => { shown.Add(d); EditingJobApp.ClickButton(d, "OK"); });
+            app.Click("aboutMenuItem");
+            app.OnDialog<frmLicenseActivation>(d => { shown.Add(d); EditingJobApp.ClickButton(d, "Close"); });
+            app.Click("licenseActivationMenuItem");
+            app.OnDialog<ShowLicensesDialog>(d => { shown.Add(d); EditingJobApp.ClickButton(d, "OK"); });
+            app.Click("licensesToolStripMenuItem");
+            Assert.Equal(3, shown.Count);
+            Assert.All(shown, d => Assert.True(d.IsDisposed, d.GetType().Name + " left to the finalizer"));
+        }
+    }
+
+    [Fact]
+    public void RedisModeSkipsActiveTsiThatIsNotConnected()
+    {
+        Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
+        string[] names = { "_SendCFGToRedis", "TSIConnectPort", "TSCNetConnectPort" };
+        object[] saved = names.Select(n => EditingJobApp.Get(config, n)).ToArray();
+        using (TsiTestPeer peer = new TsiTestPeer())
+        using (TsiTestPeer.Channel vc = new TsiTestPeer.Channel("VC10010"))
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                vc.Listen(10010);
+                EditingJobApp.SetConfig(names[0], false);
+                EditingJobApp.SetConfig(names[1], peer.TsiNet.Port);
+                EditingJobApp.SetConfig(names[2], peer.TscNet.Port);
+                // TSI2's address answers nothing: after Connect it has a socket that is not connected.
+                app.AddRows(TSISystemList.tsiSystemList,
+                    new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1", Active = true },
+                    new TSISystem { Name = "TSI2", InterfaceNumber = "2", IPAddress = "127.0.0.2", Active = true });
+                app.Click("connectTSIMenuItem");
+                Assert.True(peer.TsiNet.WaitConnected());
+                TSISystem tsi2 = TSISystemList.tsiSystemList[1];
+                app.WaitFor(() => tsi2.TSISocket != null, 6000);
+                app.Answer("Yes");
+                app.Call("UpdateTsiRedisMode_MenuItem_Clicked", null, EventArgs.Empty);
+                Assert.True(SpinWait.SpinUntil(() => vc.Messages.Contains("VC_SYSVAR_AUTOCFG_1\0tc2_read=off\0"), 5000));
+                Assert.Empty(app.Errors);
+            }
+            finally
+            {
+                for (int i = 0; i < names.Length; i++) EditingJobApp.SetConfig(names[i], saved[i]);
+            }
+        }
+    }
+}
