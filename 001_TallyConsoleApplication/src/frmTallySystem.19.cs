@@ -174,6 +174,11 @@ namespace TallyConsoleApplication
             {
                 string strTitle = "";
 
+                // For Mono: a picked Protocol never commits (Mono does not turn its name back into
+                // the Device; the pick is already in the port), so its combo is still open here and
+                // the TSI items below would be synced into it.
+                if (!portDeviceGridView.EndEdit())
+                    portDeviceGridView.CancelEdit();
                 PortTSIColumn.Items.Clear();
                 for (int i = 0; i < TSISystemList.tsiSystemList.Count; i++)
                 {

@@ -149,6 +149,9 @@ namespace TallyConsoleApplication
                         // from adding each port twice.
                         Tables.Clear(PortDeviceList.allPortDeviceList);
 
+                        // For Mono: as in SetupPortTable, a picked Protocol's combo is still open here.
+                        if (!portDeviceGridView.EndEdit())
+                            portDeviceGridView.CancelEdit();
                         PortTypeColumn.Items.Clear();
                         PortTSIColumn.Items.Clear();
 

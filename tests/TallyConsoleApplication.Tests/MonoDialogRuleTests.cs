@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -7,7 +8,7 @@ using TallyConsoleApplication;
 using TallyConsoleApplication.Tests;
 using Xunit;
 
-/// <summary>Menu dialogs and the TC2/TC3 switch as they run under Mono (issue 16, items 6 and 7).</summary>
+/// <summary>Menu dialogs, the TC2/TC3 switch and the port grid as they run under Mono (issue 16, items 5, 6 and 7).</summary>
 public class MonoDialogRuleTests
 {
     [Fact]
@@ -60,6 +61,31 @@ public class MonoDialogRuleTests
             {
                 for (int i = 0; i < names.Length; i++) EditingJobApp.SetConfig(names[i], saved[i]);
             }
+        }
+    }
+
+    [Fact]
+    public void DisplayPortTableShownAgainWhileProtocolIsPicked()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            string dir = Path.GetDirectoryName(new Uri(typeof(MonoDialogRuleTests).Assembly.CodeBase).LocalPath);
+            ((StatusDeviceTemplate)app.Call("GetStatusDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
+            app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1" });
+            app.Form.NavigateToTable(TableType.UMD_PORTS);
+            PortDevice port = new PortDevice { Name = "UMDP1", Type = PortDeviceType.UMD };
+            app.AddRows(PortDeviceList.umdPortDeviceList, port);
+            DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
+            // A Protocol picked, then the Displays node and the Comm Port Setup node clicked with its combo still open.
+            foreach (TableType next in new[] { TableType.UMD_PORTS, TableType.ALL_PORTS })
+            {
+                grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
+                grid.BeginEdit(true);
+                EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
+                app.Form.NavigateToTable(next);
+            }
+            Assert.Equal("Generic UMD (TCP/IP)", port.Protocol);
+            Assert.Empty(app.Errors);
         }
     }
 }
