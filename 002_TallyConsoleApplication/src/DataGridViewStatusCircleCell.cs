@@ -38,6 +38,13 @@ namespace TallyConsoleApplication
             return base.SetValue(rowIndex, value);
         }
 
+        // For Mono: its grid formats the new-row placeholder's default value before painting and
+        // cannot convert null to LiveStatus.
+        public override object DefaultNewRowValue
+        {
+            get { return new LiveStatus(false, "grey"); }
+        }
+
         public override Type FormattedValueType
         {
             get
