@@ -96,7 +96,7 @@ namespace TallyConsoleApplication
 			this.DescriptionColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.label5 = new System.Windows.Forms.Label();
 			this.TSINetTab = new System.Windows.Forms.TabPage();
-			this.networkGridView = new System.Windows.Forms.DataGridView();
+			this.networkGridView = new NetworkGridView();
 			this.Column1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
 			this.Column2 = new System.Windows.Forms.DataGridViewComboBoxColumn();
 			this.TSIDiscoveryTab = new System.Windows.Forms.TabPage();

@@ -484,6 +484,23 @@ namespace TallyConsoleApplication
             networkTableIsDirty = true;
         }
 
+        // For Mono: on entering the new-row placeholder its grid drops the placeholder, which
+        // holds the current cell, and fails moving that cell. As in the table grids
+        // (DynamicTableGridView.OnUserAddedRow), only the list entry for the new row is added.
+        class NetworkGridView : DataGridView
+        {
+            protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+            {
+                if (Type.GetType("Mono.Runtime") != null && DataSource != null)
+                {
+                    CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
+                    if (NewRowIndex >= manager.Count) manager.AddNew();
+                    return;
+                }
+                base.OnUserAddedRow(e);
+            }
+        }
+
         #endregion Form Control Methods
 
         #region TSI Discovery Dialog

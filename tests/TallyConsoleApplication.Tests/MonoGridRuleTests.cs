@@ -32,4 +32,54 @@ public class MonoGridRuleTests
             Assert.Empty(app.Errors);
         }
     }
+
+    [Fact]
+    public void TypedNetworksReachConfigurationXmlAndShowAgain()
+    {
+        Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
+        IList networks = (IList)EditingJobApp.Get(config, "networkList");
+        string[] shown = null;
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                app.OnDialog<frmConfiguration>(d =>
+                {
+                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
+                    DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
+                    foreach (string name in new[] { "NET1", "NET2" })
+                    {
+                        // Type the name into the new row and press Tab, then pick the type.
+                        grid.CurrentCell = grid[0, grid.NewRowIndex];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = name;
+                        grid.NotifyCurrentCellDirty(true);
+                        EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Tab);
+                        grid.EndEdit();
+                        grid.CurrentCell.Value = "Local Network";
+                    }
+                    EditingJobApp.ClickButton(d, "OK");
+                });
+                app.Click("configurationToolStripMenuItem");
+                string xml = File.ReadAllText((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
+                Assert.Contains("<name>NET1</name>", xml);
+                Assert.Contains("<name>NET2</name>", xml);
+
+                app.OnDialog<frmConfiguration>(d =>
+                {
+                    DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
+                    shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[0].Value).ToArray();
+                    EditingJobApp.ClickButton(d, "Cancel");
+                });
+                app.Click("configurationToolStripMenuItem");
+                Assert.Equal(new[] { "NET1", "NET2" }, shown);
+                Assert.Empty(app.Errors);
+            }
+            finally
+            {
+                File.Delete((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
+                networks.Clear();
+            }
+        }
+    }
 }
