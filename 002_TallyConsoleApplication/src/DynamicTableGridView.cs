@@ -3548,14 +3548,14 @@ namespace TallyConsoleApplication
         }
         object _monoUneditedNewEntry;
         // For Mono: .NET drops the entry added on entering the new row when the row is left
-        // unedited. Done once the current cell has moved.
+        // unedited. Done once the current cell has moved, and only if it left the row (Mono
+        // raises RowLeave for every move of the current cell, also within the row).
         protected override void OnRowLeave(DataGridViewCellEventArgs e)
         {
             object entry = _monoUneditedNewEntry;
-            _monoUneditedNewEntry = null;
             if (entry != null && e.RowIndex < ((IList)DataSource).Count && ((IList)DataSource)[e.RowIndex] == entry)
             {
-                BeginInvoke(new MethodInvoker(delegate { ((IList)DataSource).Remove(entry); }));
+                BeginInvoke(new MethodInvoker(delegate { if (_monoUneditedNewEntry == entry && CurrentCellAddress.Y != e.RowIndex) { _monoUneditedNewEntry = null; ((IList)DataSource).Remove(entry); } }));
             }
             base.OnRowLeave(e);
         }

@@ -82,4 +82,37 @@ public class MonoGridRuleTests
             }
         }
     }
+
+    [Fact]
+    public void ReturnInLastRowThenTypeInNewRowAndSave()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "umd-save-" + Guid.NewGuid().ToString("N") + ".tc2");
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                app.AddRows(Tables.umdDeviceList, new UMDDevice { Name = "UMD1", SerialID = "1", Section = 1 });
+                app.Form.NavigateToTable(TableType.DISPLAYS);
+                app.Pump();
+                app.Form.SetActiveSession(file);
+                DynamicTableGridView grid = app.Form.currentGridView;
+                grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
+                EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
+                app.Pump();
+                // A click on another cell of the new row, then typing there.
+                grid.CurrentCell = grid[Col(app, "UMDDeviceNameColumn"), 1];
+                app.Pump();
+                Assert.True(grid.BeginEdit(true));
+                grid.EditingControl.Text = "UMD2";
+                grid.NotifyCurrentCellDirty(true);
+                app.Click("saveToolStripMenuItem");
+                Assert.Contains("<name>UMD2</name>", File.ReadAllText(file));
+                Assert.Empty(app.Errors);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
 }
