@@ -39,10 +39,13 @@ public class MonoGridRuleTests
         Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
         IList networks = (IList)EditingJobApp.Get(config, "networkList");
         string[] shown = null;
+        object writes = EditingJobApp.Get(config, "EnableRegistryWrites");
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
             try
             {
+                // OK also stores every setting in HKCU; other tests' settings stay as they are.
+                EditingJobApp.SetConfig("EnableRegistryWrites", false);
                 app.OnDialog<frmConfiguration>(d =>
                 {
                     ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
@@ -79,6 +82,7 @@ public class MonoGridRuleTests
             {
                 File.Delete((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
                 networks.Clear();
+                EditingJobApp.SetConfig("EnableRegistryWrites", writes);
             }
         }
     }
