@@ -28,7 +28,9 @@ namespace TallyConsoleApplication.Tests
         public BackupRemoteFtpServer()
         {
             _listener.Start();
-            Task.Run(AcceptLoop);
+            // Threads of its own: in a full run the thread pool may be busy long enough for the
+            // console's 10 s FTP timeout to pass before an accept's continuation runs.
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
         }
 
         /// <summary>The address the console is given for the TSI ("127.0.0.1:port").</summary>
@@ -41,12 +43,12 @@ namespace TallyConsoleApplication.Tests
             if (dir.Length > 0) Dirs[dir] = true;
         }
 
-        async Task AcceptLoop()
+        void AcceptLoop()
         {
             while (true)
             {
                 TcpClient c;
-                try { c = await _listener.AcceptTcpClientAsync(); }
+                try { c = _listener.AcceptTcpClient(); }
                 catch { return; }
                 var t = new Thread(() => Session(c)) { IsBackground = true };
                 t.Start();
@@ -165,10 +167,10 @@ namespace TallyConsoleApplication.Tests
 
         static TcpClient AcceptData(TcpListener pasv)
         {
-            var task = pasv.AcceptTcpClientAsync();
-            if (!task.Wait(5000)) throw new IOException("no data connection");
+            if (!pasv.Server.Poll(5000000, SelectMode.SelectRead)) throw new IOException("no data connection");
+            TcpClient c = pasv.AcceptTcpClient();
             pasv.Stop();
-            return task.Result;
+            return c;
         }
 
         static void SendData(StreamWriter writer, TcpListener pasv, byte[] data)
