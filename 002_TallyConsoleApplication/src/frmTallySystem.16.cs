@@ -308,7 +308,10 @@ namespace TallyConsoleApplication
                 // The import runs on a worker thread while ShowDialog below blocks this handler.
                 // Control returns only when the worker closes or hides the progress form.
                 t_LoadTSCConfiguration = new Thread(ImportTSCConfiguration);
-                t_LoadTSCConfiguration.Start(importDialog.FileName);
+                // For Mono: the shared progress form has no window between imports, and the reader
+                // invokes on it at once; started from the dialog's loop, it finds the window shown
+                // and its failure box lands in front of it.
+                BeginInvoke(new Action<object>(t_LoadTSCConfiguration.Start), importDialog.FileName);
 
                 progressForm.ShowDialog();
                 progressForm.Hide();
