@@ -120,6 +120,10 @@ namespace TallyConsoleApplication
                     // Every object on a panel layout is cast directly, so any object that is not a
                     // panel object throws here.
                     LCPPanelObject lcpPanelObject = (LCPPanelObject)layoutObject;
+                    // A panel whose LCP device has no port or TSI yet (flagged in its table) has
+                    // no TSI to name; it is left out, as the uploads leave out such devices.
+                    if (lcpPanelObject.PanelPortDevice.Port == null || lcpPanelObject.PanelPortDevice.Port.TSISystem == null)
+                        continue;
                     p_var.Name = String.Format("${0}{1}", varPfxPnDef, lcpPanelObject.PanelID + 1);
                     // The expression is opened with "(" and closed after the button list, so every
                     // path must reach the closing step.
