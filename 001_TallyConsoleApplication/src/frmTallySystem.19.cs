@@ -302,10 +302,6 @@ namespace TallyConsoleApplication
                         }
                     }
                 }
-                // For Mono: a combo column's DataSource goes to its cell template only; the rows bound
-                // above keep the previous table's list (its items and its position) in their cells.
-                foreach (DataGridViewRow row in portDeviceGridView.Rows)
-                    ((DataGridViewComboBoxCell)row.Cells[PortProtocolColumn.Index]).DataSource = PortProtocolColumn.DataSource;
 
                 // The title changes only when the grid reports access to this table.
                 if (portDeviceGridView.AccessToTable)
