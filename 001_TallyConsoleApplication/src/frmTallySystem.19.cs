@@ -196,6 +196,9 @@ namespace TallyConsoleApplication
                 if (t == TableType.SWR_PORTS)
                 {
                     strTitle = "Comm Port Setup - Switchers";
+                    // Each table's protocol list is set before its rows are bound. For Mono: its
+                    // grid gives a combo column's list to the cells it makes from then on only.
+                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDSwitcherList;
                     portDeviceGridView.DataSource = PortDeviceList.swrPortDeviceList;
                     // Clearing CurrentCell right after swapping DataSource keeps a cell position
                     // from the previous list from carrying over to the new one.
@@ -210,12 +213,12 @@ namespace TallyConsoleApplication
                         portDeviceGridView.ShowColumns(new DataGridViewColumn[] { PortProtocolColumn });
                         portDeviceGridView.HideColumns(new DataGridViewColumn[] { PortAliasColumn, PortTypeColumn, RouterLevelColumn, ParallelPortColumn, ParallelAddressColumn, UMDGroupNameColumn, UMDPrimaryIPColumn });
                     }
-                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDSwitcherList;
                     portsSplitContainer.Panel2Collapsed = false;
                 }
                 else if (t == TableType.RTR_PORTS)
                 {
                     strTitle = "Comm Port Setup - Routers";
+                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDRouterList;
                     portDeviceGridView.DataSource = PortDeviceList.rtrPortDeviceList;
                     portDeviceGridView.CurrentCell = null;
                     PortTypeColumn.Items.Clear();
@@ -226,12 +229,14 @@ namespace TallyConsoleApplication
                         portDeviceGridView.ShowColumns(new DataGridViewColumn[] { PortProtocolColumn, RouterLevelColumn });
                         portDeviceGridView.HideColumns(new DataGridViewColumn[] { PortAliasColumn, PortTypeColumn, ParallelPortColumn, ParallelAddressColumn, UMDGroupNameColumn, UMDPrimaryIPColumn });
                     }
-                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDRouterList;
                     portsSplitContainer.Panel2Collapsed = false;
                 }
                 else if (t == TableType.UMD_PORTS)
                 {
                     strTitle = "Comm Port Setup - Displays";
+                    // For displays, the protocol list comes from the status-device templates
+                    // rather than the resource-device templates.
+                    PortProtocolColumn.DataSource = StatusDeviceTemplate.umdDeviceList;
                     portDeviceGridView.DataSource = PortDeviceList.umdPortDeviceList;
                     portDeviceGridView.CurrentCell = null;
                     PortTypeColumn.Items.Clear();
@@ -243,19 +248,16 @@ namespace TallyConsoleApplication
                         portDeviceGridView.HideColumns(new DataGridViewColumn[] { PortAliasColumn, PortTypeColumn, RouterLevelColumn, ParallelPortColumn, ParallelAddressColumn });
                     }   
                     portsSplitContainer.Panel2Collapsed = false;
-                    // For displays, the protocol list comes from the status-device templates
-                    // rather than the resource-device templates.
-                    PortProtocolColumn.DataSource = StatusDeviceTemplate.umdDeviceList;
                 }
                 else if (t == TableType.LCP_PORTS)
                 {
                     strTitle = "Comm Port Setup - LCP Ports";
+                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDSwitcherList;
                     portDeviceGridView.DataSource = PortDeviceList.lcpPortDeviceList;
                     portDeviceGridView.CurrentCell = null;
                     PortTypeColumn.Items.Clear();
                     PortTypeColumn.Items.Add("LCP");
                     portDeviceGridView.AllowUserToDeleteRows = true;
-                    PortProtocolColumn.DataSource = ResourceDeviceTemplate.RDSwitcherList;
                     if (!portDeviceGridView.ColumnVisibilityOverride)
                     {
                         portDeviceGridView.ShowColumns(new DataGridViewColumn[] { PortNameColumn, PortTSIColumn, PortFillerColumn });
@@ -279,6 +281,7 @@ namespace TallyConsoleApplication
                     PortTypeColumn.Items.Add("ModBusAscii");
                     PortTypeColumn.Items.Add("Smpte2110");
                     PortTypeColumn.Items.Add("Future");
+                    PortProtocolColumn.DataSource = StatusDeviceTemplate.parallelInterfaceList;
                     portDeviceGridView.DataSource = PortDeviceList.gpiPortDeviceList;
                     portDeviceGridView.CurrentCell = null;
                     portDeviceGridView.AllowUserToDeleteRows = true;
@@ -287,7 +290,6 @@ namespace TallyConsoleApplication
                         portDeviceGridView.ShowColumns(new DataGridViewColumn[] { PortTypeColumn, ParallelPortColumn, ParallelAddressColumn });
                         portDeviceGridView.HideColumns(new DataGridViewColumn[] { PortAliasColumn, PortProtocolColumn, RouterLevelColumn, UMDGroupNameColumn, UMDPrimaryIPColumn });
                     }
-                    PortProtocolColumn.DataSource = StatusDeviceTemplate.parallelInterfaceList;
                     // The device configuration panel is hidden for parallel interface ports.
                     portsSplitContainer.Panel2Collapsed = true;               
                     // Grid row i is taken to be list item i. This holds because the grid was just
