@@ -1839,6 +1839,13 @@ namespace TallyConsoleApplication
             }
             _monoListManager = (CurrencyManager)BindingContext[DataSource, DataMember];
             _monoListManager.ListChanged += MonoListManager_ListChanged;
+            // For Mono: .NET makes a column bound to a read-only property (Raw Expression) read-only; Mono
+            // let it be edited in a plain text box, which the expression key handling casts to a RichTextBox.
+            foreach (DataGridViewColumn column in Columns)
+            {
+                PropertyDescriptor property = _monoListManager.GetItemProperties().Find(column.DataPropertyName, true);
+                if (property != null && property.IsReadOnly) column.ReadOnly = true;
+            }
             object boundList = DataSource;
             MethodInvoker reportRows = delegate
             {
