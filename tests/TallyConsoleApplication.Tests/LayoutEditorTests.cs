@@ -148,7 +148,7 @@ public class LayoutEditorTests
     static Point Centre(Rectangle r) { return new Point(r.X + r.Width / 2, r.Y + r.Height / 2); }
 
     /// <summary>Types a name into the new row of the table the navigation tree opens.</summary>
-    static void TypeName(EditingJobApp app, TableType table, string name)
+    internal static void TypeName(EditingJobApp app, TableType table, string name)
     {
         app.Form.NavigateToTable(table);
         DynamicTableGridView grid = app.Form.currentGridView;
