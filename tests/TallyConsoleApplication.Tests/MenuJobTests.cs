@@ -204,7 +204,9 @@ public class MenuJobTests
             EditingJobApp.SetConfig("CustomInterfaceFile", "");
             using (EditingJobApp app = EditingJobApp.Start())
             {
-                Assert.Null(app.Field<ToolStripItem>("importToolStripMenuItem").Owner);
+                // Start-up applies it when it clears the session, after the test host's command-line
+                // merge has ended; a busy machine may take longer than the start's own wait.
+                app.WaitFor(() => app.Field<ToolStripItem>("importToolStripMenuItem").Owner == null, 10000);
                 Assert.NotNull(app.Field<ToolStripItem>("exitToolStripMenuItem").Owner);
                 EditingJobApp.SetConfig("CustomInterfaceFile", "");
             }
