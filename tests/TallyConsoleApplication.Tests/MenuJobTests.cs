@@ -127,7 +127,7 @@ public class MenuJobTests
             // No help viewer under Xvfb: Mono names the file it was asked to show.
             string chm = (string)EditingJobApp.Get(ConfigType, "HelpfileName");
             Assert.EndsWith(".chm", chm);
-            Assert.Contains(app.Messages, m => m.Contains("help viewer") && m.Contains(chm));
+            app.WaitFor(() => app.Messages.Any(m => m.Contains("help viewer") && m.Contains(chm)), 10000);
             Assert.Empty(app.Errors);
         }
     }
@@ -206,7 +206,8 @@ public class MenuJobTests
             {
                 // Start-up applies it when it clears the session, after the test host's command-line
                 // merge has ended; a busy machine may take longer than the start's own wait.
-                app.WaitFor(() => app.Field<ToolStripItem>("importToolStripMenuItem").Owner == null, 10000);
+                try { app.WaitFor(() => app.Field<ToolStripItem>("importToolStripMenuItem").Owner == null, 10000); }
+                catch (TimeoutException) { Assert.True(false, "not applied; file: " + TallyConsoleApplication.Tests.SessionJobConfig.Get<string>("CustomInterfaceFile") + " | " + EditingJobApp.Get(app.Form, "customInterfaceFile") + " | " + string.Join(" | ", app.Messages.Concat(app.Unexpected).Concat(app.Errors.Select(e => e.ToString())))); }
                 Assert.NotNull(app.Field<ToolStripItem>("exitToolStripMenuItem").Owner);
                 EditingJobApp.SetConfig("CustomInterfaceFile", "");
             }
