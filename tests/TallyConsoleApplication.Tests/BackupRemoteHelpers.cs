@@ -321,6 +321,9 @@ namespace TallyConsoleApplication.Tests
         static readonly HashSet<Form> Handled = new HashSet<Form>();
         static Func<Form, bool> _handler;
         static Thread _thread;
+        // The thread closes message boxes only while a watcher is open: after these tests it
+        // closed other tests' boxes before their own answerers saw them.
+        static int _open;
         readonly int _first;
         int _last = -1;
 
@@ -330,6 +333,7 @@ namespace TallyConsoleApplication.Tests
             {
                 _first = AllSeen.Count;
                 _handler = handler;
+                _open++;
                 if (_thread == null)
                 {
                     _thread = new Thread(Loop) { IsBackground = true };
@@ -348,6 +352,7 @@ namespace TallyConsoleApplication.Tests
             while (true)
             {
                 Form[] forms;
+                if (_open == 0) { Thread.Sleep(50); continue; }
                 try { forms = Application.OpenForms.Cast<Form>().ToArray(); }
                 catch (Exception) { forms = new Form[0]; }
                 foreach (Form f in forms)
@@ -376,6 +381,7 @@ namespace TallyConsoleApplication.Tests
             {
                 _last = AllSeen.Count;
                 _handler = null;
+                _open--;
             }
         }
     }
