@@ -60,7 +60,7 @@ namespace TallyConsoleApplication.Tests
 
         static string TsiList { get { return SessionJobConfig.Get<string>("TsiListFilePath"); } }
 
-        static EditingJobApp StartApp()
+        internal static EditingJobApp StartApp()
         {
             SessionJobConfig.Call("LoadDefaultDirectorySettings");
             File.WriteAllText(TsiList, "[{\"TSIName\":\"TSI-SFTP\",\"IPAddress1\":\"127.0.0.1\",\"IPAddress2\":\"\",\"AssumeOnline\":true,\"PlatformIsBCS\":true}]");

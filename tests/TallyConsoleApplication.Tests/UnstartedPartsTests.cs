@@ -81,16 +81,6 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
 
     public void Dispose() { File.Delete(TsiList); }
 
-    /// <summary>Starts the console with one online BCS TSI at 127.0.0.1 in its TSI list, reached on the servers' SSH port.</summary>
-    static EditingJobApp StartWithTsiList()
-    {
-        SessionJobConfig.Call("LoadDefaultDirectorySettings");
-        File.WriteAllText(TsiList, "[{\"TSIName\":\"TSI-1\",\"IPAddress1\":\"127.0.0.1\",\"IPAddress2\":\"\",\"AssumeOnline\":true,\"PlatformIsBCS\":true}]");
-        using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
-            key.SetValue("SSHConnectPort", SftpServers.SshPort, Microsoft.Win32.RegistryValueKind.DWord);
-        return EditingJobApp.Start().WithNewSession();
-    }
-
     [Fact]
     public void InstallTsiCertificates_AddsTheTsisCertificateToTheRootStore()
     {
@@ -102,7 +92,7 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
         X509Store store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
         try
         {
-            using (EditingJobApp app = StartWithTsiList())
+            using (EditingJobApp app = SftpJobTests.StartApp())
             {
                 app.Click("installTSICertificatesForDashBoardToolStripMenuItem");
                 store.Open(OpenFlags.ReadOnly);
