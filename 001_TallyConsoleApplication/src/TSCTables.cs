@@ -684,7 +684,10 @@ namespace TallyConsoleApplication
                     }
                     portDevice.Protocol = info.ProtocolName;
                     portDevice.deviceInfo = info;
-                    portDevice.SetDefaultCommParameters(portDevice);
+                    if (!portDevice.OverrideCommSettings)
+                    {
+                        portDevice.SetDefaultCommParameters(portDevice);
+                    }
                     portDevice.Type = info.Type;
                     return true;
                 }
@@ -1054,7 +1057,10 @@ namespace TallyConsoleApplication
 
                 portDevice.Protocol = info.ProtocolName;
                 portDevice.deviceInfo = info;
-                portDevice.SetDefaultCommParameters(portDevice);
+                if (!portDevice.OverrideCommSettings)
+                {
+                    portDevice.SetDefaultCommParameters(portDevice);
+                }
                 portDevice.Type = info.Type;
                 portDevice.TSIName = AddTSISystem(pd.InterfaceIdx);
 

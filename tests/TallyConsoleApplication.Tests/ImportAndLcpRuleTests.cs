@@ -8,7 +8,8 @@ namespace TallyConsoleApplication.Tests
 {
     /// <summary>
     /// Rules of issue 21: File > Import may run any number of times in one run, and File > Save
-    /// completes with an LCP panel layout whose LCP device has no port or TSI yet.
+    /// completes with an LCP panel layout whose LCP device has no port or TSI yet. Issue 25: an
+    /// imported serial port keeps the comm settings of the file.
     /// </summary>
     public class ImportAndLcpRuleTests
     {
@@ -36,6 +37,27 @@ namespace TallyConsoleApplication.Tests
                 Assert.True(Tables.monitorWallList.Select(w => w.Name).SequenceEqual(new[] { "Gallery Wall" }), app.Dialogs.ShownText);
                 Assert.Empty(app.Dialogs.Unhandled);
                 Assert.False(frmTallySystem.progressForm.Visible);
+            }
+        }
+
+        // Issue 25, item 3: the port of an imported serial router had the device's default comm
+        // settings, not those of the file's Format line (the defaults were applied after them).
+        [Fact]
+        public void ImportedSerialPortKeepsTheFilesCommSettings()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string dir = Path.GetDirectoryName(new Uri(typeof(ImportAndLcpRuleTests).Assembly.CodeBase).LocalPath);
+                ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(dir, "ResourceDevices.dev"));
+                string file = app.PathOf("serial.tsc");
+                File.WriteAllLines(file, new[] { "[Total]", "[Resource1]", "Name=RTR1", "Port=0 2", "Type=Generic Router (Serial)", "Format=19200/7/even" });
+                DateTime giveUp = DateTime.Now.AddSeconds(30);
+                app.Dialogs.Answer = f => (f is frmTSCProgress && DateTime.Now < giveUp) || (f is frmDADevicName && ClickButton(f, "OKButton"));
+
+                app.ClickAndPick("importToolStripMenuItem", file);
+
+                PortDevice port = PortDeviceList.rtrPortDeviceList.Single(p => p.Name == "RTR1");
+                Assert.Equal(new object[] { "COM3", true, "19200", "7", "even" }, new object[] { port.PrimaryCOMPort, port.OverrideCommSettings, port.BaudRate, port.DataBits, port.Parity });
             }
         }
 
