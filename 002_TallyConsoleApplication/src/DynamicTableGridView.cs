@@ -4178,6 +4178,9 @@ namespace TallyConsoleApplication
                 {
                     cb.DropDown -= new EventHandler(this.DynamicTableGridView_DropDown);
                     cb.DropDown += new EventHandler(this.DynamicTableGridView_DropDown);
+                    // For Mono: a bound combo box reads its DisplayMember with the property of the first item's type, which throws on
+                    // items of other types (the tally map input styles mix UMD, LED and output control styles); bound to a typed array, it reads it as .NET does.
+                    if (cb.DataSource is List<ControlExpression>) cb.DataSource = ((List<ControlExpression>)cb.DataSource).ToArray();
                     if (!string.IsNullOrEmpty(e.Control.Text))
                     {
                         int rowIndex = this.CurrentCell.RowIndex;

@@ -119,4 +119,39 @@ public class MonoGridRuleTests
             }
         }
     }
+
+    // Issue 24, item 5: the Control Style list of a tally map input mixes UMD and RCP LED styles.
+    [Fact]
+    public void TallyMapInputStyleListShowsUmdAndLedStyles()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "Cam");
+            LayoutEditorTests.TypeName(app, TableType.LED_EXPRESSIONS, "Led");
+            DynamicTableGridView grid = TallyMapInputs(app, "In1");
+            grid.CurrentCell = grid[Col(app, "tallyMapControlStyleColumn"), 0];
+            Assert.True(grid.BeginEdit(true));
+            // The texts the list draws (cb_DrawItem) and the key search reads.
+            ComboBox cb = (ComboBox)grid.EditingControl;
+            Assert.Equal(new[] { "(UMD) » Cam", "(RCP LED) » Led" }, cb.Items.Cast<object>().Select(cb.GetItemText));
+        }
+    }
+
+    /// <summary>Plant Layout: a tally map Map1, its inputs table shown with the names typed in.</summary>
+    static DynamicTableGridView TallyMapInputs(EditingJobApp app, params string[] names)
+    {
+        LayoutEditorTests.TypeName(app, TableType.TALLY_MAPS, "Map1");
+        app.Form.NavigateToTable(TableType.TALLY_MAP_INPUTS, "Map1");
+        DynamicTableGridView grid = app.Form.currentGridView;
+        foreach (string name in names)
+        {
+            grid.CurrentCell = grid[0, grid.NewRowIndex];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = name;
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+            app.Pump();
+        }
+        return grid;
+    }
 }
