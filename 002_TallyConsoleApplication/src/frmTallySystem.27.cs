@@ -503,13 +503,13 @@ namespace TallyConsoleApplication
         private void tallyMapInputsGridView_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
             // LastRowDeleted holds the removed input. Its own tally map is refreshed, not the one
-            // shown now.
+            // shown now; an input never edited (a blank row) has no map yet and nothing to refresh.
             if (tallyMapInputsGridView.LastRowDeleted != null)
             {
                 TallyMapInput deletedInput = (TallyMapInput)tallyMapInputsGridView.LastRowDeleted;
                 currentTallyMap.GetTallyMapControl().GetInputAxisOverlay().InputItemsChanged = true;
                 UpdateTreeListTallyMapInputs(deletedInput.TallyMap);
-                deletedInput.TallyMap.GetTallyMapControl().UpdateInputLabelingTable();
+                deletedInput.TallyMap?.GetTallyMapControl().UpdateInputLabelingTable();
             }
         }
 

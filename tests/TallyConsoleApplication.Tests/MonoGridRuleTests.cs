@@ -137,6 +137,24 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 24, item 6: a blank input row (here from Insert > Row) deleted with Ctrl+Del.
+    [Fact]
+    public void BlankTallyMapInputRowIsDeleted()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = TallyMapInputs(app, "In1", "In2");
+            grid.CurrentCell = grid[0, 1];
+            app.Click("rowsToolStripMenuItem");
+            grid.CurrentCell = grid[0, 1];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
+            app.Pump();
+            Assert.Equal(new[] { "In1", "In2" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Select(i => i.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     /// <summary>Plant Layout: a tally map Map1, its inputs table shown with the names typed in.</summary>
     static DynamicTableGridView TallyMapInputs(EditingJobApp app, params string[] names)
     {
