@@ -119,4 +119,57 @@ public class MonoGridRuleTests
             }
         }
     }
+
+    // Issue 24, item 5: the Control Style list of a tally map input mixes UMD and RCP LED styles.
+    [Fact]
+    public void TallyMapInputStyleListShowsUmdAndLedStyles()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "Cam");
+            LayoutEditorTests.TypeName(app, TableType.LED_EXPRESSIONS, "Led");
+            DynamicTableGridView grid = TallyMapInputs(app, "In1");
+            grid.CurrentCell = grid[Col(app, "tallyMapControlStyleColumn"), 0];
+            Assert.True(grid.BeginEdit(true));
+            // The texts the list draws (cb_DrawItem) and the key search reads.
+            ComboBox cb = (ComboBox)grid.EditingControl;
+            Assert.Equal(new[] { "(UMD) » Cam", "(RCP LED) » Led" }, cb.Items.Cast<object>().Select(cb.GetItemText));
+        }
+    }
+
+    // Issue 24, item 6: a blank input row (here from Insert > Row) deleted with Ctrl+Del.
+    [Fact]
+    public void BlankTallyMapInputRowIsDeleted()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = TallyMapInputs(app, "In1", "In2");
+            grid.CurrentCell = grid[0, 1];
+            app.Click("rowsToolStripMenuItem");
+            grid.CurrentCell = grid[0, 1];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
+            app.Pump();
+            Assert.Equal(new[] { "In1", "In2" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Select(i => i.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    /// <summary>Plant Layout: a tally map Map1, its inputs table shown with the names typed in.</summary>
+    static DynamicTableGridView TallyMapInputs(EditingJobApp app, params string[] names)
+    {
+        LayoutEditorTests.TypeName(app, TableType.TALLY_MAPS, "Map1");
+        app.Form.NavigateToTable(TableType.TALLY_MAP_INPUTS, "Map1");
+        DynamicTableGridView grid = app.Form.currentGridView;
+        foreach (string name in names)
+        {
+            grid.CurrentCell = grid[0, grid.NewRowIndex];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = name;
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+            app.Pump();
+        }
+        return grid;
+    }
 }
