@@ -17,6 +17,11 @@ start)
 	chmod 755 "$D" "$R"
 	# The console's default BCS-platform login (Constants.cs); an existing account is left as it is.
 	id $U >/dev/null 2>&1 || { useradd -M -d / -s /bin/sh $U && echo "$U:password" | chpasswd; }
+	# A unit's MAC and hostname, from which the console derives a TSI's credential keys (TsiSSH.GetSystemSecretInfo/GetSystemSerialNumber).
+	mkdir -p "$R/sys/class/net/eth0" "$R/etc"
+	echo 02:00:00:00:40:00 >"$R/sys/class/net/eth0/address"
+	echo TSI4000-12345 >"$R/etc/hostname"
+	# The shell that runs the console's commands: busybox-static's, as the chroot has no libraries.
 	[ -x /bin/busybox ] && cp /bin/busybox "$R/bin/" && for c in sh cat grep; do ln -sf busybox "$R/bin/$c"; done
 	[ -f "$T/home/TSILOG/firmware_properties.txt" ] || printf 'firmware_version=4.0\n' >"$T/home/TSILOG/firmware_properties.txt"
 	touch "$T/root/TSIRUN/TSI40V1"

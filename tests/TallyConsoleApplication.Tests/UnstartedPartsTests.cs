@@ -49,20 +49,21 @@ public class UnstartedPartsTests : IDisposable
     }
 
     [Fact]
-    public void SetUpTsiPasswords_AsksForTheListedTsisPassword()
+    public void SetUpTsiPasswords_StoresTheTypedPasswordEncryptedWithTheTsisKeys()
     {
-        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        using (new SftpServers())
+        using (EditingJobApp app = SftpJobTests.StartApp())
         {
             try
             {
-                // A TSI added to the TSI list as Tools > Edit TSI List adds it.
-                frmTallySystem.TsiSettingsList.List.Add(new TSIOpenSettings("TSI-1", "127.0.0.1", "", true));
                 EditingJobApp.SetConfig("CredentialsRefreshEnable", true);
                 EditingJobApp.SetConfig("UseDefaultCredentials", false);
-                app.OnDialog<Password_Dialog>(d => EditingJobApp.ClickButton(d, "Cancel"));
+                app.OnDialog<Password_Dialog>(d => { d.TSIPw_Entry_textBox.Text = "password"; EditingJobApp.ClickButton(d, "OK"); });
                 app.Click("getTSIPasswordsToolStripMenuItem");
-                Assert.Contains(app.Messages, m => m.Contains("TSI(s) TSI-1 is now assumed offline.\n 'Edit TSI List' or 'Set Up TSI Passwords' after"));
-                Assert.Contains("\"AssumeOnline\":false", File.ReadAllText(TsiList).Replace(" ", ""));
+                // What File > Open from TSI logs in with: the stored credential, decrypted with the keys read from the TSI.
+                Assert.True(new TallyConsoleApplication.SecureConnect.TsiPwEncrypt().GetPassword("127.0.0.1", out _, out string pw,
+                    TallyConsoleApplication.SecureConnect.CredentialType.ROOT));
+                Assert.Equal("password", pw);
             }
             finally
             {
