@@ -19,6 +19,10 @@ start)
 	id $U >/dev/null 2>&1 || { useradd -M -d / -s /bin/sh $U && echo "$U:password" | chpasswd; }
 	[ -x /bin/busybox ] && cp /bin/busybox "$R/bin/" && for c in sh cat grep; do ln -sf busybox "$R/bin/$c"; done
 	[ -f "$T/home/TSILOG/firmware_properties.txt" ] || printf 'firmware_version=4.0\n' >"$T/home/TSILOG/firmware_properties.txt"
+	# The TSI's self-signed certificate for the dashboard (TsiSSH.default_certificate_directory), made once; its key is not kept.
+	mkdir -p "$R/opt/app/rosscert"
+	[ -f "$R/opt/app/rosscert/cert.pem" ] || openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=TSI -keyout /dev/null \
+		-out "$R/opt/app/rosscert/cert.pem" 2>/dev/null
 	touch "$T/root/TSIRUN/TSI40V1"
 	chown -R $U "$T"
 	[ -f "$D/host_key" ] || ssh-keygen -q -t ed25519 -N '' -f "$D/host_key"
