@@ -84,16 +84,20 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
     [Fact]
     public void InstallTsiCertificates_AddsTheTsisCertificateToTheRootStore()
     {
-        string dir = "/run/tsi-servers/root/opt/app/rosscert/";
-        Directory.CreateDirectory(dir);
-        Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -days 1 -subj /CN=TSI-1 -keyout /dev/null -out " + dir + "cert.pem")
-        { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
-        X509Certificate2 cert = new X509Certificate2(dir + "cert.pem");
+        // The certificate that stubs/servers.sh made for the TSI at start.
+        X509Certificate2 cert = new X509Certificate2("/run/tsi-servers/root/opt/app/rosscert/cert.pem");
         X509Store store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
+        // The definitions folder (Management > Configuration) where the build put them: the test host
+        // runs a shadow copy of the program, and the start-up's TSI template update threw before the
+        // administrator check.
+        using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
+            key.SetValue("DefinitionsFolder", AppContext.BaseDirectory + "/");
         try
         {
             using (EditingJobApp app = SftpJobTests.StartApp())
             {
+                // Offered to an administrator (the test host runs as root).
+                Assert.True(app.Field<System.Windows.Forms.ToolStripItem>("installTSICertificatesForDashBoardToolStripMenuItem").Available);
                 app.Click("installTSICertificatesForDashBoardToolStripMenuItem");
                 store.Open(OpenFlags.ReadOnly);
                 Assert.NotEmpty(store.Certificates.Find(X509FindType.FindByThumbprint, cert.Thumbprint, false));
@@ -102,10 +106,11 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
         }
         finally
         {
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
+                key.DeleteValue("DefinitionsFolder", false);
             store.Open(OpenFlags.ReadWrite);
             store.Remove(cert);
             store.Close();
-            Directory.Delete("/run/tsi-servers/root/opt", true);
         }
     }
 }
