@@ -606,7 +606,9 @@ namespace TallyConsoleApplication
                 {
                     int selectedTab = areaSelectionTab.SelectedIndex;
                     treeViewList[selectedTab].UnselectAll();
-                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell;
+                    // For Mono: its grid leaves FirstDisplayedCell null; the first visible cell of the
+                    // first displayed row is taken instead.
+                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), currentGridView.FirstDisplayedScrollingRowIndex] : null);
                     currentGridView.Focus();
                 }
                 return;
@@ -625,7 +627,8 @@ namespace TallyConsoleApplication
                         }
                     }
 
-                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell;
+                    // For Mono: as above.
+                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), currentGridView.FirstDisplayedScrollingRowIndex] : null);
                     currentGridView.Focus();
                     return;
                 }

@@ -88,6 +88,20 @@ public class MonoGridRuleTests
     }
 
     [Fact]
+    public void NavigateRightMakesTheFirstDisplayedCellCurrent()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("CAM1"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Field<TreeView>("sourceSignalTree").Focus();
+            app.Click("navigateToRightControlToolStripMenuItem");
+            DataGridViewCell cell = app.Form.currentGridView.CurrentCell;
+            Assert.True(cell != null && cell.RowIndex == 0 && cell.Visible);
+        }
+    }
+
+    [Fact]
     public void ReturnInLastRowThenTypeInNewRowAndSave()
     {
         string file = Path.Combine(Path.GetTempPath(), "umd-save-" + Guid.NewGuid().ToString("N") + ".tc2");
