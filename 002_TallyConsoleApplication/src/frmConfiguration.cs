@@ -1,6 +1,7 @@
 namespace TallyConsoleApplication
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Net;
@@ -486,7 +487,8 @@ namespace TallyConsoleApplication
 
         // For Mono: on entering the new-row placeholder its grid drops the placeholder, which
         // holds the current cell, and fails moving that cell. As in the table grids
-        // (DynamicTableGridView.OnUserAddedRow), only the list entry for the new row is added.
+        // (DynamicTableGridView.OnUserAddedRow), only the list entry for the new row is added, and
+        // it is dropped again when the row is left unedited (as DynamicTableGridView.OnRowLeave).
         class NetworkGridView : DataGridView
         {
             protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
@@ -494,10 +496,27 @@ namespace TallyConsoleApplication
                 if (Type.GetType("Mono.Runtime") != null && DataSource != null)
                 {
                     CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
-                    if (NewRowIndex >= manager.Count) manager.AddNew();
+                    if (NewRowIndex >= manager.Count) { manager.AddNew(); _monoUneditedNewEntry = manager.Current; }
                     return;
                 }
                 base.OnUserAddedRow(e);
+            }
+            object _monoUneditedNewEntry;
+            protected override void OnRowLeave(DataGridViewCellEventArgs e)
+            {
+                object entry = _monoUneditedNewEntry;
+                if (entry != null && e.RowIndex < ((IList)DataSource).Count && ((IList)DataSource)[e.RowIndex] == entry)
+                {
+                    BeginInvoke(new MethodInvoker(delegate { if (_monoUneditedNewEntry == entry && CurrentCellAddress.Y != e.RowIndex) { _monoUneditedNewEntry = null; ((IList)DataSource).Remove(entry); } }));
+                }
+                base.OnRowLeave(e);
+            }
+            // Its cells are edited on entering them (EditOnEnter), so only a change made in the
+            // editor counts as an edit.
+            protected override void OnCurrentCellDirtyStateChanged(EventArgs e)
+            {
+                _monoUneditedNewEntry = null;
+                base.OnCurrentCellDirtyStateChanged(e);
             }
         }
 

@@ -102,6 +102,38 @@ public class MonoGridRuleTests
     }
 
     [Fact]
+    public void NetworkNewRowLeftWithoutTypingLeavesNoEntry()
+    {
+        IList networks = (IList)EditingJobApp.Get(typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config"), "networkList");
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                app.OnDialog<frmConfiguration>(d =>
+                {
+                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
+                    DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
+                    grid.CurrentCell = grid[0, grid.NewRowIndex];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "NET1";
+                    grid.NotifyCurrentCellDirty(true);
+                    grid.EndEdit();
+                    // A click into the new row and out again, without typing.
+                    grid.CurrentCell = grid[0, grid.NewRowIndex];
+                    grid.CurrentCell = grid[0, 0];
+                    EditingJobApp.ClickButton(d, "Cancel");
+                });
+                app.Click("configurationToolStripMenuItem");
+                Assert.Equal(new[] { "NET1" }, networks.Cast<TSINetwork>().Select(n => n.Name));
+            }
+            finally
+            {
+                networks.Clear();
+            }
+        }
+    }
+
+    [Fact]
     public void ReturnInLastRowThenTypeInNewRowAndSave()
     {
         string file = Path.Combine(Path.GetTempPath(), "umd-save-" + Guid.NewGuid().ToString("N") + ".tc2");
