@@ -618,6 +618,7 @@ namespace TallyConsoleApplication
             {
                 return _originalPrimaryKey;
             }
+            set { _originalPrimaryKey = value; }
         }
 
         public object OriginalNameKey
@@ -626,6 +627,7 @@ namespace TallyConsoleApplication
             {
                 return _originalNameKey;
             }
+            set { _originalNameKey = value; }
         }
 
         public bool CellContentValidate

@@ -227,6 +227,10 @@ namespace TallyConsoleApplication
                             ((IBindingList)tgv.DataSource).AddNew();
                         }
 
+                        // The row's keys are taken as an edit takes them, so the value change
+                        // renames this row in the key tables, not the row edited before.
+                        tgv.OriginalPrimaryKey = ((ITableEntry)((IList)tgv.DataSource)[rIdx]).PrimaryKey;
+                        tgv.OriginalNameKey = ((ITableEntry)((IList)tgv.DataSource)[rIdx]).PrimaryName;
                         // Set property that's bound to that cell. This also updates the screen
                         // with current value.
                         tgv[cIdx, rIdx].Value = selIO.IO;

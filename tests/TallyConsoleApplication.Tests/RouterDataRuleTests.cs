@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using TallyConsoleApplication;
@@ -29,6 +30,79 @@ public class RouterDataRuleTests
             "<swr_rtr_devices><device><name>RTR1</name><port_name>RTR1</port_name><level>" + level + "</level></device></swr_rtr_devices>" +
             "</session></TallyConsoleApplication>");
         app.ClickAndPick("openToolStripMenuItem", file);
+    }
+
+    /// <summary>
+    /// Shows RTR1's Level V input names and picks <paramref name="io"/> from the I/O list into the
+    /// grid's new row, as a click on its I/O Name cell does.
+    /// </summary>
+    static DynamicTableGridView PickInput(SessionJobApp app, string io)
+    {
+        app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
+        Application.DoEvents();
+        DynamicTableGridView grid = app.Form.currentGridView;
+        int name = app.Field<DataGridViewColumn>("ResourceIONameColumn").Index;
+        app.Dialogs.Answer = f =>
+        {
+            DataGridView list = SessionJobDialogs.All(f).OfType<DataGridView>().First();
+            EditingJobApp.Set(f, "_selectedObject", list.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Value != null && ((IOSpec)c.Value).IO == io).Value);
+            f.DialogResult = DialogResult.OK;
+            return true;
+        };
+        grid.CurrentCell = grid[name, grid.NewRowIndex];
+        EditingJobApp.Invoke(app.Form, "resIOGridView_CellClick", grid, new DataGridViewCellEventArgs(name, grid.CurrentCell.RowIndex));
+        Application.DoEvents();
+        return grid;
+    }
+
+    /// <summary>
+    /// Runs job on the session of OpenRouterSession, RTR1's Configuration Source ticked, with the
+    /// console's TSINet and TSCNet ports pointed at a test peer playing TSI1; disconnects after it.
+    /// </summary>
+    static void WithRouterOnPeer(Action<SessionJobApp, TsiTestPeer> job)
+    {
+        int[] saved = { SessionJobConfig.Get<int>("TSIConnectPort"), SessionJobConfig.Get<int>("TSCNetConnectPort") };
+        using (TsiTestPeer peer = new TsiTestPeer())
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            try
+            {
+                SessionJobConfig.Set("TSIConnectPort", peer.TsiNet.Port);
+                SessionJobConfig.Set("TSCNetConnectPort", peer.TscNet.Port);
+                OpenRouterSession(app, "GENERIC_ROUTER_IP");
+                PortDeviceList.rtrPortDeviceList[0].UsedAsConfigurationSource = true;
+                app.Click("connectTSIMenuItem");
+                Assert.True(Until(() => peer.TscNet.Messages.Contains("ZCONSOL1")));
+                job(app, peer);
+                app.Click("connectTSIMenuItem");
+                Assert.True(Until(() => peer.TscNet.ClosedByConsole));
+            }
+            finally
+            {
+                SessionJobConfig.Set("TSIConnectPort", saved[0]);
+                SessionJobConfig.Set("TSCNetConnectPort", saved[1]);
+            }
+        }
+    }
+
+    static bool Until(Func<bool> condition)
+    {
+        return SpinWait.SpinUntil(() => { Application.DoEvents(); return condition(); }, 6000);
+    }
+
+    /// <summary>
+    /// File > Import Router Configurations; the peer answers the ZRCFG request with RTR1's Level V
+    /// inputs (id, long name, alias for each) and the import is waited for until done holds.
+    /// </summary>
+    static void ImportRouter(SessionJobApp app, TsiTestPeer peer, Func<bool> done, params string[] items)
+    {
+        int asked = peer.TscNet.Messages.Count(m => m == "ZRCFGRTR1\0");
+        app.Click("importRouterConfigurationsToolStripMenuItem");
+        Assert.True(Until(() => peer.TscNet.Messages.Count(m => m == "ZRCFGRTR1\0") > asked));
+        string json = string.Join(",", Enumerable.Range(0, items.Length / 3).Select(i => "{\"id_name\":\"" + items[3 * i] +
+            "\",\"level_name\":\"V\",\"short_name\":\"\",\"long_name\":\"" + items[3 * i + 1] + "\",\"alias_name\":\"" + items[3 * i + 2] + "\"}"));
+        peer.TscNet.Send("ZRCFGI127.0.0.1\0{\"resource_device\":{\"name\":\"RTR1\",\"ioitems\":[" + json + "]}}\0");
+        Assert.True(Until(done));
     }
 
     static TreeNode Node(SessionJobApp app, string text)
@@ -92,20 +166,7 @@ public class RouterDataRuleTests
         using (SessionJobApp app = new SessionJobApp())
         {
             OpenRouterSession(app, "GENERIC_ROUTER_IP");
-            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
-            Application.DoEvents();
-            DynamicTableGridView grid = app.Form.currentGridView;
-            int name = app.Field<DataGridViewColumn>("ResourceIONameColumn").Index;
-            app.Dialogs.Answer = f =>
-            {
-                DataGridView list = SessionJobDialogs.All(f).OfType<DataGridView>().First();
-                EditingJobApp.Set(f, "_selectedObject", list.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Value != null && ((IOSpec)c.Value).IO == "IN5").Value);
-                f.DialogResult = DialogResult.OK;
-                return true;
-            };
-            grid.CurrentCell = grid[name, grid.NewRowIndex];
-            EditingJobApp.Invoke(app.Form, "resIOGridView_CellClick", grid, new DataGridViewCellEventArgs(name, grid.CurrentCell.RowIndex));
-            Application.DoEvents();
+            PickInput(app, "IN5");
             Assert.Contains(Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList, i => i.Name == "IN5");
         }
     }
@@ -159,5 +220,23 @@ public class RouterDataRuleTests
             Assert.Equal("IC1", (string)session.Element("interconnects").Element("interconnect_entry").Element("name"));
             Assert.Contains(session.Element("source").Elements("source_entry"), e => (string)e.Element("name") == "S1");
         }
+    }
+
+    // Issue 25, item 1: a name picked from the I/O list after an edit of another row keeps that
+    // row's name in the name index, so the import finds it and adds no second IN2.
+    [Fact]
+    public void PickAfterEditOfAnotherRowKeepsItsNameForTheImport()
+    {
+        WithRouterOnPeer((app, peer) =>
+        {
+            DynamicTableGridView grid = PickInput(app, "IN2");
+            grid.CurrentCell = grid[app.Field<DataGridViewColumn>("ResourceIOShortNameColumn").Index, 0];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "CAM2";
+            grid.EndEdit();
+            PickInput(app, "IN3");
+            ImportRouter(app, peer, () => Tables.sourceList.Count == 3, "IN1", "", "", "IN2", "", "", "IN3", "", "");
+            Assert.Equal(new[] { "IN1", "IN2", "IN3" }, Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList.Select(i => i.Name).OrderBy(n => n));
+        });
     }
 }
