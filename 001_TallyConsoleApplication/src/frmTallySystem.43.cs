@@ -70,6 +70,10 @@ namespace TallyConsoleApplication
                         DynamicTableGridView targetGridView = GetGridView(GridType.SOURCE);
                         targetGridView.primaryKeyHashTable = mainFormControl.uniqueIDPKTables.sources;
                         targetGridView.nameKeyHashTable = mainFormControl.namePKTables.sources;
+                        // Column values given since the grid was last painted (an earlier import
+                        // while another table is shown) are written to its cells first, as OnPaint
+                        // writes them, so the rows below show them.
+                        targetGridView.UpdateCellValuesForDynamicColumns();
 
                         // Dynamic columns start at DynamicColumnIndex; earlier columns are fixed
                         // ones.

@@ -239,4 +239,18 @@ public class RouterDataRuleTests
             Assert.Equal(new[] { "IN1", "IN2", "IN3" }, Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList.Select(i => i.Name).OrderBy(n => n));
         });
     }
+
+    // Issue 25, item 2: a second import (the Sources table not shown) gives the router's names
+    // to the source that holds the input in the router's column, and adds no second source.
+    [Fact]
+    public void ReimportNamesTheSourceHoldingTheInput()
+    {
+        WithRouterOnPeer((app, peer) =>
+        {
+            ImportRouter(app, peer, () => Tables.sourceList.Count == 3, "IN1", "", "", "IN2", "", "", "IN3", "", "");
+            ImportRouter(app, peer, () => Tables.sourceList.Any(s => s.LongName == "Camera Three"), "IN1", "", "", "IN2", "", "", "IN3", "Camera Three", "C3");
+            Assert.Equal(new[] { "RTR1IN1", "RTR1IN2", "RTR1IN3" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Equal("C3", Tables.sourceList[2].SourceAlias);
+        });
+    }
 }
