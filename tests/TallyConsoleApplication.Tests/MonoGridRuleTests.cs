@@ -172,4 +172,24 @@ public class MonoGridRuleTests
         }
         return grid;
     }
+
+    // Issue 24, item 5: opening a UMD's Monitoring Style list and leaving it keeps the style.
+    [Fact]
+    public void OpeningUmdStyleListKeepsStyle()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "A");
+            LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "B");
+            UMDDevice umd = new UMDDevice { Name = "UMD1", SerialID = "1", Section = 1 };
+            app.AddRows(Tables.umdDeviceList, umd);
+            umd.ControlStyleName = "B";
+            app.Form.NavigateToTable(TableType.DISPLAYS);
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[Col(app, "UMDControlStyleColumn"), 0];
+            grid.BeginEdit(true);
+            grid.EndEdit();
+            Assert.Equal("B", umd.ControlStyleName);
+        }
+    }
 }
