@@ -3743,6 +3743,10 @@ namespace TallyConsoleApplication
             // For Mono: a value given without an edit (as the I/O list gives it) to the entry added on
             // entering the new row keeps that entry, as an edit does (see OnRowLeave).
             _monoUneditedNewEntry = null;
+            // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
+            ComboBox cb = this.EditingControl as ComboBox;
+            if (cb != null && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))
+                TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName].SetValue(this.CurrentRow.DataBoundItem, cb.SelectedValue);
             if (CellContentOnChange == true)
             {
                 if (e.RowIndex >= 0)

@@ -173,6 +173,24 @@ public class MonoGridRuleTests
         return grid;
     }
 
+    // Issue 24, item 5: a style picked in a tally map input's Control Style list is kept.
+    [Fact]
+    public void TallyMapInputKeepsPickedStyle()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "Cam");
+            LayoutEditorTests.TypeName(app, TableType.LED_EXPRESSIONS, "Led");
+            DynamicTableGridView grid = TallyMapInputs(app, "In1");
+            grid.CurrentCell = grid[Col(app, "tallyMapControlStyleColumn"), 0];
+            grid.BeginEdit(true);
+            // A click on "(RCP LED) » Led" in the open list, then on another cell.
+            ((ComboBox)grid.EditingControl).SelectedIndex = 1;
+            grid.EndEdit();
+            Assert.Equal("Led", Tables.GetTallyMap("Map1").GetTallyMapInputs().First().ControlStyleName);
+        }
+    }
+
     // Issue 24, item 5: opening a UMD's Monitoring Style list and leaving it keeps the style.
     [Fact]
     public void OpeningUmdStyleListKeepsStyle()
