@@ -3745,6 +3745,10 @@ namespace TallyConsoleApplication
             // For Mono: a value given without an edit (as the I/O list gives it) to the entry added on
             // entering the new row keeps that entry, as an edit does (see OnRowLeave).
             _monoUneditedNewEntry = null;
+            // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
+            ComboBox cb = this.EditingControl as ComboBox;
+            if (cb != null && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))
+                TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName].SetValue(this.CurrentRow.DataBoundItem, cb.SelectedValue);
             if (CellContentOnChange == true)
             {
                 if (e.RowIndex >= 0)
@@ -4183,6 +4187,12 @@ namespace TallyConsoleApplication
                     // For Mono: a bound combo box reads its DisplayMember with the property of the first item's type, which throws on
                     // items of other types (the tally map input styles mix UMD, LED and output control styles); bound to a typed array, it reads it as .NET does.
                     if (cb.DataSource is List<ControlExpression>) cb.DataSource = ((List<ControlExpression>)cb.DataSource).ToArray();
+                    // For Mono: its bound editing combo shows the list's current item, not the cell's value as .NET's does (the value set below replaced the cell's).
+                    object value = this.CurrentCell.Value;
+                    if (value != null && value.ToString() != "")
+                    {
+                        if (string.IsNullOrEmpty(cb.ValueMember)) cb.Text = value.ToString(); else cb.SelectedValue = value;
+                    }
                     if (!string.IsNullOrEmpty(e.Control.Text))
                     {
                         int rowIndex = this.CurrentCell.RowIndex;
