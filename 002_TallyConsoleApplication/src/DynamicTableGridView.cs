@@ -3747,8 +3747,8 @@ namespace TallyConsoleApplication
             _monoUneditedNewEntry = null;
             // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
             ComboBox cb = this.EditingControl as ComboBox;
-            if (cb != null && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))
-                TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName].SetValue(this.CurrentRow.DataBoundItem, cb.SelectedValue);
+            if (cb != null && e.RowIndex == this.CurrentCell.RowIndex && e.ColumnIndex == this.CurrentCell.ColumnIndex && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))
+                TypeDescriptor.GetProperties(this.CurrentRow.DataBoundItem)[this.CurrentCell.OwningColumn.DataPropertyName]?.SetValue(this.CurrentRow.DataBoundItem, cb.SelectedValue);
             if (CellContentOnChange == true)
             {
                 if (e.RowIndex >= 0)
