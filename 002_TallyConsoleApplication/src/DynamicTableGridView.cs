@@ -3636,6 +3636,9 @@ namespace TallyConsoleApplication
                         RemoveRowKey(rowKey.ToString());
                     }
                     _lastRowDeleted = bList[rowIndex];
+                    // For Mono: it cannot end an edit whose entry is gone, so a row deleted while its cell was being
+                    // edited stayed current, and Esc or the next cell threw on it. The edit goes with the row.
+                    if (Type.GetType("Mono.Runtime") != null) CancelEdit();
                     Tables.RemoveAt(bList, rowIndex);
                     frmTallySystem.mainFormControl.RemoveObjectFromMonitorControlParameters(item);
                 }

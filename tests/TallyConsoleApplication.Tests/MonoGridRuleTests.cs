@@ -33,6 +33,26 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 24, item 1: Esc after the last row is deleted while its cell is being edited.
+    [Fact]
+    public void EscAfterDeletingTheRowBeingEdited()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1"), new Source("S2"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[Col(app, "SourceLongNameColumn"), 1];
+            grid.BeginEdit(true);
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            app.Click("removeRowToolStripMenuItem");
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape);
+            Assert.Equal(new[] { "S1" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     [Fact]
     public void TypedNetworksReachConfigurationXmlAndShowAgain()
     {
