@@ -2166,7 +2166,8 @@ namespace TallyConsoleApplication
                 // selected.
                 if (_dragStartPaintingCell != _dragEndPaintingCell && _selectedColumnIndex < 0 )
                 {
-                    if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0)
+                    // For Mono: a cell of a deleted row keeps its row index (.NET sets it to -1); it has no grid.
+                    if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0 && _dragStartPaintingCell.DataGridView != null && _dragEndPaintingCell.DataGridView != null)
                     {
                         Rectangle rect = GetDisplayedCellRange(_dragStartPaintingCell, _dragEndPaintingCell);
                         if (!rect.IsEmpty)
@@ -3887,7 +3888,9 @@ namespace TallyConsoleApplication
                     if (_dragStartPaintingCell != null && _dragEndPaintingCell != null)
                     {
                         // Modify to only do this if selected cell range is defined (i.e. start and end cells are defined...)
+                        // For Mono: not a range left on a deleted row (see OnPaint).
                         if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0 &&
+                            _dragStartPaintingCell.DataGridView != null && _dragEndPaintingCell.DataGridView != null &&
                             _dragStartPaintingCell != _dragEndPaintingCell)
                         {
                             if (e.KeyCode == Keys.Down)

@@ -53,6 +53,33 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 24, item 2: after Ctrl+Del on the last row, selected by a drag over its cells, the table is
+    // drawn and the arrow keys move on it.
+    [Fact]
+    public void CtrlDelOnTheSelectedLastRowKeepsTheTableDrawn()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1"), new Source("S2"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            Rectangle from = grid.GetCellDisplayRectangle(Col(app, "SourceShortNameColumn"), 1, true);
+            Rectangle to = grid.GetCellDisplayRectangle(Col(app, "SourceLongNameColumn"), 1, true);
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X + 5, to.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X + 5, to.Y + 5, 0));
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
+            app.Pump();
+            using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
+                grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            EditingJobApp.Invoke(grid, "OnKeyDown", new KeyEventArgs(Keys.Up));
+            Assert.Equal(new[] { "S1" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     [Fact]
     public void TypedNetworksReachConfigurationXmlAndShowAgain()
     {
