@@ -2168,7 +2168,8 @@ namespace TallyConsoleApplication
                 // selected.
                 if (_dragStartPaintingCell != _dragEndPaintingCell && _selectedColumnIndex < 0 )
                 {
-                    if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0)
+                    // For Mono: a cell of a deleted row keeps its row index (.NET sets it to -1); it has no grid.
+                    if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0 && _dragStartPaintingCell.DataGridView != null && _dragEndPaintingCell.DataGridView != null)
                     {
                         Rectangle rect = GetDisplayedCellRange(_dragStartPaintingCell, _dragEndPaintingCell);
                         if (!rect.IsEmpty)
@@ -3638,6 +3639,9 @@ namespace TallyConsoleApplication
                         RemoveRowKey(rowKey.ToString());
                     }
                     _lastRowDeleted = bList[rowIndex];
+                    // For Mono: it cannot end an edit whose entry is gone, so a row deleted while its cell was being
+                    // edited stayed current, and Esc or the next cell threw on it. The edit goes with the row.
+                    if (Type.GetType("Mono.Runtime") != null) CancelEdit();
                     Tables.RemoveAt(bList, rowIndex);
                     frmTallySystem.mainFormControl.RemoveObjectFromMonitorControlParameters(item);
                 }
@@ -3890,7 +3894,9 @@ namespace TallyConsoleApplication
                     if (_dragStartPaintingCell != null && _dragEndPaintingCell != null)
                     {
                         // Modify to only do this if selected cell range is defined (i.e. start and end cells are defined...)
+                        // For Mono: not a range left on a deleted row (see OnPaint).
                         if (_dragStartPaintingCell.RowIndex >= 0 && _dragEndPaintingCell.RowIndex >= 0 &&
+                            _dragStartPaintingCell.DataGridView != null && _dragEndPaintingCell.DataGridView != null &&
                             _dragStartPaintingCell != _dragEndPaintingCell)
                         {
                             if (e.KeyCode == Keys.Down)
