@@ -684,11 +684,11 @@ namespace TallyConsoleApplication
                     }
                     portDevice.Protocol = info.ProtocolName;
                     portDevice.deviceInfo = info;
+                    portDevice.Type = info.Type;
                     if (!portDevice.OverrideCommSettings)
                     {
                         portDevice.SetDefaultCommParameters(portDevice);
                     }
-                    portDevice.Type = info.Type;
                     return true;
                 }
             }

@@ -9,7 +9,8 @@ namespace TallyConsoleApplication.Tests
     /// <summary>
     /// Rules of issue 21: File > Import may run any number of times in one run, and File > Save
     /// completes with an LCP panel layout whose LCP device has no port or TSI yet. Issue 25: an
-    /// imported serial port keeps the comm settings of the file.
+    /// imported serial port keeps the comm settings of the file; an imported display unit gets
+    /// its port.
     /// </summary>
     public class ImportAndLcpRuleTests
     {
@@ -58,6 +59,28 @@ namespace TallyConsoleApplication.Tests
 
                 PortDevice port = PortDeviceList.rtrPortDeviceList.Single(p => p.Name == "RTR1");
                 Assert.Equal(new object[] { "COM3", true, "19200", "7", "even" }, new object[] { port.PrimaryCOMPort, port.OverrideCommSettings, port.BaudRate, port.DataBits, port.Parity });
+            }
+        }
+
+        // An imported display unit's new port was still of type NONE when its default comm
+        // settings were read, so its status-device template was cast to a resource template: the
+        // cast threw and no display unit or port was imported.
+        [Fact]
+        public void ImportedDisplayUnitGetsItsPort()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string dir = Path.GetDirectoryName(new Uri(typeof(ImportAndLcpRuleTests).Assembly.CodeBase).LocalPath);
+                app.Form.GetStatusDeviceLibrary().LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
+                string file = app.PathOf("umd.tsc");
+                File.WriteAllLines(file, new[] { "[Total]", "[Layout1]", "Name=Wall", "[Unit1]", "Name=UMD1", "Port=1 7F000001", "Type=-1", "Layout=0 0 0 1 0" });
+                DateTime giveUp = DateTime.Now.AddSeconds(30);
+                app.Dialogs.Answer = f => (f is frmTSCProgress && DateTime.Now < giveUp) || (f is frmDADevicName && ClickButton(f, "OKButton"));
+
+                app.ClickAndPick("importToolStripMenuItem", file);
+
+                PortDevice port = PortDeviceList.umdPortDeviceList.Single();
+                Assert.Equal(new object[] { PortDeviceType.UMD, "Generic UMD (TCP/IP)", port.Name }, new object[] { port.Type, port.Protocol, Tables.GetUMDDevice("UMD1").PortName });
             }
         }
 
