@@ -88,11 +88,6 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
         // The certificate that stubs/servers.sh made for the TSI at start.
         X509Certificate2 cert = new X509Certificate2("/run/tsi-servers/root/opt/app/rosscert/cert.pem");
         X509Store store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
-        // The definitions folder (Management > Configuration) where the build put them: the test host
-        // runs a shadow copy of the program, and the start-up's TSI template update threw before the
-        // administrator check.
-        using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
-            key.SetValue("DefinitionsFolder", AppContext.BaseDirectory + "/");
         try
         {
             using (EditingJobApp app = SftpJobTests.StartApp())
@@ -107,8 +102,6 @@ public class UnstartedPartsServerTests : IClassFixture<SftpServers>, IDisposable
         }
         finally
         {
-            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Gardadex Video\Tally System Console 3.8"))
-                key.DeleteValue("DefinitionsFolder", false);
             store.Open(OpenFlags.ReadWrite);
             store.Remove(cert);
             store.Close();
