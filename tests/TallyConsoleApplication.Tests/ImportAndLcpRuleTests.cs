@@ -47,8 +47,6 @@ namespace TallyConsoleApplication.Tests
         {
             using (SessionJobApp app = new SessionJobApp())
             {
-                string dir = Path.GetDirectoryName(new Uri(typeof(ImportAndLcpRuleTests).Assembly.CodeBase).LocalPath);
-                ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(dir, "ResourceDevices.dev"));
                 string file = app.PathOf("serial.tsc");
                 File.WriteAllLines(file, new[] { "[Total]", "[Resource1]", "Name=RTR1", "Port=0 2", "Type=Generic Router (Serial)", "Format=19200/7/even" });
                 DateTime giveUp = DateTime.Now.AddSeconds(30);

@@ -69,8 +69,6 @@ public class MonoDialogRuleTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            string dir = Path.GetDirectoryName(new Uri(typeof(MonoDialogRuleTests).Assembly.CodeBase).LocalPath);
-            ((StatusDeviceTemplate)app.Call("GetStatusDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
             app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1" });
             app.Form.NavigateToTable(TableType.UMD_PORTS);
             PortDevice port = new PortDevice { Name = "UMDP1", Type = PortDeviceType.UMD };

@@ -12,9 +12,6 @@ public class PortConfigTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            // The test host is not the program's folder; the display protocols come from the copy beside the tests.
-            string dir = Path.GetDirectoryName(new Uri(typeof(PortConfigTests).Assembly.CodeBase).LocalPath);
-            ((StatusDeviceTemplate)app.Call("GetStatusDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
             app.Form.NavigateToTable(TableType.UMD_PORTS);
             PortDevice port = new PortDevice { Name = "UMDP1", Type = PortDeviceType.UMD };
             app.AddRows(PortDeviceList.umdPortDeviceList, port);

@@ -12,10 +12,6 @@ public class PortGridRuleTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            // The test host is not the program's folder; the protocols come from the copies beside the tests.
-            string dir = Path.GetDirectoryName(new Uri(typeof(PortGridRuleTests).Assembly.CodeBase).LocalPath);
-            ((StatusDeviceTemplate)app.Call("GetStatusDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
-            ((ResourceDeviceTemplate)app.Call("GetResourceDeviceLibrary")).LoadXMLDefinition(Path.Combine(dir, "ResourceDevices.dev"));
             PortDevice umd = new PortDevice { Name = "UMD1", Type = PortDeviceType.UMD };
             PortDevice router = new PortDevice { Name = "RTR1", Type = PortDeviceType.ROUTER };
             app.AddRows(PortDeviceList.umdPortDeviceList, umd);

@@ -13,16 +13,11 @@ using Xunit;
 /// <summary>Router data that must reach the saved session: named router inputs (with the shipped definitions) and a flagged interconnect row.</summary>
 public class RouterDataRuleTests
 {
-    static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(RouterDataRuleTests).Assembly.CodeBase).LocalPath);
-
     /// <summary>
-    /// Opens (File > Open) a session with TSI1 and router RTR1 (level V) of the given protocol, after
-    /// loading the shipped definitions (copied beside the tests) as Form1_Load loads them.
+    /// Opens (File > Open) a session with TSI1 and router RTR1 (level V) of the given protocol.
     /// </summary>
     static void OpenRouterSession(SessionJobApp app, string deviceId, string level = "V")
     {
-        EditingJobApp.Invoke(EditingJobApp.Get(app.Form, "rIO"), "LoadXMLDefinition", Path.Combine(Dir, "DeviceIOList.dev"));
-        ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(Dir, "ResourceDevices.dev"));
         string file = app.PathOf("rtr.tc2");
         File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session>" +
             "<tsi_systems><system><active>true</active><name>TSI1</name><ip_address>127.0.0.1</ip_address><interface_id>1</interface_id></system></tsi_systems>" +

@@ -126,9 +126,6 @@ namespace TallyConsoleApplication.Tests
             SftpServers.Redis("SET", "current:tc2", file);
             EditingJobApp app = StartApp();
             Remote(file, SessionWithSource(app, marker));
-            // In the test host start-up stops at the definition-file check (no .dev files beside
-            // it) before it enables this item; the settings reload enables it as start-up would.
-            app.Call("ControlRedisFeatures");
             app.Click("openCurrentRemoteConfigurationToolStripMenuItem");
             AssertLoaded(app, file, marker);
             return app;

@@ -14,10 +14,7 @@ public class TableDataRuleTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            // The test host is not the program's folder; the router protocols come from the copy beside the tests.
-            string dir = Path.GetDirectoryName(new Uri(typeof(TableDataRuleTests).Assembly.CodeBase).LocalPath);
             ResourceDeviceTemplate library = (ResourceDeviceTemplate)app.Call("GetResourceDeviceLibrary");
-            library.LoadXMLDefinition(Path.Combine(dir, "ResourceDevices.dev"));
             DeviceTemplateInfo serial = (DeviceTemplateInfo)library.GetResourceDeviceTable()["GENERIC_ROUTER_COM"];
             PortDevice first = new PortDevice { Name = "RTR1", Type = PortDeviceType.ROUTER, deviceInfo = serial };
             PortDevice second = new PortDevice { Name = "RTR2", Type = PortDeviceType.ROUTER, deviceInfo = serial };
@@ -40,8 +37,6 @@ public class TableDataRuleTests
         }
     }
 
-    static readonly string Dir = Path.GetDirectoryName(new Uri(typeof(TableDataRuleTests).Assembly.CodeBase).LocalPath);
-
     static string Input(string name)
     {
         return "<resource_item_entry><name>" + name + "</name><short_name><![CDATA[S" + name + "]]></short_name></resource_item_entry>";
@@ -54,7 +49,6 @@ public class TableDataRuleTests
     {
         using (SessionJobApp app = new SessionJobApp())
         {
-            ((ResourceDeviceTemplate)EditingJobApp.Get(app.Form, "rd")).LoadXMLDefinition(Path.Combine(Dir, "ResourceDevices.dev"));
             string file = app.PathOf("io.tc2");
             File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session>" +
                 "<router_port><router_port_entry><name>RTR1</name><port_type>ROUTER</port_type><device_id>GENERIC_ROUTER_IP</device_id></router_port_entry></router_port>" +
