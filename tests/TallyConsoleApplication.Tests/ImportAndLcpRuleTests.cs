@@ -68,8 +68,6 @@ namespace TallyConsoleApplication.Tests
         {
             using (SessionJobApp app = new SessionJobApp())
             {
-                string dir = Path.GetDirectoryName(new Uri(typeof(ImportAndLcpRuleTests).Assembly.CodeBase).LocalPath);
-                app.Form.GetStatusDeviceLibrary().LoadXMLDefinition(Path.Combine(dir, "StatusDevices.dev"));
                 string file = app.PathOf("umd.tsc");
                 File.WriteAllLines(file, new[] { "[Total]", "[Layout1]", "Name=Wall", "[Unit1]", "Name=UMD1", "Port=1 7F000001", "Type=-1", "Layout=0 0 0 1 0" });
                 DateTime giveUp = DateTime.Now.AddSeconds(30);
