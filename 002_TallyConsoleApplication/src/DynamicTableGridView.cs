@@ -4631,6 +4631,9 @@ namespace TallyConsoleApplication
                     {
                         bool flag = false;
                         CurrentCell = null;
+                        // For Mono: a cell of a deleted row has no column index (.NET keeps it), so the range's
+                        // right column and the drag end's column are read before a row goes.
+                        int rightColumn = bottomRight.ColumnIndex;
                         if (topLeft.RowIndex <= bottomRight.RowIndex)
                         {
                             // The new-row placeholder at the bottom of the range is excluded.
@@ -4643,7 +4646,7 @@ namespace TallyConsoleApplication
 
                             for (int row = botTmp; row >= topLeft.RowIndex; row--)
                             {
-                                for (int col = 0; col < ((bottomRight.ColumnIndex - topLeft.ColumnIndex) + 1); col++)
+                                for (int col = 0; col < ((rightColumn - topLeft.ColumnIndex) + 1); col++)
                                 {
                                     ss = GetColumnFromColNumIdx(topLeft.ColumnIndex, col);
 
@@ -4654,11 +4657,12 @@ namespace TallyConsoleApplication
                                             if (ss.Index == _deleteColumnIndex)
                                             {
                                                 _originalValue = this[_deleteColumnIndex, row].Value;
+                                                int dragEndColumn = this._dragEndPaintingCell.ColumnIndex;
                                                 // Did we check yes or yes to all to have deleted the row ?
                                                 oldvalue = DeleteRowConfirm(row);
                                                 if (oldvalue == DeleteStatus.YES || oldvalue == DeleteStatus.YES_TO_ALL)
                                                 {
-                                                    this._dragEndPaintingCell = this[this._dragEndPaintingCell.ColumnIndex, row];
+                                                    this._dragEndPaintingCell = this[dragEndColumn, row];
                                                     Invalidate();
                                                     flag = true;
                                                     break;
@@ -4674,7 +4678,7 @@ namespace TallyConsoleApplication
                                                 this[ss.Index, row].Value = null;
                                             }
                                         }
-                                        if (ss.Index == bottomRight.ColumnIndex)
+                                        if (ss.Index == rightColumn)
                                         {
                                             break;
                                         }

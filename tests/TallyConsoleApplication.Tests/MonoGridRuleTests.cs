@@ -80,6 +80,29 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 24, item 1: Del on a range over the last two rows that takes in their Name cells.
+    [Fact]
+    public void DelOnARangeOverTheLastRowsDeletesThem()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1"), new Source("S2"), new Source("S3"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            Rectangle from = grid.GetCellDisplayRectangle(Col(app, "SourceNameColumn"), 1, true);
+            Rectangle to = grid.GetCellDisplayRectangle(Col(app, "SourceShortNameColumn"), 2, true);
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X + 5, to.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X + 5, to.Y + 5, 0));
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes to All"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Delete);
+            app.Pump();
+            Assert.Equal(new[] { "S1" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     [Fact]
     public void TypedNetworksReachConfigurationXmlAndShowAgain()
     {
