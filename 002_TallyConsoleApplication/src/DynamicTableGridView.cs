@@ -3492,6 +3492,16 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
         {
+            // For Mono: deleting the current last row leaves the current cell on the new-row placeholder with no
+            // entry (see OnUserAddedRow). Editing it adds the entry, as entering it does; Mono's edit would go on in
+            // the placeholder, now below the entry's row, so it is begun again on that row.
+            if (Type.GetType("Mono.Runtime") != null && e.RowIndex == ((IList)DataSource).Count)
+            {
+                OnUserAddedRow(new DataGridViewRowEventArgs(Rows[e.RowIndex]));
+                e.Cancel = true;
+                BeginEdit(true);
+                return;
+            }
             _monoUneditedNewEntry = null;
             _originalValue = this[e.ColumnIndex, e.RowIndex].Value;
             _originalPrimaryKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey;

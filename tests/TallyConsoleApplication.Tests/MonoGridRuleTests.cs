@@ -103,6 +103,29 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 24, item 1: after Del on the last row's Name, its current cell on the new row is typed into.
+    [Fact]
+    public void TypingIntoTheNewRowAfterDeletingTheLastRow()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1"), new Source("S2"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[Col(app, "SourceNameColumn"), 1];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Delete);
+            app.Pump();
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "S3";
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+            Assert.Equal(new[] { "S1", "S3" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     [Fact]
     public void TypedNetworksReachConfigurationXmlAndShowAgain()
     {
