@@ -3989,6 +3989,9 @@ namespace TallyConsoleApplication
             IBindingList bList = (IBindingList)DataSource;
             Type rowType = ((IList)DataSource)[0].GetType();
             object newRow = rowType.Assembly.CreateInstance(rowType.FullName);
+            // For Mono: its grid ends an open edit only after the insert has moved the current row down, so the
+            // edited text went to the new row instead. The edit is ended first, as .NET keeps it on its own row.
+            if (Type.GetType("Mono.Runtime") != null) EndEdit();
             bList.Insert(rowIndex, newRow);
         }
 

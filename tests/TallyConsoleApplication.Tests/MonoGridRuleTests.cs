@@ -213,6 +213,22 @@ public class MonoGridRuleTests
         }
     }
 
+    // Insert > Row while the name typed into the new row is still in its editor: the blank row goes above it.
+    [Fact]
+    public void InsertRowWhileTypingGoesAboveTheTypedRow()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = TallyMapInputs(app, "In1");
+            grid.CurrentCell = grid[0, grid.NewRowIndex];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "In2";
+            grid.NotifyCurrentCellDirty(true);
+            app.Click("rowsToolStripMenuItem");
+            Assert.Equal(new[] { "In1", null, "In2" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Select(i => i.Name));
+        }
+    }
+
     // Issue 24, item 5: the Control Style list of a tally map input mixes UMD and RCP LED styles.
     [Fact]
     public void TallyMapInputStyleListShowsUmdAndLedStyles()
