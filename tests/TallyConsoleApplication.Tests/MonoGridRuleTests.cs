@@ -8,7 +8,7 @@ using TallyConsoleApplication;
 using TallyConsoleApplication.Tests;
 using Xunit;
 
-/// <summary>Grid jobs that ended the program under Mono (issue 16, items 1-4).</summary>
+/// <summary>Grid jobs that ended the program or lost data under Mono (issues 16 and 24).</summary>
 public class MonoGridRuleTests
 {
     static int Col(EditingJobApp app, string column)
