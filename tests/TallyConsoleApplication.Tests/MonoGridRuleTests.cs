@@ -16,6 +16,14 @@ public class MonoGridRuleTests
         return app.Field<DataGridViewColumn>(column).Index;
     }
 
+    // A drag with the mouse from one cell to another, which sets the grid's cell range.
+    static void Drag(DynamicTableGridView grid, Rectangle from, Rectangle to)
+    {
+        EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
+        EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X + 5, to.Y + 5, 0));
+        EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X + 5, to.Y + 5, 0));
+    }
+
     [Fact]
     public void TsiStatusPageDrawsCirclesOfTheNewRow()
     {
@@ -66,9 +74,7 @@ public class MonoGridRuleTests
             DynamicTableGridView grid = app.Form.currentGridView;
             Rectangle from = grid.GetCellDisplayRectangle(Col(app, "SourceShortNameColumn"), 1, true);
             Rectangle to = grid.GetCellDisplayRectangle(Col(app, "SourceLongNameColumn"), 1, true);
-            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
-            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X + 5, to.Y + 5, 0));
-            EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X + 5, to.Y + 5, 0));
+            Drag(grid, from, to);
             app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
             EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
             app.Pump();
@@ -92,9 +98,7 @@ public class MonoGridRuleTests
             DynamicTableGridView grid = app.Form.currentGridView;
             Rectangle from = grid.GetCellDisplayRectangle(Col(app, "SourceNameColumn"), 1, true);
             Rectangle to = grid.GetCellDisplayRectangle(Col(app, "SourceShortNameColumn"), 2, true);
-            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
-            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X + 5, to.Y + 5, 0));
-            EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X + 5, to.Y + 5, 0));
+            Drag(grid, from, to);
             app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes to All"));
             EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Delete);
             app.Pump();
