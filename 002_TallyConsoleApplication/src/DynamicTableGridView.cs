@@ -2538,7 +2538,8 @@ namespace TallyConsoleApplication
             object controlObj, listObj;
             ValidationResult vr = null;
 
-            if (Clipboard.GetDataObject().GetData(DataFormats.Text) != null)
+            // For Mono: an empty clipboard gives no data object (Windows gives an empty one).
+            if (Clipboard.GetDataObject()?.GetData(DataFormats.Text) != null)
             {
                 string[] textLines = Clipboard.GetDataObject().GetData(DataFormats.Text).ToString().Trim().Replace("\r\n", "\n").Split('\n');
                 int i = 0;

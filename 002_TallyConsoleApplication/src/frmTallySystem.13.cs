@@ -800,7 +800,8 @@ namespace TallyConsoleApplication
         private void mvpIPPasteButton_Click(object sender, EventArgs e)
         {
             int idx;
-            Object cbData = Clipboard.GetDataObject().GetData(DataFormats.Text);
+            // For Mono: an empty clipboard gives no data object (Windows gives an empty one).
+            Object cbData = Clipboard.GetDataObject()?.GetData(DataFormats.Text);
             if (cbData != null)
             {
                 string cbText = cbData.ToString();

@@ -200,7 +200,8 @@ namespace TallyConsoleApplication
         {
             if (! this.InvokeRequired)
             {
-                if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text) == true)
+                // For Mono: an empty clipboard gives no data object (Windows gives an empty one).
+                if (Clipboard.GetDataObject()?.GetDataPresent(DataFormats.Text) == true)
                 {
                     string[] clipboardData = new string[0];
                     // Trim removes surrounding whitespace, including tabs, before splitting. The

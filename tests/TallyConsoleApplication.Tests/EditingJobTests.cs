@@ -173,6 +173,22 @@ public class EditingJobTests
         }
     }
 
+    // Issue 29, item 3: Edit > Paste with nothing copied pastes nothing and the program stays up.
+    [Fact]
+    public void PasteWithEmptyClipboardPastesNothing()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            DynamicTableGridView grid = ShowSources(app, "SRC1");
+            grid.CurrentCell = grid[Col(app, "SourceNameColumn"), 0];
+            Clipboard.Clear();
+            app.Click("pasteToolStripMenuItem");
+            Assert.Equal(new[] { "SRC1" }, Tables.sourceList.Select(s => s.Name));
+            Assert.False(app.Form.IsDisposed);
+            Assert.Empty(app.Errors);
+        }
+    }
+
 
     // ---- Job 29: insert / remove rows and columns ----
 
