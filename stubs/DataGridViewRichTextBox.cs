@@ -80,6 +80,17 @@ namespace DataGridViewRichTextBox
             }
         }
 
+        public override void DetachEditingControl()
+        {
+            base.DetachEditingControl();
+            // For Mono: its grid leaves the editor shown unless the cell takes it away, as its own text box cell
+            // does; the box stayed drawn over the cell after the edit, and a click on it kept the keys from the grid.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                DataGridView.EditingControl.Visible = false;
+            }
+        }
+
         public override bool KeyEntersEditMode(KeyEventArgs e)
         {
             // Printable keys start editing, as in a text box cell.

@@ -31,4 +31,32 @@ public class ExpressionKeyRuleTests
             Assert.False(grid.IsCurrentCellInEditMode);
         }
     }
+
+    // Issue 29, item 5: Tab out of a control expression drops the typed text (only Enter commits it).
+    [Fact]
+    public void TabOutOfAControlExpressionEndsTheEditAndKeepsTheOldValue()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            // The Enter mark is static, and only this table's end of edit clears it; a test before may have left it set.
+            frmTallySystem.deviceExpGridViewKeyPress(false);
+            app.AddRows(Tables.umdControlExpList, new UMDControlExpression { Name = "ST1", Expression = "<Old>" });
+            app.Form.NavigateToTable(TableType.UMD_EXPRESSIONS);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[app.Field<DataGridViewColumn>("deviceExpControlColumn").Index, 0];
+            grid.BeginEdit(false);
+            Control editor = grid.EditingControl;
+            ((RichTextBox)editor).SelectedText = "<P1>";
+            // Tab as the editor passes it on: to the grid's command keys, then to its dialog keys.
+            Assert.False((bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Tab));
+            EditingJobApp.Invoke(editor, "ProcessDialogKey", Keys.Tab);
+            app.Pump();
+            Assert.False(grid.IsCurrentCellInEditMode);
+            Assert.Equal("<Old>", Tables.umdControlExpList[0].Expression);
+            // No box is left over the cell to take a click and the keys after it.
+            Assert.False(editor.CanFocus);
+            Assert.True(grid.Focused);
+        }
+    }
 }
