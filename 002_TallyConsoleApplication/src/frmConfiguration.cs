@@ -511,12 +511,13 @@ namespace TallyConsoleApplication
                 }
                 base.OnRowLeave(e);
             }
-            // Its cells are edited on entering them (EditOnEnter), so only a change made in the
-            // editor counts as an edit.
-            protected override void OnCurrentCellDirtyStateChanged(EventArgs e)
+            // For Mono: its grid never raises CurrentCellDirtyStateChanged, so the mark rests on the
+            // value stored. Its cells are edited on entering them (EditOnEnter), and leaving one
+            // untouched stores an empty value, so only a non-empty one counts as an edit.
+            protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
             {
-                _monoUneditedNewEntry = null;
-                base.OnCurrentCellDirtyStateChanged(e);
+                if (e.RowIndex >= 0 && !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value))) _monoUneditedNewEntry = null;
+                base.OnCellValueChanged(e);
             }
         }
 

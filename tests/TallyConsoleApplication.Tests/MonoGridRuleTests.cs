@@ -206,10 +206,22 @@ public class MonoGridRuleTests
         {
             try
             {
-                app.OnDialog<frmConfiguration>(d =>
+                bool leftUnedited = false;
+                app.OnDialogUntil<frmConfiguration>(d =>
                 {
-                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
+                    if (leftUnedited)
+                    {
+                        // Then a network typed into the new row, which is left upward.
+                        grid.CurrentCell = grid[0, grid.NewRowIndex];
+                        grid.BeginEdit(true);
+                        grid.EditingControl.Text = "NET2";
+                        grid.CurrentCell = grid[1, grid.CurrentCell.RowIndex];
+                        grid.CurrentCell = grid[0, 0];
+                        EditingJobApp.ClickButton(d, "Cancel");
+                        return true;
+                    }
+                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     grid.CurrentCell = grid[0, grid.NewRowIndex];
                     grid.BeginEdit(true);
                     grid.EditingControl.Text = "NET1";
@@ -218,10 +230,11 @@ public class MonoGridRuleTests
                     // A click into the new row and out again, without typing.
                     grid.CurrentCell = grid[0, grid.NewRowIndex];
                     grid.CurrentCell = grid[0, 0];
-                    EditingJobApp.ClickButton(d, "Cancel");
+                    leftUnedited = true;
+                    return false;
                 });
                 app.Click("configurationToolStripMenuItem");
-                Assert.Equal(new[] { "NET1" }, networks.Cast<TSINetwork>().Select(n => n.Name));
+                Assert.Equal(new[] { "NET1", "NET2" }, networks.Cast<TSINetwork>().Select(n => n.Name));
             }
             finally
             {
