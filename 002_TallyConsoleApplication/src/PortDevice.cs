@@ -391,7 +391,7 @@ namespace TallyConsoleApplication
 					return deviceInfo.ProtocolName;
 				return null;
 			} 
-			// Set Type before Protocol. Only UMD, Router and NONE use the alias passed in here;
+			// Set Type before Protocol. Only UMD, Router, Switcher and NONE use the alias passed in here;
 			// every other type ignores the value and loads its fixed template. Types not listed
 			// clear deviceInfo.
 			set 
@@ -421,7 +421,7 @@ namespace TallyConsoleApplication
                     deviceInfo = (DeviceTemplateInfo)frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["VIRTUAL_GPI_RCVR"];
                 else if (Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
                     deviceInfo = (DeviceTemplateInfo)frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["4211_VIRTUAL_GPI_OUTPUT_COM"];
-                else if (Type == PortDeviceType.ROUTER || Type == PortDeviceType.NONE)
+                else if (Type == PortDeviceType.ROUTER || Type == PortDeviceType.SWITCHER || Type == PortDeviceType.NONE)
 					deviceInfo = frmTallySystem.mainFormControl.GetResourceDeviceLibrary().GetResourceDeviceInfoByAlias(value);
 				else
 					deviceInfo = null;

@@ -852,7 +852,7 @@ namespace TallyConsoleApplication
 													// The library used for the lookup depends on
 													// gp.Type, so port_type must come before device_id
 													// in the entry for the right table to be used.
-													if (gp.Type == PortDeviceType.ROUTER || gp.Type == PortDeviceType.NONE || gp.Type == PortDeviceType.RCP)
+													if (gp.Type == PortDeviceType.ROUTER || gp.Type == PortDeviceType.SWITCHER || gp.Type == PortDeviceType.NONE || gp.Type == PortDeviceType.RCP)
 													{
 														gp.deviceInfo = (ResourceDeviceTemplate.ResourceDeviceInfo)frmTallySystem.mainFormControl.GetResourceDeviceLibrary().GetResourceDeviceTable()[devID];
 														if (gp.deviceInfo != null)
@@ -900,7 +900,7 @@ namespace TallyConsoleApplication
 												// overwrite those defaults.
 												if (gp.Type != PortDeviceType.NONE)
 												{
-													if (gp.Type == PortDeviceType.ROUTER || gp.Type == PortDeviceType.NONE || gp.Type == PortDeviceType.RCP)
+													if (gp.Type == PortDeviceType.ROUTER || gp.Type == PortDeviceType.SWITCHER || gp.Type == PortDeviceType.NONE || gp.Type == PortDeviceType.RCP)
 													{
 														gp.deviceInfo = frmTallySystem.mainFormControl.GetResourceDeviceLibrary().GetResourceDeviceInfoByAlias(gp.Protocol);
 														gp.SetDefaultCommParameters(gp);

@@ -84,6 +84,25 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 2 with a switcher port (issue 29.1): it comes back with its device and protocol.
+        [Fact]
+        public void OpenSession_SwitcherPortKeepsItsDeviceAndProtocol()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                ResourceDeviceTemplate.ResourceDeviceInfo serial = ResourceDeviceTemplate.RDSwitcherList.Single(d => d.ProtocolName == "Generic Switcher (Serial)");
+                app.Build(() => Tables.Add(PortDeviceList.swrPortDeviceList, new PortDevice { Name = "SW1", Type = PortDeviceType.SWITCHER, Device = serial, OverrideCommSettings = true, BaudRate = "19200" }));
+                string file = app.PathOf("sw.tc2");
+                app.SaveTo(file);
+                app.Click("newToolStripMenuItem");
+
+                app.ClickAndPick("openToolStripMenuItem", file);
+
+                PortDevice port = PortDeviceList.swrPortDeviceList.Single();
+                Assert.Equal(new object[] { "SW1", "Generic Switcher (Serial)", "19200" }, new object[] { port.Name, port.Protocol, port.BaudRate });
+            }
+        }
+
         // Job 3: File > most recently used entry opens that file.
         [Fact]
         public void OpenRecentFile_LoadsTheFileOfTheMenuEntry()
