@@ -2314,6 +2314,14 @@ namespace TallyConsoleApplication
                 }
             }
             base.OnMouseDown(e);
+            // For Mono: a row header click selects the row but leaves the current cell on the old row (.NET
+            // moves it to the row's first cell), so Ctrl+Del and Remove Row deleted the old row.
+            HitTestInfo header = this.HitTest(e.X, e.Y);
+            if (e.Button == MouseButtons.Left && header.Type == DataGridViewHitTestType.RowHeader && Rows[header.RowIndex].Selected &&
+                CurrentCellAddress.Y != header.RowIndex)
+            {
+                SetCurrentCellAddressCore(_mappedColumn.ToIdx(0), header.RowIndex, true, false, false);
+            }
         }
         protected override void OnMouseUp(MouseEventArgs e)
         {

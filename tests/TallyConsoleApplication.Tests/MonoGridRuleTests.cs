@@ -86,6 +86,29 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 29, item 4: Ctrl+Del after a click on another row's header deletes that row.
+    [Fact]
+    public void CtrlDelAfterARowHeaderClickDeletesThatRow()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, new Source("S1"), new Source("S2"), new Source("S3"));
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[Col(app, "SourceShortNameColumn"), 0];
+            Rectangle header = grid.GetCellDisplayRectangle(-1, 2, true);
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0);
+            EditingJobApp.Invoke(grid, "OnMouseDown", click);
+            EditingJobApp.Invoke(grid, "OnMouseUp", click);
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
+            app.Pump();
+            Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     // Issue 24, item 1: Del on a range over the last two rows that takes in their Name cells.
     [Fact]
     public void DelOnARangeOverTheLastRowsDeletesThem()
