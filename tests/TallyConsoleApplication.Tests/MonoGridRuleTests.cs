@@ -8,7 +8,7 @@ using TallyConsoleApplication;
 using TallyConsoleApplication.Tests;
 using Xunit;
 
-/// <summary>Grid jobs that ended the program or lost data under Mono (issues 16 and 24).</summary>
+/// <summary>Grid jobs that ended the program or lost data under Mono (issues 16, 24 and 29).</summary>
 public class MonoGridRuleTests
 {
     static int Col(EditingJobApp app, string column)
