@@ -979,7 +979,7 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// Router, NONE and RCP take their port usage from the resource template; status-device
+		/// Router, Switcher, NONE and RCP take their port usage from the resource template; status-device
 		/// types take it from the status template. Anything else, or a missing template, gives a
 		/// new empty PortUsage.
 		/// </summary>
@@ -987,7 +987,7 @@ namespace TallyConsoleApplication
 		{   get
 			{   PortDeviceType deviceType = GetPortDeviceType();
 
-				if (deviceType == PortDeviceType.ROUTER || deviceType == PortDeviceType.NONE || deviceType == PortDeviceType.RCP)
+				if (deviceType == PortDeviceType.ROUTER || deviceType == PortDeviceType.SWITCHER || deviceType == PortDeviceType.NONE || deviceType == PortDeviceType.RCP)
 				{	ResourceDeviceTemplate.ResourceDeviceInfo rdi = GetResourceDeviceInfo();
 					if (rdi != null)
 						return rdi.Port;

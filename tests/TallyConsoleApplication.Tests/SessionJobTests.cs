@@ -84,14 +84,24 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 2 with a switcher port (issue 29.1): it comes back with its device and protocol.
+        // Job 2 with a switcher port (issue 29.1): it comes back with its device and protocol, and
+        // with the comm defaults of its template, set when its Protocol is picked in the grid.
         [Fact]
         public void OpenSession_SwitcherPortKeepsItsDeviceAndProtocol()
         {
             using (SessionJobApp app = new SessionJobApp())
             {
-                ResourceDeviceTemplate.ResourceDeviceInfo serial = ResourceDeviceTemplate.RDSwitcherList.Single(d => d.ProtocolName == "Generic Switcher (Serial)");
-                app.Build(() => Tables.Add(PortDeviceList.swrPortDeviceList, new PortDevice { Name = "SW1", Type = PortDeviceType.SWITCHER, Device = serial, OverrideCommSettings = true, BaudRate = "19200" }));
+                PortDevice sw = new PortDevice { Name = "SW1", Type = PortDeviceType.SWITCHER };
+                app.Build(() => Tables.Add(PortDeviceList.swrPortDeviceList, sw));
+                app.Form.NavigateToTable(TableType.SWR_PORTS);
+                DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
+                grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
+                grid.BeginEdit(true);
+                EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
+                // Esc, as a picked Protocol needs under Mono (README, Known gaps).
+                grid.CancelEdit();
+                sw.OverrideCommSettings = true;
+                sw.BaudRate = "19200";
                 string file = app.PathOf("sw.tc2");
                 app.SaveTo(file);
                 app.Click("newToolStripMenuItem");
@@ -99,7 +109,7 @@ namespace TallyConsoleApplication.Tests
                 app.ClickAndPick("openToolStripMenuItem", file);
 
                 PortDevice port = PortDeviceList.swrPortDeviceList.Single();
-                Assert.Equal(new object[] { "SW1", "Generic Switcher (Serial)", "19200" }, new object[] { port.Name, port.Protocol, port.BaudRate });
+                Assert.Equal(new object[] { "SW1", "Generic Switcher (Serial)", "19200", "8", "1", "none" }, new object[] { port.Name, port.Protocol, port.BaudRate, port.DataBits, port.StopBits, port.Parity });
             }
         }
 
