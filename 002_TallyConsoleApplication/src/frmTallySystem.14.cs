@@ -81,6 +81,10 @@ namespace TallyConsoleApplication
                 {
                     gridView.CellContentValidate = false;
                     gridView.UpdateTree = false;
+                    // For Mono: as in SetupPortTable, a picked Protocol's combo may still be open here;
+                    // clearing CurrentCell cannot end it, and clearing the rows below then throws.
+                    if (!gridView.EndEdit())
+                        gridView.CancelEdit();
                     gridView.CurrentCell = null;
                     // Removes at the same index each time, because later dynamic columns shift
                     // down into it. The loop ends when the dynamic column count reaches zero.

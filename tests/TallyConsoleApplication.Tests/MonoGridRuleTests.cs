@@ -109,6 +109,26 @@ public class MonoGridRuleTests
         }
     }
 
+    // Found with issue 29, item 1: File > Open while a picked Protocol of a switcher port is still in edit.
+    [Fact]
+    public void OpenSessionWhileAPickedProtocolIsInEdit()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            app.Build(() => Tables.Add(PortDeviceList.swrPortDeviceList, new PortDevice { Name = "SW1", Type = PortDeviceType.SWITCHER }));
+            string file = app.PathOf("sw.tc2");
+            app.SaveTo(file);
+            app.Form.NavigateToTable(TableType.SWR_PORTS);
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
+            grid.BeginEdit(true);
+            ((ComboBox)grid.EditingControl).SelectedIndex = 0;
+            app.ClickAndPick("openToolStripMenuItem", file);
+            Assert.Equal(new[] { "SW1" }, PortDeviceList.swrPortDeviceList.Select(p => p.Name));
+            Assert.Empty(app.Dialogs.Unhandled);
+        }
+    }
+
     // Issue 24, item 1: Del on a range over the last two rows that takes in their Name cells.
     [Fact]
     public void DelOnARangeOverTheLastRowsDeletesThem()
