@@ -2082,6 +2082,9 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnLeave(EventArgs e)
         {
+            // For Mono: leaving the grid raises no RowLeave, so the entry added on entering the new
+            // row and left unedited is dropped here, as .NET does (see OnRowLeave).
+            DropMonoUneditedNewEntry();
             bool _fieldInRowPresent = false;
 
             if (this.RowCount == 1)
@@ -3590,6 +3593,22 @@ namespace TallyConsoleApplication
                 BeginInvoke(new MethodInvoker(delegate { if (_monoUneditedNewEntry == entry && CurrentCellAddress.Y != e.RowIndex) { _monoUneditedNewEntry = null; ((IList)DataSource).Remove(entry); } }));
             }
             base.OnRowLeave(e);
+        }
+        // For Mono: clearing the current cell (as Save does before writing the session) raises
+        // RowLeave, whose drop comes after the write; the entry is dropped at once, as .NET does.
+        protected override void OnCurrentCellChanged(EventArgs e)
+        {
+            if (CurrentCell == null) DropMonoUneditedNewEntry();
+            base.OnCurrentCellChanged(e);
+        }
+        void DropMonoUneditedNewEntry()
+        {
+            object entry = _monoUneditedNewEntry;
+            _monoUneditedNewEntry = null;
+            if (entry == null || DataSource == null) return;
+            // As in .NET, the current cell moves from the entry's row to the row above first.
+            if (CurrentCellAddress.Y == ((IList)DataSource).IndexOf(entry)) CurrentCell = CurrentCellAddress.Y > 0 ? this[CurrentCellAddress.X, CurrentCellAddress.Y - 1] : null;
+            ((IList)DataSource).Remove(entry);
         }
         protected override void OnCellEnter(DataGridViewCellEventArgs e)
         {

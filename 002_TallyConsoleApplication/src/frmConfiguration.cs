@@ -511,6 +511,16 @@ namespace TallyConsoleApplication
                 }
                 base.OnRowLeave(e);
             }
+            // For Mono: leaving the grid (for OK, Cancel or another page) raises no RowLeave; the
+            // unedited entry is dropped then, as .NET does.
+            protected override void OnLeave(EventArgs e)
+            {
+                object entry = _monoUneditedNewEntry;
+                _monoUneditedNewEntry = null;
+                if (entry != null && CurrentCellAddress.Y == ((IList)DataSource).IndexOf(entry)) CurrentCell = CurrentCellAddress.Y > 0 ? this[CurrentCellAddress.X, CurrentCellAddress.Y - 1] : null;
+                if (entry != null) ((IList)DataSource).Remove(entry);
+                base.OnLeave(e);
+            }
             // For Mono: its grid never raises CurrentCellDirtyStateChanged, so the mark rests on the
             // value stored. Its cells are edited on entering them (EditOnEnter), and leaving one
             // untouched stores an empty value, so only a non-empty one counts as an edit.

@@ -261,6 +261,10 @@ public class MonoGridRuleTests
                         grid.EditingControl.Text = "NET2";
                         grid.CurrentCell = grid[1, grid.CurrentCell.RowIndex];
                         grid.CurrentCell = grid[0, 0];
+                        // Issue 32, item 1: a click into the new row, then on Cancel.
+                        grid.Focus();
+                        grid.CurrentCell = grid[0, grid.NewRowIndex];
+                        ((Control)EditingJobApp.Get(d, "cancelButton")).Focus();
                         EditingJobApp.ClickButton(d, "Cancel");
                         return true;
                     }
@@ -299,17 +303,28 @@ public class MonoGridRuleTests
                 app.Pump();
                 app.Form.SetActiveSession(file);
                 DynamicTableGridView grid = app.Form.currentGridView;
+                grid.Focus();
                 grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
                 EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
                 app.Pump();
-                // A click on another cell of the new row, then typing there.
-                grid.CurrentCell = grid[Col(app, "UMDDeviceNameColumn"), 1];
+                // Issue 32, item 1: File > Save, then the focus leaving for the tree, each from the unedited new row.
+                app.Click("saveToolStripMenuItem");
+                Assert.DoesNotContain("<name />", File.ReadAllText(file));
+                grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
+                EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
+                app.Field<TreeView>("displaysTree").Focus();
+                grid.Focus();
+                // A click on the new row, then on another cell of it, then typing there.
+                grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), grid.NewRowIndex];
+                app.Pump();
+                grid.CurrentCell = grid[Col(app, "UMDDeviceNameColumn"), grid.CurrentCellAddress.Y];
                 app.Pump();
                 Assert.True(grid.BeginEdit(true));
                 grid.EditingControl.Text = "UMD2";
                 grid.NotifyCurrentCellDirty(true);
                 app.Click("saveToolStripMenuItem");
                 Assert.Contains("<name>UMD2</name>", File.ReadAllText(file));
+                Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
             }
             finally
