@@ -440,8 +440,8 @@ namespace TallyConsoleApplication
                             // Delete associated switcher router entry
                             for (int i = 0; i < Tables.switcherRouterDeviceList.GetUnfilteredList().Count; i++)
                             {
-                                // Only the first switcher/router entry bound to the deleted port
-                                // is removed. The filtered view is then reapplied from the
+                                // The first switcher/router entry bound to the deleted port is
+                                // removed. The filtered view is then reapplied from the
                                 // unfiltered list.
                                 if (Tables.switcherRouterDeviceList.GetUnfilteredList()[i].Port == (PortDevice)portDeviceGridView.LastRowDeleted)
                                 {
@@ -450,6 +450,15 @@ namespace TallyConsoleApplication
                                     break;
                                 }
                             }
+                            // The entries of duplicate rows are all bound to the first port of their
+                            // name, and each failed commit of a duplicate name adds one more, so the
+                            // entries of the deleted port's name beyond the switcher and router ports
+                            // still so named are removed too, last first.
+                            string gone = ((PortDevice)portDeviceGridView.LastRowDeleted).Name;
+                            List<TopologyObject> named = Tables.switcherRouterDeviceList.GetUnfilteredList().Where(s => s.Name == gone).ToList();
+                            for (int i = named.Count - 1; i >= PortDeviceList.swrPortDeviceList.GetUnfilteredList().Concat(PortDeviceList.rtrPortDeviceList.GetUnfilteredList()).Count(p => p.Name == gone); i--)
+                                Tables.Remove(Tables.switcherRouterDeviceList.GetUnfilteredList(), named[i]);
+                            Tables.switcherRouterDeviceList.ApplyFilter();
                             // Dynamic columns in both the signals and source grids come from the
                             // switcher/router list, so both are rebuilt after an entry is removed.
                             UpdateSwitcherRouterDynamicColumns(GridType.SIGNALS);

@@ -1,10 +1,12 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row removed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -28,6 +30,30 @@ public class PortGridRuleTests
                 grid.CancelEdit();
             }
             Assert.Equal(new[] { "Generic UMD (TCP/IP)", PortDeviceType.ROUTER.ToString() }, new[] { umd.Protocol, router.Device?.Type.ToString() });
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    // Issue 32, item 2: Edit > Remove Row on the second of two switcher (router) rows of one name.
+    [Fact]
+    public void RemovingADuplicatePortRowRemovesItsOwnEntry()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            foreach (TableType table in new[] { TableType.SWR_PORTS, TableType.RTR_PORTS })
+            {
+                LayoutEditorTests.TypeName(app, table, table + "1");
+                LayoutEditorTests.TypeName(app, table, table + "1");
+                // The second row selected by a click on its header.
+                DynamicTableGridView grid = app.Form.currentGridView;
+                Rectangle header = grid.GetCellDisplayRectangle(-1, 1, true);
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0);
+                EditingJobApp.Invoke(grid, "OnMouseDown", click);
+                EditingJobApp.Invoke(grid, "OnMouseUp", click);
+                app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+                app.Click("removeRowToolStripMenuItem");
+            }
+            Assert.Equal(new[] { PortDeviceList.swrPortDeviceList.Single(), PortDeviceList.rtrPortDeviceList.Single() }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Port));
             Assert.Empty(app.Errors);
         }
     }
