@@ -466,7 +466,10 @@ namespace TallyConsoleApplication
         /// </summary>
         private void portDeviceGridView_SelectionChanged(object sender, EventArgs e)
         {
-            if (portDeviceGridView.CurrentRow != null)
+            // For Mono: removing a row, it unselects the row and moves the current cell off it after the row's
+            // entry has left the list but before the row has left the grid (.NET moves the cell once the row is
+            // gone); the current row is then one ahead of its entry and is not validated.
+            if (portDeviceGridView.CurrentRow != null && portDeviceGridView.RowCount - (portDeviceGridView.AllowUserToAddRows ? 1 : 0) <= ((IList)portDeviceGridView.DataSource)?.Count)
             {
                 portDeviceGridView_PassiveValidation(sender, portDeviceGridView.CurrentRow.Index);
             }

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row removed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row, and a row above another, removed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -34,7 +34,8 @@ public class PortGridRuleTests
         }
     }
 
-    // Issue 32, item 2: Edit > Remove Row on the second of two switcher (router) rows of one name.
+    // Issue 32, item 2: Edit > Remove Row on the second of two switcher (router) rows of one name;
+    // then on the first of two rows of different names (Mono validated the row below it by its old index).
     [Fact]
     public void RemovingADuplicatePortRowRemovesItsOwnEntry()
     {
@@ -44,17 +45,25 @@ public class PortGridRuleTests
             {
                 LayoutEditorTests.TypeName(app, table, table + "1");
                 LayoutEditorTests.TypeName(app, table, table + "1");
-                // The second row selected by a click on its header.
-                DynamicTableGridView grid = app.Form.currentGridView;
-                Rectangle header = grid.GetCellDisplayRectangle(-1, 1, true);
-                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0);
-                EditingJobApp.Invoke(grid, "OnMouseDown", click);
-                EditingJobApp.Invoke(grid, "OnMouseUp", click);
-                app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
-                app.Click("removeRowToolStripMenuItem");
+                RemoveRow(app, 1);
+                LayoutEditorTests.TypeName(app, table, table + "2");
+                RemoveRow(app, 0);
             }
             Assert.Equal(new[] { PortDeviceList.swrPortDeviceList.Single(), PortDeviceList.rtrPortDeviceList.Single() }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Port));
+            Assert.Equal(new[] { "SWR_PORTS2", "RTR_PORTS2" }, new[] { PortDeviceList.swrPortDeviceList[0].Name, PortDeviceList.rtrPortDeviceList[0].Name });
             Assert.Empty(app.Errors);
         }
+    }
+
+    /// <summary>Selects a row by a click on its header, then Edit > Remove Row and Yes.</summary>
+    static void RemoveRow(EditingJobApp app, int row)
+    {
+        DynamicTableGridView grid = app.Form.currentGridView;
+        Rectangle header = grid.GetCellDisplayRectangle(-1, row, true);
+        MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0);
+        EditingJobApp.Invoke(grid, "OnMouseDown", click);
+        EditingJobApp.Invoke(grid, "OnMouseUp", click);
+        app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+        app.Click("removeRowToolStripMenuItem");
     }
 }
