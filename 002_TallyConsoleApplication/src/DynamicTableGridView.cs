@@ -3568,13 +3568,15 @@ namespace TallyConsoleApplication
         // that row, and the end of its first edit, raise this again and add more entries. As in
         // .NET, add one entry before the placeholder, which stays below it. It also moves there
         // when the program adds the first entry of an empty list, before that entry's row, and
-        // when the current last row's entry is removed, before that row goes: none then.
+        // when the current last row's entry is removed, before that row goes: none then. Nor when it is
+        // entered (Down, a click) from the unedited entry's row just above, which is then dropped: .NET
+        // has that row as its only new row.
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
             if (Type.GetType("Mono.Runtime") != null && DataSource != null)
             {
                 CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
-                if (NewRowIndex != manager.Count) return;
+                if (NewRowIndex != manager.Count || (manager.Count > 0 && manager.List[manager.Count - 1] == _monoUneditedNewEntry)) return;
                 manager.AddNew();
                 _monoUneditedNewEntry = manager.Current;
                 return;
@@ -3683,6 +3685,9 @@ namespace TallyConsoleApplication
                     Tables.RemoveAt(bList, rowIndex);
                     frmTallySystem.mainFormControl.RemoveObjectFromMonitorControlParameters(item);
                 }
+                // For Mono: the closed dialog gives the focus back to no control (Windows gives it to the grid), and a
+                // click on a cell other than the current one does not focus the grid, so the keys typed next were lost.
+                if (Type.GetType("Mono.Runtime") != null) Focus();
             }
             return dcr;
         }

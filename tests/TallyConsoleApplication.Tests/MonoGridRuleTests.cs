@@ -96,6 +96,7 @@ public class MonoGridRuleTests
             app.Form.NavigateToTable(TableType.SOURCES);
             app.Pump();
             DynamicTableGridView grid = app.Form.currentGridView;
+            grid.Focus();
             grid.CurrentCell = grid[Col(app, "SourceShortNameColumn"), 0];
             Rectangle header = grid.GetCellDisplayRectangle(-1, 2, true);
             MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0);
@@ -104,6 +105,8 @@ public class MonoGridRuleTests
             app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
             EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
             app.Pump();
+            // Issue 32: the grid has the focus again once the dialog is closed, so the keys typed next reach it.
+            Assert.True(grid.Focused);
             Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
@@ -312,6 +315,9 @@ public class MonoGridRuleTests
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
                 EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
+                // Issue 32: Down from the unedited new row, which has no row below it on .NET.
+                EditingJobApp.Invoke(grid, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                app.Pump();
                 app.Field<TreeView>("displaysTree").Focus();
                 grid.Focus();
                 // A click on the new row, then on another cell of it, then typing there.
