@@ -3592,7 +3592,7 @@ namespace TallyConsoleApplication
             object entry = _monoUneditedNewEntry;
             if (entry != null && e.RowIndex < ((IList)DataSource).Count && ((IList)DataSource)[e.RowIndex] == entry)
             {
-                BeginInvoke(new MethodInvoker(delegate { if (_monoUneditedNewEntry == entry && CurrentCellAddress.Y != e.RowIndex) { _monoUneditedNewEntry = null; ((IList)DataSource).Remove(entry); } }));
+                BeginInvoke(new MethodInvoker(delegate { if (_monoUneditedNewEntry == entry && CurrentCellAddress.Y != e.RowIndex) DropMonoUneditedNewEntry(); }));
             }
             base.OnRowLeave(e);
         }
@@ -3610,7 +3610,11 @@ namespace TallyConsoleApplication
             if (entry == null || DataSource == null) return;
             // As in .NET, the current cell moves from the entry's row to the row above first.
             if (CurrentCellAddress.Y == ((IList)DataSource).IndexOf(entry)) CurrentCell = CurrentCellAddress.Y > 0 ? this[CurrentCellAddress.X, CurrentCellAddress.Y - 1] : null;
+            // No user delete: the RowsRemoved handlers find no deleted row, nor that of an earlier Remove Row.
+            object lastRowDeleted = _lastRowDeleted;
+            _lastRowDeleted = null;
             ((IList)DataSource).Remove(entry);
+            _lastRowDeleted = lastRowDeleted;
         }
         protected override void OnCellEnter(DataGridViewCellEventArgs e)
         {

@@ -340,7 +340,8 @@ namespace TallyConsoleApplication
             // Only a single-row delete that the grid and the source table agree on (grid count
             // includes the new-row placeholder, hence the minus one) cleans up the linked signal,
             // destination and resource item; multi-row or mismatched removals skip this cleanup.
-            if (e.RowCount == 1 && (sourceGridView.RowCount - 1) == Tables.sourceList.Count)//actually delete
+            // For Mono: so does the drop of a new row's unedited entry, which records no deleted row.
+            if (e.RowCount == 1 && (sourceGridView.RowCount - 1) == Tables.sourceList.Count && sourceGridView.LastRowDeleted != null)//actually delete
             {
                 Source src = (Source)sourceGridView.LastRowDeleted;
                 if (src.referencedInterconnect != null)

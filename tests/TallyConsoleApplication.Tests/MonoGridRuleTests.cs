@@ -332,6 +332,25 @@ public class MonoGridRuleTests
                 Assert.Contains("<name>UMD2</name>", File.ReadAllText(file));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
+
+                // Issue 35, item 1: Sources, SRC1, Enter, SRC2, Enter, then the focus leaving for the tree.
+                app.Form.NavigateToTable(TableType.SOURCES);
+                app.Pump();
+                grid = app.Form.currentGridView;
+                grid.Focus();
+                grid.CurrentCell = grid[Col(app, "SourceNameColumn"), grid.NewRowIndex];
+                foreach (string name in new[] { "SRC1", "SRC2" })
+                {
+                    Assert.True(grid.BeginEdit(true));
+                    grid.EditingControl.Text = name;
+                    grid.NotifyCurrentCellDirty(true);
+                    EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return);
+                    app.Pump();
+                }
+                app.Field<TreeView>("sourceSignalTree").Focus();
+                app.Pump();
+                Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
+                Assert.Empty(app.Errors);
             }
             finally
             {
