@@ -3514,6 +3514,7 @@ namespace TallyConsoleApplication
                 BeginEdit(true);
                 return;
             }
+            _monoFirstEditNewEntry = _monoUneditedNewEntry;
             _monoUneditedNewEntry = null;
             _originalValue = this[e.ColumnIndex, e.RowIndex].Value;
             _originalPrimaryKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey;
@@ -3583,7 +3584,7 @@ namespace TallyConsoleApplication
             }
             base.OnUserAddedRow(e);
         }
-        object _monoUneditedNewEntry;
+        object _monoUneditedNewEntry, _monoFirstEditNewEntry;
         // For Mono: .NET drops the entry added on entering the new row when the row is left
         // unedited. Done once the current cell has moved, and only if it left the row (Mono
         // raises RowLeave for every move of the current cell, also within the row).
@@ -3791,7 +3792,7 @@ namespace TallyConsoleApplication
         {
             // For Mono: a value given without an edit (as the I/O list gives it) to the entry added on
             // entering the new row keeps that entry, as an edit does (see OnRowLeave).
-            _monoUneditedNewEntry = null;
+            _monoUneditedNewEntry = _monoFirstEditNewEntry = null;
             // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
             ComboBox cb = this.EditingControl as ComboBox;
             if (cb != null && e.RowIndex == this.CurrentCell.RowIndex && e.ColumnIndex == this.CurrentCell.ColumnIndex && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))
@@ -4845,6 +4846,15 @@ namespace TallyConsoleApplication
                             FunctionAssist.StartRTFEditBoxRepaint((RichTextBox)tb, resetEventMask);
 
                         }
+                    }
+                    // For Mono: Esc on the first edit of the entry added on entering the new row drops that entry, as .NET
+                    // cancels that new row (Mono's CancelEdit cancels only its placeholder row, below the entry).
+                    else if (keyData == Keys.Escape && _monoFirstEditNewEntry != null)
+                    {
+                        CancelEdit();
+                        _monoUneditedNewEntry = _monoFirstEditNewEntry;
+                        DropMonoUneditedNewEntry();
+                        return true;
                     }
                 }
                 else

@@ -331,6 +331,22 @@ public class MonoGridRuleTests
                 app.Click("saveToolStripMenuItem");
                 Assert.Contains("<name>UMD2</name>", File.ReadAllText(file));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
+                // Issue 35, item 2: Esc on the new row's first edit, typed or only opened (F2), leaves no entry, as .NET
+                // cancels that row; Esc after a value was committed in the row keeps it. The key goes as the grid gets it.
+                foreach (string typed in new[] { "UMD3", null, "UMD4" })
+                {
+                    grid.CurrentCell = grid[Col(app, "UMDDeviceNameColumn"), grid.NewRowIndex];
+                    app.Pump();
+                    Assert.True(grid.BeginEdit(true));
+                    if (typed != null) { grid.EditingControl.Text = typed; grid.NotifyCurrentCellDirty(true); }
+                    if (typed == "UMD4") { grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), grid.CurrentCellAddress.Y]; Assert.True(grid.BeginEdit(true)); }
+                    if (!(bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape))
+                        EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Escape);
+                    app.Pump();
+                }
+                app.Click("saveToolStripMenuItem");
+                Assert.Equal(new[] { "UMD1", "UMD2", "UMD4" }, Tables.umdDeviceList.Select(u => u.Name));
+                Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
             }
             finally
