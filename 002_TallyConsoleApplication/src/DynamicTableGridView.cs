@@ -4076,6 +4076,9 @@ namespace TallyConsoleApplication
         /// </summary>
         private void ReplicateRow()
         {
+            // For Mono: its grid commits an open editor's old text over the value set below as the current cell
+            // moves down, so the row was left empty. The edit is ended first, as Insert > Row does.
+            if (Type.GetType("Mono.Runtime") != null) EndEdit();
             if (CurrentCell != null)
             {
                 int rowIndex = CurrentCell.RowIndex;

@@ -340,7 +340,8 @@ public class MonoGridRuleTests
         }
     }
 
-    // Insert > Row while the name typed into the new row is still in its editor: the blank row goes above it.
+    // Insert > Row while the name typed into the new row is still in its editor: the blank row goes above it;
+    // Insert > Replicated Row with the editor open fills the row.
     [Fact]
     public void InsertRowWhileTypingGoesAboveTheTypedRow()
     {
@@ -353,6 +354,11 @@ public class MonoGridRuleTests
             grid.NotifyCurrentCellDirty(true);
             app.Click("rowsToolStripMenuItem");
             Assert.Equal(new[] { "In1", null, "In2" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Select(i => i.Name));
+            // Issue 35, item 3: Insert > Replicated Row with the new row's editor open names that row In3.
+            grid.CurrentCell = grid[0, grid.NewRowIndex];
+            grid.BeginEdit(true);
+            app.Click("replicatedRowToolStripMenuItem");
+            Assert.Equal(new[] { "In1", null, "In2", "In3" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Take(4).Select(i => i.Name));
         }
     }
 
