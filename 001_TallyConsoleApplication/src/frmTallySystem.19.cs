@@ -451,9 +451,8 @@ namespace TallyConsoleApplication
                                 }
                             }
                             // The entries of duplicate rows are all bound to the first port of their
-                            // name, and each failed commit of a duplicate name adds one more, so the
-                            // entries of the deleted port's name beyond the switcher and router ports
-                            // still so named are removed too, last first.
+                            // name, so the entries of the deleted port's name beyond the switcher and
+                            // router ports still so named are removed too, last first.
                             string gone = ((PortDevice)portDeviceGridView.LastRowDeleted).Name;
                             List<TopologyObject> named = Tables.switcherRouterDeviceList.GetUnfilteredList().Where(s => s.Name == gone).ToList();
                             for (int i = named.Count - 1; i >= PortDeviceList.swrPortDeviceList.GetUnfilteredList().Concat(PortDeviceList.rtrPortDeviceList.GetUnfilteredList()).Count(p => p.Name == gone); i--)

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row, and a row above another, removed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -51,6 +51,28 @@ public class PortGridRuleTests
             }
             Assert.Equal(new[] { PortDeviceList.swrPortDeviceList.Single(), PortDeviceList.rtrPortDeviceList.Single() }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Port));
             Assert.Equal(new[] { "SWR_PORTS2", "RTR_PORTS2" }, new[] { PortDeviceList.swrPortDeviceList[0].Name, PortDeviceList.rtrPortDeviceList[0].Name });
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed.
+    [Fact]
+    public void ARefusedDuplicatePortNameLeavesNoEntryAndCanBeRenamed()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            foreach (TableType table in new[] { TableType.SWR_PORTS, TableType.RTR_PORTS })
+            {
+                LayoutEditorTests.TypeName(app, table, table + "1");
+                LayoutEditorTests.TypeName(app, table, table + "1");
+                Assert.True(app.Field<bool>("paintTree"));
+                DynamicTableGridView grid = app.Form.currentGridView;
+                grid.EditingControl.Text = table + "2";
+                grid.NotifyCurrentCellDirty(true);
+                Assert.True(grid.EndEdit());
+                app.Pump();
+            }
+            Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS2", "RTR_PORTS1", "RTR_PORTS2" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
     }

@@ -204,6 +204,12 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
                             // The filter is reapplied so the newly added entry is shown in the
                             // filtered list.
                             Tables.switcherRouterDeviceList.ApplyFilter();
+                            // A name already taken is refused by the tree update, which throws on it;
+                            // the cell is held in edit with its old value still empty, so each try
+                            // comes here again. The refused try's entry is taken out and the tree
+                            // painted again before the refusal goes on.
+                            try { UpdateResourceInOutTree(); }
+                            catch { Tables.Remove(Tables.switcherRouterDeviceList.GetUnfilteredList(), sr); Tables.switcherRouterDeviceList.ApplyFilter(); paintTree = true; throw; }
                         }
 
                             availableResourceDevices.UpdateAvailabilityList();
