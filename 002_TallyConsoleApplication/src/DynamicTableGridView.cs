@@ -3529,6 +3529,9 @@ namespace TallyConsoleApplication
         protected override void OnCellEndEdit(DataGridViewCellEventArgs e)
         {
             _lastSelectionLength = -1;
+            // For Mono: the first edit of the entry added on entering the new row, ended with no value, leaves
+            // the entry unedited, as .NET commits no such row; it goes when the row is left (see OnRowLeave).
+            if (_monoFirstEditNewEntry != null) _monoUneditedNewEntry = _monoFirstEditNewEntry;
             base.OnCellEndEdit(e);
         }
         protected override void OnCellValidated(DataGridViewCellEventArgs e)
@@ -3795,8 +3798,10 @@ namespace TallyConsoleApplication
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
             // For Mono: a value given without an edit (as the I/O list gives it) to the entry added on
-            // entering the new row keeps that entry, as an edit does (see OnRowLeave).
-            _monoUneditedNewEntry = _monoFirstEditNewEntry = null;
+            // entering the new row keeps that entry, as an edit does (see OnRowLeave). Mono raises this also
+            // for an edit ended with nothing typed, with an empty value, which keeps none (see OnCellEndEdit).
+            if (e.RowIndex < 0 || e.ColumnIndex < 0 || !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value)))
+                _monoUneditedNewEntry = _monoFirstEditNewEntry = null;
             // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
             ComboBox cb = this.EditingControl as ComboBox;
             if (cb != null && e.RowIndex == this.CurrentCell.RowIndex && e.ColumnIndex == this.CurrentCell.ColumnIndex && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))

@@ -366,6 +366,18 @@ public class MonoGridRuleTests
                 app.Field<TreeView>("sourceSignalTree").Focus();
                 app.Pump();
                 Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
+                // The new row's name opened (F2) and its edit ended with Return, nothing typed: as .NET commits no such
+                // row, no nameless source is kept once the row is left, nor saved.
+                grid.Focus();
+                grid.CurrentCell = grid[Col(app, "SourceNameColumn"), grid.NewRowIndex];
+                app.Pump();
+                Assert.True(grid.BeginEdit(true));
+                EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return);
+                app.Pump();
+                app.Field<TreeView>("sourceSignalTree").Focus();
+                app.Click("saveToolStripMenuItem");
+                Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
+                Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
             }
             finally
