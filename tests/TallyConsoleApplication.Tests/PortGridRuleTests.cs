@@ -55,7 +55,8 @@ public class PortGridRuleTests
         }
     }
 
-    // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed.
+    // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed;
+    // then that committed row renamed to the first row's name, refused, and renamed to a free name.
     [Fact]
     public void ARefusedDuplicatePortNameLeavesNoEntryAndCanBeRenamed()
     {
@@ -71,8 +72,23 @@ public class PortGridRuleTests
                 grid.NotifyCurrentCellDirty(true);
                 Assert.True(grid.EndEdit());
                 app.Pump();
+                // The committed second row renamed to the first row's name: refused, leaving its
+                // entry and row named as they were; then a free name renames them.
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, 1];
+                grid.BeginEdit(true);
+                foreach (string name in new[] { table + "1", table + "3" })
+                {
+                    grid.EditingControl.Text = name;
+                    grid.NotifyCurrentCellDirty(true);
+                    Assert.Equal(name == table + "3", grid.EndEdit());
+                    app.Pump();
+                    Assert.True(app.Field<bool>("paintTree"));
+                    string now = name == table + "3" ? name : table + "2";
+                    Assert.Equal(new[] { table + "1", now }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name).Where(n => n.StartsWith(table.ToString())));
+                    Assert.Equal(now, ((PortDevice)grid.Rows[1].DataBoundItem).Name);
+                }
             }
-            Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS2", "RTR_PORTS1", "RTR_PORTS2" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
+            Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS3", "RTR_PORTS1", "RTR_PORTS3" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
     }

@@ -164,6 +164,22 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
                         // is set and a new entry is created instead.
                         if (oldValue != null && oldValue.ToString() != "")
                         {
+                            //match switcher/router by old name
+                            TopologyObject sr = Tables.GetSwitcherRouterEntry(oldValue.ToString());
+                            if (sr != null)
+                            {
+                                // Name and PortName are kept equal for entries created from a port
+                                // row.
+                                sr.Name = sr.PortName = portDeviceGridView[e.ColumnIndex, e.RowIndex].Value.ToString();
+                                // A name already taken is refused by the tree update, as for a new
+                                // row below. The entry and the row get the old name back and the
+                                // trees are updated again before the refusal goes on; nothing else
+                                // is renamed yet, and the grid keeps the old value for the next try.
+                                try { UpdateResourceInOutTree(); }
+                                catch { sr.Name = sr.PortName = currentPort.Name = oldValue.ToString(); UpdateTreeListPortNames(portList); UpdateResourceInOutTree(); throw; }
+                                // The primary-key table is renamed from the old name.
+                                uniqueIDPKTables.Rename(uniqueIDPKTables.switcherRouterDevices, oldValue.ToString(), sr.Name);
+                            }
                             // The signal and source grids have one dynamic column per
                             // switcher/router, named after it, so both are renamed to follow the
                             // device.
@@ -172,18 +188,6 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
                             // The stored original value is cleared once it has been used for the
                             // rename.
                             portDeviceGridView.ClearOriginalValue();
-
-                            //match switcher/router by old name
-                            TopologyObject sr = Tables.GetSwitcherRouterEntry(oldValue.ToString());
-                            if (sr != null)
-                            {
-                                // The primary-key table is renamed while sr.Name still holds the
-                                // old key; the entry itself is renamed only afterwards.
-                                uniqueIDPKTables.Rename(uniqueIDPKTables.switcherRouterDevices, sr.Name, portDeviceGridView[e.ColumnIndex, e.RowIndex].Value.ToString());
-                                // Name and PortName are kept equal for entries created from a port
-                                // row.
-                                sr.Name = sr.PortName = portDeviceGridView[e.ColumnIndex, e.RowIndex].Value.ToString();
-                            }
                         }
                         else
                         {
