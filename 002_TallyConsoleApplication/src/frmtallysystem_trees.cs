@@ -578,6 +578,10 @@ namespace TallyConsoleApplication
                 paintTree = true;
                 return;
             }
+            // For Mono: a node removed under a collapsed node (a renamed port's) has the shown rows after
+            // it numbered from a hidden node's stale row, so they were drawn over the rows above and the
+            // rows below were left blank until the tab was changed. EndUpdate numbers them from the top.
+            hardwareTree.BeginUpdate();
             // A port node is removed when its Text matches no port's Name. Ports are matched by
             // display text here, while the add pass below matches by generated key.
             for (int i = 0; i < port_node.Nodes.Count; i++)
@@ -608,6 +612,7 @@ namespace TallyConsoleApplication
                     }
                 }
             }
+            hardwareTree.EndUpdate();
             paintTree = true;
         }
         #endregion

@@ -56,12 +56,16 @@ public class PortGridRuleTests
     }
 
     // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed;
-    // then that committed row renamed to the first row's name, refused, and renamed to a free name.
+    // then that committed row renamed to the first row's name, refused, and renamed to a free name;
+    // the Hardware tree's rows stay in place.
     [Fact]
     public void ARefusedDuplicatePortNameLeavesNoEntryAndCanBeRenamed()
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
+            // Comm Port Setup open, as a click on its arrow opens it.
+            TreeView tree = app.Field<TreeView>("hardwareTree");
+            tree.Nodes["PortsNode"].Expand();
             foreach (TableType table in new[] { TableType.SWR_PORTS, TableType.RTR_PORTS })
             {
                 LayoutEditorTests.TypeName(app, table, table + "1");
@@ -83,6 +87,11 @@ public class PortGridRuleTests
                     Assert.Equal(name == table + "3", grid.EndEdit());
                     app.Pump();
                     Assert.True(app.Field<bool>("paintTree"));
+                    // Each shown row of the Hardware tree lies one row below the one before it (Mono
+                    // numbered the rows after a removed hidden node from its stale row).
+                    var rows = new System.Collections.Generic.List<int>();
+                    for (TreeNode node = tree.Nodes[0]; node != null; node = node.NextVisibleNode) rows.Add(node.Bounds.Y);
+                    Assert.Equal(rows.Select((y, i) => rows[0] + i * tree.ItemHeight), rows);
                     string now = name == table + "3" ? name : table + "2";
                     Assert.Equal(new[] { table + "1", now }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name).Where(n => n.StartsWith(table.ToString())));
                     Assert.Equal(now, ((PortDevice)grid.Rows[1].DataBoundItem).Name);
