@@ -608,7 +608,9 @@ namespace TallyConsoleApplication
                     var nodeName = NodeName.Generate("Hardware", nodeTitle, pd[i].Name);
                     if (!port_node.Nodes.ContainsKey(nodeName))
                     {
-                        port_node.Nodes.Insert(i, nodeName, pd[i].Name);
+                        // For Mono: Insert refuses an index past the last node, as a row of a repeated name
+                        // above leaves it (it has no node of its own); .NET puts the node last, as here.
+                        port_node.Nodes.Insert(Math.Min(i, port_node.Nodes.Count), nodeName, pd[i].Name);
                     }
                 }
             }

@@ -56,8 +56,9 @@ public class PortGridRuleTests
     }
 
     // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed;
-    // then that committed row renamed to the first row's name, refused, and renamed to a free name;
-    // the Hardware tree's rows stay in place.
+    // issue 38, item 1: a refused name kept by Esc, then a free name in the row below (Mono refused its
+    // node's index, past the last node); then that row renamed to the first row's name, refused, and
+    // renamed to a free name; the Hardware tree's rows stay in place.
     [Fact]
     public void ARefusedDuplicatePortNameLeavesNoEntryAndCanBeRenamed()
     {
@@ -76,15 +77,21 @@ public class PortGridRuleTests
                 grid.NotifyCurrentCellDirty(true);
                 Assert.True(grid.EndEdit());
                 app.Pump();
-                // The committed second row renamed to the first row's name: refused, leaving its
+                LayoutEditorTests.TypeName(app, table, table + "1");
+                if (!(bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape))
+                    EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Escape);
+                app.Pump();
+                LayoutEditorTests.TypeName(app, table, table + "3");
+                Assert.False(grid.IsCurrentCellInEditMode);
+                // The committed last row renamed to the first row's name: refused, leaving its
                 // entry and row named as they were; then a free name renames them.
-                grid.CurrentCell = grid[grid.PrimaryColumnIndex, 1];
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, 3];
                 grid.BeginEdit(true);
-                foreach (string name in new[] { table + "1", table + "3" })
+                foreach (string name in new[] { table + "1", table + "4" })
                 {
                     grid.EditingControl.Text = name;
                     grid.NotifyCurrentCellDirty(true);
-                    Assert.Equal(name == table + "3", grid.EndEdit());
+                    Assert.Equal(name == table + "4", grid.EndEdit());
                     app.Pump();
                     Assert.True(app.Field<bool>("paintTree"));
                     // Each shown row of the Hardware tree lies one row below the one before it (Mono
@@ -92,12 +99,12 @@ public class PortGridRuleTests
                     var rows = new System.Collections.Generic.List<int>();
                     for (TreeNode node = tree.Nodes[0]; node != null; node = node.NextVisibleNode) rows.Add(node.Bounds.Y);
                     Assert.Equal(rows.Select((y, i) => rows[0] + i * tree.ItemHeight), rows);
-                    string now = name == table + "3" ? name : table + "2";
-                    Assert.Equal(new[] { table + "1", now }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name).Where(n => n.StartsWith(table.ToString())));
-                    Assert.Equal(now, ((PortDevice)grid.Rows[1].DataBoundItem).Name);
+                    string now = name == table + "4" ? name : table + "3";
+                    Assert.Equal(new[] { table + "1", table + "2", now }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name).Where(n => n.StartsWith(table.ToString())));
+                    Assert.Equal(now, ((PortDevice)grid.Rows[3].DataBoundItem).Name);
                 }
             }
-            Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS3", "RTR_PORTS1", "RTR_PORTS3" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
+            Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS2", "SWR_PORTS4", "RTR_PORTS1", "RTR_PORTS2", "RTR_PORTS4" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
     }
