@@ -4860,12 +4860,14 @@ namespace TallyConsoleApplication
                         }
                     }
                     // For Mono: Esc on the first edit of the entry added on entering the new row drops that entry, as .NET
-                    // cancels that new row (Mono's CancelEdit cancels only its placeholder row, below the entry).
-                    else if (keyData == Keys.Escape && _monoFirstEditNewEntry != null)
+                    // cancels that new row (Mono's CancelEdit cancels only its placeholder row, below the entry). After every
+                    // Esc in an edit the grid takes the focus back, as .NET does (Mono's CancelEdit gives it to no control).
+                    else if (keyData == Keys.Escape && Type.GetType("Mono.Runtime") != null)
                     {
                         CancelEdit();
-                        _monoUneditedNewEntry = _monoFirstEditNewEntry;
+                        if (_monoFirstEditNewEntry != null) _monoUneditedNewEntry = _monoFirstEditNewEntry;
                         DropMonoUneditedNewEntry();
+                        Focus();
                         return true;
                     }
                 }

@@ -343,6 +343,8 @@ public class MonoGridRuleTests
                     if (!(bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape))
                         EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Escape);
                     app.Pump();
+                    // Issue 38, item 4: the grid has the focus after each Esc (Mono gave it to no control), so typed keys reach it.
+                    Assert.True(grid.Focused);
                 }
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "UMD1", "UMD2", "UMD4" }, Tables.umdDeviceList.Select(u => u.Name));
