@@ -283,6 +283,9 @@ namespace TallyConsoleApplication
                 if (Control.ModifierKeys == Keys.Control && e.KeyCode == Keys.F)
                 {
                     SetTextSearchFocus();
+                    // For Mono: its grid takes Ctrl+F, after this preview, as a letter that begins an edit of the current
+                    // cell, whose editor takes the focus from the search box; the key is handled here.
+                    e.Handled = true;
                     return;
                 }
                 if (e.KeyCode == Keys.F3)
