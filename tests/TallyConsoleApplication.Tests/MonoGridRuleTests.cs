@@ -293,6 +293,15 @@ public class MonoGridRuleTests
         }
     }
 
+    // A key as Mono's X11 driver sends it to the focused control: pre-processed, then its down and character messages.
+    static void SendKey(EditingJobApp app, Keys key, char? c)
+    {
+        Control focused = EditingJobApp.Descendants(app.Form).First(x => x.Focused);
+        Message m = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+        if (!focused.PreProcessMessage(ref m)) EditingJobApp.Invoke(focused, "WndProc", m);
+        if (c != null) EditingJobApp.Invoke(focused, "WndProc", Message.Create(focused.Handle, 0x102, (IntPtr)c.Value, IntPtr.Zero));
+    }
+
     [Fact]
     public void ReturnInLastRowThenTypeInNewRowAndSave()
     {
@@ -378,6 +387,25 @@ public class MonoGridRuleTests
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
+                // Issue 38, item 3: Ctrl+F on the unedited new row, or on SRC1's Short Name, then SRC and Return typed: the text
+                // goes into the search box and finds SRC1, and no row changes. The keys go as Mono's X11 driver sends them.
+                byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
+                foreach (int row in new[] { grid.NewRowIndex, 0 })
+                {
+                    app.Field<TextBox>("searchBox").Text = "";
+                    grid.Focus();
+                    grid.CurrentCell = grid[Col(app, row == 0 ? "SourceShortNameColumn" : "SourceNameColumn"), row];
+                    app.Pump();
+                    keyState[(int)Keys.ControlKey] = 0x80;
+                    SendKey(app, Keys.F, null);
+                    keyState[(int)Keys.ControlKey] = 0;
+                    foreach (char c in "SRC") SendKey(app, (Keys)c, c);
+                    Assert.Equal("SRC", app.Field<TextBox>("searchBox").Text);
+                    SendKey(app, Keys.Return, null);
+                    app.Pump();
+                    Assert.Equal(new Point(Col(app, "SourceNameColumn"), 0), grid.CurrentCellAddress);
+                    Assert.Equal(new[] { "SRC1", "SRC2", null, null }, Tables.sourceList.Select(s => s.Name).Concat(Tables.sourceList.Select(s => s.ShortName)));
+                }
                 Assert.Empty(app.Errors);
             }
             finally
