@@ -1641,9 +1641,21 @@ namespace TallyConsoleApplication
                 {
                     if (_updateTree == true)
                     {
-                        foreach (UpdateTreeListDelegate del in UpdateTreeListCallback)
+                        // For Mono: a node removed under a collapsed node (a removed row's) has the shown rows after
+                        // it numbered from a hidden node's stale row, so they were drawn over the rows above until the
+                        // tab was changed. EndUpdate numbers them from the top, also after a callback that throws.
+                        TreeView tree = ParentTreeListNode?.TreeView;
+                        tree?.BeginUpdate();
+                        try
                         {
-                            del();
+                            foreach (UpdateTreeListDelegate del in UpdateTreeListCallback)
+                            {
+                                del();
+                            }
+                        }
+                        finally
+                        {
+                            tree?.EndUpdate();
                         }
                     }
                 }
@@ -3905,7 +3917,17 @@ namespace TallyConsoleApplication
                         }
                     }
                 }
-                base.OnCellValueChanged(e);
+                // For Mono: as in UpdateTreeList, for the tree updates of a rename (a renamed row's node removed).
+                TreeView tree = ParentTreeListNode?.TreeView;
+                tree?.BeginUpdate();
+                try
+                {
+                    base.OnCellValueChanged(e);
+                }
+                finally
+                {
+                    tree?.EndUpdate();
+                }
             }
         }
         protected override void OnKeyDown(KeyEventArgs e)

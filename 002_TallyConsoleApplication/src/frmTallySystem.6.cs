@@ -172,12 +172,18 @@ namespace TallyConsoleApplication
 				this.sourceDisplayThreadLock = new Object();
 			}
 
+			// For Mono: a node removed under a collapsed node (a renamed source's) has the shown rows after it
+			// numbered from a hidden node's stale row, so they were drawn over the rows above until the tab was
+			// changed. The updates run on the form's thread in turn, within BeginUpdate and EndUpdate, which
+			// numbers them from the top.
 			// Each call only queues its work on the UI thread when this runs off it. Clearing the
 			// running flag below therefore does not mean the trees have already been updated.
+			mainFormControl.BeginInvoke(new MethodInvoker(sourceSignalTree.BeginUpdate));
 			this.UpdateTreeListSourceNames();
 			this.UpdateTreeListDestinationNames();
 			this.UpdateTreeListSignalNames();
 			this.UpdateResourceInOutTree();
+			mainFormControl.BeginInvoke(new MethodInvoker(sourceSignalTree.EndUpdate));
 
 			// Lets a new refresh be started. The flag is cleared even if one of the updates above
 			// was skipped because UpdateTree was false.

@@ -378,6 +378,30 @@ public class MonoGridRuleTests
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
+                // Issue 38, item 2: under the collapsed Sources (Input Definitions) node, the second row renamed X9 (the
+                // tree updated by a thread, or by the table's handler), then removed (Edit > Remove Row): each shown row of
+                // the I/O tree lies one row below the one before it (Mono numbered the rows after a removed hidden node
+                // from its stale row).
+                TreeView ioTree = app.Field<TreeView>("sourceSignalTree");
+                LayoutEditorTests.TypeName(app, TableType.INPUT_DEFINITIONS, "IN1");
+                LayoutEditorTests.TypeName(app, TableType.INPUT_DEFINITIONS, "IN2");
+                foreach (TableType table in new[] { TableType.SOURCES, TableType.INPUT_DEFINITIONS })
+                    foreach (string step in new[] { "X9", "Remove Row" })
+                    {
+                        app.Form.NavigateToTable(table);
+                        grid = app.Form.currentGridView;
+                        grid.ParentTreeListNode.Collapse();
+                        grid.Focus();
+                        grid.CurrentCell = grid[grid.PrimaryColumnIndex, 1];
+                        app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+                        if (step == "Remove Row") app.Click("removeRowToolStripMenuItem");
+                        else { Assert.True(grid.BeginEdit(true)); grid.EditingControl.Text = step; grid.NotifyCurrentCellDirty(true); EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return); }
+                        app.Pump(1000);
+                        Assert.Equal(step == "X9", grid.ParentTreeListNode.Nodes.Cast<TreeNode>().Any(n => n.Text == "X9"));
+                        var rows = new System.Collections.Generic.List<int>();
+                        for (TreeNode node = ioTree.Nodes[0]; node != null; node = node.NextVisibleNode) rows.Add(node.Bounds.Y);
+                        Assert.Equal(rows.Select((y, i) => rows[0] + i * ioTree.ItemHeight), rows);
+                    }
                 Assert.Empty(app.Errors);
             }
             finally
