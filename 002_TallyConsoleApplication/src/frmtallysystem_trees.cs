@@ -829,7 +829,9 @@ namespace TallyConsoleApplication
                     var nodeName = NodeName.Generate("Hardware", "UMD", Tables.umdDeviceList[i].UniqueID);
                     if (!UMDGridView.ParentTreeListNode.Nodes.ContainsKey(nodeName))
                     {
-                        UMDGridView.ParentTreeListNode.Nodes.Insert(i, nodeName, nthDevice.Name);
+                        // For Mono: Insert refuses an index past the last node, as a unit of a repeated port/serial #/
+                        // section or with no name above leaves it (it has no node of its own); .NET puts the node last.
+                        UMDGridView.ParentTreeListNode.Nodes.Insert(Math.Min(i, UMDGridView.ParentTreeListNode.Nodes.Count), nodeName, nthDevice.Name);
                     }
                     else
                     {

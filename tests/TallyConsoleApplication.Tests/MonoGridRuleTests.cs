@@ -359,6 +359,19 @@ public class MonoGridRuleTests
                 Assert.Equal(new[] { "UMD1", "UMD2", "UMD4" }, Tables.umdDeviceList.Select(u => u.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
+                // Found along issue 38: UMD2 and UMD4 share port/serial #/section (one node); UMD5 typed below them and given
+                // serial # 5 gets its Display Units node (Mono refused the node's index, past the last node).
+                TreeView umdTree = app.Field<TreeView>("displaysTree");
+                foreach (string value in new[] { "UMD5", "5" })
+                {
+                    grid.CurrentCell = grid[Col(app, value == "5" ? "UMDSerialIDColumn" : "UMDDeviceNameColumn"), 3];
+                    Assert.True(grid.BeginEdit(true));
+                    grid.EditingControl.Text = value;
+                    grid.NotifyCurrentCellDirty(true);
+                    Assert.True(grid.EndEdit());
+                    app.Pump();
+                }
+                app.WaitFor(() => umdTree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "UMD5"), 3000);
 
                 // Issue 35, item 1: Sources, SRC1, Enter, SRC2, Enter, then the focus leaving for the tree.
                 app.Form.NavigateToTable(TableType.SOURCES);
