@@ -3624,13 +3624,16 @@ namespace TallyConsoleApplication
             object entry = _monoUneditedNewEntry;
             _monoUneditedNewEntry = null;
             if (entry == null || DataSource == null) return;
-            // As in .NET, the current cell moves from the entry's row to the row above first.
+            // As in .NET, the current cell moves from the entry's row to the row above first; with no row above, it
+            // is back on the new row once the entry is gone (no current cell left the keys nowhere).
+            int onlyRowColumn = CurrentCellAddress.Y == 0 && ((IList)DataSource).IndexOf(entry) == 0 ? CurrentCellAddress.X : -1;
             if (CurrentCellAddress.Y == ((IList)DataSource).IndexOf(entry)) CurrentCell = CurrentCellAddress.Y > 0 ? this[CurrentCellAddress.X, CurrentCellAddress.Y - 1] : null;
             // No user delete: the RowsRemoved handlers find no deleted row, nor that of an earlier Remove Row.
             object lastRowDeleted = _lastRowDeleted;
             _lastRowDeleted = null;
             ((IList)DataSource).Remove(entry);
             _lastRowDeleted = lastRowDeleted;
+            if (onlyRowColumn >= 0) CurrentCell = this[onlyRowColumn, NewRowIndex];
         }
         protected override void OnCellEnter(DataGridViewCellEventArgs e)
         {

@@ -379,11 +379,14 @@ public class MonoGridRuleTests
                 grid = app.Form.currentGridView;
                 grid.Focus();
                 grid.CurrentCell = grid[Col(app, "SourceNameColumn"), grid.NewRowIndex];
-                foreach (string name in new[] { "SRC1", "SRC2" })
+                // Issue 41, item 5: Esc on the first edit of the only row of the empty table leaves the new row current, so the
+                // SRC1 typed next goes into it (Mono left no current cell).
+                foreach (string name in new[] { "SRC0", "SRC1", "SRC2" })
                 {
                     Assert.True(grid.BeginEdit(true));
                     grid.EditingControl.Text = name;
                     grid.NotifyCurrentCellDirty(true);
+                    if (name == "SRC0") { Assert.True((bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape)); app.Pump(); Assert.True(grid.Focused); continue; }
                     EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return);
                     app.Pump();
                 }
