@@ -521,6 +521,14 @@ namespace TallyConsoleApplication
                 if (entry != null) ((IList)DataSource).Remove(entry);
                 base.OnLeave(e);
             }
+            // For Mono: Esc in an edit leaves the focus with no control (Mono's CancelEdit gives it to none), so the
+            // keys, and the Leave above on OK or Cancel, never came; the grid takes it back, as .NET keeps it.
+            protected override bool ProcessDialogKey(Keys keyData)
+            {
+                bool handled = base.ProcessDialogKey(keyData);
+                if (keyData == Keys.Escape && Type.GetType("Mono.Runtime") != null) Focus();
+                return handled;
+            }
             // For Mono: its grid never raises CurrentCellDirtyStateChanged, so the mark rests on the
             // value stored. Its cells are edited on entering them (EditOnEnter), and leaving one
             // untouched stores an empty value, so only a non-empty one counts as an edit.

@@ -252,7 +252,7 @@ public class MonoGridRuleTests
         {
             try
             {
-                bool leftUnedited = false;
+                bool leftUnedited = false, escKeptKeys = false;
                 app.OnDialogUntil<frmConfiguration>(d =>
                 {
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
@@ -267,6 +267,10 @@ public class MonoGridRuleTests
                         // Issue 32, item 1: a click into the new row, then on Cancel.
                         grid.Focus();
                         grid.CurrentCell = grid[0, grid.NewRowIndex];
+                        // Issue 41, item 4: Esc in it first, as Mono's X11 driver sends it to the cell's editor; the grid keeps the keys.
+                        Message esc = Message.Create(grid.EditingControl.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+                        if (!grid.EditingControl.PreProcessMessage(ref esc)) EditingJobApp.Invoke(grid.EditingControl, "WndProc", esc);
+                        escKeptKeys = grid.Focused;
                         ((Control)EditingJobApp.Get(d, "cancelButton")).Focus();
                         EditingJobApp.ClickButton(d, "Cancel");
                         return true;
@@ -285,6 +289,8 @@ public class MonoGridRuleTests
                 });
                 app.Click("configurationToolStripMenuItem");
                 Assert.Equal(new[] { "NET1", "NET2" }, networks.Cast<TSINetwork>().Select(n => n.Name));
+                Assert.True(escKeptKeys);
+                Assert.Empty(app.Errors);
             }
             finally
             {
