@@ -3707,7 +3707,9 @@ namespace TallyConsoleApplication
                 }
                 // For Mono: the closed dialog gives the focus back to no control (Windows gives it to the grid), and a
                 // click on a cell other than the current one does not focus the grid, so the keys typed next were lost.
-                if (Type.GetType("Mono.Runtime") != null) Focus();
+                // A window manager then activates the main window: Mono selects its active control, the outer split
+                // container, again, which leaves the focus on the inner one; with the grid as the active control it stays.
+                if (Type.GetType("Mono.Runtime") != null) { Focus(); FindForm().ActiveControl = this; }
             }
             return dcr;
         }

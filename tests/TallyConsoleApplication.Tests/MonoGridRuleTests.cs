@@ -107,6 +107,10 @@ public class MonoGridRuleTests
             app.Pump();
             // Issue 32: the grid has the focus again once the dialog is closed, so the keys typed next reach it.
             Assert.True(grid.Focused);
+            // Issue 41, item 2: and once a window manager activates the main window (Mono's X11 driver then sends it
+            // WM_ACTIVATE), which gave the focus to a split container.
+            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            Assert.True(grid.Focused);
             Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
