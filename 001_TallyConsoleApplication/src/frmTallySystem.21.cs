@@ -542,8 +542,12 @@ namespace TallyConsoleApplication
 
                 if (e.ColumnIndex == RouterLevelColumn.Index)
                 {
-                    // Throws if the primary cell is null, so the level editor expects a router
-                    // name to be present.
+                    // A row with no router name has no levels to edit, so no level editor opens.
+                    if (portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, e.RowIndex].Value == null)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
                     TopologyObject xpt = Tables.GetSwitcherRouterEntry(portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, e.RowIndex].Value.ToString());
 
                     if ((xpt != null) && (String.IsNullOrEmpty(xpt.LevelNames) == false))

@@ -3536,6 +3536,8 @@ namespace TallyConsoleApplication
                 CurrentCell.Selected = false;
             }
             base.OnCellBeginEdit(e);
+            // For Mono: an edit a handler refuses leaves the entry added on entering the new row unedited.
+            if (e.Cancel && _monoFirstEditNewEntry != null) _monoUneditedNewEntry = _monoFirstEditNewEntry;
         }
 
         protected override void OnCellEndEdit(DataGridViewCellEventArgs e)

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Level cell of a nameless router row; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -30,6 +30,18 @@ public class PortGridRuleTests
                 grid.CancelEdit();
             }
             Assert.Equal(new[] { "Generic UMD (TCP/IP)", PortDeviceType.ROUTER.ToString() }, new[] { umd.Protocol, router.Device?.Type.ToString() });
+            // Issue 41, item 1: the Level cell of a router row with no name (the blank row below the last, which
+            // has its entry under Mono, then the row Insert > Row puts above RTR1) opens no editor; the blank
+            // row below goes once left.
+            int level = app.Field<DataGridViewColumn>("RouterLevelColumn").Index;
+            grid.CurrentCell = grid[level, grid.NewRowIndex];
+            Assert.False(grid.BeginEdit(true));
+            grid.CurrentCell = grid[level, 0];
+            app.Pump();
+            app.Click("rowsToolStripMenuItem");
+            grid.CurrentCell = grid[level, 0];
+            Assert.False(grid.BeginEdit(true));
+            Assert.Equal(new[] { null, "RTR1" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
             Assert.Empty(app.Errors);
         }
     }
