@@ -79,6 +79,7 @@ public class MonoDialogRuleTests
             {
                 grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
                 grid.BeginEdit(true);
+                ((ComboBox)grid.EditingControl).SelectedIndex = 0;
                 EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
                 app.Form.NavigateToTable(next);
             }

@@ -556,7 +556,8 @@ public class MonoGridRuleTests
             LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "A");
             LayoutEditorTests.TypeName(app, TableType.UMD_EXPRESSIONS, "B");
             UMDDevice umd = new UMDDevice { Name = "UMD1", SerialID = "1", Section = 1 };
-            app.AddRows(Tables.umdDeviceList, umd);
+            UMDDevice blank = new UMDDevice { Name = "UMD2", SerialID = "2", Section = 1 };
+            app.AddRows(Tables.umdDeviceList, umd, blank);
             umd.ControlStyleName = "B";
             app.Form.NavigateToTable(TableType.DISPLAYS);
             DynamicTableGridView grid = app.Form.currentGridView;
@@ -564,6 +565,12 @@ public class MonoGridRuleTests
             grid.BeginEdit(true);
             grid.EndEdit();
             Assert.Equal("B", umd.ControlStyleName);
+            // Issue 41, item 3: a click on an empty style cell, nothing picked, stores no style.
+            grid.CurrentCell = grid[Col(app, "UMDControlStyleColumn"), 1];
+            grid.BeginEdit(true);
+            Assert.Equal("", grid.EditingControl.Text);
+            grid.EndEdit();
+            Assert.Null(blank.ControlStyleName);
         }
     }
 }

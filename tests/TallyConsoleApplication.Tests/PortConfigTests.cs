@@ -18,8 +18,8 @@ public class PortConfigTests
             DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
             grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
             grid.BeginEdit(true);
-            // A click on the item in the open drop-down list, as the combo box raises it.
-            EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
+            // A click on the first item in the open drop-down list.
+            ((ComboBox)grid.EditingControl).SelectedIndex = 0;
             app.Pump();
 
             Assert.Equal("Generic UMD (TCP/IP)", port.Protocol);

@@ -19,13 +19,14 @@ public class PortGridRuleTests
             app.AddRows(PortDeviceList.umdPortDeviceList, umd);
             app.AddRows(PortDeviceList.rtrPortDeviceList, router);
             DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
-            // Switchers shown, then Displays (or Routers), and the Protocol cell of its port clicked.
+            // Switchers shown, then Displays (or Routers), and the Protocol cell of its port clicked and its first item picked.
             foreach (TableType t in new[] { TableType.UMD_PORTS, TableType.RTR_PORTS })
             {
                 app.Form.NavigateToTable(TableType.SWR_PORTS);
                 app.Form.NavigateToTable(t);
                 grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
                 grid.BeginEdit(true);
+                ((ComboBox)grid.EditingControl).SelectedIndex = 0;
                 app.Pump();
                 grid.CancelEdit();
             }

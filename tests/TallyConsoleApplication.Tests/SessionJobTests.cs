@@ -97,7 +97,7 @@ namespace TallyConsoleApplication.Tests
                 DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
                 grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, 0];
                 grid.BeginEdit(true);
-                EditingJobApp.Invoke(grid.EditingControl, "OnSelectedIndexChanged", EventArgs.Empty);
+                ((ComboBox)grid.EditingControl).SelectedIndex = 0;
                 // Esc, as a picked Protocol needs under Mono (README, Known gaps).
                 grid.CancelEdit();
                 sw.OverrideCommSettings = true;
