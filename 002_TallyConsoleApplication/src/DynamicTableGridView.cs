@@ -2262,6 +2262,7 @@ namespace TallyConsoleApplication
             }
             fci.Dispose();
             fci = null;
+            MonoFocusAfterDialog();
         }
 
         public void removeColumn_Click(object sender, System.EventArgs e)
@@ -3457,6 +3458,7 @@ namespace TallyConsoleApplication
                     {
                         this.EndEdit();
                     }
+                    MonoFocusAfterDialog();
                 }
             }
         }
@@ -3706,15 +3708,24 @@ namespace TallyConsoleApplication
                     // edited stayed current, and Esc or the next cell threw on it. The edit goes with the row.
                     if (Type.GetType("Mono.Runtime") != null) CancelEdit();
                     Tables.RemoveAt(bList, rowIndex);
+                    // For Mono: it moves the current cell to the next row before the row goes and leaves CurrentCellAddress
+                    // there, a row below the cell drawn as current, so Down skipped a row. Setting the same cell again
+                    // takes the address from the cell, as .NET leaves the row that took the deleted one's place current.
+                    if (Type.GetType("Mono.Runtime") != null && CurrentCell != null) CurrentCell = CurrentCell;
                     frmTallySystem.mainFormControl.RemoveObjectFromMonitorControlParameters(item);
                 }
-                // For Mono: the closed dialog gives the focus back to no control (Windows gives it to the grid), and a
-                // click on a cell other than the current one does not focus the grid, so the keys typed next were lost.
-                // A window manager then activates the main window: Mono selects its active control, the outer split
-                // container, again, which leaves the focus on the inner one; with the grid as the active control it stays.
-                if (Type.GetType("Mono.Runtime") != null) { Focus(); FindForm().ActiveControl = this; }
+                MonoFocusAfterDialog();
             }
             return dcr;
+        }
+
+        // For Mono: a closed dialog gives the focus back to no control (Windows gives it to the grid), and a click
+        // on a cell other than the current one does not focus the grid, so the keys typed next were lost. A window
+        // manager then activates the main window: Mono selects its active control, the outer split container, again,
+        // which leaves the focus on the inner one; with the grid as the active control it stays.
+        void MonoFocusAfterDialog()
+        {
+            if (Type.GetType("Mono.Runtime") != null) { Focus(); FindForm().ActiveControl = this; }
         }
 
         public void ResetDuplicateDialogFlags()
@@ -4103,6 +4114,7 @@ namespace TallyConsoleApplication
                             this[colIndex, rowIndex + rv].Selected = true;
                         }
                     }
+                    MonoFocusAfterDialog();
                 }
             }
         }
@@ -4587,6 +4599,7 @@ namespace TallyConsoleApplication
                             MessageBox.Show("Not a valid input.  Only numerical values accepted", "Invalid Entry", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
+                    MonoFocusAfterDialog();
                 }
                 else
                 {

@@ -81,6 +81,9 @@ public class MonoGridRuleTests
             using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
                 grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
             EditingJobApp.Invoke(grid, "OnKeyDown", new KeyEventArgs(Keys.Up));
+            // Found with issue 41: Up goes from the new row, which took the deleted row's place, to S1 (Mono's current
+            // cell address stayed a row further down, so Up only went back to the new row).
+            Assert.Equal(0, grid.CurrentCellAddress.Y);
             Assert.Equal(new[] { "S1" }, Tables.sourceList.Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
@@ -111,6 +114,9 @@ public class MonoGridRuleTests
             // WM_ACTIVATE), which gave the focus to a split container.
             EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
             Assert.True(grid.Focused);
+            // Found with issue 41: the new row, which took S3's place, is current by its address too (Mono left it a row
+            // further down, so Down skipped a row).
+            Assert.Equal(2, grid.CurrentCellAddress.Y);
             Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
