@@ -4282,16 +4282,16 @@ namespace TallyConsoleApplication
                     // items of other types (the tally map input styles mix UMD, LED and output control styles); bound to a typed array, it reads it as .NET does.
                     if (cb.DataSource is List<ControlExpression>) cb.DataSource = ((List<ControlExpression>)cb.DataSource).ToArray();
                     // For Mono: its bound editing combo shows the list's current item, not the cell's value as .NET's does (the value set below replaced the cell's,
-                    // and an empty cell took the list's item). An empty cell opens with none chosen on a binding of its own: Mono moves a shared list position
-                    // through the first item to none, and the grid's earlier editing combos follow it (a port's Protocol took that item).
+                    // and an empty cell took the list's item). Each combo opens on a binding of its own, an empty cell's with none chosen: Mono moves a list position
+                    // shared with the grid's earlier editing combos, which follow it (a port's Protocol handler then reset that port's comm settings).
                     object value = this.CurrentCell.Value;
+                    cb.BindingContext = new BindingContext();
                     if (value != null && value.ToString() != "")
                     {
                         if (string.IsNullOrEmpty(cb.ValueMember)) cb.Text = value.ToString(); else cb.SelectedValue = value;
                     }
                     else
                     {
-                        cb.BindingContext = new BindingContext();
                         cb.SelectedIndex = -1;
                     }
                     if (!string.IsNullOrEmpty(e.Control.Text))

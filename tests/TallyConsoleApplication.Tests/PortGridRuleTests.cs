@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Level cell of a nameless router row; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -16,8 +16,9 @@ public class PortGridRuleTests
         {
             PortDevice umd = new PortDevice { Name = "UMD1", Type = PortDeviceType.UMD };
             PortDevice router = new PortDevice { Name = "RTR1", Type = PortDeviceType.ROUTER };
+            PortDevice other = new PortDevice { Name = "RTR2", Type = PortDeviceType.ROUTER, Protocol = "Generic Router (TCP/IP)" };
             app.AddRows(PortDeviceList.umdPortDeviceList, umd);
-            app.AddRows(PortDeviceList.rtrPortDeviceList, router);
+            app.AddRows(PortDeviceList.rtrPortDeviceList, router, other);
             DynamicTableGridView grid = app.Field<DynamicTableGridView>("portDeviceGridView");
             // Switchers shown, then Displays (or Routers), and the Protocol cell of its port clicked and its first item picked.
             foreach (TableType t in new[] { TableType.UMD_PORTS, TableType.RTR_PORTS })
@@ -31,6 +32,17 @@ public class PortGridRuleTests
                 grid.CancelEdit();
             }
             Assert.Equal(new[] { "Generic UMD (TCP/IP)", PortDeviceType.ROUTER.ToString() }, new[] { umd.Protocol, router.Device?.Type.ToString() });
+            // Issue 41, item 3: RTR2's Protocol clicked, then RTR1's, nothing picked: RTR1 keeps its baud rate (Mono's earlier editing combo
+            // followed the list position and its Protocol handler reset RTR1's comm settings).
+            router.BaudRate = "57600";
+            foreach (int row in new[] { 1, 0 })
+            {
+                grid.CurrentCell = grid[app.Field<DataGridViewColumn>("PortProtocolColumn").Index, row];
+                grid.BeginEdit(true);
+                app.Pump();
+                grid.CancelEdit();
+            }
+            Assert.Equal(new[] { "Generic Router (Serial)", "57600" }, new[] { router.Protocol, router.BaudRate });
             // Issue 41, item 1: the Level cell of a router row with no name (the blank row below the last, which
             // has its entry under Mono, then the row Insert > Row puts above RTR1) opens no editor; the blank
             // row below goes once left.
@@ -42,7 +54,7 @@ public class PortGridRuleTests
             app.Click("rowsToolStripMenuItem");
             grid.CurrentCell = grid[level, 0];
             Assert.False(grid.BeginEdit(true));
-            Assert.Equal(new[] { null, "RTR1" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
+            Assert.Equal(new[] { null, "RTR1", "RTR2" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
             Assert.Empty(app.Errors);
         }
     }
