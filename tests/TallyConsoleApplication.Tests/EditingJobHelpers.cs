@@ -227,6 +227,8 @@ internal sealed class EditingJobApp : IDisposable
 
     /// <summary>Calls a method of the main window by name (the one whose parameter count matches).</summary>
     public object Call(string method, params object[] args) { return Invoke(Form, method, args); }
+    /// <summary>The WM_ACTIVATE that Mono's X11 driver sends the main window when a window manager activates it.</summary>
+    public void Activate() { Invoke(Form, "WndProc", Message.Create(Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero)); }
 
     public static object Invoke(object target, string method, params object[] args)
     {

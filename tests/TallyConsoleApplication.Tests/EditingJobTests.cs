@@ -237,7 +237,7 @@ public class EditingJobTests
             Assert.Equal(new[] { "CAM09", "CAM10", "CAM11", "CAM12", "CAM13" }, Subroutines().Take(5).Select(g => g.Name));
             // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window
             // (Mono's X11 driver then sends it WM_ACTIVATE, which gave the focus to a split container).
-            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            app.Activate();
             Assert.True(grid.Focused);
         }
     }
@@ -259,7 +259,7 @@ public class EditingJobTests
             app.Click("usingCommandWindowToolStripMenuItem");
             Assert.Equal(new[] { "CAM1", "CAM2", "CAM3" }, Subroutines().Take(3).Select(g => g.Comment));
             // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
-            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            app.Activate();
             Assert.True(grid.Focused);
         }
     }
@@ -344,7 +344,7 @@ public class EditingJobTests
 
             Assert.Equal("CAM1 & CAM2", g.Expression);
             // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
-            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            app.Activate();
             Assert.True(grid.Focused);
         }
     }

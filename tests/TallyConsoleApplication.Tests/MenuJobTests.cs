@@ -35,7 +35,7 @@ public class MenuJobTests
             app.Click("columnsToolStripMenuItem");
             Assert.Equal(3, grid.DynamicColumnCount);
             // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
-            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            app.Activate();
             Assert.True(grid.Focused);
 
             EditingJobApp.Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(grid.DynamicColumnIndex + 1, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)));

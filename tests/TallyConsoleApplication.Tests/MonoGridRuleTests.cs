@@ -112,7 +112,7 @@ public class MonoGridRuleTests
             Assert.True(grid.Focused);
             // Issue 41, item 2: and once a window manager activates the main window (Mono's X11 driver then sends it
             // WM_ACTIVATE), which gave the focus to a split container.
-            EditingJobApp.Invoke(app.Form, "WndProc", Message.Create(app.Form.Handle, 0x6, (IntPtr)1, IntPtr.Zero));
+            app.Activate();
             Assert.True(grid.Focused);
             // Found with issue 41: the new row, which took S3's place, is current by its address too (Mono left it a row
             // further down, so Down skipped a row).
