@@ -1244,12 +1244,10 @@ namespace TallyConsoleApplication
                 {
                     xreader.ReadStartElement("network");
                     TSINetwork newNetwork = new TSINetwork();
-                    xreader.ReadStartElement("name");
-                    newNetwork.Name = xreader.ReadString();
-                    xreader.ReadEndElement();
-                    xreader.ReadStartElement("type");
-                    newNetwork.NetworkType = xreader.ReadString();
-                    xreader.ReadEndElement();
+                    // ReadElementString also reads an empty element, as <type /> is written for a
+                    // network without a type (or <name /> for one without a name).
+                    newNetwork.Name = xreader.ReadElementString("name");
+                    newNetwork.NetworkType = xreader.ReadElementString("type");
                     networkList.Add(newNetwork);
                     xreader.ReadEndElement();
                 }

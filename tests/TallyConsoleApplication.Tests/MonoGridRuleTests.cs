@@ -203,23 +203,33 @@ public class MonoGridRuleTests
                 {
                     ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
-                    foreach (string name in new[] { "NET1", "NET2" })
+                    foreach (string name in new[] { "NET1", "NET2", "NET3" })
                     {
-                        // Type the name into the new row and press Tab, then pick the type.
+                        // Type the name into the new row and press Tab, then pick the type
+                        // (none for NET2, written as <type />).
                         grid.CurrentCell = grid[0, grid.NewRowIndex];
                         grid.BeginEdit(true);
                         grid.EditingControl.Text = name;
                         grid.NotifyCurrentCellDirty(true);
                         EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Tab);
                         grid.EndEdit();
-                        grid.CurrentCell.Value = "Local Network";
+                        if (name != "NET2")
+                            grid.CurrentCell.Value = "Local Network";
                     }
+                    // NET3's name cleared again is written as <name />.
+                    grid.CurrentCell = grid[0, 2];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "";
+                    grid.NotifyCurrentCellDirty(true);
+                    grid.EndEdit();
                     EditingJobApp.ClickButton(d, "OK");
                 });
                 app.Click("configurationToolStripMenuItem");
                 string xml = File.ReadAllText((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
                 Assert.Contains("<name>NET1</name>", xml);
                 Assert.Contains("<name>NET2</name>", xml);
+                Assert.Contains("<type />", xml);
+                Assert.Contains("<name />", xml);
 
                 app.OnDialog<frmConfiguration>(d =>
                 {
@@ -228,7 +238,8 @@ public class MonoGridRuleTests
                     EditingJobApp.ClickButton(d, "Cancel");
                 });
                 app.Click("configurationToolStripMenuItem");
-                Assert.Equal(new[] { "NET1", "NET2" }, shown);
+                // Every network written loads again, the ones after an empty element too.
+                Assert.Equal(new[] { "NET1", "NET2", "" }, shown);
                 Assert.Empty(app.Errors);
             }
             finally
