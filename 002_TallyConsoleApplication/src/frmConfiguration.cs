@@ -537,6 +537,14 @@ namespace TallyConsoleApplication
                 if (e.RowIndex >= 0 && !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value))) _monoUneditedNewEntry = null;
                 base.OnCellValueChanged(e);
             }
+            // For Mono: on creating its handle (the TSI Network tab first shown) it binds the rows again and
+            // opens the first cell's editor before it adds the new-row placeholder, so a lone network's row was
+            // taken for that placeholder, its editor opened empty and OK wrote the empty name over the network's.
+            protected override void OnHandleCreated(EventArgs e)
+            {
+                base.OnHandleCreated(e);
+                if (Type.GetType("Mono.Runtime") != null) RefreshEdit();
+            }
         }
 
         #endregion Form Control Methods

@@ -199,12 +199,14 @@ public class MonoGridRuleTests
             {
                 // OK also stores every setting in HKCU; other tests' settings stay as they are.
                 EditingJobApp.SetConfig("EnableRegistryWrites", false);
-                app.OnDialog<frmConfiguration>(d =>
+                // Issue 44, item 3: NET1 is saved alone, then shown again on the TSI Network tab as NET2 is typed (Mono's
+                // grid opened the lone network's editor empty, and leaving it wrote the empty name over NET1).
+                foreach (string name in new[] { "NET1", "NET2" })
                 {
-                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
-                    DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
-                    foreach (string name in new[] { "NET1", "NET2" })
+                    app.OnDialog<frmConfiguration>(d =>
                     {
+                        ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
+                        DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
                         // Type the name into the new row and press Tab, then pick the type.
                         grid.CurrentCell = grid[0, grid.NewRowIndex];
                         grid.BeginEdit(true);
@@ -213,10 +215,10 @@ public class MonoGridRuleTests
                         EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Tab);
                         grid.EndEdit();
                         grid.CurrentCell.Value = "Local Network";
-                    }
-                    EditingJobApp.ClickButton(d, "OK");
-                });
-                app.Click("configurationToolStripMenuItem");
+                        EditingJobApp.ClickButton(d, "OK");
+                    });
+                    app.Click("configurationToolStripMenuItem");
+                }
                 string xml = File.ReadAllText((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
                 Assert.Contains("<name>NET1</name>", xml);
                 Assert.Contains("<name>NET2</name>", xml);
