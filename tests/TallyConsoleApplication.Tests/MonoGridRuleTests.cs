@@ -199,32 +199,40 @@ public class MonoGridRuleTests
             {
                 // OK also stores every setting in HKCU; other tests' settings stay as they are.
                 EditingJobApp.SetConfig("EnableRegistryWrites", false);
-                app.OnDialog<frmConfiguration>(d =>
+                // Issue 44, item 3: NET1 is saved alone, then shown again on the TSI Network tab as NET2 and NET3 are typed (Mono's
+                // grid opened the lone network's editor empty, and leaving it wrote the empty name over NET1).
+                foreach (string[] names in new[] { new[] { "NET1" }, new[] { "NET2", "NET3" } })
                 {
-                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
-                    DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
-                    foreach (string name in new[] { "NET1", "NET2", "NET3" })
+                    app.OnDialog<frmConfiguration>(d =>
                     {
-                        // Type the name into the new row and press Tab, then pick the type
-                        // (none for NET2, written as <type />).
-                        grid.CurrentCell = grid[0, grid.NewRowIndex];
-                        grid.BeginEdit(true);
-                        grid.EditingControl.Text = name;
-                        grid.NotifyCurrentCellDirty(true);
-                        EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Tab);
-                        grid.EndEdit();
-                        if (name != "NET2")
-                            grid.CurrentCell.Value = "Local Network";
-                    }
-                    // NET3's name cleared again is written as <name />.
-                    grid.CurrentCell = grid[0, 2];
-                    grid.BeginEdit(true);
-                    grid.EditingControl.Text = "";
-                    grid.NotifyCurrentCellDirty(true);
-                    grid.EndEdit();
-                    EditingJobApp.ClickButton(d, "OK");
-                });
-                app.Click("configurationToolStripMenuItem");
+                        ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
+                        DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
+                        foreach (string name in names)
+                        {
+                            // Type the name into the new row and press Tab, then pick the type
+                            // (none for NET2, written as <type />).
+                            grid.CurrentCell = grid[0, grid.NewRowIndex];
+                            grid.BeginEdit(true);
+                            grid.EditingControl.Text = name;
+                            grid.NotifyCurrentCellDirty(true);
+                            EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Tab);
+                            grid.EndEdit();
+                            if (name != "NET2")
+                                grid.CurrentCell.Value = "Local Network";
+                        }
+                        if (names.Length > 1)
+                        {
+                            // NET3's name cleared again is written as <name />.
+                            grid.CurrentCell = grid[0, 2];
+                            grid.BeginEdit(true);
+                            grid.EditingControl.Text = "";
+                            grid.NotifyCurrentCellDirty(true);
+                            grid.EndEdit();
+                        }
+                        EditingJobApp.ClickButton(d, "OK");
+                    });
+                    app.Click("configurationToolStripMenuItem");
+                }
                 string xml = File.ReadAllText((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml");
                 Assert.Contains("<name>NET1</name>", xml);
                 Assert.Contains("<name>NET2</name>", xml);
