@@ -475,8 +475,17 @@ namespace TallyConsoleApplication
             }
         }
 
+        // For Mono: its grid begins the edit again on the typed key's character message, which comes while the
+        // dialog of the edit's first begin runs; that second begin is refused, so one dialog opens per edit.
+        bool portDeviceCellDialogShown = false;
+
         private void portDeviceGridView_CellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)
         {
+            if (portDeviceCellDialogShown)
+            {
+                e.Cancel = true;
+                return;
+            }
             if (portDeviceGridView.Rows[e.RowIndex].IsNewRow == false)
             {
                 PortDevice device = ((BindingList<PortDevice>)portDeviceGridView.DataSource)[e.RowIndex];
@@ -525,7 +534,9 @@ namespace TallyConsoleApplication
                             }
                         }
 
+                        portDeviceCellDialogShown = true;
                         area = inputbox.Show("Router Area Name", "Enter area name for Encore router (optional):", area);
+                        portDeviceCellDialogShown = false;
 
                         // An empty or cancelled area entry stores the bare name, dropping any old
                         // area.
@@ -559,7 +570,9 @@ namespace TallyConsoleApplication
 
                         frmLevelEdit p = new frmLevelEdit(xpt.LevelNodeNames);
 
+                        portDeviceCellDialogShown = true;
                         p.ShowDialog();
+                        portDeviceCellDialogShown = false;
 
                         // Need to forcefully remove node name data
                         xpt.LevelNodeNames = null;

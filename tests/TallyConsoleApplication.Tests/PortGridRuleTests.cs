@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter typed in a named one; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -55,6 +55,39 @@ public class PortGridRuleTests
             grid.CurrentCell = grid[level, 0];
             Assert.False(grid.BeginEdit(true));
             Assert.Equal(new[] { null, "RTR1", "RTR2" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
+            // Issue 44, item 2: RTR3 typed in the new row and its Level typed `a`; then a letter typed in that Level cell,
+            // its character message posted after the key down as Mono's X11 driver posts it: one level editor opens,
+            // showing `a` as it is; `a` renamed L1 and L2 added there, OK: the Level cell and the router keep L1,L2.
+            LayoutEditorTests.TypeName(app, TableType.RTR_PORTS, "RTR3");
+            grid.CurrentCell = grid[level, 3];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "a";
+            grid.EndEdit();
+            app.Pump();
+            string shown = null;
+            app.OnDialog<frmLevelEdit>(f =>
+            {
+                DataGridView levels = (DataGridView)EditingJobApp.Get(f, "levelGridView");
+                shown = levels.IsCurrentCellInEditMode ? levels.EditingControl.Text : (string)levels[0, 0].Value;
+                levels.CancelEdit();
+                levels[0, 0].Value = "L1";
+                levels.Rows.Add("L2");
+                EditingJobApp.ClickButton(f, "OK");
+            });
+            grid.Focus();
+            Message down = Message.Create(grid.Handle, 0x100, (IntPtr)Keys.B, IntPtr.Zero);
+            Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            if (!grid.PreProcessMessage(ref down))
+            {
+                if (xplatUI != null) EditingJobApp.Invoke(xplatUI, "PostMessage", grid.Handle, Enum.ToObject(typeof(Control).Assembly.GetType("System.Windows.Forms.Msg"), 0x102), (IntPtr)'b', IntPtr.Zero);
+                EditingJobApp.Invoke(grid, "WndProc", down);
+            }
+            app.Pump(300);
+            grid.EndEdit();
+            app.Pump();
+            Assert.Equal("a", shown);
+            Assert.Empty(app.Unexpected);
+            Assert.Equal(new[] { "L1,L2", "L1,L2" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, Tables.GetSwitcherRouterEntry("RTR3").LevelNames });
             Assert.Empty(app.Errors);
         }
     }
