@@ -586,6 +586,9 @@ namespace TallyConsoleApplication
                         // cell, so the dialog result is not left in edit mode.
                         portDeviceGridView[e.ColumnIndex + 1, e.RowIndex].Selected = true;
                         portDeviceGridView[e.ColumnIndex + 1, e.RowIndex].Selected = false;
+                        // For Mono: that leaves the cell in edit, and the keys went elsewhere after the dialog;
+                        // the edit is not begun and the grid gets the keys back.
+                        if (Type.GetType("Mono.Runtime") != null) { e.Cancel = true; portDeviceGridView.MonoFocusAfterDialog(); }
                     }
                 }
             }

@@ -3725,7 +3725,7 @@ namespace TallyConsoleApplication
         // on a cell other than the current one does not focus the grid, so the keys typed next were lost. A window
         // manager then activates the main window: Mono selects its active control, the outer split container, again,
         // which leaves the focus on the inner one; with the grid as the active control it stays.
-        void MonoFocusAfterDialog()
+        internal void MonoFocusAfterDialog()
         {
             if (Type.GetType("Mono.Runtime") != null) { Focus(); FindForm().ActiveControl = this; }
         }

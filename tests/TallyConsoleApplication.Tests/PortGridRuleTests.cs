@@ -83,8 +83,9 @@ public class PortGridRuleTests
                 EditingJobApp.Invoke(grid, "WndProc", down);
             }
             app.Pump(300);
-            grid.EndEdit();
-            app.Pump();
+            // The editor's result is not left in edit, and the keys come back to the grid.
+            Assert.False(grid.IsCurrentCellInEditMode);
+            Assert.True(grid.Focused);
             Assert.Equal("a", shown);
             Assert.Empty(app.Unexpected);
             Assert.Equal(new[] { "L1,L2", "L1,L2" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, Tables.GetSwitcherRouterEntry("RTR3").LevelNames });
