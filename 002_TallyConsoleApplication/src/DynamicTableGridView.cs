@@ -2013,6 +2013,8 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
         {
+            // For Mono: it raises a header click for a drag from a cell released over the header (.NET raises none).
+            if (_dragSelect) return;
             _selectedColumnIndex = e.ColumnIndex;
             this.EndEdit();
             this.CurrentCell = null;
@@ -2281,6 +2283,9 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            // A press ends a drag whose release the grid did not get (under Mono a combo cell's opened list takes it), so
+            // a column border drag after it resizes, and a header click selects its column.
+            _dragSelect = false;
             if (e.Button == MouseButtons.Left)
             {
                 selectedCellGroupStart = selectedCellGroupEnd = null;
@@ -2383,8 +2388,26 @@ namespace TallyConsoleApplication
                 int colIndex;
                 int rowIndex;
                 hti = this.HitTest(e.X, e.Y);
-
-                if ( hti.Type == DataGridViewHitTestType.Cell )
+                // For Mono: its grid leaves FirstDisplayedCell null, its FirstDisplayedScrolling indexes neither tell nor set the
+                // scroll position (it scrolls only to show the current cell), and its hit test goes on past the grid's edges. Past
+                // the cells the range goes on to the row or column beyond the displayed ones at that edge (to the last column past
+                // the right edge, as below), and that cell is made current, which scrolls it into view.
+                Size cells = new Size(ClientSize.Width - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0), ClientSize.Height - (HorizontalScrollBar.Visible ? HorizontalScrollBar.Height : 0));
+                int dx = e.X < 0 ? -1 : e.X >= cells.Width ? 1 : 0, dy = e.Y <= ColumnHeadersHeight ? -1 : e.Y >= cells.Height ? 1 : 0;
+                if (Type.GetType("Mono.Runtime") != null && (dx != 0 || dy != 0))
+                {
+                    HitTestInfo edge = HitTest(dx != 0 ? RowHeadersWidth + 1 : e.X, dy != 0 ? ColumnHeadersHeight + 1 : e.Y);
+                    if (edge.Type == DataGridViewHitTestType.Cell)
+                    {
+                        this.EndEdit();
+                        this.CurrentCell = _dragEndPaintingCell = this[_mappedColumn.ToIdx(dx > 0 ? _mappedColumn.Map.Count - 1 : Math.Max(_mappedColumn[edge.ColumnIndex] + dx, 0)),
+                                                                       Math.Min(Math.Max(edge.RowIndex + (dy > 0 ? DisplayedRowCount(false) : dy), 0), RowCount - 1)];
+                        selectedCellGroupStart = TopLeftRegion(_dragStartPaintingCell, _dragEndPaintingCell);
+                        selectedCellGroupEnd = BottomRightRegion(_dragStartPaintingCell, _dragEndPaintingCell);
+                        Invalidate();
+                    }
+                }
+                else if ( hti.Type == DataGridViewHitTestType.Cell )
                 {
                     if (_dragStartPaintingCell != null &&
                         _dragStartPaintingCell.RowIndex == hti.RowIndex &&

@@ -89,6 +89,53 @@ public class MonoGridRuleTests
         }
     }
 
+    // Issue 44, item 1: a drag from a cell below the grid and over the column header scrolls a row a move and takes the
+    // range along, which a release over the header keeps; a column border drag after a press whose release the grid did
+    // not get resizes the column.
+    [Fact]
+    public void DragPastTheCellsScrollsAndSelects()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.AddRows(Tables.sourceList, Enumerable.Range(1, 60).Select(i => (object)new Source("S" + i)).ToArray());
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            int name = Col(app, "SourceNameColumn");
+            // The first row shown, as the grid draws it (Mono's FirstDisplayedScrollingRowIndex is a field of its own).
+            Func<int> first = () => grid.HitTest(grid.RowHeadersWidth + 1, grid.ColumnHeadersHeight + 1).RowIndex;
+            grid.CurrentCell = grid[name, 40];
+            int top = first(), shown = grid.DisplayedRowCount(false);
+            Rectangle from = grid.GetCellDisplayRectangle(name, top + 2, true);
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, from.X + 5, grid.Height + 5, 0));
+            Assert.Equal(top + 1, first());
+            Assert.Equal(new[] { top + 2, top + shown }, new[] { grid.selectedCellGroupStart.RowIndex, grid.selectedCellGroupEnd.RowIndex });
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, from.X + 5, 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, from.X + 6, 5, 0));
+            Assert.Equal(top - 1, first());
+            Assert.Equal(new[] { top - 1, top + 2 }, new[] { grid.selectedCellGroupStart.RowIndex, grid.selectedCellGroupEnd.RowIndex });
+            // Released over the header, with Mono's click before the release.
+            MouseEventArgs release = new MouseEventArgs(MouseButtons.Left, 1, from.X + 6, 5, 0);
+            EditingJobApp.Invoke(grid, "OnMouseClick", release);
+            EditingJobApp.Invoke(grid, "OnMouseUp", release);
+            Assert.Equal(new[] { top - 1, top + 2 }, new[] { grid.selectedCellGroupStart.RowIndex, grid.selectedCellGroupEnd.RowIndex });
+            Assert.NotNull(grid.CurrentCell);
+
+            // A press on a cell whose release goes elsewhere (under Mono a combo cell's opened list takes it), then a drag
+            // of the Name header's right border.
+            Rectangle header = grid.GetCellDisplayRectangle(name, -1, true);
+            int width = grid.Columns[name].Width;
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X + 5, from.Y + 5, 0));
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, header.Right - 1, header.Height / 2, 0));
+            EditingJobApp.Invoke(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, header.Right + 39, header.Height / 2, 0));
+            EditingJobApp.Invoke(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, header.Right + 39, header.Height / 2, 0));
+            Assert.Equal(width + 40, grid.Columns[name].Width);
+            Assert.Equal(top - 1, first());
+            Assert.Empty(app.Errors);
+        }
+    }
+
     // Issue 29, item 4: Ctrl+Del after a click on another row's header deletes that row.
     [Fact]
     public void CtrlDelAfterARowHeaderClickDeletesThatRow()
