@@ -311,12 +311,17 @@ public class MonoGridRuleTests
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
-            app.AddRows(Tables.sourceList, new Source("CAM1"));
+            app.AddRows(Tables.sourceList, Enumerable.Range(1, 60).Select(i => (object)new Source("CAM" + i)).ToArray());
             app.Form.NavigateToTable(TableType.SOURCES);
+            DynamicTableGridView grid = app.Form.currentGridView;
+            // Scrolled down: the row drawn at the top, not row 0, gives the cell.
+            grid.CurrentCell = grid[Col(app, "SourceNameColumn"), 40];
+            app.Pump();
+            int top = grid.HitTest(grid.RowHeadersWidth + 1, grid.ColumnHeadersHeight + 1).RowIndex;
             app.Field<TreeView>("sourceSignalTree").Focus();
             app.Click("navigateToRightControlToolStripMenuItem");
-            DataGridViewCell cell = app.Form.currentGridView.CurrentCell;
-            Assert.True(cell != null && cell.RowIndex == 0 && cell.Visible);
+            DataGridViewCell cell = grid.CurrentCell;
+            Assert.True(top > 0 && cell != null && cell.RowIndex == top && cell.Visible);
         }
     }
 
