@@ -2334,6 +2334,9 @@ namespace TallyConsoleApplication
                     Invalidate();
                 }
             }
+            // For Mono: its grid makes a right-clicked cell current (.NET leaves the current cell), and entering it dropped
+            // the selected range that the context menu, opened on the click, acts on.
+            if (e.Button == MouseButtons.Right && Type.GetType("Mono.Runtime") != null) return;
             base.OnMouseDown(e);
             // For Mono: a row header click selects the row but leaves the current cell on the old row (.NET
             // moves it to the row's first cell), so Ctrl+Del and Remove Row deleted the old row.
@@ -5243,6 +5246,20 @@ namespace TallyConsoleApplication
             }
         }
 
+        // For Mono: its FirstDisplayedScrolling indexes are stored values that do not follow the scroll (and setting them
+        // scrolls nothing); the row and column drawn at the top left are read instead.
+        public new int FirstDisplayedScrollingRowIndex
+        {
+            get { return Type.GetType("Mono.Runtime") != null ? HitTest(RowHeadersWidth + 1, ColumnHeadersHeight + 1).RowIndex : base.FirstDisplayedScrollingRowIndex; }
+            set { base.FirstDisplayedScrollingRowIndex = value; }
+        }
+
+        public new int FirstDisplayedScrollingColumnIndex
+        {
+            get { return Type.GetType("Mono.Runtime") != null ? HitTest(RowHeadersWidth + 1, 1).ColumnIndex : base.FirstDisplayedScrollingColumnIndex; }
+            set { base.FirstDisplayedScrollingColumnIndex = value; }
+        }
+
         /// <summary>
         /// Returns the on-screen rectangle of the visible part of a cell range. Corners scrolled
         /// out of view are clamped to the first or last displayed row or column. Returns an empty
@@ -5258,6 +5275,9 @@ namespace TallyConsoleApplication
 
             Rectangle rect = GetCellDisplayRectangle(topLeft.ColumnIndex, topLeft.RowIndex, false);
             Rectangle rect2 = GetCellDisplayRectangle(bottomRight.ColumnIndex, bottomRight.RowIndex, false);
+            // For Mono: a cell scrolled out of view gives a rectangle of no height or width (.NET an empty one).
+            if (rect.Height == 0 || rect.Width == 0) rect = Rectangle.Empty;
+            if (rect2.Height == 0 || rect2.Width == 0) rect2 = Rectangle.Empty;
 
             if (rect.IsEmpty && rect2.IsEmpty)
             {

@@ -606,9 +606,9 @@ namespace TallyConsoleApplication
                 {
                     int selectedTab = areaSelectionTab.SelectedIndex;
                     treeViewList[selectedTab].UnselectAll();
-                    // For Mono: its grid leaves FirstDisplayedCell null, and its FirstDisplayedScrollingRowIndex does not
-                    // follow the scroll; the first visible cell of the row drawn at the top is taken instead.
-                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), Math.Max(currentGridView.HitTest(currentGridView.RowHeadersWidth + 1, currentGridView.ColumnHeadersHeight + 1).RowIndex, 0)] : null);
+                    // For Mono: its grid leaves FirstDisplayedCell null; the first visible cell of the
+                    // first displayed row is taken instead.
+                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), currentGridView.FirstDisplayedScrollingRowIndex] : null);
                     currentGridView.Focus();
                 }
                 return;
@@ -628,7 +628,7 @@ namespace TallyConsoleApplication
                     }
 
                     // For Mono: as above.
-                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), Math.Max(currentGridView.HitTest(currentGridView.RowHeadersWidth + 1, currentGridView.ColumnHeadersHeight + 1).RowIndex, 0)] : null);
+                    currentGridView.CurrentCell = currentGridView.FirstDisplayedCell ?? (currentGridView.RowCount > 0 ? currentGridView[currentGridView._mappedColumn.ToIdx(0), currentGridView.FirstDisplayedScrollingRowIndex] : null);
                     currentGridView.Focus();
                     return;
                 }

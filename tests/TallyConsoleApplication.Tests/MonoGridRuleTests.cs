@@ -90,7 +90,7 @@ public class MonoGridRuleTests
     }
 
     // Issue 44, item 1: a drag from a cell below the grid and over the column header scrolls a row a move and takes the
-    // range along, which a release over the header keeps; a column border drag after a press whose release the grid did
+    // range along, which a release over the header and a right press inside it keep; a column border drag after a press whose release the grid did
     // not get resizes the column.
     [Fact]
     public void DragPastTheCellsScrollsAndSelects()
@@ -121,6 +121,9 @@ public class MonoGridRuleTests
             EditingJobApp.Invoke(grid, "OnMouseUp", release);
             Assert.Equal(new[] { top - 1, top + 2 }, new[] { grid.selectedCellGroupStart.RowIndex, grid.selectedCellGroupEnd.RowIndex });
             Assert.NotNull(grid.CurrentCell);
+            // A right press inside the range, for its context menu, keeps it.
+            EditingJobApp.Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, from.X + 5, from.Y + 5, 0));
+            Assert.Equal(new[] { top - 1, top + 2 }, new[] { grid.selectedCellGroupStart.RowIndex, grid.selectedCellGroupEnd.RowIndex });
 
             // A press on a cell whose release goes elsewhere (under Mono a combo cell's opened list takes it), then a drag
             // of the Name header's right border.
@@ -314,10 +317,14 @@ public class MonoGridRuleTests
             app.AddRows(Tables.sourceList, Enumerable.Range(1, 60).Select(i => (object)new Source("CAM" + i)).ToArray());
             app.Form.NavigateToTable(TableType.SOURCES);
             DynamicTableGridView grid = app.Form.currentGridView;
-            // Scrolled down: the row drawn at the top, not row 0, gives the cell.
-            grid.CurrentCell = grid[Col(app, "SourceNameColumn"), 40];
+            // Scrolled down: the row drawn at the top, not row 0, gives the cell, and a range whose top row is
+            // scrolled out is drawn from it.
+            int name = Col(app, "SourceNameColumn");
+            grid.CurrentCell = grid[name, 40];
             app.Pump();
             int top = grid.HitTest(grid.RowHeadersWidth + 1, grid.ColumnHeadersHeight + 1).RowIndex;
+            Rectangle range = (Rectangle)EditingJobApp.Invoke(grid, "GetDisplayedCellRange", grid[name, 0], grid[name, top + 1]);
+            Assert.Equal(grid.GetCellDisplayRectangle(name, top, false).Top, range.Top);
             app.Field<TreeView>("sourceSignalTree").Focus();
             app.Click("navigateToRightControlToolStripMenuItem");
             DataGridViewCell cell = grid.CurrentCell;
