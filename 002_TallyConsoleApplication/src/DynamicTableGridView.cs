@@ -2391,8 +2391,8 @@ namespace TallyConsoleApplication
                 int colIndex;
                 int rowIndex;
                 hti = this.HitTest(e.X, e.Y);
-                // For Mono: its grid leaves FirstDisplayedCell null, its FirstDisplayedScrolling indexes neither tell nor set the
-                // scroll position (it scrolls only to show the current cell), and its hit test goes on past the grid's edges. Past
+                // For Mono: its grid leaves FirstDisplayedCell null, setting its FirstDisplayedScrolling indexes scrolls nothing
+                // (it scrolls only to show the current cell), and its hit test goes on past the grid's edges. Past
                 // the cells the range goes on to the row or column beyond the displayed ones at that edge (to the last column past
                 // the right edge, as below), and that cell is made current, which scrolls it into view.
                 Size cells = new Size(ClientSize.Width - (VerticalScrollBar.Visible ? VerticalScrollBar.Width : 0), ClientSize.Height - (HorizontalScrollBar.Visible ? HorizontalScrollBar.Height : 0));
