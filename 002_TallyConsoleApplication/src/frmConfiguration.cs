@@ -512,9 +512,11 @@ namespace TallyConsoleApplication
                 base.OnRowLeave(e);
             }
             // For Mono: leaving the grid (for OK, Cancel or another page) raises no RowLeave; the
-            // unedited entry is dropped then, as .NET does.
+            // unedited entry is dropped then, as .NET does. The open edit is ended first (Mono's own OnLeave ends it
+            // only after), so a name typed into the new row but not yet stored counts as an edit and is kept.
             protected override void OnLeave(EventArgs e)
             {
+                if (_monoUneditedNewEntry != null) EndEdit(DataGridViewDataErrorContexts.LeaveControl);
                 object entry = _monoUneditedNewEntry;
                 _monoUneditedNewEntry = null;
                 if (entry != null && CurrentCellAddress.Y == ((IList)DataSource).IndexOf(entry)) CurrentCell = CurrentCellAddress.Y > 0 ? this[CurrentCellAddress.X, CurrentCellAddress.Y - 1] : null;

@@ -278,6 +278,12 @@ public class MonoGridRuleTests
                             grid.EditingControl.Text = "";
                             grid.NotifyCurrentCellDirty(true);
                             grid.EndEdit();
+                            // Issue 47, item 1: NET4 typed into the new row, then a click on OK at once, with no Return or Tab.
+                            grid.Focus();
+                            grid.CurrentCell = grid[0, grid.NewRowIndex];
+                            grid.BeginEdit(true);
+                            grid.EditingControl.Text = "NET4";
+                            ((Control)EditingJobApp.Get(d, "OKButton")).Focus();
                         }
                         EditingJobApp.ClickButton(d, "OK");
                     });
@@ -288,6 +294,7 @@ public class MonoGridRuleTests
                 Assert.Contains("<name>NET2</name>", xml);
                 Assert.Contains("<type />", xml);
                 Assert.Contains("<name />", xml);
+                Assert.Contains("<name>NET4</name>", xml);
 
                 app.OnDialog<frmConfiguration>(d =>
                 {
@@ -297,7 +304,7 @@ public class MonoGridRuleTests
                 });
                 app.Click("configurationToolStripMenuItem");
                 // Every network written loads again, the ones after an empty element too.
-                Assert.Equal(new[] { "NET1", "NET2", "" }, shown);
+                Assert.Equal(new[] { "NET1", "NET2", "", "NET4" }, shown);
                 Assert.Empty(app.Errors);
             }
             finally
