@@ -3544,6 +3544,8 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
         {
+            // For Mono: not for a key pressed with Alt (see ProcessKeyEventArgs).
+            if (_monoAltKey) { e.Cancel = true; return; }
             // For Mono: deleting the current last row leaves the current cell on the new-row placeholder with no
             // entry (see OnUserAddedRow). Editing it adds the entry, as entering it does; Mono's edit would go on in
             // the placeholder, now below the entry's row, so it is begun again on that row.
@@ -3973,6 +3975,15 @@ namespace TallyConsoleApplication
                     tree?.EndUpdate();
                 }
             }
+        }
+        // For Mono: its grid begins an edit on a key message its cell takes (KeyEntersEditMode), Alt held or not; .NET's
+        // cells leave a letter with Alt to the menu. An edit begun while a key with Alt is handled is refused (see OnCellBeginEdit).
+        bool _monoAltKey;
+        protected override bool ProcessKeyEventArgs(ref System.Windows.Forms.Message m)
+        {
+            _monoAltKey = Type.GetType("Mono.Runtime") != null && (ModifierKeys & Keys.Alt) == Keys.Alt;
+            try { return base.ProcessKeyEventArgs(ref m); }
+            finally { _monoAltKey = false; }
         }
         protected override void OnKeyDown(KeyEventArgs e)
         {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter typed in a named one; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -64,6 +64,26 @@ public class PortGridRuleTests
             grid.EditingControl.Text = "a";
             grid.EndEdit();
             app.Pump();
+            // Issue 47, item 2: then Alt+F there, its messages sent as Mono's X11 driver and message loop send them (Alt held, the
+            // character after the key down): the File menu takes it, and no editor opens nor edit begins (Mono's grid began the
+            // edit on it); Esc twice closes the menu.
+            byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
+            grid.Focus();
+            keyState[(int)Keys.Menu] = 0x80;
+            foreach (Message key in new[] { Message.Create(grid.Handle, 0x104, (IntPtr)Keys.F, IntPtr.Zero), Message.Create(grid.Handle, 0x106, (IntPtr)'f', IntPtr.Zero) })
+            {
+                Message m = key;
+                if (!grid.PreProcessMessage(ref m)) EditingJobApp.Invoke(grid, "WndProc", m);
+                app.Pump();
+            }
+            keyState[(int)Keys.Menu] = 0;
+            Assert.Empty(app.Unexpected);
+            Assert.Equal(new[] { true, false }, new[] { app.Field<ToolStripMenuItem>("fileToolStripMenuItem").DropDown.Visible, grid.IsCurrentCellInEditMode });
+            for (ToolStrip menu; (menu = (ToolStrip)EditingJobApp.Get(typeof(Application), "keyboard_capture")) != null; app.Pump())
+            {
+                Message esc = Message.Create(menu.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+                Assert.True(menu.PreProcessMessage(ref esc));
+            }
             string shown = null;
             app.OnDialog<frmLevelEdit>(f =>
             {
