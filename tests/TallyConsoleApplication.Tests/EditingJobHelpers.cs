@@ -275,11 +275,25 @@ internal sealed class EditingJobApp : IDisposable
         Pump(50);
     }
 
+    /// <summary>Waits for the window's source and UMD tree refreshes: each calls BeginInvoke on the window 500 ms after it
+    /// starts, which throws on a disposed window and, off the UI thread, ends the test host (or hangs it at its exit).</summary>
+    public static void WaitForTreeRefreshes(frmTallySystem form)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while ((bool)Get(form, "sourceDisplayThreadRunning") || (bool)Get(form, "umdDisplayThreadRunning"))
+        {
+            if (sw.ElapsedMilliseconds > 10000) return;
+            Application.DoEvents();
+            Thread.Sleep(5);
+        }
+    }
+
     public void Dispose()
     {
         try
         {
             Session.Modified = false;
+            WaitForTreeRefreshes(Form);
             Form.Close();
             Pump(100);
         }

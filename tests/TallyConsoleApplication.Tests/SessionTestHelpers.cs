@@ -288,7 +288,10 @@ namespace TallyConsoleApplication.Tests
         {
             Session.Modified = false;
             if (Form != null)
+            {
+                EditingJobApp.WaitForTreeRefreshes(Form);
                 Form.Dispose();
+            }
             Application.DoEvents();
             Dialogs.Dispose();
             try
