@@ -57,7 +57,7 @@ namespace TallyConsoleApplication.Tests
                         {
                             if (!d.Modal) continue;
                             if (!seen.ContainsKey(d)) seen[d] = DateTime.Now;
-                            else if (DateTime.Now - seen[d] > TimeSpan.FromSeconds(3)) d.Close();
+                            else if (DateTime.Now - seen[d] > TimeSpan.FromSeconds(3)) CloseDialog(d, false);
                         }
                     };
                     guard.Start();
@@ -123,12 +123,24 @@ namespace TallyConsoleApplication.Tests
                     if (f.GetType().Name == "MessageBoxForm")
                         f.DialogResult = answer;
                     else if (f.Modal && (closeWhen() || DateTime.Now > end))
-                        f.Close();
+                        CloseDialog(f, DateTime.Now > end);
                 }
             };
             timer.Start();
             try { action(); }
             finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>Closes a modal dialog. The upload status dialog has no close box: it closes
+        /// itself when every send is done, else its Close button is enabled once its monitoring
+        /// thread has ended (Cancel All, when cancel is set, gets it there). Closed earlier, that
+        /// thread's BeginInvoke on the closed window ends the test host.</summary>
+        private static void CloseDialog(Form f, bool cancel)
+        {
+            if (!(f is frmUploadProgress)) { f.Close(); return; }
+            var close = (Button)typeof(frmUploadProgress).GetField("CloseUploadStatusButton", Any).GetValue(f);
+            if (close.Enabled) close.PerformClick();
+            else if (cancel) ((Button)typeof(frmUploadProgress).GetField("CancelAllUploadButton", Any).GetValue(f)).PerformClick();
         }
 
         /// <summary>A TSI row of the session pointed at the peer (127.0.0.1, the peer's ports in
