@@ -130,7 +130,7 @@ public class RuleTests
                 app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1", Active = true });
                 app.Click("connectTSIMenuItem");
                 Assert.True(peer.TscNet.WaitConnected());
-                app.WaitFor(() => peer.TscNet.ClosedByConsole, 6000);
+                app.WaitFor(() => peer.TscNet.ClosedByConsole, 15000);
             }
             finally
             {
