@@ -24,7 +24,7 @@ namespace TallyConsoleApplication.Tests
 
         static void Run(string arg)
         {
-            string dir = AppContext.BaseDirectory;
+            string dir = Path.GetDirectoryName(typeof(SftpServers).Assembly.Location);
             while (!File.Exists(Path.Combine(dir, "stubs", "servers.sh"))) dir = Path.GetDirectoryName(dir);
             var p = Process.Start(new ProcessStartInfo("bash", "stubs/servers.sh " + arg)
             { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true });
