@@ -3556,8 +3556,10 @@ namespace TallyConsoleApplication
                 BeginEdit(true);
                 return;
             }
-            _monoFirstEditNewEntry = _monoUneditedNewEntry;
-            _monoUneditedNewEntry = null;
+            // For Mono: only an edit in its row edits that entry. A click on another row's check box begins an edit there
+            // (on the release) before the entry's row, left on the press, is dropped (see OnRowLeave).
+            _monoFirstEditNewEntry = ((IList)DataSource)[e.RowIndex] == _monoUneditedNewEntry ? _monoUneditedNewEntry : null;
+            if (_monoFirstEditNewEntry != null) _monoUneditedNewEntry = null;
             _originalValue = this[e.ColumnIndex, e.RowIndex].Value;
             _originalPrimaryKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryKey;
             _originalNameKey = ((ITableEntry)((IBindingList)DataSource)[e.RowIndex]).PrimaryName;

@@ -474,6 +474,29 @@ public class MonoGridRuleTests
                 }
                 app.WaitFor(() => umdTree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "UMD5"), 3000);
 
+                // Return in the last TSI row, then a click on another row's Active check box (Mono begins its edit before the
+                // left row is dropped): no blank TSI is kept, as .NET keeps none; a click on the new row's own check box is an
+                // edit and keeps it. The clicks go as Mono's X11 driver sends them.
+                app.AddRows(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1" }, new TSISystem { Name = "TSI2", InterfaceNumber = "2" });
+                app.Form.NavigateToTable(TableType.TSI_SYSTEMS);
+                grid = app.Form.currentGridView;
+                grid.Focus();
+                foreach (int row in new[] { 0, 2 })
+                {
+                    grid.CurrentCell = grid[Col(app, "TSINameColumn"), 1];
+                    EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
+                    app.Pump();
+                    Rectangle box = grid.GetCellDisplayRectangle(Col(app, "ActiveTSIColumn"), row, false);
+                    IntPtr at = (IntPtr)((box.Y + box.Height / 2) << 16 | (box.X + box.Width / 2));
+                    EditingJobApp.Invoke(grid, "WndProc", Message.Create(grid.Handle, 0x201, (IntPtr)1, at));
+                    EditingJobApp.Invoke(grid, "WndProc", Message.Create(grid.Handle, 0x202, IntPtr.Zero, at));
+                    app.Pump();
+                    Assert.Equal(row == 0 ? 2 : 3, TSISystemList.tsiSystemList.Count);
+                }
+                grid.CurrentCell = grid[Col(app, "TSINameColumn"), 0];
+                app.Pump();
+                Assert.Equal(new[] { "TSI1", "TSI2", "TSI3" }, TSISystemList.tsiSystemList.Select(t => t.Name));
+
                 // Issue 35, item 1: Sources, SRC1, Enter, SRC2, Enter, then the focus leaving for the tree.
                 app.Form.NavigateToTable(TableType.SOURCES);
                 app.Pump();
