@@ -2,7 +2,10 @@
 # Real local servers (Debian redis-server, openssh-server, python3-pyftpdlib) standing in for a TSI's, on 127.0.0.1 only: servers.sh start|stop
 set -e
 D=${TSI_SERVERS_DIR:-/run/tsi-servers} SSH_PORT=${SSH_PORT:-2222} U=ultritouch
-stop() { for p in "$D"/*.pid; do [ -f "$p" ] && { kill "$(cat "$p")" 2>/dev/null || true; rm -f "$p"; }; done; true; }
+# A server is waited for until it has ended: one still shutting down held its port from the next start's,
+# and removed that one's pid file as it went.
+stop() { for p in "$D"/*.pid; do [ -f "$p" ] && { i=$(cat "$p"); kill "$i" 2>/dev/null || true; rm -f "$p"
+	for _ in $(seq 100); do kill -0 "$i" 2>/dev/null || break; sleep 0.05; done; }; done; true; }
 case "$1" in
 stop) stop ;;
 start)
