@@ -113,6 +113,9 @@ namespace TallyConsoleApplication
 
         private void MoveCurrentRow(int offset)
         {
+            // For Mono: a row header click selects the row but leaves the current cell on the old row (.NET
+            // moves it to the row), so the old row was moved.
+            if (levelGridView.SelectedRows.Count == 1) levelGridView.CurrentCell = levelGridView.SelectedRows[0].Cells[0];
             if (levelGridView.CurrentRow == null)
                 return;
 

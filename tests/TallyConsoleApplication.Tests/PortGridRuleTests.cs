@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one, and its levels moved after row header clicks; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -57,7 +57,7 @@ public class PortGridRuleTests
             Assert.Equal(new[] { null, "RTR1", "RTR2" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
             // Issue 44, item 2: RTR3 typed in the new row and its Level typed `a`; then a letter typed in that Level cell,
             // its character message posted after the key down as Mono's X11 driver posts it: one level editor opens,
-            // showing `a` as it is; `a` renamed L1 and L2 added there, OK: the Level cell and the router keep L1,L2.
+            // showing `a` as it is; `a` renamed L1 and L2, L3 added there, OK: the Level cell and the router keep them.
             LayoutEditorTests.TypeName(app, TableType.RTR_PORTS, "RTR3");
             grid.CurrentCell = grid[level, 3];
             grid.BeginEdit(true);
@@ -92,6 +92,17 @@ public class PortGridRuleTests
                 levels.CancelEdit();
                 levels[0, 0].Value = "L1";
                 levels.Rows.Add("L2");
+                levels.Rows.Add("L3");
+                // Issue 50, item 4: a click on L3's row header, then Move Up; on L1's, then Move Down, the clicks sent as
+                // Mono's X11 driver sends them: each moves the level clicked (Mono's header click left the current row on L1).
+                foreach (int row in new[] { 2, 0 })
+                {
+                    Rectangle header = levels.GetCellDisplayRectangle(-1, row, true);
+                    IntPtr at = (IntPtr)((header.Y + header.Height / 2) << 16 | (header.X + header.Width / 2));
+                    EditingJobApp.Invoke(levels, "WndProc", Message.Create(levels.Handle, 0x201, (IntPtr)1, at));
+                    EditingJobApp.Invoke(levels, "WndProc", Message.Create(levels.Handle, 0x202, IntPtr.Zero, at));
+                    ((Button)EditingJobApp.Get(f, row == 2 ? "moveUpButton" : "moveDownButton")).PerformClick();
+                }
                 EditingJobApp.ClickButton(f, "OK");
             });
             grid.Focus();
@@ -108,7 +119,8 @@ public class PortGridRuleTests
             Assert.True(grid.Focused);
             Assert.Equal("a", shown);
             Assert.Empty(app.Unexpected);
-            Assert.Equal(new[] { "L1,L2", "L1,L2" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, Tables.GetSwitcherRouterEntry("RTR3").LevelNames });
+            // The router's own level list is then sorted in place by the I/O tree's refresh, so only its levels are compared.
+            Assert.Equal(new[] { "L3,L1,L2", "L1,L2,L3" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, string.Join(",", Tables.GetSwitcherRouterEntry("RTR3").LevelNames.Split(',').OrderBy(n => n)) });
             Assert.Empty(app.Errors);
         }
     }
