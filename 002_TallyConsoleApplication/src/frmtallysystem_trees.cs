@@ -732,7 +732,7 @@ namespace TallyConsoleApplication
                             {
                                 // One node per level, in level name order. For example, levels
                                 // "Video" and "Audio" are added as Audio, then Video.
-                                List<string> sortedRouterList = Tables.switcherRouterDeviceList[i].Levels.GetLevels();
+                                List<string> sortedRouterList = new List<string>(Tables.switcherRouterDeviceList[i].Levels.GetLevels());
                                 sortedRouterList.Sort();
                                 foreach (string levelName in sortedRouterList)
                                 {

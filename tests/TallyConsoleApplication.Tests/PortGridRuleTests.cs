@@ -119,8 +119,8 @@ public class PortGridRuleTests
             Assert.True(grid.Focused);
             Assert.Equal("a", shown);
             Assert.Empty(app.Unexpected);
-            // The router's own level list is then sorted in place by the I/O tree's refresh, so only its levels are compared.
-            Assert.Equal(new[] { "L3,L1,L2", "L1,L2,L3" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, string.Join(",", Tables.GetSwitcherRouterEntry("RTR3").LevelNames.Split(',').OrderBy(n => n)) });
+            // The I/O tree's refresh shows the levels in name order and leaves the router's own order as it is.
+            Assert.Equal(new[] { "L3,L1,L2", "L3,L1,L2" }, new[] { PortDeviceList.rtrPortDeviceList[3].RouterLevel, Tables.GetSwitcherRouterEntry("RTR3").LevelNames });
             Assert.Empty(app.Errors);
         }
     }
