@@ -2283,6 +2283,10 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            // For Mono: a click makes the grid the active control but focuses it only while a control of the window has the
+            // focus (.NET focuses it on each left click). An edit ended by a click on the tree or a button above the grid took
+            // away the editor that had it, and no control took it, so the keys after a click on a cell were lost.
+            if (e.Button == MouseButtons.Left && Type.GetType("Mono.Runtime") != null && !ContainsFocus) Focus();
             // A press ends a drag whose release the grid did not get (under Mono a combo cell's opened list takes it), so
             // a column border drag after it resizes, and a header click selects its column.
             _dragSelect = false;

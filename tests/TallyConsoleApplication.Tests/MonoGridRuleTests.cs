@@ -168,6 +168,23 @@ public class MonoGridRuleTests
             // further down, so Down skipped a row).
             Assert.Equal(2, grid.CurrentCellAddress.Y);
             Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
+            // Issue 50, item 2: a name typed into the new row, its edit ended by a click below the tree's nodes, on More Columns
+            // or on F5; a click on a cell then gives the grid the keys, so Down moves (Mono left them with no control).
+            foreach (string clicked in new[] { "sourceSignalTree", "moreColumnsButton", "F5Button" })
+            {
+                grid.CurrentCell = grid[Col(app, "SourceNameColumn"), grid.NewRowIndex];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "S" + Tables.sourceList.Count; // the new row's entry is in the list
+                Control control = app.Field<Control>(clicked);
+                LeftClick(control, new Point(5, control.Height - 5));
+                app.Pump();
+                Rectangle cell = grid.GetCellDisplayRectangle(Col(app, "SourceNameColumn"), 0, true);
+                LeftClick(grid, new Point(cell.X + 5, cell.Y + 5));
+                Assert.True(grid.Focused);
+                SendKey(app, Keys.Down, null);
+                Assert.Equal(1, grid.CurrentCellAddress.Y);
+            }
+            Assert.Equal(new[] { "S1", "S2", "S3", "S4", "S5" }, Tables.sourceList.Select(s => s.Name));
             Assert.Empty(app.Errors);
         }
     }
@@ -401,6 +418,14 @@ public class MonoGridRuleTests
         Message m = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
         if (!focused.PreProcessMessage(ref m)) EditingJobApp.Invoke(focused, "WndProc", m);
         if (c != null) EditingJobApp.Invoke(focused, "WndProc", Message.Create(focused.Handle, 0x102, (IntPtr)c.Value, IntPtr.Zero));
+    }
+
+    // A left click as Mono's X11 driver sends it to the control under the mouse.
+    static void LeftClick(Control control, Point p)
+    {
+        IntPtr at = (IntPtr)(p.Y << 16 | p.X);
+        EditingJobApp.Invoke(control, "WndProc", Message.Create(control.Handle, 0x201, (IntPtr)1, at));
+        EditingJobApp.Invoke(control, "WndProc", Message.Create(control.Handle, 0x202, IntPtr.Zero, at));
     }
 
     [Fact]
