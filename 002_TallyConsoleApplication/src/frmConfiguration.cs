@@ -511,6 +511,15 @@ namespace TallyConsoleApplication
                 }
                 base.OnRowLeave(e);
             }
+            // For Mono: a row deleted while its cell was current moves the current cell on before the row goes, and opens
+            // its editor with the text of the row one further down; the row that moved up then kept that editor, and a
+            // current cell address one row too low, and leaving the grid stored the text into it. The editor is opened again
+            // on its own row (the grids of closed dialogs, still bound to the list, are left as they are).
+            protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
+            {
+                base.OnRowsRemoved(e);
+                if (IsHandleCreated && CurrentCell != null && CurrentCell.RowIndex != CurrentCellAddress.Y) { CancelEdit(); CurrentCell = CurrentCell; BeginEdit(true); }
+            }
             // For Mono: leaving the grid (for OK, Cancel or another page) raises no RowLeave; the
             // unedited entry is dropped then, as .NET does. The open edit is ended first (Mono's own OnLeave ends it
             // only after), so a name typed into the new row but not yet stored counts as an edit and is kept.

@@ -298,13 +298,27 @@ public class MonoGridRuleTests
 
                 app.OnDialog<frmConfiguration>(d =>
                 {
+                    ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
                     shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[0].Value).ToArray();
-                    EditingJobApp.ClickButton(d, "Cancel");
+                    // Issue 50, item 1: the empty network, then NET1, deleted as the user does it (a click on its name, Esc, Delete),
+                    // then OK (Mono's editor kept no text or NET4's, and OK stored it into the network that moved up).
+                    foreach (int row in new[] { 2, 0 })
+                    {
+                        Rectangle cell = grid.GetCellDisplayRectangle(0, row, true);
+                        MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
+                        foreach (string mouse in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" }) EditingJobApp.Invoke(grid, mouse, click);
+                        SendKey(app, Keys.Escape, null, d);
+                        SendKey(app, Keys.Delete, null, d);
+                    }
+                    ((Control)EditingJobApp.Get(d, "OKButton")).Focus();
+                    EditingJobApp.ClickButton(d, "OK");
                 });
                 app.Click("configurationToolStripMenuItem");
                 // Every network written loads again, the ones after an empty element too.
                 Assert.Equal(new[] { "NET1", "NET2", "", "NET4" }, shown);
+                Assert.Equal(new[] { "NET2/", "NET4/" }, System.Xml.Linq.XDocument.Load((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml")
+                    .Root.Elements("network").Select(n => n.Element("name").Value + "/" + n.Element("type").Value));
                 Assert.Empty(app.Errors);
             }
             finally
@@ -395,9 +409,9 @@ public class MonoGridRuleTests
     }
 
     // A key as Mono's X11 driver sends it to the focused control: pre-processed, then its down and character messages.
-    static void SendKey(EditingJobApp app, Keys key, char? c)
+    static void SendKey(EditingJobApp app, Keys key, char? c, Form dialog = null)
     {
-        Control focused = EditingJobApp.Descendants(app.Form).First(x => x.Focused);
+        Control focused = EditingJobApp.Descendants(dialog ?? app.Form).First(x => x.Focused);
         Message m = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
         if (!focused.PreProcessMessage(ref m)) EditingJobApp.Invoke(focused, "WndProc", m);
         if (c != null) EditingJobApp.Invoke(focused, "WndProc", Message.Create(focused.Handle, 0x102, (IntPtr)c.Value, IntPtr.Zero));
