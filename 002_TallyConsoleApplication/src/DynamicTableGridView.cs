@@ -3862,6 +3862,9 @@ namespace TallyConsoleApplication
             // for an edit ended with nothing typed, with an empty value, which keeps none (see OnCellEndEdit).
             if (e.RowIndex < 0 || e.ColumnIndex < 0 || !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value)))
                 _monoUneditedNewEntry = _monoFirstEditNewEntry = null;
+            // Nor is that edit's empty value a value typed, in any cell: .NET changes no value, so it names no row.
+            else if (_monoFirstEditNewEntry != null && this[e.ColumnIndex, e.RowIndex].IsInEditMode && ((IList)DataSource)[e.RowIndex] == _monoFirstEditNewEntry)
+                return;
             // For Mono: its combo cell commits the picked item's shown text; .NET commits the item's ValueMember value.
             ComboBox cb = this.EditingControl as ComboBox;
             if (cb != null && e.RowIndex == this.CurrentCell.RowIndex && e.ColumnIndex == this.CurrentCell.ColumnIndex && cb.SelectedIndex >= 0 && !string.IsNullOrEmpty(cb.ValueMember) && this.CurrentCell.IsInEditMode && !Equals(cb.SelectedValue, this.CurrentCell.Value))

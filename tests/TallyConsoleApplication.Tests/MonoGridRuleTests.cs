@@ -525,13 +525,34 @@ public class MonoGridRuleTests
                 Assert.True(grid.BeginEdit(true));
                 EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return);
                 app.Pump();
+                // Issue 50, item 3: the same with its Alias opened (F2), then Up; and Ctrl+V into the Alias cells of the last rows,
+                // which moves to the new row, whose Alias Mono opens for the key, then Up: no source is named (SRC3) and kept.
+                // The keys go as Mono's X11 driver sends them.
+                byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
+                int alias = Col(app, "SourceAliasColumn");
+                Clipboard.SetText("A1\r\nA2\r\n");
+                foreach (int row in new[] { grid.NewRowIndex, 0 })
+                {
+                    grid.CurrentCell = grid[alias, row];
+                    app.Pump();
+                    keyState[(int)Keys.ControlKey] = (byte)(row == 0 ? 0x80 : 0);
+                    SendKey(app, row == 0 ? Keys.V : Keys.F2, row == 0 ? '\x16' : (char?)null);
+                    // Mono's grid begins the edit on the V key's release, Ctrl still held.
+                    if (row == 0) EditingJobApp.Invoke(grid, "WndProc", Message.Create(grid.Handle, 0x101, (IntPtr)Keys.V, IntPtr.Zero));
+                    keyState[(int)Keys.ControlKey] = 0;
+                    app.Pump();
+                    Assert.True(grid.IsCurrentCellInEditMode);
+                    SendKey(app, Keys.Up, null);
+                    app.Pump();
+                    Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
+                }
+                Assert.Equal(new[] { "A1", "A2" }, Tables.sourceList.Select(s => s.SourceAlias));
                 app.Field<TreeView>("sourceSignalTree").Focus();
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 // Issue 38, item 3: Ctrl+F on the unedited new row, or on SRC1's Short Name, then SRC and Return typed: the text
                 // goes into the search box and finds SRC1, and no row changes. The keys go as Mono's X11 driver sends them.
-                byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
                 foreach (int row in new[] { grid.NewRowIndex, 0 })
                 {
                     app.Field<TextBox>("searchBox").Text = "";
