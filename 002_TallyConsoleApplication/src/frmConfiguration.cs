@@ -496,7 +496,7 @@ namespace TallyConsoleApplication
                 if (Type.GetType("Mono.Runtime") != null && DataSource != null)
                 {
                     CurrencyManager manager = (CurrencyManager)BindingContext[DataSource, DataMember];
-                    if (NewRowIndex >= manager.Count) { manager.AddNew(); _monoUneditedNewEntry = manager.Current; }
+                    if (NewRowIndex == manager.Count) { manager.AddNew(); _monoUneditedNewEntry = manager.Current; }
                     return;
                 }
                 base.OnUserAddedRow(e);
@@ -514,11 +514,14 @@ namespace TallyConsoleApplication
             // For Mono: a row deleted while its cell was current moves the current cell on before the row goes, and opens
             // its editor with the text of the row one further down; the row that moved up then kept that editor, and a
             // current cell address one row too low, and leaving the grid stored the text into it. The editor is opened again
-            // on its own row (the grids of closed dialogs, still bound to the list, are left as they are).
+            // on its own row (the grids of closed dialogs, still bound to the list, are left as they are). The last row's cell
+            // moves on to the new row, which .NET does not (it takes the row above), and entering that row added an entry while
+            // the row still stood (OnUserAddedRow adds none now unless the rows are the list's and the new row), so the rows and
+            // the list fell out of step; the cell goes to the row above, as on .NET.
             protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
             {
                 base.OnRowsRemoved(e);
-                if (IsHandleCreated && CurrentCell != null && CurrentCell.RowIndex != CurrentCellAddress.Y) { CancelEdit(); CurrentCell = CurrentCell; BeginEdit(true); }
+                if (IsHandleCreated && CurrentCell != null && CurrentCell.RowIndex != CurrentCellAddress.Y) { CancelEdit(); CurrentCell = CurrentCell.RowIndex == NewRowIndex && NewRowIndex > 0 ? this[CurrentCell.ColumnIndex, NewRowIndex - 1] : CurrentCell; BeginEdit(true); }
             }
             // For Mono: leaving the grid (for OK, Cancel or another page) raises no RowLeave; the
             // unedited entry is dropped then, as .NET does. The open edit is ended first (Mono's own OnLeave ends it

@@ -259,6 +259,7 @@ public class MonoGridRuleTests
         Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
         IList networks = (IList)EditingJobApp.Get(config, "networkList");
         string[] shown = null;
+        string current = null;
         object writes = EditingJobApp.Get(config, "EnableRegistryWrites");
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
         {
@@ -318,9 +319,10 @@ public class MonoGridRuleTests
                     ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
                     shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[0].Value).ToArray();
-                    // Issue 50, item 1: the empty network, then NET1, deleted as the user does it (a click on its name, Esc, Delete),
-                    // then OK (Mono's editor kept no text or NET4's, and OK stored it into the network that moved up).
-                    foreach (int row in new[] { 2, 0 })
+                    // Issue 50, item 1: the empty network, then NET1, then NET4, the last, deleted as the user does it (a click on its
+                    // name, Esc, Delete), then OK (Mono's editor kept no text or NET4's, and OK stored it into the network that moved
+                    // up; the last one deleted added an empty network while its row went, and OK failed and wrote nothing).
+                    foreach (int row in new[] { 2, 0, 1 })
                     {
                         Rectangle cell = grid.GetCellDisplayRectangle(0, row, true);
                         MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0);
@@ -328,13 +330,16 @@ public class MonoGridRuleTests
                         SendKey(app, Keys.Escape, null, d);
                         SendKey(app, Keys.Delete, null, d);
                     }
+                    current = (string)grid.CurrentCell.Value;
                     ((Control)EditingJobApp.Get(d, "OKButton")).Focus();
                     EditingJobApp.ClickButton(d, "OK");
                 });
                 app.Click("configurationToolStripMenuItem");
                 // Every network written loads again, the ones after an empty element too.
                 Assert.Equal(new[] { "NET1", "NET2", "", "NET4" }, shown);
-                Assert.Equal(new[] { "NET2/", "NET4/" }, System.Xml.Linq.XDocument.Load((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml")
+                // As on .NET, the network above the deleted last one is current, not the new row.
+                Assert.Equal("NET2", current);
+                Assert.Equal(new[] { "NET2/" }, System.Xml.Linq.XDocument.Load((string)EditingJobApp.Get(config, "SavedCfgFolder") + "Configuration.xml")
                     .Root.Elements("network").Select(n => n.Element("name").Value + "/" + n.Element("type").Value));
                 Assert.Empty(app.Errors);
             }
