@@ -131,6 +131,16 @@ public class RuleTests
                 app.Click("connectTSIMenuItem");
                 Assert.True(peer.TscNet.WaitConnected());
                 app.WaitFor(() => peer.TscNet.ClosedByConsole, 15000);
+                // TSINet can be refused before TSCNet has begun to connect (a loaded machine): the
+                // TSCNet socket, disconnected first, closes the connection it makes after all.
+                using (TsiTestPeer late = new TsiTestPeer(listenTsiNet: false))
+                {
+                    Network tscNet = new Network(Network.TsiNetworkType.TSCNET);
+                    tscNet.Disconnect();
+                    tscNet.Connect("127.0.0.1", late.TscNet.Port);
+                    Assert.True(late.TscNet.WaitConnected());
+                    app.WaitFor(() => late.TscNet.ClosedByConsole, 15000);
+                }
             }
             finally
             {

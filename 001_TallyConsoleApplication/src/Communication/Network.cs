@@ -527,6 +527,8 @@ namespace TallyConsoleApplication.Communication
         public void Disconnect()
         {
 			Utils.WriteDebugOutput23($"{Utils.__FUNCTION__("Disconnect")} {Utils.__LINE__()} {_connectHostPort} ", true);
+			// Set before the check below, so a connect still pending closes in ConnectedSession.
+			recvQuitFlag = true;
 			if (this._pNetwork != null && this.GetConnectState() != ConnectState.DISCONNECTED)
             {
 				_connecting = false;
@@ -646,7 +648,13 @@ namespace TallyConsoleApplication.Communication
 		{
 			try
 			{
-				if (this._pNetwork != null && this._pNetwork.Client != null)
+				if (this._pNetwork != null && this._pNetwork.Client != null && this.recvQuitFlag)
+				{
+					// Stopped while the connect was pending (the other channel refused): the
+					// connection made after all is closed again.
+					this._pNetwork.Close();
+				}
+				else if (this._pNetwork != null && this._pNetwork.Client != null)
 				{
 					this._pNetwork.EndConnect(ar);
 					this._pStream = this._pNetwork.GetStream();
