@@ -31,9 +31,10 @@ namespace TallyConsoleApplication
             // Converts .net string to c++(MFC) string
             if (src != null && src.Length > 0)
             {
-                byte[] pTemp = new byte[dest.Length + src.Length];
+                byte[] srcBytes = System.Text.Encoding.Default.GetBytes(src.ToCharArray());
+                byte[] pTemp = new byte[dest.Length + srcBytes.Length];
                 Array.Copy(dest, pTemp, dest.Length);
-                Array.Copy(System.Text.Encoding.Default.GetBytes(src.ToCharArray()), 0, pTemp, dest.Length, src.Length);
+                Array.Copy(srcBytes, 0, pTemp, dest.Length, srcBytes.Length);
                 dest = pTemp;
             }
         }
@@ -49,9 +50,10 @@ namespace TallyConsoleApplication
             {
                 // The extra byte is left at zero by array allocation, which serves as the
                 // terminator.
-                pTemp = new byte[dest.Length + src.Length + 1];
+                byte[] srcBytes = System.Text.Encoding.Default.GetBytes(src.ToCharArray());
+                pTemp = new byte[dest.Length + srcBytes.Length + 1];
                 Array.Copy(dest, pTemp, dest.Length);
-                Array.Copy(System.Text.Encoding.Default.GetBytes(src.ToCharArray()), 0, pTemp, dest.Length, src.Length);
+                Array.Copy(srcBytes, 0, pTemp, dest.Length, srcBytes.Length);
             }
             else
             {
