@@ -217,6 +217,9 @@ namespace TallyConsoleApplication.Communication
 
             bool isConnected = false;
 
+            // Connection whose state the cached isConnected value describes.
+            Network lastConnectionSource = null;
+
             // Starts 2000 ms in the past, so the first connected check (which needs a gap of more
             // than 1000 ms) runs on the first message.
             long RetryConnectMsSecs = (Milliseconds(DateTime.Now) - 2000); // retry now
@@ -264,8 +267,8 @@ namespace TallyConsoleApplication.Communication
                     {
                         Utils.WriteDebugOutput23(string.Format("{0} {1} count={2} ", Utils.__FUNCTION__("Start"), Utils.__LINE__(282), init.messageSender.sendQueue.Count), true);
 
-                        // While connecting, the retry time is pushed 2000 ms into the future. The
-                        // next IsConnected check therefore waits until about 3000 ms after the
+                        // While connecting, the retry time is pushed 2000 ms into the future. A
+                        // cached connected value is therefore kept until about 3000 ms after the
                         // last connecting pass.
                         bool connectInProgress = message.connectionSource.IsConnecting();
 
@@ -274,12 +277,14 @@ namespace TallyConsoleApplication.Communication
                             RetryConnectMsSecs = (Milliseconds(DateTime.Now) + 2000); // wa8 2s
                         }
 
-                        // IsConnected is polled at most about once per second. Between polls the
-                        // cached isConnected value is used, so a dropped link can go unnoticed for
-                        // up to a second.
-                        if ((!connectInProgress) && ((Milliseconds(DateTime.Now) - RetryConnectMsSecs) > 1000))
+                        // IsConnected is polled at most about once per second while the cached
+                        // value is true for the same connection. Between polls the cached
+                        // isConnected value is used, so a dropped link can go unnoticed for up to
+                        // a second.
+                        if ((!connectInProgress) && (!isConnected || message.connectionSource != lastConnectionSource || (Milliseconds(DateTime.Now) - RetryConnectMsSecs) > 1000))
                         {
                             isConnected = message.connectionSource.IsConnected();
+                            lastConnectionSource = message.connectionSource;
                             RetryConnectMsSecs = Milliseconds(DateTime.Now);
                         }
 
