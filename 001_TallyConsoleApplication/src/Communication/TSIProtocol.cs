@@ -574,12 +574,19 @@ namespace TallyConsoleApplication.Communication
 								// destination that would push the total to 320 or more is not
 								// added here. Its column index is saved instead, so the next pass
 								// of the outer loop starts a new message with that destination
-								// first.
+								// first. A destination too long even for an empty message is
+								// left out.
 								if ((initial_size + buffer.Length + source_buffer.Length + 3) < MAX_MESSAGE_LENGTH)
 								{
 									// enough space usable: add the destination to this message
 									ArrayOps.ByteAppend(ref buffer, source_buffer);
 									this_written++;
+								}
+								else if (this_written == 0)
+								{
+									// this destination cannot fit in any message: leave it out
+									Trace.LogError("Interconnect destination too long for one message in signal " + signal.Name);
+									total_written++;
 								}
 								else
 								{
@@ -2201,10 +2208,10 @@ namespace TallyConsoleApplication.Communication
 						ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("{0}{1}{2}{3}{4}", uartPort, pd.BaudRate, pd.Parity[0], pd.DataBits, pd.StopBits));
 					}
 
-					// secondary tcpip
-					if (pd.PortUsage.UseSecondaryTCPIP)
+					// secondary serial port
+					if (pd.PortUsage.UseSecondaryComm && !string.IsNullOrEmpty(pd.SecondaryCOMPort))
 					{
-						port++;
+						uart++;
 						string uartSecondaryPort = pd.SecondaryCOMPort.Substring(3);
 						ArrayOps.ByteAppendSZ(ref tsiMessage, "SP" + uart);
 						ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("{0}{1}{2}{3}{4}", uartSecondaryPort, pd.BaudRate, pd.Parity[0], pd.DataBits, pd.StopBits));

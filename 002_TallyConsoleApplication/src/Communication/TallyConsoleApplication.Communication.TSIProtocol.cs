@@ -432,9 +432,16 @@ internal class TSIProtocol
             ArrayOps.ByteAppendSZ(ref s, str6);
             // Stop adding pairs once the next one would bring the message to MAX_MESSAGE_LENGTH
             // (320). The extra 3 leaves room for the closing bytes. The index is remembered in
-            // num5 so the next pass of the outer loop resumes at this column.
+            // num5 so the next pass of the outer loop resumes at this column. A pair too long
+            // even for an empty message is left out.
             if (num2 + numArray.Length + s.Length + 3 >= MAX_MESSAGE_LENGTH)
             {
+              if (num4 == 0)
+              {
+                Trace.LogError("Interconnect destination too long for one message in signal " + signal.Name);
+                ++num3;
+                continue;
+              }
               num5 = index;
               break;
             }
