@@ -77,6 +77,10 @@ namespace TallyConsoleApplication
                     }
 
                     DraggedObjectStruct newDraggedObj = new DraggedObjectStruct();
+                    parseString = "";
+                    nodeValid = "";
+                    nodeName = "";
+                    nodeDisplayName = "";
 
                     while (isParsing)
                     {
@@ -116,11 +120,10 @@ namespace TallyConsoleApplication
                                 pos = nodeString.IndexOf(",", pos);
                                 if (pos >= 0)
                                 {
-                                    // When a comma follows the actual name, the state does not
-                                    // change, so the loop searches again from the next position
-                                    // and nodeName ends up as the last comma-separated field.
-                                    // DEFAULT_NAME is never entered.
+                                    // When a comma follows the actual name, the rest of the
+                                    // string is read as the display name in DEFAULT_NAME.
                                     nodeName = nodeString.Substring(prevPos, (pos - prevPos));
+                                    state = ParseState.DEFAULT_NAME;
                                 }
                                 else
                                 {
@@ -138,8 +141,7 @@ namespace TallyConsoleApplication
                         pos++;
                         prevPos = pos;
                     }
-                    // The parser state is reset for each node, but parseString, nodeValid and
-                    // nodeName carry over when a node has fewer fields.
+                    // The parser state is reset for each node.
                     isParsing = true;
                     state = ParseState.DEFAULT_PARAM;
                     pos = 0;

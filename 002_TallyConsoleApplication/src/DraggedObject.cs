@@ -109,10 +109,10 @@ namespace TallyConsoleApplication
                                 ptr = text.IndexOf(",", ptr);
                                 if (ptr >= 0)
                                 {
-                                    // The state stays ACTUAL_NAME, so a further comma just
-                                    // replaces actualName with the next field. DEFAULT_NAME is
-                                    // never entered.
+                                    // A further comma starts the display name, read in
+                                    // DEFAULT_NAME.
                                     actualName = text.Substring(endPtr, ptr - endPtr);
+                                    parseState = ParseState.DEFAULT_NAME;
                                 }
                                 else
                                 {
