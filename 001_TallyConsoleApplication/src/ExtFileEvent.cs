@@ -104,8 +104,11 @@ namespace TallyConsoleApplication
             {
                 TSIOpenSettings tsiToLoad = frmTallySystem.TsiToLoad;
                 frmTallySystem.TsiToLoad = null;
-                frmTsiRemoteFiles frmDownload = new frmTsiRemoteFiles(ts, new dlgInitializeSessionLoad(ts.InitializeSessionLoad));
-                frmDownload.frmTSIDownloadGivenTsiCurrentConfig(tsiToLoad);
+                ts.Invoke(new Action(() =>
+                {
+                    frmTsiRemoteFiles frmDownload = new frmTsiRemoteFiles(ts, new dlgInitializeSessionLoad(ts.InitializeSessionLoad));
+                    frmDownload.frmTSIDownloadGivenTsiCurrentConfig(tsiToLoad);
+                }));
             }
             Utils.WriteDebugOutput24(string.Format("{0} {1} running delay thread ", Utils.__FUNCTION__(), Utils.__LINE__()), true);
 

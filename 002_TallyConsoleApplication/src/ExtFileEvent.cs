@@ -114,8 +114,11 @@ namespace TallyConsoleApplication
             {
                 TSIOpenSettings tsiFiles = frmTallySystem.TsiToLoad;
                 frmTallySystem.TsiToLoad = null;
-                var frmTsiRemoteFiles = new frmTsiRemoteFiles(ts, new dlgInitializeSessionLoad(ts.InitializeSessionLoad));
-                frmTsiRemoteFiles.frmTSIDownloadGivenTsiCurrentConfig(tsiFiles);
+                ts.Invoke(new Action(() =>
+                {
+                    var frmTsiRemoteFiles = new frmTsiRemoteFiles(ts, new dlgInitializeSessionLoad(ts.InitializeSessionLoad));
+                    frmTsiRemoteFiles.frmTSIDownloadGivenTsiCurrentConfig(tsiFiles);
+                }));
             }
             Utils.WriteDebugOutput($"{Utils.__FUNCTION__()} {Utils.__LINE__()} running delay thread ", true);
             RunDelayThread();
