@@ -23,9 +23,10 @@ namespace TallyConsoleApplication
         /// <param name="e">Object creating copy.</param>
         public override void CopyTo(TableEntry e)
         {
-            // The IOSpec is shared by reference, so later edits on either entry change both.
+            // The copy gets its own IOSpec, so later edits on either entry stay separate.
             base.CopyTo(e);
-            ((InputDefinition)e)._deviceInput = _deviceInput;
+            ((InputDefinition)e)._deviceInput = new IOSpec();
+            ((InputDefinition)e)._deviceInput.SetIOSpec(_deviceInput.ToString());
             ((InputDefinition)e)._pkType = _pkType;
         }
 
