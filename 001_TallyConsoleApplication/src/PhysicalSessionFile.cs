@@ -26,6 +26,8 @@ namespace TallyConsoleApplication
                     // An empty part, as in "1..2.3", or a non-numeric one throws FormatException
                     // and fails the check.
                     int ival = int.Parse(val);
+                    if (ival < 0 || ival > 255)
+                        return false;
                 }
                 catch (FormatException)
                 {

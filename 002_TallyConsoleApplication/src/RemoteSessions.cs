@@ -36,7 +36,11 @@ namespace TallyConsoleApplication
             {
                 try
                 {
-                    int.Parse(item);
+                    int octet = int.Parse(item);
+                    if (octet < 0 || octet > 255)
+                    {
+                        return false;
+                    }
                 }
                 catch (System.FormatException)
                 {
