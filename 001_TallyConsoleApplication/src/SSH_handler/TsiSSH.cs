@@ -937,8 +937,13 @@ namespace TallyConsoleApplication.SSH_handler
                             {
                                 StatusUpdate(ts, "", Constants.ErrorState.Neutral);
 
-                                // This returns while the client is still connected, so a client
-                                // passed in by the caller stays usable.
+                                // A client passed in by the caller stays connected and usable. A
+                                // client opened here is closed before returning.
+                                if (c == null)
+                                {
+                                    client.Disconnect();
+                                    client.Dispose();
+                                }
                                 return file;
 
                             }
