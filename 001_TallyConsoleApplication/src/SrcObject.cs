@@ -43,7 +43,8 @@ namespace TallyConsoleApplication
 
                 // If serialization failed, Message is still empty, so an empty file is written and
                 // true is returned.
-                FileBuf.Write(System.Text.Encoding.ASCII.GetBytes(Message),0, Message.Length);
+                byte[] MessageBytes = System.Text.Encoding.UTF8.GetBytes(Message);
+                FileBuf.Write(MessageBytes, 0, MessageBytes.Length);
                 FileBuf.Close();
 
                 return true;
