@@ -66,8 +66,8 @@ namespace TallyConsoleApplication
             // checks the same flag before it touches them.
             if (!Config.ExtractUsedTemplates) return LoadDefinitionResult.OK;
 
-            // The array has a fixed 200 slots; Put moves forward once per kept device, so the
-            // number of kept records is bounded by the array length.
+            // The array starts with 200 slots; Put moves forward once per kept device, and the
+            // array is enlarged when the kept records fill it.
             xmlBufferResourceDevice = new List<xmlBuffer>[200];
             xmlBufferResourceDevicePut = 0;
 
@@ -164,6 +164,12 @@ namespace TallyConsoleApplication
                                 // IsStartElement is read after Name, while the reader is still on
                                 // the start tag, so this value is true here.
                                 storeToXmlBuf(elementName, "", reader.NodeType, reader.IsStartElement(), ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__());
+
+                                if (reader.IsEmptyElement)
+                                {
+                                    storeToXmlBuf(elementName, "", XmlNodeType.EndElement, false, ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__());
+                                    currentElement = currentElement.Substring(0, currentElement.LastIndexOf("/"));
+                                }
 
                                 reader.Read();
                             }
@@ -304,7 +310,11 @@ namespace TallyConsoleApplication
                                 {
                                     // we found a used device , advance buffer and come back later
                                     xmlBufferPut++;
-                                    // A 201st kept record would index past the 200-slot array.
+                                    // The array is enlarged when the kept records fill it.
+                                    if (xmlBufferPut >= xmlBuffer.Length)
+                                    {
+                                        Array.Resize(ref xmlBuffer, xmlBuffer.Length * 2);
+                                    }
                                     xmlBuffer[xmlBufferPut] = new List<xmlBuffer>();
                                     foundUsedDevice = false;
                                 }
@@ -315,9 +325,13 @@ namespace TallyConsoleApplication
                                 }
 
 
-                                // The device, type, dynamic_display_id and is_screen_device values
-                                // are not reset between records, so a record that lacks a field
-                                // reuses the value from an earlier record.
+                                // The device, type and is_screen_device values are reset between
+                                // records, so each record is judged on its own fields.
+                                // dynamic_display_id is kept from a used UMD record, so the display
+                                // record it names is kept too.
+                                device_id = "";
+                                type = "";
+                                is_screen_device = "";
                                 reader.Read();
                             }
                             else
