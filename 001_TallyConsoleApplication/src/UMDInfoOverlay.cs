@@ -63,19 +63,22 @@ namespace TallyConsoleApplication
                         info.Y = 0;
                         info.Width = _initialDisplayArea.Width;
                         info.Height = _initialDisplayArea.Height;
+                        Font fontInfo = new Font("Arial", 8);
 
 
                         gBMP.DrawString((referenceUMD.Name
                             + "\nSection #" + referenceUMD.Section.ToString()
                             + "\nStyle: " + referenceUMD.ControlStyleName
                             + "\n" + referenceUMD.ControlDescription),
-                          new Font("Arial", 8),
+                          fontInfo,
                           brushTextInfo,
                           info);
+                        fontInfo.Dispose();
                     }
 
                     g.DrawImage(bmp, r.X, r.Y, r.Width, r.Height);
 
+                    gBMP.Dispose();
                     bmp.Dispose();
                 }
             }
