@@ -165,7 +165,7 @@ namespace TallyConsoleApplication
                 int id = Convert.ToInt32(attachedTSIID);
 
                 // fieldInstance stays -1 unless a free slot is found. With no networked entries fi
-                // has length 1, the search from index 1 never runs, and -1 is stored.
+                // has length 2 and slot 1 is picked.
                 int fieldInstance = -1;
                 int maxFieldInstance = -1;
 
@@ -185,7 +185,7 @@ namespace TallyConsoleApplication
 
                 if (maxFieldInstance >= 0)
                 {
-                    int[] fi = new int[maxFieldInstance + 1];
+                    int[] fi = new int[Math.Max(maxFieldInstance + 1, 2)];
 
                     for (int i = 0; i < selectedTSIEntry.NetworkedTSIs.Count; i++)
                     {
