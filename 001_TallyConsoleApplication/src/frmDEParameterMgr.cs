@@ -72,9 +72,9 @@ namespace TallyConsoleApplication
 			// control must not be null even though controlExpression may be.
 			foreach(ParameterStructure de in control.GetParameterList())
 			{
-				// Parameters whose names start with "%" and ones with no bound object are hidden,
-				// so they can never be removed here.
-				if (de.ParameterName.StartsWith("%") == false && de.GetAssociatedInputParameter().objectReference != null)
+				// Parameters whose names start with "%" and ones with no assignment are hidden,
+				// so they can never be removed here. An assignment whose object is not bound is listed.
+				if (de.ParameterName.StartsWith("%") == false && (de.GetAssociatedInputParameter().objectReference != null || de.GetAssociatedInputParameter().objectType != null))
 				{
 					ParameterDisplay pd; pd = new ParameterDisplay();
 					pd.parameterName = DescriptiveExpression.GetParameterID(de.ParameterName);
