@@ -217,6 +217,10 @@ namespace TallyConsoleApplication
         {
             // The clicked cell's value becomes the result; callers read SelectedObject only after
             // an OK result.
+            if (e.ColumnIndex < 0 || e.RowIndex < 0)
+            {
+                return;
+            }
             this.SelectedObject = this.IOSelectGridView[e.ColumnIndex, e.RowIndex].Value;
             this.DialogResult = DialogResult.OK;
             this.Close();
