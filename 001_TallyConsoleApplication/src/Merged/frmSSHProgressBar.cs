@@ -18,12 +18,12 @@ namespace TallyConsoleApplication
                 return;
             }
 
-            uint UploadedInt = (uint)uploaded;                                  // Cast it to unsigned integer
-            uint LengthInt = (uint)Length;                                      // Cast it to unsigned integer
+            UInt64 UploadedInt = uploaded;                                      // Keep the full 64-bit value
+            UInt64 LengthInt = (UInt64)Length;                                  // Keep the full 64-bit value
 
-            // The multiply is done in Int64 so that uploaded times 1000 cannot overflow uint. For
+            // The multiply is done in UInt64 so that uploaded times 1000 cannot overflow uint. For
             // example, 250000 of 1000000 bytes gives 250.
-            uint progress = (uint) ((Int64) UploadedInt * SSHProgressBar.Maximum / LengthInt % SSHProgressBar.Maximum);
+            uint progress = (LengthInt == 0) ? 1 : (uint) (UploadedInt * (UInt64) SSHProgressBar.Maximum / LengthInt % (UInt64) SSHProgressBar.Maximum);
             // A Value below Minimum (1) would throw ArgumentOutOfRangeException.
             progress = (progress == 0) ? 1 : progress;
             // Update the progress bar
@@ -39,6 +39,7 @@ namespace TallyConsoleApplication
                     // ShowDialog blocks until the form closes, so it is not run inside the
                     // caller's update.
                     Thread TaskThread = new Thread (Task1);        // Start up a new thread to monitor the progress bar to close when done
+                    TaskThread.IsBackground = true;
                     TaskThread.Start ();
                 }
                 return;
