@@ -575,6 +575,7 @@ namespace TallyConsoleApplication
                         }
 
                     }
+                    paintTree = true;
 
                 }
                 else
@@ -973,11 +974,11 @@ namespace TallyConsoleApplication
                             {
                                 UMDGridView.ParentTreeListNode.Nodes.Insert(n, tns, pd.Name);
                             }
-                            else if (n < UMDGridView.ParentTreeListNode.Nodes.Count)
+                            else
                             {
-                                if (UMDGridView.ParentTreeListNode.Nodes[n].Text != pd.Name)
+                                if (UMDGridView.ParentTreeListNode.Nodes[tns].Text != pd.Name)
                                 {
-                                    UMDGridView.ParentTreeListNode.Nodes[n].Text = pd.Name;
+                                    UMDGridView.ParentTreeListNode.Nodes[tns].Text = pd.Name;
                                 }
                             }
                         }

@@ -417,6 +417,7 @@ namespace TallyConsoleApplication
                     }
                 }
             }
+            paintTree = true;
         }
 
         /// <summary>
@@ -835,15 +836,9 @@ namespace TallyConsoleApplication
                     }
                     else
                     {
-                        // Text is updated only for the node at position i, and only if the tree
-                        // has that many nodes. This relies on tree order matching umdDeviceList
-                        // order.
-                        if (i < UMDGridView.ParentTreeListNode.Nodes.Count)
+                        if (UMDGridView.ParentTreeListNode.Nodes[nodeName].Text != nthDevice.Name)
                         {
-                            if (UMDGridView.ParentTreeListNode.Nodes[i].Text != nthDevice.Name)
-                            {
-                                UMDGridView.ParentTreeListNode.Nodes[i].Text = nthDevice.Name;
-                            }
+                            UMDGridView.ParentTreeListNode.Nodes[nodeName].Text = nthDevice.Name;
                         }
                     }
                 }
