@@ -581,7 +581,7 @@ namespace TallyConsoleApplication
                         //Remove non-existing nodes
                         for (int i = 0; i < parentTreeNode.Nodes.Count; ++i)
                         {
-                            if (Tables.GetLegacyTallyArea(parentTreeNode.Nodes[i].Text) == null)
+                            if (tallyAreaDataSource.Any(a => a.Name == parentTreeNode.Nodes[i].Text) == false)
                             {
                                 // Header registrations of the area node and of each child are
                                 // removed before the nodes themselves. Children are taken from
@@ -1040,6 +1040,7 @@ namespace TallyConsoleApplication
                     Hashtable ioHT;
                     foreach (string levelStr in levelList)
                     {
+                        foundIONode = false;
                         TreeNode deviceNameNode = IOTreeLocateDeviceNameNode(rtr_swr, levelStr, (int)ioType == (int)ResourceItemType.INPUT ? IOTreeNodeType.INPUT_TYPE : IOTreeNodeType.OUTPUT_TYPE);
                         if (deviceNameNode != null)
                         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -535,7 +536,7 @@ namespace TallyConsoleApplication
                 {
                     for (int i = 0; i < parentTreeNode.Nodes.Count; i++)
                     {
-                        if (Tables.GetLegacyTallyArea(parentTreeNode.Nodes[i].Text) == null)
+                        if (tallyAreaDataSource.Any(a => a.Name == parentTreeNode.Nodes[i].Text) == false)
                         {
                             layoutTree.RemoveHeaderNode(parentTreeNode.Nodes[i]);
                             // Each child's header registration is dropped before the child is
@@ -992,6 +993,7 @@ namespace TallyConsoleApplication
 
                     foreach (string level in levels)
                     {
+                        foundIONode = false;
                         // Locate the switcher router by fallback name (even if DG delete has already deleted the name) and Level (Switcher Routers only)
                         TreeNode locatedDeviceNName = IOTreeLocateDeviceNameNode(rtr_swr, level, ioType == ResourceItemType.INPUT ? IOTreeNodeType.INPUT : IOTreeNodeType.OUTPUT);
                         if (locatedDeviceNName != null)
@@ -1011,9 +1013,8 @@ namespace TallyConsoleApplication
                             }
                         }
 
-                        // foundIONode is declared outside the level loop. Because it is reset for
-                        // each child, a level whose name node is missing and has no children keeps
-                        // the value from the previous level.
+                        // foundIONode is reset for each level and each child, so a level whose
+                        // name node is missing or has no inputs or outputs child is skipped.
                         if (foundIONode)
                         {
                             paintTree = false;
