@@ -593,6 +593,7 @@ namespace TallyConsoleApplication
             InitializeBindingList(ref Tables.LCPProfileLayoutList);
             InitializeBindingList(ref Tables.LCPPanelLayoutList);
             InitializeBindingList(ref Tables.LCPProfileList);
+            lcpProfileSetupGridView.DataSource = Tables.LCPProfileList;
             InitializeBindingList(ref Tables.interfaceDeviceVGPIList);
             InitializeBindingList(ref Tables.interfaceDeviceEmberPlusList);
             InitializeBindingList(ref Tables.interfaceDeviceGrassValleyLDKList);
