@@ -557,6 +557,10 @@ namespace TallyConsoleApplication
 
                 // Only the first remaining node decides acceptance. This needs at least one node
                 // with a source left after the filter.
+                if (tns.Count == 0)
+                {
+                    return;
+                }
                 NodeName.NodeNameStruct nn = NodeName.Read(tns[0].Name);
                 for (int i = 0; i < p.Length; i++)
                 {
@@ -984,10 +988,9 @@ namespace TallyConsoleApplication
 							// always visible so use verbatim here
 							tgv[columnIndex, rl].Value = ((InputDefinition)ddObject.Reference[i].reference).DeviceInput.ToString();
 						}
+						// The row advances only for written items, so skipped types leave no gap.
+						rl++;
 					}
-					// The row advances for every dropped item, including skipped types, so
-					// unsupported items leave a gap.
-					rl++;
 				}
 			}
 		}
