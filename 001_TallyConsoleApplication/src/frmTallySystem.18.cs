@@ -957,9 +957,9 @@ namespace TallyConsoleApplication {
 									// An empty style or one naming a "Tally Map" is replaced by
 									// the default; other existing styles are kept and only receive
 									// the dropped parameter.
-									if (((String.IsNullOrEmpty(currentStyle) && 
+									if (defaultStyle != null && (((String.IsNullOrEmpty(currentStyle) && 
 										  currentStyle != defaultStyle.Name)) || 
-										  currentStyle != null && currentStyle.Contains("Tally Map"))
+										  currentStyle != null && currentStyle.Contains("Tally Map")))
 									{
 										statusOutput.GetMonitorControl().ControlStyleName = defaultStyle.Name;
 									}
@@ -1088,8 +1088,8 @@ namespace TallyConsoleApplication {
 									// one is empty or names a "Tally Map" expression; any other
 									// style chosen by the user is kept and only gets the new
 									// parameter.
-									if (((string.IsNullOrEmpty(currentStyle) && currentStyle != defaultStyle.Name)) 
-										|| currentStyle != null && currentStyle.Contains("Tally Map"))
+									if (defaultStyle != null && (((string.IsNullOrEmpty(currentStyle) && currentStyle != defaultStyle.Name)) 
+										|| currentStyle != null && currentStyle.Contains("Tally Map")))
 									{
 										Tables.destList[info.RowIndex].GetMonitorControl().ControlStyleName = defaultStyle.Name;
 									}
