@@ -783,7 +783,12 @@ namespace TallyConsoleApplication
             string restorePath = Config.LocalBackupFolder;
             restoreDialog.SelectedPath = restorePath;
             restoreDialog.ShowNewFolderButton = false;
-            restoreDialog.ShowDialog();
+            if (restoreDialog.ShowDialog() == DialogResult.Cancel)
+            {
+                restoreDialog.Dispose();
+                restoreDialog = null;
+                return;
+            }
 
             // Show a restore progress form
             frmFTPRestoreProgress restoreProgressForm = new frmFTPRestoreProgress();
