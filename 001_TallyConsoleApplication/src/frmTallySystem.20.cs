@@ -532,9 +532,12 @@ namespace TallyConsoleApplication
         UpdateResourceInOutTree();
 
         // Must initialize the levelnodes before updating resource IO names, else we destroy map assignments created from other sources (like mapEditor.xml, or xml templates)
-        foreach (LevelNode level in tRouter.LevelNodeNames)
+        if (tRouter != null)
         {
-          level.InitLevelNode();
+          foreach (LevelNode level in tRouter.LevelNodeNames)
+          {
+            level.InitLevelNode();
+          }
         }
         // Routers with levels refresh names per level. Routers without levels, routers with an
         // optional level, and switchers are refreshed under the null level.
@@ -580,7 +583,7 @@ namespace TallyConsoleApplication
             System.Windows.Forms.MessageBox.Show("This parallel interface port is only compatible with type TXI-Series", "Port Select Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
             // Setting a cell value from this handler raises CellValueChanged again for the same
             // cell, so the whole handler runs a second time with the new value.
-            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = "TXI-Series";
+            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = null;
           }
           else if (portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() == "RCP")
           {
@@ -595,7 +598,7 @@ namespace TallyConsoleApplication
             && portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() != "Virtual GPI (Serial)")
           {
             System.Windows.Forms.MessageBox.Show("This interface port is only compatible with type Virtual GPI (TCP/IP)", "Port Select Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = "Virtual GPI";
+            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = null;
           }
           else if (PortDevice.getThirdPartyGPIPortType(portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString()) != PortDeviceType.NONE
             && portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value.ToString() != "Network")

@@ -792,13 +792,13 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
                 {
                     // Port choices are checked only when both the parallel port and port type
                     // cells have values. Where a rule is broken, the operator is told and, for
-                    // most rules, the cell is set back to the only value that type accepts.
+                    // most rules, the cell is cleared or set to the only value that type accepts.
                     if (portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value != null && portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value != null)
                     {
                         if (portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value.ToString() == "TXI-Series" && portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() != "TXI-Series")
                         {
                             MessageBox.Show("This parallel interface port is only compatible with type TXI-Series", "Port Select Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = "TXI-Series";
+                            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = null;
                         }else if (portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() == "RCP")
                         {
                             if (portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value.ToString() == "TXI-Series")
@@ -808,7 +808,7 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
                         }else if (portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value.ToString() == "Virtual GPI" && portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() != "Virtual GPI (TCP/IP)" && portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString() != "Virtual GPI (Serial)")
                         {
                             MessageBox.Show("This interface port is only compatible with type Virtual GPI (TCP/IP)", "Port Select Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = "Virtual GPI";
+                            portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value = null;
                         }else if(PortDevice.getThirdPartyGPIPortType(portDeviceGridView[PortTypeColumn.Index, e.RowIndex].Value.ToString()) != PortDeviceType.NONE && portDeviceGridView[ParallelPortColumn.Index, e.RowIndex].Value.ToString() != "Network")
                         {
                             MessageBox.Show("Third party GPI devices must use 'Network' interface", "Port Select Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
