@@ -733,8 +733,9 @@ namespace TallyConsoleApplication
 
                                 // An empty current expression or any "Tally Map" expression is
                                 // replaced by the type default before the parameter is added.
-                                if (((string.IsNullOrEmpty(currentExpr)) && (currentExpr != defaultExpression.Name)) ||
-                                    ((currentExpr != null) && (currentExpr.Contains("Tally Map"))))
+                                if ((defaultExpression != null) &&
+                                    (((string.IsNullOrEmpty(currentExpr)) && (currentExpr != defaultExpression.Name)) ||
+                                    ((currentExpr != null) && (currentExpr.Contains("Tally Map")))))
                                 {
                                     Tables.umdDeviceList[hti.RowIndex].GetMonitorControl().ControlStyleName = defaultExpression.Name;
                                 }
