@@ -613,7 +613,7 @@ namespace TallyConsoleApplication
                             // shown for the whole device.
                             int modMinimizedSize = Tables.GetMaxSectionsInUMDDevice(serialIDInUMDDevice);
                             LayoutObjectType newLayoutObjectType = DisplayObject.GetDisplayObjectType(modMinimizedSize);
-                            string inputName = UMDGridView[UMDDeviceNameColumn.Index, e.RowIndex].Value.ToString();
+                            string inputName = UMDGridView[UMDDeviceNameColumn.Index, e.RowIndex].Value == null ? "" : UMDGridView[UMDDeviceNameColumn.Index, e.RowIndex].Value.ToString();
                             string umdSerialID = UMDGridView[UMDSerialIDColumn.Index, e.RowIndex].Value.ToString();
 
                             foreach (MonitorWall mw in Tables.monitorWallList)

@@ -1883,9 +1883,9 @@ namespace TallyConsoleApplication
                         currentGridView = deviceExpGridView;
                     }
 
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; i++)
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; i++)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         if (!Config.LeanEditing)
                         {
                             DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
@@ -1929,9 +1929,9 @@ namespace TallyConsoleApplication
                         currentGridView = deviceExpGridView;
                     }
 
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; i++)
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; i++)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         if (!Config.LeanEditing)
                         {
                             DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
@@ -1971,9 +1971,9 @@ namespace TallyConsoleApplication
                         currentGridView = outCtrlGridView;
                     }
 
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; i++)
+                    for (int i = 0; i < ((IList)outCtrlGridView.DataSource).Count; i++)
                     {
-                        OutputCtrlGridView_CellChangeLogic((ControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        OutputCtrlGridView_CellChangeLogic((ControlExpression)((IList)outCtrlGridView.DataSource)[i], i);
                         if (!Config.LeanEditing)
                         {
                             OutputCtrlExpGridView_PassiveValidation(outCtrlGridView, i);
@@ -2027,9 +2027,9 @@ namespace TallyConsoleApplication
                         currentGridView = globExpGridView;
                     }
 
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; i++)
+                    for (int i = 0; i < ((IList)globExpGridView.DataSource).Count; i++)
                     {
-                        GlobalExpGridView_CellChangeLogic((GlobalExpression)((IList)currentGridView.DataSource)[i], i);
+                        GlobalExpGridView_CellChangeLogic((GlobalExpression)((IList)globExpGridView.DataSource)[i], i);
 
                         if (!Config.LeanEditing)
                         {
