@@ -65,7 +65,7 @@ namespace TallyConsoleApplication
                         UpdateTreeListLCPPanelLayout();
                     }
                     else
-                    if(lcpProfileSetupGridView.DataSource == Tables.LCPProfileList)
+                    if(sender == lcpProfileSetupGridView && lcpProfileSetupGridView.DataSource == Tables.LCPProfileList)
                     {
                         if (lcpProfileSetupGridView.OriginalValue != null && lcpProfileSetupGridView.OriginalValue.ToString() != "" &&
                             lcpProfileSetupGridView[e.ColumnIndex, e.RowIndex].Value != null)
