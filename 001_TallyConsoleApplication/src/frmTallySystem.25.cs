@@ -511,12 +511,15 @@ namespace TallyConsoleApplication
                     // The tally type's destination list is rebuilt from every dynamic cell in the
                     // row. Cells that do not hold a Destination are dropped, so the list may be
                     // shorter than the column count.
-                    string tTypeStr = tallyAreaGridView[tallyAreaGridView.PrimaryColumnIndex, e.RowIndex].Value.ToString();
-                    currentTallyArea.GetTallyType(tTypeStr)._destinationList.Clear();
+                    string tTypeStr = Convert.ToString(tallyAreaGridView[tallyAreaGridView.PrimaryColumnIndex, e.RowIndex].Value);
+                    if (tTypeStr != "")
+                    {
+                        currentTallyArea.GetTallyType(tTypeStr)._destinationList.Clear();
+                    }
 
                     for (int i = tallyAreaGridView.DynamicColumnIndex; i < tallyAreaGridView.ColumnCount; i++)
                     {
-                        if (tallyAreaGridView[i, e.RowIndex].Value != null && tallyAreaGridView[i, e.RowIndex].Value is Destination)
+                        if (tTypeStr != "" && tallyAreaGridView[i, e.RowIndex].Value != null && tallyAreaGridView[i, e.RowIndex].Value is Destination)
                         {
                             currentTallyArea.GetTallyType(tTypeStr)._destinationList.Add((Destination)tallyAreaGridView[i, e.RowIndex].Value);
                         }
