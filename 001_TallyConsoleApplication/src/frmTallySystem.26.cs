@@ -236,7 +236,7 @@ namespace TallyConsoleApplication
                 {
                     lastCellClicked = signalGridView[e.ColumnIndex, e.RowIndex];
                     // Cells already in edit mode and read-only rows do not open the selector.
-                    if (!lastCellClicked.IsInEditMode && !((Interconnect)((IList)signalGridView.DataSource)[e.RowIndex]).ReadOnly)
+                    if (!lastCellClicked.IsInEditMode && !signalGridView.Rows[e.RowIndex].IsNewRow && !((Interconnect)((IList)signalGridView.DataSource)[e.RowIndex]).ReadOnly)
                     {
                         // The origin column lists the origin device's outputs. A column name is
                         // synthesized from the row's OriginName so DisplayIOSelectionForm can
@@ -251,7 +251,7 @@ namespace TallyConsoleApplication
                     // that device's inputs. A negative DynamicColumnIndex means there are no such
                     // columns.
                     lastCellClicked = signalGridView[e.ColumnIndex, e.RowIndex];
-                    if (!lastCellClicked.IsInEditMode && !((Interconnect)((IList)signalGridView.DataSource)[e.RowIndex]).ReadOnly)
+                    if (!lastCellClicked.IsInEditMode && (signalGridView.Rows[e.RowIndex].IsNewRow || !((Interconnect)((IList)signalGridView.DataSource)[e.RowIndex]).ReadOnly))
                     {
                         DisplayIOSelectionForm(signalGridView, signalGridView.Columns[e.ColumnIndex].Name, IOListType.INPUT, true);
                     }
@@ -264,7 +264,7 @@ namespace TallyConsoleApplication
             if (e.RowIndex >= 0 && e.ColumnIndex == DestDeviceOutputIOColumn.Index && e.RowIndex >= 0)
             {
                 lastCellClicked = destGridView[e.ColumnIndex, e.RowIndex];
-                if (!lastCellClicked.IsInEditMode && !((Destination)((IList)destGridView.DataSource)[e.RowIndex]).ReadOnly)
+                if (!lastCellClicked.IsInEditMode && !destGridView.Rows[e.RowIndex].IsNewRow && !((Destination)((IList)destGridView.DataSource)[e.RowIndex]).ReadOnly)
                 {
                     // Only the resource device part of the row's DeviceOutput is used to find the
                     // device whose outputs are listed.
@@ -317,12 +317,15 @@ namespace TallyConsoleApplication
                 DynamicColumnInfo dc, dci, dci1;
                 // store a list of all switchers and routers sorted by device name (ascending order).
                 Dictionary<string, int> sortedDevices = new Dictionary<string,int>();
-                // The dictionary is keyed by device name, so Add throws ArgumentException if two
-                // devices share a name. The dictionary keeps no order; ordering comes from OrderBy
-                // below.
+                // The dictionary is keyed by device name, so only the first device with a given
+                // name is kept and null names are skipped. The dictionary keeps no order; ordering
+                // comes from OrderBy below.
                 for (int j = 0; j < Tables.switcherRouterDeviceList.Count; j++)
                 {
-                    sortedDevices.Add(Tables.switcherRouterDeviceList[j].Name, j);
+                    if (Tables.switcherRouterDeviceList[j].Name != null && !sortedDevices.ContainsKey(Tables.switcherRouterDeviceList[j].Name))
+                    {
+                        sortedDevices.Add(Tables.switcherRouterDeviceList[j].Name, j);
+                    }
                 }
 
                 // Devices are visited in ascending name order, so newly added columns are appended

@@ -255,7 +255,7 @@ namespace TallyConsoleApplication
                     // Rows whose bound Interconnect is ReadOnly never open the selector, and
                     // neither do cells already being edited. The origin column lists outputs of
                     // the origin device. Dynamic columns list that column's inputs.
-                    if (!lastCellClicked.IsInEditMode && !((Interconnect)(((IList)signalGridView.DataSource)[e.RowIndex])).ReadOnly)
+                    if (!lastCellClicked.IsInEditMode && !signalGridView.Rows[e.RowIndex].IsNewRow && !((Interconnect)(((IList)signalGridView.DataSource)[e.RowIndex])).ReadOnly)
                     {
                         DisplayIOSelectionForm(signalGridView, Utils.MakeDynamicColumnName(signalGridView.DynamicColumnPrefix, 0, 0,
                             Tables.interconnectList[e.RowIndex].OriginName), IOListType.OUTPUT, true);
@@ -267,8 +267,8 @@ namespace TallyConsoleApplication
                     signalGridView.DynamicColumnIndex>=0)
                 {
                     lastCellClicked = signalGridView[e.ColumnIndex, e.RowIndex];
-                    if (!lastCellClicked.IsInEditMode && !((Interconnect) (((IList) signalGridView.DataSource)[e.RowIndex]))
-                        .ReadOnly)
+                    if (!lastCellClicked.IsInEditMode && (signalGridView.Rows[e.RowIndex].IsNewRow || !((Interconnect) (((IList) signalGridView.DataSource)[e.RowIndex]))
+                        .ReadOnly))
                     {
                         DisplayIOSelectionForm(signalGridView, signalGridView.Columns[e.ColumnIndex].Name,
                             IOListType.INPUT, true);
@@ -284,7 +284,7 @@ namespace TallyConsoleApplication
             if (e.RowIndex >= 0 && e.ColumnIndex == DestDeviceOutputIOColumn.Index && e.RowIndex >= 0)
 			{
 				lastCellClicked = destGridView[e.ColumnIndex, e.RowIndex];
-                if (!lastCellClicked.IsInEditMode && !((Destination)(((IList)destGridView.DataSource)[e.RowIndex])).ReadOnly)
+                if (!lastCellClicked.IsInEditMode && !destGridView.Rows[e.RowIndex].IsNewRow && !((Destination)(((IList)destGridView.DataSource)[e.RowIndex])).ReadOnly)
                 {
                     DisplayIOSelectionForm(destGridView, Utils.MakeDynamicColumnName(destGridView.DynamicColumnPrefix, 0, 0,
                         new IOSpec(Tables.destList[e.RowIndex].DeviceOutput).ResourceDevice), IOListType.OUTPUT, true);
