@@ -637,7 +637,11 @@ namespace TallyConsoleApplication
                 if (!ret)
                 {
                     // On failure the port map is still rebuilt, but the extension, activation,
-                    // backup, Redis and restart steps are skipped. Cell validation stays off.
+                    // backup, Redis and restart steps are skipped. Cell validation, merge mode and
+                    // duplicate flags are restored.
+                    mainFormControl.SetCellContentValidation(true);
+                    currentMergeMode = MergeType.ASK_USER;
+                    duplicateDialog.ResetAllFlags();
                     return;
                 }
                 // Uses a fresh Session and the originally requested file name, not the expanded

@@ -662,7 +662,12 @@ namespace TallyConsoleApplication
                     mainFormControl.sessionLoadForm.Dispose();
                 mainFormControl.sessionLoadForm = null;
                 if (!blnSuccess)
+                {
+                    mainFormControl.SetCellContentValidation(true);
+                    currentMergeMode = MergeType.ASK_USER;
+                    duplicateDialog.ResetAllFlags();
                     return;
+                }
 
 
                 // Try to open and process the extension.
