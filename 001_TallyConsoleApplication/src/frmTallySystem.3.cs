@@ -244,7 +244,7 @@ namespace TallyConsoleApplication
 											}
 										}
 									}
-									else if (!sp.Name.StartsWith("*_DA::"))
+									else if (sp.OriginName == null || !sp.OriginName.StartsWith("*_DA::"))
 									{
 						
 										// The Source Definitions grid is consulted only when the
@@ -263,7 +263,7 @@ namespace TallyConsoleApplication
 
 												DynamicColumnInfo entrySourceInfo = sourceGridView.FindDynamicColumnName(key.ToString());
 
-												if(entrySourceInfo.Target == dynamicInfo.Target && entrySourceInfo.BaseIndex == dynamicInfo.BaseIndex)
+												if(entrySourceInfo != null && entrySourceInfo.Target == dynamicInfo.Target && entrySourceInfo.BaseIndex == dynamicInfo.BaseIndex)
 												{
 													usedTable[key] = levelTable[key];
 													matchCount += ((Hashtable)usedTable[key]).Count;

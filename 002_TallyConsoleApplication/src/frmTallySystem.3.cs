@@ -642,7 +642,7 @@ namespace TallyConsoleApplication
                                         else
                                         {
                                             // Checking to see whether there's input names same as output name in Source tab
-                                            if (!(interconnect.Name.StartsWith("*_DA::")))
+                                            if (string.IsNullOrEmpty(interconnect.OriginName) || !interconnect.OriginName.StartsWith("*_DA::"))
                                             {
                                                 existingHash = (Hashtable)(sourceGridView.valueLevelHashTable.GetLevel1Value(value));
                                                 if (existingHash != null)
@@ -653,7 +653,7 @@ namespace TallyConsoleApplication
                                                     {
                                                         DynamicColumnInfo existingColumn = sourceGridView.FindDynamicColumnName(columnNameKey.ToString());
                                                         //Make sure target and baseindex matches!
-                                                        if ((existingColumn.Target == columnInfo.Target) && (existingColumn.BaseIndex == columnInfo.BaseIndex))
+                                                        if ((existingColumn != null) && (existingColumn.Target == columnInfo.Target) && (existingColumn.BaseIndex == columnInfo.BaseIndex))
                                                         {
                                                             tmpHash[columnNameKey] = existingHash[columnNameKey];
                                                             total = total + ((Hashtable)(tmpHash[columnNameKey])).Count;
