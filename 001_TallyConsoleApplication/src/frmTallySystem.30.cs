@@ -44,15 +44,15 @@ namespace TallyConsoleApplication
 			if (!Config.UploadTc2FileOnlyOnChange && !Session.RemoteSessionDiffers)
 				return;
 
-			// ts defaults to null, so a caller that omits it reaches ShowUploadDoneStatusMessage
-			// through a null reference whichever way the upload ends.
+			// ts defaults to null, so a caller that omits it has the status message shown on
+			// this form whichever way the upload ends.
 			if (TSIRemoteSession.SaveRemoteSessionFileToIP(IPAddress, Session.RemoteSessionPath, Session.RemoteSessionFile, ts, TSIRemoteSession.RebootMode.CheckForReboot))
 			{
-				ts.ShowUploadDoneStatusMessage(ts, null, Constants.ErrorState.AllOk);
+				(ts ?? this).ShowUploadDoneStatusMessage(ts ?? this, null, Constants.ErrorState.AllOk);
 			}
 			else
 			{
-				ts.ShowUploadDoneStatusMessage(ts, null, Constants.ErrorState.Error);
+				(ts ?? this).ShowUploadDoneStatusMessage(ts ?? this, null, Constants.ErrorState.Error);
 			}
 		}
 
