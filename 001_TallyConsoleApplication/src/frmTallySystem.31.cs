@@ -161,7 +161,8 @@ namespace TallyConsoleApplication
           else
           {
             //BindingList<TallyMap>
-            TallyMap tallyMap = Tables.GetTallyMap(monitorWallGridView[e.ColumnIndex, e.RowIndex].Value.ToString());
+            object tallyMapName = monitorWallGridView[e.ColumnIndex, e.RowIndex].Value;
+            TallyMap tallyMap = tallyMapName == null ? null : Tables.GetTallyMap(tallyMapName.ToString());
             if (tallyMap != null)
             {
               // A layout control is built only when the tally map row had no name before this
