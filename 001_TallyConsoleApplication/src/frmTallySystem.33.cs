@@ -67,16 +67,21 @@ namespace TallyConsoleApplication
 			}
 		}
 
+		private bool tsiCommsTaskAborted = false;
+
 		private void InitTSIConfigurationTask()
 		{
 			// The comms step must run first. It disconnects dropped TSIs and adds new ones to
 			// currentTSIConnections, and the upload step reads that list to build its progress
 			// entries and tasks.
 			InitTSICommsTask();
+			if (tsiCommsTaskAborted)
+				return;
 			InitTSIUploadTask();
 		}
 		private void InitTSICommsTask()
 		{
+			tsiCommsTaskAborted = true;
             foreach (DynamicTableGridView grid in gridViewList)
 				grid.CurrentCell = null;
 
@@ -97,6 +102,8 @@ namespace TallyConsoleApplication
 			//
 			if (Config.ValidateTables && !ValidateSession())
 				return;
+
+			tsiCommsTaskAborted = false;
 
 			/////////////////////////////////////////////////////////////////////
 			// Clean up TSIs that are no longer active.  Those were connected
@@ -747,7 +754,7 @@ namespace TallyConsoleApplication
 									{
 										if (c is _PanelObject)
 										{
-											isDropConsumed = c.OnDragDropToSelectedObjects(sender, mouseLoc.X, mouseLoc.Y, dragDropObject, ref referencedObject);
+											isDropConsumed |= c.OnDragDropToSelectedObjects(sender, mouseLoc.X, mouseLoc.Y, dragDropObject, ref referencedObject);
 										}
 									}
 								}
