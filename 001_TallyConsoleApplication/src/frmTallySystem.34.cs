@@ -145,7 +145,7 @@ namespace TallyConsoleApplication
                                         if (legacyDeviceIndex == (int)StatusDeviceTypes.UT_SVXV)
                                         {
                                             // this umd device is part of a 4x3
-                                            if (sollenexList.Count > 0)
+                                            if (sollenexList.Exists(group => (group.Count > 0) && (group[0].SerialID == umdDevice.SerialID)))
                                             {
                                                 // Once a group exists, a further UT_SVXV display
                                                 // only joins a group whose first device has the same
@@ -165,9 +165,10 @@ namespace TallyConsoleApplication
                                             }
                                             else
                                             {
-                                                // The first UT_SVXV display seeds a group with every
+                                                // The first UT_SVXV display of each device seeds a group with every
                                                 // known section of its device numbered 4 or lower,
                                                 // not just the dragged ones.
+                                                deviceList = new List<UMDDevice>();
                                                 foreach (UMDDevice uDevice in Tables.umdDeviceList)
                                                 {
                                                     if ((uDevice.SerialID == umdDevice.SerialID) && (uDevice.Section <= 4))
@@ -265,16 +266,19 @@ namespace TallyConsoleApplication
                                         }
                                     }
                                     UpdateTSIConfiguration(false, new TSIUpdate(GetTSIStatusDeviceRequestMessage, umdDevice));
-                                    currentRowItemCount++;
-                                    if (currentRowItemCount >= itemsPerRow)
+                                    if (displayObject != null)
                                     {
-                                        currentPoint.X = startX;
-                                        currentPoint.Y += displayObject.Height / MACRO_EDITOR_TAB;
-                                        currentRowItemCount = 0;
-                                    }
-                                    else
-                                    {
-                                        currentPoint.X += (displayObject.Width / MACRO_EDITOR_TAB) + 1;
+                                        currentRowItemCount++;
+                                        if (currentRowItemCount >= itemsPerRow)
+                                        {
+                                            currentPoint.X = startX;
+                                            currentPoint.Y += displayObject.Height / MACRO_EDITOR_TAB;
+                                            currentRowItemCount = 0;
+                                        }
+                                        else
+                                        {
+                                            currentPoint.X += (displayObject.Width / MACRO_EDITOR_TAB) + 1;
+                                        }
                                     }
                                 }
                             }
