@@ -729,7 +729,7 @@ namespace TallyConsoleApplication
 									bool mouseOverConfirmButton = false;
 									foreach(LCPButtonOverlay b in currentPanel.GetButtonOverlays() )
 									{
-										if(b.Boundary.Contains(virtualMouseLocation) == true  && b.PButton.AssignedLcpGroup != null)
+										if(b.Boundary.Contains(virtualMouseLocation) == true  && b.PButton != null && b.PButton.AssignedLcpGroup != null)
 										{
 											if(b.PButton.AssignedLcpGroup.ButtonIsFirst(b.PButton.Index) == true )
 											{
