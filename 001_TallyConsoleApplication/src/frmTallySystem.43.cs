@@ -156,10 +156,9 @@ namespace TallyConsoleApplication
                     else
                     {
                         DynamicTableGridView targetGridView = GetGridView(GridType.DESTINATION);
-                        // The Destination grid is given the sources key tables here, the same ones
-                        // used for sources.
-                        targetGridView.primaryKeyHashTable = mainFormControl.uniqueIDPKTables.sources;
-                        targetGridView.nameKeyHashTable = mainFormControl.namePKTables.sources;
+                        // The Destination grid is given the destinations key tables here.
+                        targetGridView.primaryKeyHashTable = mainFormControl.uniqueIDPKTables.destinations;
+                        targetGridView.nameKeyHashTable = mainFormControl.namePKTables.destinations;
 
                         int destDevColumnIndex = DestDeviceOutputColumn.Index;
                         int destDevIOColumnIndex = DestDeviceOutputIOColumn.Index;
