@@ -368,13 +368,14 @@ namespace TallyConsoleApplication
             {
                 StatusDeviceTemplate.StatusDeviceInfo sdInfo = umdDevice.Port.GetStatusDeviceInfo();
                 // A status device that allows only one section forces the section to "1" and locks
-                // the cell. A device with more sections leaves the cell as it was and does not
-                // re-enable it. The cell is re-enabled only when there is no port at all.
+                // the cell. Any other device re-enables the cell, as does having no port at all.
                 if ((sdInfo != null) && (sdInfo.MaxSections == 1))
                 {
                     UMDGridView[UMDSectionColumn.Index, rowIndex].Value = "1";
                     UMDGridView.DisableCell(UMDGridView[UMDSectionColumn.Index, rowIndex]);
                 }
+                else
+                { UMDGridView.EnableCell(UMDGridView[UMDSectionColumn.Index, rowIndex]); }
             }
             else
             { UMDGridView.EnableCell(UMDGridView[UMDSectionColumn.Index, rowIndex]); }
