@@ -623,7 +623,7 @@ public partial class frmTallySystem : Form
 	                if ((childInterfaceUnit is Parallel4211Device && !uniqueIDPKTables.interfaceDevice4211.ContainsKey(parentNode.Nodes[i].Text)) ||
 	                    (childInterfaceUnit is Parallel4212Device && !uniqueIDPKTables.interfaceDevice4212.ContainsKey(parentNode.Nodes[i].Text)) ||
 	                    (childInterfaceUnit is RCPDevice && !uniqueIDPKTables.interfaceDeviceRCP.ContainsKey(parentNode.Nodes[i].Text)) ||
-	                    (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) != null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) != null) ||
+	                    (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) == null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) == null) ||
 	                    childInterfaceUnit == null)
 	                {
 	                    GPIInputTree.RemoveHeaderNode(parentNode.Nodes[i]);
@@ -841,10 +841,10 @@ public partial class frmTallySystem : Form
                 {
                     var childInterfaceUnit = Tables.gpiOutList[i].InterfaceUnit;
                     // Output units whose device is gone from its unique-id table are dropped, and
-                    // so are virtual units for which both port types are found.
+                    // so are virtual units for which neither port type is found.
                     if ((childInterfaceUnit is Parallel4211Device && !uniqueIDPKTables.interfaceDevice4211.ContainsKey(Tables.gpiOutList[i].Name)) ||
                         (childInterfaceUnit is Parallel4212Device && !uniqueIDPKTables.interfaceDevice4212.ContainsKey(Tables.gpiOutList[i].Name)) ||
-                        (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) != null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) != null) )
+                        (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) == null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) == null) )
                     {
                         // Removal goes through Tables.RemoveAt and not the list itself. The step
                         // back keeps the next entry from being skipped.
