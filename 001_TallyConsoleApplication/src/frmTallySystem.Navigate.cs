@@ -709,7 +709,7 @@ namespace TallyConsoleApplication
                     }
                     paintTree = true;
                     //Passive validate all GPI interfaces
-                    for (int i = 0; i < Tables.LCPDeviceList.Count; i++)
+                    for (int i = 0; i < Tables.LCPProfileList.Count; i++)
                     {
                         if (false == Config.LeanEditing)
                         {
@@ -896,7 +896,7 @@ namespace TallyConsoleApplication
                     }
                     paintTree = true;
                         //Passive validate all LED digital outputs
-                        for (int i = 0; i < ((IBindingList)GPIOutGridView.DataSource).Count; i++)
+                        for (int i = 0; GPIOutGridView.DataSource != null && i < ((IBindingList)GPIOutGridView.DataSource).Count; i++)
                         {
                             // CellChangeLogic runs on every row whatever LeanEditing is; only the
                             // passive validation depends on it.
@@ -1412,7 +1412,7 @@ namespace TallyConsoleApplication
                     }
                     // UpdateTallyAreaDynamicColumns receives curTallyArea even when it is null.
                     UpdateTallyAreaDynamicColumns(talAreaGrid, curTallyArea);
-                        for (int i = 0; i < currentTallyArea._entryTable.Count; i++)
+                        for (int i = 0; curTallyArea != null && i < curTallyArea._entryTable.Count; i++)
                         {
                             if (false == Config.LeanEditing)
                             {
@@ -2170,7 +2170,7 @@ namespace TallyConsoleApplication
                         currentGridView = macroEditorGridView;
                     }
                     paintTree = true;
-                        for (int i = 0; i < ((IBindingList)macroEditorGridView.DataSource).Count; i++)
+                        for (int i = 0; macroEditorGridView.DataSource != null && i < ((IBindingList)macroEditorGridView.DataSource).Count; i++)
                         {
                             RCPMacroDefinition rcpmd = (RCPMacroDefinition)((IList)macroEditorGridView.DataSource)[i];
                             if (false == Config.LeanEditing)
