@@ -61,6 +61,7 @@ namespace TallyConsoleApplication
                     else
                     {
                         IList bindingList = (IList)currentGridView.DataSource;
+                        if (bindingList.Count == 0) return;
                         topLeftCell = currentGridView[currentGridView.SelectedColumnIndex, 0];
                         bottomRightCell = currentGridView[currentGridView.SelectedColumnIndex, bindingList.Count - 1];
                     }
@@ -131,7 +132,7 @@ namespace TallyConsoleApplication
                                     DataGridViewCell selectedCell = currentGridView[column.Index, r];
                                     if (selectedCell.Value != null && selectedCell.Value.ToString() != "")
                                     {
-                                        if (!firstcopy && finalresult != "")
+                                        if (!firstcopy)
                                         {
                                             finalresult += "\t";
                                         }
@@ -150,7 +151,7 @@ namespace TallyConsoleApplication
                                     }
                                     else
                                     {
-                                        if (finalresult != "")
+                                        if (!firstcopy)
                                         {
                                             finalresult += "\t";
                                         }
@@ -185,7 +186,10 @@ namespace TallyConsoleApplication
                         {
                             if (currentGridView.EditingControl is ComboBox)//if current cell is combo box
                             {
-                                Clipboard.SetText(currentGridView.EditingControl.Text);
+                                if (!System.String.IsNullOrEmpty(currentGridView.EditingControl.Text))
+                                {
+                                    Clipboard.SetText(currentGridView.EditingControl.Text);
+                                }
                                 return;
                             }
                             else if (currentGridView.EditingControl is TextBox)//if current cell is text box
