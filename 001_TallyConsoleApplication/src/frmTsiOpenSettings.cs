@@ -51,6 +51,7 @@ namespace TallyConsoleApplication
             frmTsiOpenSettingIP1_Text.Text = n1.IPAddress1;
             frmTsiOpenSettingIP2_Text.Text = n1.IPAddress2;
             frmTsiOpenSettingOnline_Checkbox.Checked = n1.AssumeOnline;
+            TSISetup = n1;
         }
 
         /// <summary>
@@ -62,14 +63,14 @@ namespace TallyConsoleApplication
         public frmTsiOpenSettings(TSIOpenSettings n1, ref TSIOpenSettings n2)
         {
             InitializeComponent();
-            // Assign TSISetup before filling the name box. Setting its Text raises TextChanged,
-            // and that handler writes to TSISetup. So a non-empty name sets Renamed to true while
-            // the dialog opens.
-            TSISetup = n2;
+            // Assign TSISetup after filling the name box. Setting its Text raises TextChanged,
+            // and that handler only writes to TSISetup once it is assigned. So opening the
+            // dialog leaves Renamed as it was.
             frmTsiOpenSettingName_Text.Text = n1.TSIName;
             frmTsiOpenSettingIP1_Text.Text = n1.IPAddress1;
             frmTsiOpenSettingIP2_Text.Text = n1.IPAddress2;
             frmTsiOpenSettingOnline_Checkbox.Checked = n1.AssumeOnline;
+            TSISetup = n2;
         }
 
         #endregion
@@ -94,7 +95,10 @@ namespace TallyConsoleApplication
         {
             // This is set on every edit and never cleared here, so it stays true even if the
             // dialog is then cancelled.
-            TSISetup.Renamed = true;
+            if (TSISetup != null)
+            {
+                TSISetup.Renamed = true;
+            }
         }
 
         private void frmTsiOpenSettingIP1_Text_Changed(object sender, EventArgs e)
