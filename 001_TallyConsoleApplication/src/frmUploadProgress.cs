@@ -23,7 +23,7 @@ namespace TallyConsoleApplication
         /// both rely on that index matching.
         /// </summary>
         public BindingList<TSIUploadEntry> _tsiEntries = new BindingList<TSIUploadEntry>();
-        public bool stopMonitoring = false;
+        public volatile bool stopMonitoring = false;
         public UploadThreadParams uploadThreadParams;
         /// <summary>
         /// Set only once the form is shown; until then UpdateUploadStatus drops updates, so the
@@ -59,6 +59,7 @@ namespace TallyConsoleApplication
             uploadDataGridView.DataSource = _tsiEntries;
 
             uploadThreadParams.uploadProgressForm = this;
+            this.FormClosed += new FormClosedEventHandler(frmUploadProgress_FormClosed);
         }
 
         public void AddTSIUploadEntry(TSISystem tsi)
@@ -80,7 +81,7 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Polls every 50 ms until no entry is still in progress, then closes the form if all
+        /// Polls every 50 ms until no entry is still in progress or the form is closed, then closes the form if all
         /// uploads completed, or enables Close so the operator can read the failures.
         /// </summary>
         static public void UploadMonitoringThread(object param)
@@ -94,6 +95,11 @@ namespace TallyConsoleApplication
 
             while (true)
             { 
+                if (formParams.uploadProgressForm.stopMonitoring)
+                {
+                    return;
+                }
+
                 // Starts true each pass; any entry that is still running or still connecting
                 // clears it and keeps the loop going.
                 bool shouldExit = true;
@@ -258,6 +264,17 @@ namespace TallyConsoleApplication
         private void CloseUploadStatusButton_Click(object sender, EventArgs e)
         {
             this.Close();
+        }
+
+        private void frmUploadProgress_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            formIsOpen = false;
+            stopMonitoring = true;
+
+            if (t_Monitoring != null && t_Monitoring != Thread.CurrentThread)
+            {
+                t_Monitoring.Join();
+            }
         }
 
         private void uploadDataGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
