@@ -87,7 +87,8 @@ namespace TallyConsoleApplication.Communication
             msg.waitForResponse = waitForResponse;
 
             Utils.WriteDebugOutput05(1, true, string.Format("{0} ", Utils.__FUNCTION__("SendMessage")), DebugThis);
-            Utils.WriteBytes1(1, string.Format("{0} {1} {2} ", connectionSource.Name, connectionSource.ConnectionIPAddress, connectionSource.ConnectionPort.ToString()), s, Utils.__FUNCTION__("SendMessage"), Utils.__LINE__(), true);
+            if (connectionSource != null)
+                Utils.WriteBytes1(1, string.Format("{0} {1} {2} ", connectionSource.Name, connectionSource.ConnectionIPAddress, connectionSource.ConnectionPort.ToString()), s, Utils.__FUNCTION__("SendMessage"), Utils.__LINE__(), true);
             // With a null buffer the message is still queued with a null buffer; the send loop
             // later skips sending it.
             if (s != null)
@@ -180,6 +181,8 @@ namespace TallyConsoleApplication.Communication
 
             bool isConnected = false;
             ConnectState connLastState = ConnectState.NONE;
+            // Connection whose state the cached isConnected value describes.
+            Network lastConnectionSource = null;
 
             // debugging count of shell commands sent.
             int SentMsgs = 0;
@@ -229,9 +232,10 @@ namespace TallyConsoleApplication.Communication
                             // Wait 3 seconds before re-checking the connection. 
                             lastMessageCall = Milliseconds(System.DateTime.Now) + 2000;
                         }
-                        else if ((Milliseconds(System.DateTime.Now) - lastMessageCall) > 1000)
+                        else if (((Milliseconds(System.DateTime.Now) - lastMessageCall) > 1000) || (connLastState == ConnectState.CONNECTING) || (msg.connectionSource != lastConnectionSource))
                         {
                             isConnected = msg.connectionSource.IsConnected();
+                            lastConnectionSource = msg.connectionSource;
                             lastMessageCall = Milliseconds(System.DateTime.Now);
 
                         }
