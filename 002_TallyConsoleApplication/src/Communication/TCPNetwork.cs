@@ -14,8 +14,8 @@ namespace TallyConsoleApplication.Communication
         public delegate void ReceiveDataEventHandler(object sender, ReceiveEventArgs e);        // event to send incoming data during this connection
 
         /// <summary>
-        /// Every reply is read into one static 2000-byte buffer shared by all instances, and the
-        /// whole buffer, not just the bytes received, is passed to handlers.
+        /// Every reply is read into this instance's 2000-byte buffer, and only the bytes
+        /// received are passed to handlers.
         /// </summary>
         private const int RECEIVE_BUFFER_SIZE = 2000;
         private const int MAX_RETRY_COUNT = 2;
@@ -23,11 +23,12 @@ namespace TallyConsoleApplication.Communication
         private const int TCP_PORT = 10023;
 
         /// <summary>
-        /// Because this buffer is static, replies from different TSIs can overwrite each other
-        /// before a handler reads them.
+        /// Each instance has its own receive buffer, so replies from different TSIs stay apart.
         /// </summary>
-        private static byte[] _recvBuffer = new byte[RECEIVE_BUFFER_SIZE];
+        private byte[] _recvBuffer = new byte[RECEIVE_BUFFER_SIZE];
         private byte[] _sendBuffer = new byte[0];
+        private readonly object _tickLock = new object();
+        private volatile bool _readPending;
 
         private System.Net.Sockets.TcpClient _tcpClient;
         private bool _ConfigDirectCommand;
@@ -106,8 +107,8 @@ namespace TallyConsoleApplication.Communication
         {
             Trace.TraceEvent("TSI: " + TsiIPAddress + " TCP Send Command");
 
-            _ConfigDirectCommand = true;
             _sendBuffer = dataMsg;
+            _ConfigDirectCommand = true;
         }
 
         /// <summary>
@@ -161,21 +162,35 @@ namespace TallyConsoleApplication.Communication
 
         void _queryRepeatTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // The timer stops on error, but this tick still sends once more.
-            if (_currentState == TCP_COMMS_STATE.ERROR)
-                _queryRepeatTimer.Stop();
+            // Overlapping ticks are skipped so only one exchange uses the stream at a time.
+            if (!Monitor.TryEnter(_tickLock))
+                return;
 
-
-            if (_ConfigDirectCommand)
+            try
             {
-                SendData(_sendBuffer);
-                // This blocks the timer thread for 1 s so the command reply is not mixed with a
-                // discovery reply.
-                Thread.Sleep(1000);                         // give it one second to respond to continue with query discovery process
-                _ConfigDirectCommand = false;
+                // The timer stops on error, but this tick may still send once more.
+                if (_currentState == TCP_COMMS_STATE.ERROR)
+                    _queryRepeatTimer.Stop();
+
+                // Nothing is sent while the previous reply is still awaited.
+                if (_readPending)
+                    return;
+
+                if (_ConfigDirectCommand)
+                {
+                    _ConfigDirectCommand = false;
+                    SendData(_sendBuffer);
+                    // This blocks the timer thread for 1 s so the command reply is not mixed with a
+                    // discovery reply.
+                    Thread.Sleep(1000);                         // give it one second to respond to continue with query discovery process
+                }
+                else
+                    SendData(UDPControlMessages.DeviceDiscoveryQuery());
             }
-            else
-                SendData(UDPControlMessages.DeviceDiscoveryQuery());
+            finally
+            {
+                Monitor.Exit(_tickLock);
+            }
         }
 
         private void SetState(TCP_COMMS_STATE newState)
@@ -202,6 +217,7 @@ namespace TallyConsoleApplication.Communication
                     // ReadTimeout does not affect BeginRead; the timeout only applies to
                     // synchronous reads.
                     stream.ReadTimeout = RECIEVE_TIMEOUT;
+                    _readPending = true;
                     stream.BeginRead(_recvBuffer, 0, _recvBuffer.Length, new AsyncCallback(ReceiveData), stream);
                 }
                 else
@@ -212,6 +228,7 @@ namespace TallyConsoleApplication.Communication
             }
             catch (System.Net.Sockets.SocketException e)
             {
+                _readPending = false;
                 if (e.SocketErrorCode == System.Net.Sockets.SocketError.TimedOut)
                 {
                     // Setting STOP first makes the previous state STOP, which RetryProcess checks
@@ -224,6 +241,7 @@ namespace TallyConsoleApplication.Communication
             }
             catch (Exception e)
             {
+                _readPending = false;
                 Trace.WriteException(e);
                 SetState(TCP_COMMS_STATE.ERROR);
             }
@@ -235,6 +253,8 @@ namespace TallyConsoleApplication.Communication
 
         private void ReceiveData(IAsyncResult results)
         {
+            _readPending = false;
+
             // StopQuery nulls the client, so a late read callback does nothing.
             if (_tcpClient == null)
                 return;
@@ -248,12 +268,18 @@ namespace TallyConsoleApplication.Communication
 
                 Trace.TraceEvent("TSI: " + TsiIPAddress + " TCP WHOISONLINE Reply");
 
-                // The byte count is ignored, so the handler gets the full buffer, including stale
-                // bytes from earlier replies.
-                stream.EndRead(results);
-                Trace.WriteBytes(_recvBuffer);
+                // Only the bytes received in this read are passed to the handler.
+                int bytesRead = stream.EndRead(results);
+                if (bytesRead == 0)
+                {
+                    SetState(TCP_COMMS_STATE.ERROR);
+                    return;
+                }
+                byte[] received = new byte[bytesRead];
+                Array.Copy(_recvBuffer, received, bytesRead);
+                Trace.WriteBytes(received);
 
-                ReceiveEventArgs rcvEventArgs = new ReceiveEventArgs(_recvBuffer);
+                ReceiveEventArgs rcvEventArgs = new ReceiveEventArgs(received);
                 OnNetworkDataReceive(rcvEventArgs);
             }
             catch
@@ -286,11 +312,12 @@ namespace TallyConsoleApplication.Communication
 
                     case TCP_COMMS_STATE.INIT:
                     case TCP_COMMS_STATE.RECEIVED:
-                        // _retryCount is never reset, so a non-repeating instance absorbs two
-                        // receive errors over its lifetime.
+                        // _retryCount is never reset, so a non-repeating instance retries after at
+                        // most two receive errors over its lifetime.
                         if ((_repeatQuery == false) && (_retryCount < MAX_RETRY_COUNT))
                         {
                             _retryCount += 1;
+                            SendData(UDPControlMessages.DeviceDiscoveryQuery());
                         }
                         else
                         {
