@@ -1290,6 +1290,8 @@ internal class TSIProtocol
     byte[] ETX = new byte[0];
     try
     {
+      if (dest != null && dest.ReadOnly && !Config.TransmitReadOnlyEntries)
+        return ETX;
       ArrayOps.ByteAppend(ref ETX, "DS");
       ArrayOps.ByteAppendSZ(ref ETX, signalName);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
@@ -1297,8 +1299,8 @@ internal class TSIProtocol
         signalUsageType = SignalUsageType.SIGNAL_ONAIR;
       else if (tallyTypeIndex == TallyTypeIndex.PRESET_IDX)
         signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;
-      // A read-only destination, when read-only entries are not transmitted, leaves the "DS"+name
-      // bytes unterminated and without ETX.
+      // A read-only destination, when read-only entries are not transmitted, yields an empty
+      // message.
       if (dest != null)
       {
         if (!dest.ReadOnly || Config.TransmitReadOnlyEntries)
