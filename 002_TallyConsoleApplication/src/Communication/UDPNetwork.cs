@@ -192,12 +192,11 @@ namespace TallyConsoleApplication.Communication
         {
             var remote = new IPEndPoint(IPAddress.Any, 0);
 
-            try
+            // The loop polls Available every 100 ms instead of blocking, so it can notice
+            // _continue and stop.
+            while (_continue)
             {
-
-                // The loop polls Available every 100 ms instead of blocking, so it can notice
-                // _continue and stop.
-                while (_continue)
+                try
                 {
                     if (_udpClient != null && _udpClient.Available > 0)
                     {
@@ -213,12 +212,17 @@ namespace TallyConsoleApplication.Communication
                         Trace.TraceEvent("UDP Received from " + remote.Address.ToString() + ":");
                         Trace.WriteBytes(dgram);
                     }
-                    Thread.Sleep(100);
                 }
-            }
-            catch (Exception exception)
-            {
-                Trace.WriteException(exception);
+                catch (ObjectDisposedException exception)
+                {
+                    Trace.WriteException(exception);
+                    break;
+                }
+                catch (Exception exception)
+                {
+                    Trace.WriteException(exception);
+                }
+                Thread.Sleep(100);
             }
 
             Trace.TraceEvent("UDP Receive thread finished.");
