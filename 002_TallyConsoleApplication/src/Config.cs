@@ -841,10 +841,25 @@ namespace TallyConsoleApplication
                 var defaultTsiList = InstallFolder + Constants.default_tsiview_list;
                 // One-time move of the shipped TSI list into the user's documents folder. An
                 // existing working copy is never overwritten. Once moved, the install copy is
-                // gone.
+                // gone; when it cannot be removed from the install folder, it is copied instead.
                 if (File.Exists(defaultTsiList)  && !File.Exists(TsiListFilePath))
                 {
-                    File.Move(defaultTsiList, TsiListFilePath); // cut now that we have a better working directory
+                    try
+                    {
+                        File.Move(defaultTsiList, TsiListFilePath); // cut now that we have a better working directory
+                    }
+                    catch (Exception moveExcp)
+                    {
+                        Trace.WriteException(moveExcp);
+                        try
+                        {
+                            File.Copy(defaultTsiList, TsiListFilePath);
+                        }
+                        catch (Exception copyExcp)
+                        {
+                            Trace.WriteException(copyExcp);
+                        }
+                    }
                 }
 
 
