@@ -89,9 +89,16 @@ namespace TallyConsoleApplication
         //----------------------------------------------------------------
         public virtual ControlExpression Clone()
         {
-            // Shallow copy: the clone shares both rich edit boxes with the original, so setting an
-            // expression on one changes the RTF seen by the other.
-            return ((ControlExpression)MemberwiseClone());
+            // Memberwise copy, then the clone gets its own rich edit boxes holding the same RTF,
+            // so setting an expression on one does not change the other.
+            ControlExpression c = (ControlExpression)MemberwiseClone();
+            c.primaryRTB = new RichEdit50();
+            c.secondaryRTB = new RichEdit50();
+            c.primaryRTB.Font = c.secondaryRTB.Font = primaryRTB.Font;
+            c.primaryRTB.Multiline = c.secondaryRTB.Multiline = false;
+            mainFormControl.SetRichTextBoxContent(c.primaryRTB, primaryRTB.Rtf, true);
+            mainFormControl.SetRichTextBoxContent(c.secondaryRTB, secondaryRTB.Rtf, true);
+            return (c);
         }
 
         //----------------------------------------------------------------

@@ -24,8 +24,8 @@ namespace TallyConsoleApplication
 		/// <returns></returns>
 		public override ControlExpression Clone()
 		{
-			// This is a shallow copy, so reference-type fields are shared with the original.
-			return (ControlExpression)this.MemberwiseClone();
+			// The base copy gives the clone its own rich edit boxes.
+			return base.Clone();
 		}
 
 		/// <summary>
