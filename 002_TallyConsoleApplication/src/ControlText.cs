@@ -149,9 +149,9 @@ namespace TallyConsoleApplication
 					{
 						// strip off the function name
 						parsedText = parsedText.Substring(0, parsedText.Length - 2);
-						// Only argument 16 inverts; Convert.ToInt32 throws on a non-numeric
-						// argument.
+						// Only argument 16 inverts; a non-numeric argument is ignored.
 						if (!String.IsNullOrEmpty(nestedResult.evaluatedText) &&
+							Utils.IsNumeric(nestedResult.evaluatedText) &&
 							Convert.ToInt32(nestedResult.evaluatedText) == 16)
 						{
 							// invert function
@@ -184,7 +184,8 @@ namespace TallyConsoleApplication
 							(alreadyComputedAc == false))
 						{
 							// do not create a new CT block, but still compute Active Color Space..
-							if (!String.IsNullOrEmpty(nestedResult.evaluatedText))
+							if (!String.IsNullOrEmpty(nestedResult.evaluatedText) &&
+								Utils.IsNumeric(nestedResult.evaluatedText))
 							{
 								// Only the low two bits are kept, so the inverted flag is cleared
 								// and a value of 5 becomes ON_AIR.
@@ -199,7 +200,8 @@ namespace TallyConsoleApplication
 						parsedText = parsedText.Substring(0, parsedText.Length - 2);
 
 						// change alignment...
-						if (!String.IsNullOrEmpty(nestedResult.evaluatedText))
+						if (!String.IsNullOrEmpty(nestedResult.evaluatedText) &&
+							Utils.IsNumeric(nestedResult.evaluatedText))
 						{
 							currentJS = (JustificationStyle)(Convert.ToInt32(nestedResult.evaluatedText));
 						}
