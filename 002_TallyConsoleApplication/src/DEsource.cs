@@ -78,8 +78,11 @@ namespace TallyConsoleApplication
 
 		public override DEresource GetResource()
 		{
-			// No null check here, unlike the other accessors, so a null source makes this call
-			// throw.
+			// Like the other accessors, a null source gives null here.
+			if (_iospec == null)
+			{
+				return null;
+			}
 			return _iospec.GetResource();
 		}
 		public override string Resource
@@ -152,12 +155,12 @@ namespace TallyConsoleApplication
 		}
 		public override string Long
 		{
-			// Long and Short read ri directly and throw when the source was null.
-			get { return ri.LongName; }
+			// Long and Short give null when the source was null.
+			get { return ri != null ? ri.LongName : null; }
 		}
 		public override string Short
 		{
-			get { return ri.ShortName; }
+			get { return ri != null ? ri.ShortName : null; }
 		}
 		public override string StyleA
 		{
@@ -165,6 +168,10 @@ namespace TallyConsoleApplication
 			{
 				// Style values pick which name form to return; an unset style falls back to the IO
 				// name.
+				if (ri == null)
+				{
+					return null;
+				}
 				ResourceItemStyle s = ResourceItem.GetItemStyle(ri.StyleA);
 				if (s == ResourceItemStyle.LONG_NAME)
 				{
@@ -194,6 +201,10 @@ namespace TallyConsoleApplication
 		{
 			get
 			{
+				if (ri == null)
+				{
+					return null;
+				}
 				ResourceItemStyle s = ResourceItem.GetItemStyle(ri.StyleB);
 				if (s == ResourceItemStyle.LONG_NAME)
 				{
@@ -234,9 +245,9 @@ namespace TallyConsoleApplication
 		{
 			if (_iospec != null)
 			{
-				// An out-of-range idx makes the indexer return null, so this line throws rather
-				// than returning null.
-				return _iospec[idx].IOName;
+				// An out-of-range idx makes the indexer return null, so null is returned.
+				var item = _iospec[idx];
+				return item != null ? item.IOName : null;
 			}
 			else
 			{
