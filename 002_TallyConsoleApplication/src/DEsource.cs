@@ -189,7 +189,7 @@ namespace TallyConsoleApplication
 				{
 					return IOName;
 				}
-				else if (s == ResourceItemStyle.STYLE_B)
+				else if (s == ResourceItemStyle.STYLE_B && ResourceItem.GetItemStyle(ri.StyleB) != ResourceItemStyle.STYLE_A)
 				{
 					return StyleB;
 				}
