@@ -73,6 +73,7 @@ namespace TallyConsoleApplication
                     string text = selectedNodes[i].Name;
                     if (text == null || text == "") return;
                     DraggedObjectStruct dragObject = new DraggedObjectStruct();
+                    targetObject = ""; actualName = ""; displayName = "";
                     while (parsing)
                     {
                         switch (parseState)
