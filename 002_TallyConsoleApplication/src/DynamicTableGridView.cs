@@ -2076,11 +2076,11 @@ namespace TallyConsoleApplication
             {
                 if (sortDirection == ListSortDirection.Ascending)
                 {
-                    ((ITempSortIndex)cellList[i].rowEntry).TempSortIndex = String.Format("{0:d4}", cellList[i].value);
+                    ((ITempSortIndex)cellList[i].rowEntry).TempSortIndex = String.Format("{0:d4}", i);
                 }
                 else
                 {
-                    ((ITempSortIndex)cellList[cellList.Count - i - 1].rowEntry).TempSortIndex = String.Format("{0:d4}", cellList[cellList.Count - i - 1].value);
+                    ((ITempSortIndex)cellList[cellList.Count - i - 1].rowEntry).TempSortIndex = String.Format("{0:d4}", cellList.Count - i - 1);
                 }
             }
         }
@@ -3734,8 +3734,12 @@ namespace TallyConsoleApplication
                     IBindingList bList = (IBindingList)this.DataSource;
                     object item = bList[rowIndex];
                     object rowKey = ((ITableEntry)item).PrimaryKey;
+                    if ((rowKey == null || rowKey.ToString() == "") && CurrentCell != null && CurrentCell.RowIndex == rowIndex)
+                    {
+                        rowKey = _originalPrimaryKey;
+                    }
 
-                    if (_dynamicColumnIndex >= 0 && _originalValue != null)
+                    if (_dynamicColumnIndex >= 0 && _originalValue != null && rowKey != null)
                     {
                         RemoveRowKey(rowKey.ToString());
                     }
