@@ -165,9 +165,9 @@ namespace TallyConsoleApplication
                     subscriber.Subscribe(new RedisChannel(RedisChannelName, RedisChannel.PatternMode.Literal), Event);
                     Utils.WriteDebugOutput($"Subscribed Redis Channel {Thread.CurrentThread.Name}", Utils.__FUNCTION__(), Utils.__LINE__(), true);
                     // Polls every 100 ms until this entry's Index leaves TaskList; that is the
-                    // only stop signal. TaskList is a plain List read here while the UI thread may
+                    // only stop signal. TaskList is read under a lock because the UI thread may
                     // clear or add to it.
-                    while (TaskList.Find(item => (item.Index == p.Index)) != null)
+                    while (TaskListContains(p.Index))
                     {
                         Thread.Sleep(100);
                     }
@@ -189,6 +189,14 @@ namespace TallyConsoleApplication
                 return;
             }
             Utils.WriteDebugOutput("Redis Event Thread is exiting ", 4UL, true, true);
+        }
+
+        private bool TaskListContains(int index)
+        {
+            lock (TaskList)
+            {
+                return TaskList.Find(item => (item.Index == index)) != null;
+            }
         }
 
         public void SubscribeToXover(object parameterObject)
@@ -227,11 +235,15 @@ namespace TallyConsoleApplication
             // than two 100 ms poll cycles to notice before new threads start.
             if (TaskList != null)
             {
-                TaskList.Clear();
+                lock (TaskList) { TaskList.Clear(); }
                 Thread.Sleep(250);
             }
-            // Needed only after the parameterless constructor; that path leaves TaskList null, and
-            // the Count log below would then throw.
+            // Needed only after the parameterless constructor; that path leaves TaskList and the
+            // settings list null.
+            if (TaskList == null)
+            {
+                TaskList = new List<threadParameter>();
+            }
             if (TSISettingsList == null)
             {
                 TSISettingsList = new TSIOpenSettingsList();
@@ -270,12 +282,15 @@ namespace TallyConsoleApplication
                         threadParameter param6 =
                             new threadParameter(++TaskIndex, address, SubscribeToXover);
                     
-                        TaskList.Add(param1);
-                        TaskList.Add(param2);
-                        TaskList.Add(param3);
-                        TaskList.Add(param4);
-                        TaskList.Add(param5);
-                        TaskList.Add(param6);
+                        lock (TaskList)
+                        {
+                            TaskList.Add(param1);
+                            TaskList.Add(param2);
+                            TaskList.Add(param3);
+                            TaskList.Add(param4);
+                            TaskList.Add(param5);
+                            TaskList.Add(param6);
+                        }
                     }
                 }
             }
@@ -305,7 +320,7 @@ namespace TallyConsoleApplication
             {
                 // Same stop signal as in SubscribeToRedis; listener threads exit and dispose their
                 // connections within about one poll interval.
-                TaskList.Clear();
+                lock (TaskList) { TaskList.Clear(); }
                 Thread.Sleep(250);
             }
         }
