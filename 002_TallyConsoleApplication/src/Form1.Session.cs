@@ -259,12 +259,13 @@ namespace TallyConsoleApplication
                             break;
                         }
 
-                        // Only the list is stored here, not the entry table of the area being
-                        // checked. On failure, DataSource is the whole area list.
+                        // The list is stored here first. Each area below replaces it with its own
+                        // entry table, so on failure DataSource is the failing area's entries.
                         item.table = _tallyAreaList;
 
                         foreach (TallyArea tallyArea in _tallyAreaList)
                         {
+                            item.table = tallyArea._entryTable;
                             result.TableParams = tallyArea.Name;
 
                             for (int rowIndex = 0; rowIndex < tallyArea._entryTable.Count; rowIndex++)
@@ -293,6 +294,11 @@ namespace TallyConsoleApplication
                         Tables.interfaceDeviceEmberPlusList, Tables.interfaceDeviceGrassValleyLDKList, Tables.interfaceDeviceModbusRtuList,
                         Tables.interfaceDeviceModbusAsciiList, Tables.interfaceDeviceSmpte2110List, Tables.interfaceDeviceFutureList})
                     {                        
+                        if (result.IsValid == false)
+                        {
+                            break;
+                        }
+
                         foreach (ParallelInterfaceDevice parallelInterfaceDevice in tableList2)
                         {
                             item.table = parallelInterfaceDevice.GPIInputDefTable;
@@ -310,7 +316,7 @@ namespace TallyConsoleApplication
                             if (result.IsValid == false)
                             {
                                 // This leaves only the device loop of the current list. The loop
-                                // over the remaining lists still runs and can add further errors.
+                                // over the remaining lists then stops on its IsValid test.
                                 break;
                             }
                         }
