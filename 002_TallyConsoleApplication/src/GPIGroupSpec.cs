@@ -116,9 +116,9 @@ namespace TallyConsoleApplication
 				//1.5 look for interface parallel address block?
 				if(Utils.IsNumeric( _gpiPortDevice.ParallelAddressBlock ))
 				{
-					// Offsets are written back relative to the parallel address block, not the GPI
-					// base address that AddGPISpec subtracts.
-					baseAddress = Convert.ToInt32(_gpiPortDevice.ParallelAddressBlock);
+					// Offsets are written back relative to the GPI base address, as AddGPISpec
+					// subtracts.
+					baseAddress = Convert.ToInt32(_gpiPortDevice.GPIBaseAddress);
 					//2. Add first Address (this is always appended)
 					for(int i=0;i<_gpiSpecList.Count;i++)
 					{
@@ -131,9 +131,9 @@ namespace TallyConsoleApplication
 				}
 				else
 				{
-					// When the block is not numeric, the inputs are dropped and a single "0" is
-					// written.
-					locstr = locstr + "0";
+					// When the block is not numeric, no address can be worked out, so the offsets
+					// are written as parsed.
+					locstr = locstr + _gpiGroupSpec.Substring(_gpiGroupSpec.IndexOf("::") + 2);
 				}
 			}
 			return(locstr);
