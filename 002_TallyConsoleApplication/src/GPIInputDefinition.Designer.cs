@@ -3,7 +3,8 @@ namespace TallyConsoleApplication
     public class GPIInputDefinition : TableEntry, ITableEntry
     { public override void CopyTo(TableEntry e)
         { base.CopyTo(e); GPIInputDefinition o = (GPIInputDefinition)e;
-            o._inputValue = _inputValue; o._address = _address; o._pkType = _pkType; }
+            o._inputValue = _inputValue; o._address = _address; o._pkType = _pkType;
+            o._selectedColor = _selectedColor; o._triggerLiveUpdate = _triggerLiveUpdate; }
         private string _inputValue;
         private string _address;
         private PrimaryKeyType _pkType = PrimaryKeyType.NAME;
