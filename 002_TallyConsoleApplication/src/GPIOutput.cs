@@ -124,7 +124,9 @@ namespace TallyConsoleApplication
             // Built through the constructor, not MemberwiseClone, so the clone gets its own
             // MonitorControl instead of sharing this one's.
             GPIOutput cloned = new GPIOutput();
+            cloneMap[this] = cloned;
             cloned._name = this._name;
+            cloned._sendVirtualOutput = this._sendVirtualOutput;
             cloned._readOnly = this._readOnly;
             cloned._wasReadFromFile = this._wasReadFromFile;
             cloned._renameInProgress = this._renameInProgress;
