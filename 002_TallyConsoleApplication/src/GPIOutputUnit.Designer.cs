@@ -65,14 +65,26 @@ namespace TallyConsoleApplication
             {
                 GPIOutput outputClone = (GPIOutput)output.Clone(cloneMap);
                 outputClone.GPIOutputUnit = clone;
+                cloneMap[output] = outputClone;
                 clone._gpiOutputTable.Add(outputClone);
             }
 
             // Clone hash tables
-            clone.pkGPIOutputHash = (System.Collections.Hashtable)this.pkGPIOutputHash.Clone();
-            clone.nameGPIOutputHash = (System.Collections.Hashtable)this.nameGPIOutputHash.Clone();
+            clone.pkGPIOutputHash = CloneHash(this.pkGPIOutputHash, cloneMap);
+            clone.nameGPIOutputHash = CloneHash(this.nameGPIOutputHash, cloneMap);
 
             return clone;
+        }
+
+        private static System.Collections.Hashtable CloneHash(System.Collections.Hashtable source, Dictionary<object, object> cloneMap)
+        {
+            System.Collections.Hashtable result = (System.Collections.Hashtable)source.Clone();
+            foreach (System.Collections.DictionaryEntry entry in source)
+            {
+                if (entry.Value != null && cloneMap.ContainsKey(entry.Value))
+                    result[entry.Key] = cloneMap[entry.Value];
+            }
+            return result;
         }
 
         // Strongly-typed version
