@@ -13,6 +13,7 @@ namespace TallyConsoleApplication
         private int _physicalAddress;
         private int _logicalAddress;
         private int _offsetFromPort;
+        private bool _isOffsetSpec;
 
         // Pointer to portdevice is useful for user-directed addresses
         // when the parallel IO is retrieving the address
@@ -29,11 +30,13 @@ namespace TallyConsoleApplication
         {
             get
             {
-                // Both getters recompute from the port, so a "port::phys:log" spec also has its
-                // parsed addresses replaced by block plus offset, and the logical value becomes
-                // physical plus 1.
-                CalculateCurrentAddress();
-                _valid = GPISpecIsValid();
+                // Both getters recompute from the port only for an offset spec; a
+                // "port::phys:log" spec keeps its parsed addresses.
+                if (_isOffsetSpec)
+                {
+                    CalculateCurrentAddress();
+                    _valid = GPISpecIsValid();
+                }
                 return _logicalAddress;
             }
         }
@@ -42,8 +45,11 @@ namespace TallyConsoleApplication
         {
             get
             {
-                CalculateCurrentAddress();
-                _valid = GPISpecIsValid();
+                if (_isOffsetSpec)
+                {
+                    CalculateCurrentAddress();
+                    _valid = GPISpecIsValid();
+                }
                 return _physicalAddress;
             }
         }
@@ -119,6 +125,7 @@ namespace TallyConsoleApplication
                     {
                         _gpiPortDevice = PortDeviceList.GetPortDevice(gpispec.Substring(0, pos));
                         _offsetFromPort = Convert.ToInt32(rhs);
+                        _isOffsetSpec = true;
                         CalculateCurrentAddress();
                         ret = GPISpecIsValid();
                         return ret;
