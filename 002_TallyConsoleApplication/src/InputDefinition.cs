@@ -20,7 +20,9 @@ namespace TallyConsoleApplication
         public override void CopyTo(TableEntry e)
         {
             base.CopyTo(e);
-            ((InputDefinition)e)._deviceInput = _deviceInput;
+            IOSpec spec = new IOSpec();
+            spec.SetIOSpec(_deviceInput.ToString());
+            ((InputDefinition)e)._deviceInput = spec;
             ((InputDefinition)e)._pkType = _pkType;
         }
 
