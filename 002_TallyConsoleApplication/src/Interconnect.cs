@@ -38,7 +38,13 @@ namespace TallyConsoleApplication
         public override void CopyTo(TableEntry e)
         {
             base.CopyTo(e);
-            ((Interconnect)e)._originIOSpec = this._originIOSpec;
+            IOSpec spec = null;
+            if (this._originIOSpec != null)
+            {
+                spec = new IOSpec();
+                spec.SetIOSpec(this._originIOSpec.ToString());
+            }
+            ((Interconnect)e)._originIOSpec = spec;
             ((Interconnect)e).referencedSource = this.referencedSource;
             ((Interconnect)e)._uniqueID = this._uniqueID;
             ((Interconnect)e)._tempSortIndex = this._tempSortIndex;
