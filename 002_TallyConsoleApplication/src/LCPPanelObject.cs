@@ -164,7 +164,7 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Clears the profile from every selected button. Only when nothing is selected does it
-        /// fall back to the button under the mouse, which is not null-checked.
+        /// fall back to the button under the mouse, if there is one with an assigned button.
         /// </summary>
         private void LCPPanelButtonOverlay_UnassignButton_Click(object sender, EventArgs e)
 		{
@@ -182,6 +182,7 @@ namespace TallyConsoleApplication
             if (ret) return;
 
             _ButtonOverlay button1 = GetButtonOverlay(VirtualMouseLocation);
+            if (button1 == null || button1.PButton == null) return;
             button1.PButton.AssignedProfile = null;
         }
 
