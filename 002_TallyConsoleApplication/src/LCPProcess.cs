@@ -247,7 +247,7 @@ namespace TallyConsoleApplication
                                 // the buttons adds 16 to the button number. With 4 buttons,
                                 // resource 5 uses button 0 with an offset of 16.
                                 int btnCount = 0;
-                                String pvAugmenter = "";
+                                String pvAugmenter = String.IsNullOrEmpty(p_var_pv.Expression) ? "" : ",";
 
                                 foreach (TargetReferenceObject tro in lcpGroup.ResourceList)
                                 {
@@ -304,9 +304,9 @@ namespace TallyConsoleApplication
                                                 lcpGroup.ButtonList[btnCount % lcpGroup.ButtonList.Count].assignedOverlay.Index + 16 * (btnCount / lcpGroup.ButtonList.Count) + 1,
                                                 tro.target);
 
-                                            // The separator is reset for every group. Resources
-                                            // after the first group are added with no leading
-                                            // comma.
+                                            // The separator is set again for every group. It is
+                                            // empty only while the preview expression has no
+                                            // resources yet.
                                             pvAugmenter = ",";
                                             break;
                                     }//switch
