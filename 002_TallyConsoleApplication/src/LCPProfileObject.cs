@@ -247,9 +247,8 @@ namespace TallyConsoleApplication
 
             if (e.Button == MouseButtons.Left)
             {
-                // This assumes every overlay that was hit already has a PButton, since PButton is
-                // not null-checked.
-                if (clickedOverlay.PButton.AssignedLcpGroup != null)
+                // An overlay that was hit but has no PButton is ignored.
+                if (clickedOverlay.PButton != null && clickedOverlay.PButton.AssignedLcpGroup != null)
                 {
                     clickedOverlay.PButton.AssignedLcpGroup.ScrollSingleResource();
                 }
@@ -332,7 +331,7 @@ namespace TallyConsoleApplication
 
             if (button != null)
             {
-                if (button.PButton.AssignedLcpGroup == null)
+                if (button.PButton != null && button.PButton.AssignedLcpGroup == null)
                 {
                     assign(button);
                 }
@@ -490,7 +489,7 @@ namespace TallyConsoleApplication
             menu.BackColor = Color.GhostWhite;
             menu.ShowCheckMargin = false;
             menu.ShowImageMargin = true;
-            LCPGroup grp = clickedOverlay.PButton.AssignedLcpGroup;
+            LCPGroup grp = clickedOverlay.PButton?.AssignedLcpGroup;
             // Lock and Test are offered only for buttons outside a group. Select and RedGreen have
             // handlers but no menu entries.
             if (!_ButtonOverlay.InLcpGroup(clickedOverlay))
