@@ -707,12 +707,16 @@ namespace TallyConsoleApplication
                         rectF.Width = this._initialDisplayArea.Width;
                         rectF.Height = this._initialDisplayArea.Height;
                         /* Write text. */
-                        gfx.DrawString(umdDevice.Name + "\nSection #" + umdDevice.Section + "\nStyle: " + umdDevice.ControlStyleName + "\n" + umdDevice.ControlDescription, new Font("Arial", 8f), fore, rectF);
+                        using (Font font = new Font("Arial", 8f))
+                        {
+                            gfx.DrawString(umdDevice.Name + "\nSection #" + umdDevice.Section + "\nStyle: " + umdDevice.ControlStyleName + "\n" + umdDevice.ControlDescription, font, fore, rectF);
+                        }
                     }
                     /* Paint display unit information image to UMD display object area on user display grid */
                     g.DrawImage(bitmap, destRect.X, destRect.Y, destRect.Width, destRect.Height);
                     // Disposing each bitmap is needed because one is created per area on every
                     // paint.
+                    gfx.Dispose();
                     bitmap.Dispose();  /* Need to call at end of using. */
                 }
             }

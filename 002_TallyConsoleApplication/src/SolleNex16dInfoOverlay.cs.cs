@@ -35,7 +35,10 @@ namespace TallyConsoleApplication
                 if (umd != null)
                 {
                     RectangleF rectText = new RectangleF(0, 0, _initialDisplayArea.Width, _initialDisplayArea.Height);
-                    gBackground.DrawString(umd.Name + "\nSection #" + umd.Section.ToString() + "\nStyle: " + umd.ControlStyleName + "\n" + umd.ControlDescription, new Font("Arial", 8), textBrush, rectText);
+                    using (Font font = new Font("Arial", 8))
+                    {
+                        gBackground.DrawString(umd.Name + "\nSection #" + umd.Section.ToString() + "\nStyle: " + umd.ControlStyleName + "\n" + umd.ControlDescription, font, textBrush, rectText);
+                    }
                     break;
                 }
             }
