@@ -29,8 +29,12 @@ namespace TallyConsoleApplication
 			foreach (FileInfo fi in source.GetFiles())
 			{
 				Console.WriteLine(@"Moving {0}\{1}", target.FullName, fi.Name);
-				// MoveTo throws when a file of the same name already exists in the target.
-				fi.MoveTo(Path.Combine(target.FullName, fi.Name));
+				// MoveTo throws when a file of the same name already exists in the target,
+				// so that file is replaced.
+				string destFile = Path.Combine(target.FullName, fi.Name);
+				if (File.Exists(destFile))
+					File.Delete(destFile);
+				fi.MoveTo(destFile);
 			}
 
 			// Move each subdirectory using recursion.
