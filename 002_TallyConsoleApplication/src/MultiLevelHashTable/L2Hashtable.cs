@@ -73,9 +73,9 @@ namespace MultiLevelHashTable
         if ((secondLevelKey != null) &&
             curHash.ContainsKey(secondLevelKey))
         {
-          // == on Object compares references. A separately boxed number, or an equal string that
-          // is a different instance, gives false.
-          return (curHash[secondLevelKey] == value);
+          // Values are compared with Object.Equals, so a separately boxed number or an equal
+          // string that is a different instance still matches.
+          return Object.Equals(curHash[secondLevelKey], value);
         }
       }
       return false;
