@@ -24,13 +24,15 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// Copies the address and port. The sub type and TCP flag are not copied.
+		/// Copies the address and port. The sub type and TCP flag are copied too.
 		/// </summary>
 		public override void CopyTo(TableEntry e)
 		{
 			base.CopyTo(e);
 			((ParallelEmberPlusDevice)e)._ipAddress = this._ipAddress;
 			((ParallelEmberPlusDevice)e)._ipPort = this._ipPort;
+			((ParallelEmberPlusDevice)e)._ParallelSubType = this._ParallelSubType;
+			((ParallelEmberPlusDevice)e)._isTCP = this._isTCP;
 		}//CopyTo
 
 		public override String GroupName

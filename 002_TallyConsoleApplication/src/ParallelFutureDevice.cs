@@ -23,12 +23,15 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// Copies only the address. Port, sub type and TCP flag are not copied.
+		/// Copies the address, port, sub type and TCP flag.
 		/// </summary>
 		public override void CopyTo(TableEntry e)
 		{
 			base.CopyTo(e);
 			((ParallelFutureDevice)e)._ipAddress = this._ipAddress;
+			((ParallelFutureDevice)e)._ipPort = this._ipPort;
+			((ParallelFutureDevice)e)._ParallelSubType = this._ParallelSubType;
+			((ParallelFutureDevice)e)._isTCP = this._isTCP;
 		}//CopyTo
 
 		public override String GroupName

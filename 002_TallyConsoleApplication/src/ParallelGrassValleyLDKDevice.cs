@@ -23,12 +23,15 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// Copies only the address. Port, sub type and TCP flag are not copied.
+		/// Copies the address, port, sub type and TCP flag.
 		/// </summary>
 		public override void CopyTo(TableEntry e)
 		{
 			base.CopyTo(e);
 			((ParallelGrassValleyLDKDevice)e)._ipAddress = this._ipAddress;
+			((ParallelGrassValleyLDKDevice)e)._ipPort = this._ipPort;
+			((ParallelGrassValleyLDKDevice)e)._ParallelSubType = this._ParallelSubType;
+			((ParallelGrassValleyLDKDevice)e)._isTCP = this._isTCP;
 		}//CopyTo
 
 		public override String GroupName
