@@ -36,9 +36,11 @@ namespace TallyConsoleApplication
         {
             base.CopyTo(e);     // Device class CopyTo
             ParallelSmpte2110Device dev = (ParallelSmpte2110Device)e;
-            // Only the address is copied here; port, sub type and TCP flag are left as they are on
-            // the target.
+            // The address, port, sub type and TCP flag are copied here.
             dev._ipAddress = _ipAddress;
+            dev._ipPort = _ipPort;
+            dev._parallelSubType = _parallelSubType;
+            dev._isTCP = _isTCP;
       }
 
         public override string GroupName
