@@ -16,12 +16,12 @@ namespace TallyConsoleApplication
         private     static  int numThirdPartyGpiTypes = thirdPartyGpiTypes.Length;
         private     static  int numGpiTypes = portTypeList.Length;
         /// <summary>
-        /// Assumes the third-party GPI names are the last entries of portTypeList, in the same
-        /// order as thirdPartyGpiTypes. With 16 names and 6 types this gives 10, so "Ember+" at
-        /// index 9 is skipped; the first third-party name taken is "GrassValleyLDK". Adding a name
-        /// to portTypeList or a type to thirdPartyGpiTypes shifts every name this lookup maps.
+        /// Assumes the third-party GPI names sit just before the last entry ("LCP") of portTypeList,
+        /// in the same order as thirdPartyGpiTypes. With 16 names and 6 types this gives 9, so the
+        /// first third-party name taken is "Ember+". Adding a name to portTypeList or a type to
+        /// thirdPartyGpiTypes shifts every name this lookup maps.
         /// </summary>
-        private     static  int firstThirdPartyGpiType = numGpiTypes - numThirdPartyGpiTypes;
+        private     static  int firstThirdPartyGpiType = numGpiTypes - numThirdPartyGpiTypes - 1;
 
         private     struct  portTypeLookup_struct
         {
@@ -886,7 +886,7 @@ namespace TallyConsoleApplication
 			{	_primaryOverridePort = value;
 				// Applying the port goes through PrimaryIPPort, so the new value counts only while
 				// OverridePrimaryIPPort is true.
-				PrimaryIPPort = _primaryOverridePort;
+				PrimaryIPPort = PrimaryIPPort;
 			}
 		}
 
@@ -897,7 +897,7 @@ namespace TallyConsoleApplication
 
 			set
 			{	_secondaryOverridePort = value;
-				SecondaryIPPort = _secondaryOverridePort;
+				SecondaryIPPort = SecondaryIPPort;
 			}
 		}
 
