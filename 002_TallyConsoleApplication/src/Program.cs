@@ -643,12 +643,10 @@ namespace TallyConsoleApplication
             {
                 ISortableBindingList itemSbl = kvp.Key;
                 DynamicTableGridView itemTab = kvp.Value;
-                // The bound is "<=", not "<", so an index equal to Columns.Count passes the check
-                // and the indexer on the next line then throws; only indexes below Columns.Count
-                // name a real column.
+                // Only indexes below Columns.Count name a real column, so the bound is "<".
                 if (itemSbl != null && itemSbl.HasPendingDynamicSortProperties
                     && itemTab != null
-                    && itemSbl.DynamicColSortPropIndex <= itemTab.Columns.Count
+                    && itemSbl.DynamicColSortPropIndex < itemTab.Columns.Count
                     )
                 {
                     DataGridViewColumn itemC = itemTab.Columns[itemSbl.DynamicColSortPropIndex];
