@@ -468,6 +468,10 @@ namespace TallyConsoleApplication
                                 t.ReadEndElement();
                                 break;
                             }
+                            else
+                            {
+                                t.Read();	// comments, processing instructions and other non-element nodes
+                            }
                         } while (!t.EOF);
 
                     }
