@@ -390,6 +390,10 @@ namespace TallyConsoleApplication
 								t.ReadEndElement();
 								break;
 							}
+							else
+							{
+								t.Read();
+							}
 						}
 						while (!t.EOF);
 					}
