@@ -34,17 +34,16 @@ namespace TallyConsoleApplication.SSH_handler
         }
 
         /// <summary>
-        /// Compares only the raw path text and dereferences both sides, so comparing against a null
-        /// RemotePath throws instead of returning false.
+        /// Compares only the raw path text; a null RemotePath equals only another null.
         /// </summary>
         public static bool operator == (RemotePath a, RemotePath b)
         {
-            return a.path == b.path;
+            return ReferenceEquals(a, b) || ((object)a != null && (object)b != null && a.path == b.path);
         }
 
         public static bool operator != (RemotePath a, RemotePath b)
         {
-            return a.path != b.path;
+            return !(a == b);
         }
 
         public static bool operator == (RemotePath a, string b)
