@@ -200,7 +200,7 @@ namespace TallyConsoleApplication.SSH_handler
 
             RunCommand(ip, extractEnv, extractedEnv, user, pw);
 
-            return extractedEnv[0];
+            return extractedEnv[0]?.Replace("\n", "").Replace("\r", "");
         }
 
         public string GetTsiCertifatePathFromEnvironment(string ip)
@@ -1172,6 +1172,7 @@ namespace TallyConsoleApplication.SSH_handler
                         {
                             if (System.IO.Path.GetFileName(file.FullName) == remoteFile)
                             {
+                                if (c == null) { client.Disconnect(); client.Dispose(); }
                                 SshStatusUpdate(ts, "");
                                 return (file);
                             }
