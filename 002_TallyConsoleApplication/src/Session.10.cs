@@ -219,10 +219,10 @@ namespace TallyConsoleApplication
                                             }
                                         }
 
-                                        // A row without an area name or a destination adds
-                                        // nothing, and neither does a destination that Tables does
-                                        // not know.
-                                        if (!string.IsNullOrEmpty(tallyArea.Name) && !string.IsNullOrEmpty(destinationName))
+                                        // A row without an area name, a column name or a destination
+                                        // adds nothing, and neither does a destination that Tables
+                                        // does not know.
+                                        if (!string.IsNullOrEmpty(tallyArea.Name) && rowHeader != null && !string.IsNullOrEmpty(destinationName))
                                         {
                                             Destination destination = Tables.GetDestinationEntry(destinationName);
 
