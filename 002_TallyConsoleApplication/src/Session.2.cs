@@ -107,6 +107,7 @@ namespace TallyConsoleApplication
 
 			try
 			{
+				result = false;
 				FileInfo pfi = new FileInfo(s);
 				Utils.ValidateFile(pfi, "", Utils.__FUNCTION__("LoadSession"), Utils.__LINE__(684));
 
@@ -194,6 +195,7 @@ namespace TallyConsoleApplication
 						// Kept so the catch block can log which section was being read when an
 						// exception escaped.
 						LoadSessionProgress = reader.Name;
+						loadSectionResult = true;
 
 						if (reader.Name == "lcp_profile_setups")
 						{
@@ -295,9 +297,8 @@ namespace TallyConsoleApplication
 															 ref loadSectionException);
 								m_nMaximumSection = SECTION_MONITOR_WALL_LAYOUTS;
 								break;
-							// Obsolete section: its whole subtree is skipped. loadSectionResult
-							// keeps the previous section's value, so the failure check below acts
-							// on that stale value.
+							// Obsolete section: its whole subtree is skipped and it counts as
+							// loaded.
 							case "controlpanel_port":   // Flexible control panel
 								{
 									// Control panel port functionality is no longer supported.
@@ -766,9 +767,8 @@ namespace TallyConsoleApplication
 									loadSectionResult = true;
 								}
 								break;
-							// Unknown sections are skipped whole rather than failing the load.
-							// loadSectionResult is not reset, so the check below uses the previous
-							// section's outcome.
+							// Unknown sections are skipped whole rather than failing the load, and
+							// count as loaded.
 							default:
 								Trace.Write1("Unrecognized section <" + reader.Name + "> during session load.  Skipping...");
 								reader.Skip();
