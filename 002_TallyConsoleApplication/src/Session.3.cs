@@ -169,6 +169,8 @@ namespace TallyConsoleApplication
                 // are logged. Either way ex is set and the method returns false.
                 if (e.Message.Contains("being used by another process"))
                 {
+                    try
+                    {
                     List<System.Diagnostics.Process> procs = Win32Processes.GetProcessesLockingFile(filename);
                     Utils.WriteDebugOutput46(string.Format("File {0} in use by process: id={1} hdl={2} : {3} : {4} : {5} : {6} ",
                         filename, procs[0].Id, procs[0].Handle, procs[0].ProcessName, procs[0].MainWindowTitle,
@@ -180,6 +182,11 @@ namespace TallyConsoleApplication
                          proc.Id, proc.Handle, proc.ProcessName, proc.MainWindowTitle,
                          proc.MainModule.ModuleName, proc.MainModule.FileName), 
                          Utils.__FUNCTION__("SaveSession"), Utils.__LINE__(1588), true);
+                    }
+                    catch (Exception)
+                    {
+                        // Lock diagnostics are best effort and do not change the result.
+                    }
                 }
                 else
                 {
