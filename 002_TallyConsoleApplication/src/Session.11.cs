@@ -146,6 +146,8 @@ namespace TallyConsoleApplication
 							// loop always advances.
 							reader.ReadEndElement();
 						}   // else if (reader.NodeType == XmlNodeType.EndElement)
+						else
+							reader.Skip();
 					}   // while (!reader.EOF)
 				}   // if (!reader.IsEmptyElement)
 				else reader.Read();
@@ -534,6 +536,8 @@ namespace TallyConsoleApplication
 							reader.ReadEndElement();
 						}
 					}
+					else
+						reader.Skip();
 				}   // while (!reader.EOF)
 			}
 			catch (Exception x)
@@ -730,6 +734,8 @@ namespace TallyConsoleApplication
 							}
 							reader.ReadEndElement();
 						}   // else if (reader.NodeType == XmlNodeType.EndElement)
+						else
+							reader.Skip();
 					}   // while (!reader.EOF)
 				}   // if (!reader.IsEmptyElement)
 				else
@@ -1307,6 +1313,8 @@ namespace TallyConsoleApplication
 							}
 							reader.ReadEndElement();
 						}   // else if (reader.NodeType == XmlNodeType.EndElement)
+						else
+							reader.Skip();
 					}   // while (!reader.EOF)
 				}   // if (!reader.IsEmptyElement)
 				else reader.Read();

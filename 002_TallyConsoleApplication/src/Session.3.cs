@@ -652,6 +652,8 @@ namespace TallyConsoleApplication
 
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
 
                     }
@@ -853,6 +855,8 @@ namespace TallyConsoleApplication
 
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
 
                     }

@@ -146,6 +146,8 @@ namespace TallyConsoleApplication
                         }
                         reader.ReadEndElement();
                     }
+                    else
+                        reader.Skip();
                 }
             }
             catch (System.Exception ex1)
@@ -559,6 +561,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

@@ -651,6 +651,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                 }

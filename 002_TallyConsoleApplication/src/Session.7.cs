@@ -343,6 +343,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -552,6 +554,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -924,6 +928,8 @@ namespace TallyConsoleApplication
                                 reader.Skip();
                             }
                         }
+                        else
+                            reader.Skip();
                     }
                 }
                 else
@@ -1063,6 +1069,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

@@ -392,6 +392,8 @@ namespace TallyConsoleApplication
                                 // and any others.
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                         tsiOpenSettingsImport.Done();// Pass to sequence that their settings have been imported
                     }
@@ -742,6 +744,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -948,6 +952,8 @@ namespace TallyConsoleApplication
                                             }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -1207,6 +1213,8 @@ namespace TallyConsoleApplication
                                 gpiOutput = null;
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -1358,6 +1366,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
