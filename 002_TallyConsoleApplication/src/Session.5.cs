@@ -105,6 +105,10 @@ namespace TallyConsoleApplication
                                     else if (elementName == "layout_object")
                                     {
                                         Utils.__LINE__();
+                                        panelObject = null;
+                                        cpDevice = null;
+                                        lcpProfile = null;
+                                        isHeightLoaded = false;
                                         // The children of layout_object are checked in a fixed
                                         // order by single if-tests: associated device or profile,
                                         // object_type, panel_id, assigned_panel_buttons,
