@@ -579,7 +579,11 @@ namespace TallyConsoleApplication
 
                                                     break;
                                                 case ParallelInterfaceDeviceType.VIRTUAL_GPI:
-                                                    if (string.IsNullOrEmpty(ip) || ip == "0.0.0.0") break;
+                                                    if (string.IsNullOrEmpty(ip) || ip == "0.0.0.0")
+                                                    {
+                                                        defTable = new SortableBindingList<GPIInputDefinition>();
+                                                        break;
+                                                    }
                                                         // skip, upgrading older sessions that might not have this smartias device completed
                                                     VirtualGPIDevice gpiDev = new VirtualGPIDevice();
                                                     gpiDev.ReadOnly = loadFileAsReadOnly;
