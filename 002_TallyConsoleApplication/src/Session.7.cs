@@ -1016,7 +1016,10 @@ namespace TallyConsoleApplication
                                 // A cancel stops the whole load and returns false. Sources
                                 // inserted earlier in this section stay in the table.
                                 if (result == TableOperationResult.CANCELLED)
+                                {
+                                    Config.FilterDADevice = filterDADevice;
                                     return false;
+                                }
                                 // ReadSourceProperties leaves the reader on the first element
                                 // after the properties. Each device_input is consumed until a
                                 // different node comes up.
@@ -1190,10 +1193,11 @@ namespace TallyConsoleApplication
             }
             catch (Exception e)
             {
-                // Any exception is logged with the last recorded LogContext and then swallowed.
-                // The writer may be left with unclosed elements, so the file can be cut short
-                // without the caller ever being told.
+                // Any exception is logged with the last recorded LogContext and then passed on to
+                // the caller. The writer may be left with unclosed elements, so the caller has to
+                // treat the file as incomplete.
                 Trace.WriteException(e, false, false, LogContext, Utils.__LINE__(9685));
+                throw;
             }
         }
     }
