@@ -947,6 +947,7 @@ namespace TallyConsoleApplication
                                 {
                                     if (gpiOutput != null)
                                         gpiOutput.GetExpressionLevelParameters().GetDescription();
+                                    gpiOutput = null;
 
                
                                             }
