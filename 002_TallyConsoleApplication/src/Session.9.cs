@@ -894,6 +894,7 @@ namespace TallyConsoleApplication
                                 {
                                     if (led != null)
                                         led.GetExpressionLevelParameters().GetDescription();
+                                    led = null;
                                 }
                                 reader.ReadEndElement();
                             }
