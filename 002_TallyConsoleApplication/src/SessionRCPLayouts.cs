@@ -291,6 +291,8 @@ namespace TallyConsoleApplication
 								}
 								reader.ReadEndElement();
 							}
+							else
+								reader.Skip();
 						}
 					} 
 					else
@@ -406,8 +408,9 @@ namespace TallyConsoleApplication
 									case "group_name":
 										// The group name is applied only when the device already
 										// has a port, but the element is consumed either way.
+										string groupName = reader.ReadString();
 										if (umd.Port != null)
-											umd.Port.VIPGroupName = reader.ReadString();
+											umd.Port.VIPGroupName = groupName;
 										reader.ReadEndElement();
 										break;
 									case "control_style":
@@ -453,6 +456,8 @@ namespace TallyConsoleApplication
 								}
 								reader.ReadEndElement();
 							}
+							else
+								reader.Skip();
 						} // while
 					}
 					else
@@ -704,6 +709,8 @@ namespace TallyConsoleApplication
 								}
 								reader.ReadEndElement();
 							}
+							else
+								reader.Skip();
 						} // end while
 					}
 					else
@@ -1106,6 +1113,8 @@ namespace TallyConsoleApplication
 								}
 								reader.ReadEndElement();
 							}
+							else
+								reader.Skip();
 						} // while
 					}
 					else
