@@ -25,11 +25,11 @@ namespace TallyConsoleApplication
 		private const int TITLE_BAR_HEIGHT = 30;
 		private const int HIGHLIGHT_TITLE_BAR_HEIGHT = 20;
 
-		private Color _titleGradientColorBegin;
+		private Color _titleGradientColorBegin = Color.Black;
 		private Color _backGradientColorEnd;
 		private Color _backGradientColorBegin;
-		private Color _titleGradientColorEnd;
-		private Color _titleColor;
+		private Color _titleGradientColorEnd = Color.White;
+		private Color _titleColor = Color.White;
 		/// <summary>
 		/// Becomes true each time the form turns visible, and false when it is hidden or starts
 		/// closing.
@@ -113,6 +113,7 @@ namespace TallyConsoleApplication
 			base.OnSizeChanged (e);
 			// For a 292 x 266 form the corners are (271,266), (292,266) and (292,245).
 			gripRegion = new PointF[3] {new PointF (Width - 21, Height), new PointF (Width, Height), new PointF (Width, Height - 21)};
+			Invalidate();
 		}
 
 		/// <summary>
