@@ -45,6 +45,7 @@ namespace TallyConsoleApplication
 
             // Draw into graphics
             g.DrawImage(bmpBackground, displayArea.X, displayArea.Y, displayArea.Width, displayArea.Height);
+            gBackground.Dispose();
             bmpBackground.Dispose();
         }
     }
