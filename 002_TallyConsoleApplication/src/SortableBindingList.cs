@@ -46,7 +46,7 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Linear search starting from startItemIdx using Equals. An item whose property is null
-        /// throws NullReferenceException, and a null key returns -1.
+        /// is skipped, and a null key returns -1.
         /// </summary>
         protected int FindCore(PropertyDescriptor prop, object key, Int32 startItemIdx)
         {
@@ -59,7 +59,7 @@ namespace TallyConsoleApplication
                 {
                     item = this.Items[i];
                     propertyInfo.GetValue(item, null);
-                    if (propertyInfo.GetValue(item, null).Equals(key))
+                    if (key.Equals(propertyInfo.GetValue(item, null)))
                         return i;
                 }
             }
@@ -225,22 +225,25 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Rebuilds the insertion order by finding each remembered item's sort value and swapping
-        /// it into place. Items that are not found are dropped from unsortedItems. Index 0 counts
-        /// as not found, because the test is i &gt; 0.
+        /// Rebuilds the insertion order by finding each remembered item, or else an item with its
+        /// sort value, and swapping it into place. Items that are not found are dropped from
+        /// unsortedItems. A match at index 0 is only possible for position 0, where it counts as
+        /// found.
         /// </summary>
         protected override void RemoveSortCore()
         {
             ClearPendingSort();
 
-            if (unsortedItems != null)
+            if (unsortedItems != null && sortPropertyValue != null)
             {
                 int i;
                 T bp;
                 for (int j = 0; j < unsortedItems.Count; )
                 {
                     PropertyInfo propertyInfo = typeof(T).GetProperty(sortPropertyValue.Name);
-                    i = this.Find(sortPropertyValue.Name, propertyInfo.GetValue(unsortedItems[j], null));
+                    i = this.IndexOf((T)unsortedItems[j]);
+                    if (i < 0)
+                        i = this.Find(sortPropertyValue.Name, propertyInfo.GetValue(unsortedItems[j], null), j);
 
                     if (i > 0 && i != j)
                     {
@@ -306,7 +309,7 @@ namespace TallyConsoleApplication
             // event that base.InsertItem raises (Mono's grid does), which inserts again.
             if (unsortedItems != null)
             {
-                unsortedItems.Insert(sortedIndex, item);
+                unsortedItems.Insert(Math.Min(sortedIndex, unsortedItems.Count), item);
             }
             base.InsertItem(sortedIndex, item);
         }
