@@ -225,7 +225,7 @@ namespace TallyConsoleApplication
                         do
                         {
                             // Element nodes are read as fields. The device end tag commits the
-                            // template, and any other node type falls through to the EOF check.
+                            // template, and any other node is read past.
                             if (xtr.NodeType == XmlNodeType.Element)
                             {
                                 string elementName = xtr.Name.ToLower();
@@ -274,6 +274,8 @@ namespace TallyConsoleApplication
                                         // has no separate content to read.
                                         xtr.Read();  // finish reading rest of this element which contains multiple attributes on same node
                                     }
+                                    else
+                                        xtr.Read();  // element has no attributes to map
                                 }
                                 else 
                                 {
@@ -484,8 +486,8 @@ namespace TallyConsoleApplication
                             }
                             else if (xtr.NodeType == XmlNodeType.EndElement)
                             {
-                                // Only the device end tag commits the template; nested end tags
-                                // are consumed by the element branches.
+                                // Only the device end tag commits the template; other end tags
+                                // are read past.
                                 if (xtr.Name == "device")  // done processing all 
                                 {
                                     // we've finished reading device defintion, so stash it away somewhere safe
@@ -516,7 +518,11 @@ namespace TallyConsoleApplication
                                     // next node is another device element.
                                     break;   // all done  (break is necessary so EOF check is valid)
                                 }
+                                else
+                                    xtr.Read();  // move past nested end tag
                             }
+                            else
+                                xtr.Read();  // move past comments and other non-element nodes
                         } while (!xtr.EOF);
                     }
 
