@@ -767,6 +767,7 @@ namespace TallyConsoleApplication
                         }
                     }
                 }
+                return true;
             }
             catch (Exception e)
             {
