@@ -429,7 +429,8 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Repeats the unicast query to the single host. The count caps at MAX_DISCOVERY_QUERIES,
-        /// while the timer keeps firing until Stop.
+        /// after which each tick reports an error to DiscoveredTSI subscribers until a reply resets
+        /// the count.
         /// </summary>
         private void t_TSIDiscovery_NoBroadcastElapsed(object sender, ElapsedEventArgs e)
         {
@@ -458,6 +459,7 @@ namespace TallyConsoleApplication
                         tsiDiscoveryInfo.FileControlValidatedStatus.Add(UDPProtocol.FileControlActionValidateStatus.NONE);
                     tsiDiscoveryInfo.isUDPComError = true ;
                     tsiDiscoveryInfo.UDPComStatus = reportedError;
+                    OnDiscoveredTSI(new DiscoveredTSIEventArgs(tsiDiscoveryInfo));
                 }
                         
             }
