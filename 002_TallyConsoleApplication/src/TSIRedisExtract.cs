@@ -95,9 +95,8 @@ namespace TallyConsoleApplication
                     /* dev-physical dev-index(3) */
                     String physAddr = Utils.ExtractTerminatedString(ref valueString, false);
 
-                    // Index [1] is read below without a length check. A signal with no "::" throws
-                    // inside the matched branch, and the outer catch then abandons the remaining
-                    // entries.
+                    // Index [1] is read below only when the split yields at least two parts. A
+                    // signal with no "::" is skipped.
                     String[] signalType = Utils.SplitString(signal, "::");
 
                     /* </vmi114> signal=SH1::KBCs01a nd=SH1 i=s01 */
@@ -114,7 +113,7 @@ namespace TallyConsoleApplication
                        type is.  In tis case, the Web-TSL is telling the "I see an INTERCONNECT destination device type so I
                        need to create this source as a user source name" */
 
-                    if ( destDeviceName == Session.DADeviceName)
+                    if ( destDeviceName == Session.DADeviceName && signalType.Length >= 2)
                     {
                         // A fresh Interconnect and Source are created for each matching entry, so
                         // no state carries over between signals.
@@ -283,9 +282,10 @@ namespace TallyConsoleApplication
                     String[] signalType = Utils.SplitString(portNameInput, @"[\[\]]");       /* This represents the input name (trim off trailing brackets and indexes for *
                                                                                           0-based lists e.g. */
                     TableOperationResult result = TableOperationResult.NONE;
-                    // The entry is used without a null check. An unknown port name throws, and the
-                    // remaining SN entries are not loaded.
+                    // An unknown port name skips this SN entry.
                     TopologyObject targetSwitcherRouter = Tables.GetSwitcherRouterEntry(portName);
+                    if (targetSwitcherRouter == null)
+                        continue;
 
                     /* If there is no input section, the port definition is for Global control and resides in 'index'.  Otherwise it is  
                     *    in the 'input' filter field and the destination 'index' (Level for SourceSection) resides in 'input' */
