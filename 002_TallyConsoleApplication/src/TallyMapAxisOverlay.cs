@@ -1588,8 +1588,8 @@ namespace TallyConsoleApplication
             Point mouseAction = _parentTallyMapCtl.GetVirtualMouseLocation(e);
             mouseAction.X += (this.Boundary.Left + _parentTallyMapCtl.AutoScrollPosition.X + this.scrollingOffset.X * -1);
             mouseAction.Y += (this.Boundary.Top + _parentTallyMapCtl.AutoScrollPosition.Y + this.scrollingOffset.Y * -1);
-            // Unlike the click and press handlers, this shift applies to both output orientations.
-            int deltaOffset = (_ioType == IOType.OUTPUT ? 1 : 0);
+            // As in the click and press handlers, only the horizontal output axis reserves slot 0.
+            int deltaOffset = (_ioType == IOType.OUTPUT && _orientation == Orientation.HORIZONTAL ? 1 : 0);
             int hitPoint = GetHitPointIndex(mouseAction);
             if (hitPoint >= deltaOffset && hitPoint - deltaOffset < GetItems().Count)
             {
