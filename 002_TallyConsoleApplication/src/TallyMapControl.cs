@@ -240,8 +240,8 @@ namespace TallyConsoleApplication{
                 _outputAxis = _verticalAxis;
             }
 
-            InputAxisControl = new TallyMapScrollControl(tallyMap, _inputAxis, TallyMapScrollControl.TallyMapControlType.VERTICAL_AXIS); //inits the vertical input axis control
-            OutputAxisControl = new TallyMapScrollControl(tallyMap, _outputAxis, TallyMapScrollControl.TallyMapControlType.HORIZONTAL_AXIS); //inits the horizontal output axis control
+            InputAxisControl = new TallyMapScrollControl(tallyMap, _inputAxis, inputOrientation == TallyMapAxisOverlay.Orientation.VERTICAL ? TallyMapScrollControl.TallyMapControlType.VERTICAL_AXIS : TallyMapScrollControl.TallyMapControlType.HORIZONTAL_AXIS); //inits the input axis control
+            OutputAxisControl = new TallyMapScrollControl(tallyMap, _outputAxis, inputOrientation == TallyMapAxisOverlay.Orientation.VERTICAL ? TallyMapScrollControl.TallyMapControlType.HORIZONTAL_AXIS : TallyMapScrollControl.TallyMapControlType.VERTICAL_AXIS); //inits the output axis control
             GridControl = new TallyMapScrollControl(tallyMap, _gridOverlay, TallyMapScrollControl.TallyMapControlType.GRID); //inits the grid control
 
             //Make the object overlay (_grid, _vAxis, and _hAxis) have a pointer to the parent scroll control (vAxisControl, hAxisControl, and gridControl, respectively)
@@ -252,8 +252,7 @@ namespace TallyConsoleApplication{
             _tallyMap = tallyMap;
 
             //Create an input labeling table based on the inputs in the tallymap (initiate the tally map layout editor input labelings)
-            foreach (object a in _inputAxis.GetItems())
-                inputLabelingTable.Add(new InputAxisLabeling(((TallyMapInput)a).Name, InputLabelingType.FROM_NAME));
+            UpdateInputLabelingTable();
         }
         //*******************************************
         // AddTallyControlsToLayout
