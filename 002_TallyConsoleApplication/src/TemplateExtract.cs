@@ -26,7 +26,7 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Each array holds up to 200 groups. The matching Put field is the index of the group
+        /// Each array starts with 200 groups and grows when full. The matching Put field is the index of the group
         /// being filled, which is also the number of finished groups.
         /// </summary>
         public List<xmlBuffer>[] xmlBufferStatusDevice;
@@ -115,8 +115,8 @@ namespace TallyConsoleApplication
             string dynamicDisplayId = "";
             string isScreenDevice = "";
 
-            // DeviceId, deviceType and the other values captured below are never reset between
-            // devices, so a device that lacks a field inherits the previous device's value.
+            // DeviceId, deviceType and isScreenDevice are reset after each device, so a device
+            // that lacks one of them does not inherit the previous device's value.
             bool isIncluded = false;
 
             try
@@ -151,28 +151,43 @@ namespace TallyConsoleApplication
                         {
                             didContinue = true;
 
-                            // Only elements without attributes extend the path, because the
-                            // attribute branch never pushes a segment. A path match such as
-                            // /StatusDevices/device/device_id therefore only works on
-                            // attribute-free elements.
+                            // Every element with content extends the path. Empty elements have no
+                            // end tag, so they do not extend it and their end is stored at once.
                             if (!reader.HasAttributes)
                             {
                                 Name = reader.Name;
+                                bool isEmpty = reader.IsEmptyElement;
 
-                                path += "/" + reader.Name;
+                                if (!isEmpty)
+                                {
+                                    path += "/" + reader.Name;
+                                }
                                 Utils.WriteDebugOutput10(String.Format("{0} {1} {2} ", Utils.__FUNCTION__("ExtractDeviceTemplates"), Utils.__LINE__(174), path));
 
                                 storeToXmlBuf(Name, "", reader.NodeType, reader.IsStartElement(), ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__(175));
+                                if (isEmpty)
+                                {
+                                    storeToXmlBuf(Name, "", XmlNodeType.EndElement, false, ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__(175));
+                                }
                                 reader.Read();
                             }
                             else
                             {
                                 Name = reader.Name;
+                                bool isEmpty = reader.IsEmptyElement;
+                                if (!isEmpty)
+                                {
+                                    path += "/" + reader.Name;
+                                }
 
                                 storeToXmlBuf(Name, "", reader.NodeType, reader.IsStartElement(), ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__(183), reader);
+                                if (isEmpty)
+                                {
+                                    storeToXmlBuf(Name, "", XmlNodeType.EndElement, false, ref xmlBuffer, ref xmlBufferPut, Utils.__LINE__(183));
+                                }
                                 reader.Read();
                                 // Skips the text and end checks below for this element. Its end
-                                // tag still pops the path, so the path can lose one extra segment.
+                                // tag, if any, pops the segment pushed above.
                                 continue;
                             }
                         }
@@ -284,6 +299,10 @@ namespace TallyConsoleApplication
                                 if (isIncluded)
                                 {
                                     xmlBufferPut++;
+                                    if (xmlBufferPut >= xmlBuffer.Length)
+                                    {
+                                        Array.Resize(ref xmlBuffer, xmlBuffer.Length * 2);
+                                    }
                                     xmlBuffer[xmlBufferPut] = new List<xmlBuffer>();
                                     isIncluded = false;
                                 }
@@ -291,6 +310,9 @@ namespace TallyConsoleApplication
                                 {
                                     xmlBuffer[xmlBufferPut].Clear();
                                 }
+                                DeviceId = "";
+                                deviceType = "";
+                                isScreenDevice = "";
 
                                 reader.Read();
                             }
@@ -445,9 +467,8 @@ namespace TallyConsoleApplication
                                 }
                                 else
                                 {
-                                    // An element with attributes is closed right here. Its stored
-                                    // end tag then closes the element around it, so such elements
-                                    // only round-trip when they are empty.
+                                    // An element with attributes is closed by its stored end tag,
+                                    // like any other element.
                                     int attrPtr = 0;
                                     string attrName = "";
                                     string attrValue = "";
@@ -467,7 +488,6 @@ namespace TallyConsoleApplication
                                         }
                                         attrPtr++;
                                     }
-                                    writer.WriteEndElement();
                                 }
                             }
                             break;
