@@ -39,6 +39,7 @@ namespace TallyConsoleApplication
             // count, not tCount.
             if ((System.Diagnostics.Process.GetCurrentProcess().Threads.Count) > 400)
             {
+                ThreadCheckTimer.Stop();
                 MessageBox.Show(String.Format("Too many threads in program"), "Program Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                 Application.Exit();
