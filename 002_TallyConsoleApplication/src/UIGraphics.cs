@@ -95,6 +95,8 @@ namespace TallyConsoleApplication
 
                 // DRAW ONTO TARGET GRAPHICS
                 g.DrawImageUnscaled(normalResBitmap, x, y);
+                normalResBitmap.Dispose();
+                hiResBitmap.Dispose();
             }
             catch (Exception e)
             {
