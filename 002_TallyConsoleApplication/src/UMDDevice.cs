@@ -94,7 +94,7 @@ namespace TallyConsoleApplication
             // tally area are replaced with copies, so monitorControl, originalStyleControl, the
             // RTF control and the live display object stay shared with the source.
             UMDDevice umd = (UMDDevice)this.MemberwiseClone();
-            umd._port = _port.Clone();
+            umd._port = _port != null ? _port.Clone() : null;
             umd._rawExpression = _rawExpression.Clone();
             if (_tallyArea != null)
                 umd._tallyArea = _tallyArea.Clone();
@@ -579,12 +579,13 @@ namespace TallyConsoleApplication
             get
             {
                 string sn = "";
-                string tmp_serialID = SerialID;
+                string tmp_serialID = SerialID ?? "";
                 if (Port != null)
                 {
-                    // The result is used without a null check, so a port whose GetStatusDeviceInfo
-                    // returns null makes this getter throw.
+                    // A port whose GetStatusDeviceInfo returns null gives an empty result.
                     StatusDeviceTemplate.StatusDeviceInfo tsiInfo = Port.GetStatusDeviceInfo();
+                    if (tsiInfo == null)
+                        return sn;
                     // UMD Display Names
                     if (tsiInfo.LegacyDeviceIndex == 1000) // XD0-MR
                     {
@@ -604,11 +605,11 @@ namespace TallyConsoleApplication
                             prefix = "A";
                         }
 
-                        // Indexing position 0 throws when SerialID is null or empty. When the
+                        // A null or empty SerialID gives only the prefix. When the
                         // serial starts with 'E', that 'E' is moved ahead of the port prefix, so
                         // "E123" on a port with index "B" becomes "EB" followed by the padded
                         // "123".
-                        if (SerialID[0] == 'E')
+                        if (!String.IsNullOrEmpty(SerialID) && SerialID[0] == 'E')
                         {
                             string t = "";
                             if (SerialID.Length > 1)
@@ -638,7 +639,7 @@ namespace TallyConsoleApplication
 
                         // Same 'E' handling as the dWall branch: the 'E' is taken off the serial
                         // and put before the prefix.
-                        if (SerialID[0] == 'E')
+                        if (!String.IsNullOrEmpty(SerialID) && SerialID[0] == 'E')
                         {
                             string t = "";
                             if (SerialID.Length > 1)
@@ -690,10 +691,10 @@ namespace TallyConsoleApplication
                         {
                             // Screen devices take their name from the linked dynamic display entry
                             // instead of their own. A missing entry leaves screenInfo null, and
-                            // reading DeviceID from it then throws.
+                            // the plain name is used then.
                             screenInfo = (StatusDeviceTemplate.StatusDeviceInfo)frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[deviceInfo.DynamicDisplayID];
 
-                            name = FormatStatusDeviceNameOnTSI(screenInfo.DeviceID);
+                            name = FormatStatusDeviceNameOnTSI(screenInfo != null ? screenInfo.DeviceID : null);
                         }
                         else
                         {
