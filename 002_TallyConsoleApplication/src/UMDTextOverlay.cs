@@ -409,6 +409,7 @@ namespace TallyConsoleApplication
                 ControlText.ColourStyle tabletStyle = colourStyle & ControlText.ColourStyle.NEXT_TO_AIR;
 
                 if (_parentObject != null && _parentObject.ReferencedObject != null && _parentObject.ReferencedObject is UMDDevice
+                    && ((UMDDevice)_parentObject.ReferencedObject).Port != null
                     && ((UMDDevice)_parentObject.ReferencedObject).Port.GetStatusDeviceInfo() is StatusDeviceInfo info
                     && info.TallyColourTable.ContainsKey((int)tabletStyle))
                 {
@@ -490,7 +491,7 @@ namespace TallyConsoleApplication
             format.FormatFlags = StringFormatFlags.FitBlackBox | StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap;
 
 
-            if (_displayRect.Width > 0 && _displayRect.Height > 0)
+            if ((_displayRect.Width - TEXT_AREA_LEFT_MARGIN - TEXT_AREA_RIGHT_MARGIN) / SectionCount > 0 && _displayRect.Height > 0)
             {
 
                 // The bitmap has the section width including its inner margins, while text is
@@ -717,6 +718,8 @@ namespace TallyConsoleApplication
                             }
 
                             colourTable.Add(new ColourOrder(fullTotal.Length - 1, GetTextColour(textj.colour)));
+
+                            i = j;
                         }
 
                         // An empty group draws nothing, and the loop moves to the next parsed run.
@@ -756,8 +759,8 @@ namespace TallyConsoleApplication
                             spaceBetween = (horizSpaceForJustify - lastCharSize - firstCharSize - includingSpacingIBT) / (inBetweenString.Length + 1);
 
 
-                            // The middle characters are never copied back to i, so the outer loop
-                            // goes on to visit the remaining runs of this group one by one.
+                            // The middle characters use their own index; i was already advanced to
+                            // the last run of this group above.
                             for (int j = 1; j < fullTotal.Length - 1; j++)
                             {
                                 currentSize += spaceBetween;
