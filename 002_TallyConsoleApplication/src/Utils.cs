@@ -246,8 +246,9 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Parses "device[level]::io" or "device::io[level]" names. The level must end the string,
-        /// so "Rtr::5[2]" gives device "Rtr", io "5", level "2". Without "::", "Rtr[2]" gives
+        /// Parses "device[level]::io" or "device::io[level]" names. In the drag-drop form the level
+        /// ends the string, so "Rtr::5[2]" gives device "Rtr", io "5", level "2", and "Rtr[2]::5"
+        /// gives the same parts. Without "::", "Rtr[2]" gives
         /// device "Rtr", level "2" and an empty io. A name without '[' gives level "", and the io
         /// comes from after "::" if present. The ref outputs are only assigned on a true return.
         /// </summary>
@@ -259,8 +260,8 @@ namespace TallyConsoleApplication
                 if (name.Length > 2)
                 {
                     // levelIndex must be above 0 and the last character must be ']'. A '[' at
-                    // index 0, or a '[' with no closing ']' at the end, falls through to the
-                    // no-level branch below.
+                    // index 0 falls through to the no-level branch below, and a '[' with no
+                    // closing ']' at the end is tried as the normal "device[level]::io" form.
                     if ((levelIndex = name.IndexOf('[')) > 0 && name.Substring(name.Length - 1, 1) == "]")
                     {
                         int IOindex = name.IndexOf("::");
@@ -281,10 +282,22 @@ namespace TallyConsoleApplication
                             return true;
                         }
                     }
+                    else if (levelIndex > 0)
+                    {
+                        int closeIndex = name.IndexOf("]::", levelIndex);
+                        if (closeIndex > levelIndex)
+                        {
+                            IOString = name.Substring(closeIndex + 3);
+                            level = name.Substring(levelIndex + 1, closeIndex - levelIndex - 1);
+                            deviceName = name.Substring(0, levelIndex);
+                            return true;
+                        }
+                    }
                 }
                 // Reached for names of 2 or fewer characters too, since levelIndex stays -1 for
                 // them. "ab" returns device "ab". When '[' is found but ']' does not end the
-                // string, levelIndex is positive, so the method returns false.
+                // string and the normal form does not match, levelIndex is positive, so the
+                // method returns false.
                 if (levelIndex < 0)
                 {
                     int IOindex = name.IndexOf("::");//we didn't find a level
@@ -2185,7 +2198,7 @@ namespace TallyConsoleApplication
             else
             {
                 int index = src.IndexOf('\0');
-                string dst = src.Substring(0, index + (includeTerminator ? 1 : 0));
+                string dst = src.Substring(0, Math.Max(0, index + (includeTerminator ? 1 : 0)));
                 src = src.Substring(index + 1);
                 return dst;
             }
@@ -2498,8 +2511,8 @@ namespace TallyConsoleApplication
             // One stream is read asynchronously while the other is read synchronously. Reading
             // both synchronously could block when the child fills the unread pipe.
             Task<string> outputTask = proc.StandardOutput.ReadToEndAsync();
-            result = proc.StandardError.ReadToEnd();
-            errstr = outputTask.Result;
+            errstr = proc.StandardError.ReadToEnd();
+            result = outputTask.Result;
             // The exit code is only read after WaitForExit, when it is valid.
             proc.WaitForExit();
             bool error = (proc.ExitCode != 0);
