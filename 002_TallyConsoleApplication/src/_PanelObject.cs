@@ -466,8 +466,8 @@ namespace TallyConsoleApplication
 
                if (ddObject.ObjectCount > 0)  // at least one element encapsulated in the dragged over object
                {
-                    // curOverlay is null when the drop misses every button. The branches below,
-                    // except the last one, use it without checking.
+                    // curOverlay is null when the drop misses every button. The branches below
+                    // check it before use.
                     _ButtonOverlay curOverlay = GetButtonOverlay(p);
 
                     if (ddObject.Reference[0].type == DragDropObjectType.LED_EXPRESSION) // LED Expression dragged from tree panel
@@ -489,6 +489,8 @@ namespace TallyConsoleApplication
                          RCPButtonGroup g = (RCPButtonGroup)ddObject.Reference[0].reference;
 
                          // ensure that an LED exists and has the correct name referencing the groups
+                         if (curOverlay == null)
+                              return drop_success;
                          if (curOverlay.PButton == null)
                               drop_success = this.AssignControlExpressionToButton(curOverlay, null, true);
                          else
@@ -501,7 +503,7 @@ namespace TallyConsoleApplication
                     {
                          // On LCP panels only profiles are assigned, but any drop still reports
                          // success.
-                         if (ddObject.Reference[0].type == DragDropObjectType.LCP_PROFILE)
+                         if (ddObject.Reference[0].type == DragDropObjectType.LCP_PROFILE && curOverlay != null)
                          {
                               if (curOverlay.PButton == null)
                                    ((LCPPanelObject)this).AssignLCPButton(new LCPButton(this, curOverlay), (LCPProfile)ddObject.Reference[0].reference);
@@ -515,14 +517,14 @@ namespace TallyConsoleApplication
                     {
                          // A real dropped resource is never a placeholder.
                          ddObject.Reference[0].lcpPlaceholder = false;
-                         if (ddObject.Reference[0].type == DragDropObjectType.SOURCE)
+                         if (ddObject.Reference[0].type == DragDropObjectType.SOURCE && curOverlay != null)
                          {
                               if (curOverlay.PButton == null)
                                    ((LCPProfileObject)this).AssignLCPButton(new LCPButton(this, curOverlay), (Source)ddObject.Reference[0].reference);
                               else
                                    ((LCPProfileObject)this).AssignLCPButton((LCPButton)curOverlay.PButton, (Source)ddObject.Reference[0].reference);
                          }
-                         else if (ddObject.Reference[0].type == DragDropObjectType.TALLY_AREA)
+                         else if (ddObject.Reference[0].type == DragDropObjectType.TALLY_AREA && curOverlay != null)
                          {
                               if (curOverlay.PButton == null)
                                    ((LCPProfileObject)this).AssignLCPButton(new LCPButton(this, curOverlay), (TallyArea)ddObject.Reference[0].reference);
@@ -998,7 +1000,7 @@ namespace TallyConsoleApplication
                               // destination device, carrying the clone's style. The result can be
                               // null when that device is not in Tables.controlPanelList.
                               if (led == null)
-                                   led = FindAndAssignLocalStyleToLEDOutput(destPanel._panelPortDevice, destOverlay.PButton, cs.styleName);
+                                   led = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel._panelPortDevice, destOverlay.PButton, cs.styleName);
                               // Parameters are copied only when the source had an LED at snapshot
                               // time. Otherwise the destination LED keeps whatever parameters it
                               // already had.
@@ -1016,14 +1018,14 @@ namespace TallyConsoleApplication
                               switch (this.LayoutObjectType)
                               {
                                    case TallyConsoleApplication.LayoutObjectType.LCP_PANEL_LAYOUT_OBJECT:
-                                        this.AssignNewButton(destPanel, destOverlay, new LCPButton(this, destOverlay), cs);
+                                        this.AssignNewButton(destPanel, destOverlay, new LCPButton(destPanel, destOverlay), cs);
                                         break;
                                    case TallyConsoleApplication.LayoutObjectType.LCP_PROFILE_LAYOUT_OBJECT:
-                                        this.AssignNewButton(destPanel, destOverlay, new LCPButton(this, destOverlay), cs);
+                                        this.AssignNewButton(destPanel, destOverlay, new LCPButton(destPanel, destOverlay), cs);
                                         break;
                                    case TallyConsoleApplication.LayoutObjectType.RCP_LAYOUT_OBJECT:
                                    case TallyConsoleApplication.LayoutObjectType.REMOTE_CONTROL_PANEL:
-                                        this.AssignNewButton(destPanel, destOverlay, new RCPButton(this, destOverlay, null), cs);
+                                        this.AssignNewButton(destPanel, destOverlay, new RCPButton(destPanel, destOverlay, null), cs);
                                         break;
                               }
                          }
@@ -1045,7 +1047,7 @@ namespace TallyConsoleApplication
                // LED.
                button.ButtonStyleName = srcButton.cloneOfRCPButton.ButtonStyleName;
                button.AssignedProfile = srcButton.cloneOfRCPButton.AssignedProfile;
-               CPanelLED led = this.FindAndAssignLocalStyleToLEDOutput(destPanel._panelPortDevice, button, srcButton.styleName);
+               CPanelLED led = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel._panelPortDevice, button, srcButton.styleName);
 
                // The overlay is marked assigned and the button is registered on the destination
                // panel before it is linked into its group and onto the overlay.
@@ -1880,7 +1882,7 @@ namespace TallyConsoleApplication
                          while (btnIdx < referencedObjects.Count)
                          {
                               reference = CreateLCPGroupResource(referencedObjects[btnIdx]);
-                              this.InsertResource(this.resources, this.resourceListStart + btnIdx++, reference, Utils.__FUNCTION__("UpdateGroup"), Utils.__LINE__());
+                              this.InsertResource(this.resources, this.resourceListStart + groupIdx + btnIdx++, reference, Utils.__FUNCTION__("UpdateGroup"), Utils.__LINE__());
                          }
                     }
                     else if (mode == DropMode.OVERWRITE)
@@ -1915,6 +1917,7 @@ namespace TallyConsoleApplication
                               reference = CreateLCPGroupResource(referencedObjects[btnIdx++]);
                               this.resources.Insert(i, reference);
                               this.SetModifiedFlag();
+                              i++;
                          }
                     }
                     else if (mode == DropMode.HEAD)
@@ -2277,12 +2280,11 @@ namespace TallyConsoleApplication
                {
                     LCPGroupButtonOverlay lcpButtonOverlay = this.ButtonList.Find(item => item.assignedOverlay == btn);
                     int btnIdx = this.ButtonList.IndexOf(lcpButtonOverlay);
-                    // List.Insert throws ArgumentOutOfRangeException when resIdx is greater than
-                    // Count. A button missing from the group gives btnIdx -1 and inserts one slot
-                    // before the window start.
+                    // The list is padded up to resIdx before the insert. A button missing from
+                    // the group gives btnIdx -1 and inserts one slot before the window start.
                     int resIdx = this.resourceListStart + btnIdx;
                     TargetReferenceObject res = this.DefaultResource(GetResourceType(this.groupType));
-                    this.ResourceList.Insert(resIdx, res);
+                    this.InsertResource(this.resources, resIdx, res, Utils.__FUNCTION__("InsertResource"), Utils.__LINE__());
                }
 
                public void DeleteResource(_ButtonOverlay btn)

@@ -789,11 +789,11 @@ namespace TallyConsoleApplication
                                 }
                             }
                         }
-                        else if (buttonOverlay.PButton != null && buttonOverlay.PButton.Group != null)
+                        else if (buttonOverlay != null && buttonOverlay.PButton != null && buttonOverlay.PButton.Group != null)
                         {
                             appliedButtonChange = layoutObject.OnDragDropToGroupedObjects(sender, mousePositionRelative.X, mousePositionRelative.Y, dragDropRequest, ref requestObject);
                         }
-                        else if (buttonOverlay.PButton != null && buttonOverlay.PButton.AssignedLcpGroup != null)
+                        else if (buttonOverlay != null && buttonOverlay.PButton != null && buttonOverlay.PButton.AssignedLcpGroup != null)
                         {
                             appliedButtonChange = layoutObject.OnDragDropToGroupedObjects(sender, mousePositionRelative.X, mousePositionRelative.Y, dragDropRequest, ref requestObject);
                         }
