@@ -413,6 +413,7 @@ namespace TallyConsoleApplication
                 {
                     if (entry.InterfaceNumber == unknownTSIID && entry.IPAddress == unknownTSIIPAddress)
                     {
+                        tsiEntry = entry;
                         break;
                     }
                 }
