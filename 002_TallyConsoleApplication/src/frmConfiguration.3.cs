@@ -274,7 +274,7 @@ namespace TallyConsoleApplication
                 if (maxFieldInstance >= 0)
                 {
                     // Declare an array to flag the elements at the field instance value
-                    int[] fieldInstance = new int[maxFieldInstance + 1];
+                    int[] fieldInstance = new int[Math.Max(maxFieldInstance, 1) + 1];
 
                     for (int n = 0; n < selectedTSIEntry.NetworkedTSIs.Count; n++)
                     {
