@@ -1005,7 +1005,7 @@ namespace TallyConsoleApplication
                                     }
                                 }
                             }
-                            else if (keyPair[0] == "access_page") //for control over table visibility
+                            else if (keyPair[0] == "access_table" || keyPair[0] == "access_page") //for control over table visibility
                             {
                                 if (!String.IsNullOrEmpty(keyPair[1]))
                                 {
