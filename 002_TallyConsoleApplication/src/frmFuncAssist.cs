@@ -406,9 +406,10 @@ namespace TallyConsoleApplication
             expressionBox.Update();
 
             if (result != null)
+            {
                 SelectFunction(result);
-
-            SetBraceValidationStatus(result.FunctionClosed);
+                SetBraceValidationStatus(result.FunctionClosed);
+            }
         }
 
         private void frmFuncAssist_Shown(object sender, EventArgs e)
