@@ -36,7 +36,6 @@ namespace TallyConsoleApplication
         ~frmSSHProgressBar()
         {
             if (!enabled) return;
-            Close();
         }
         #endregion
 
@@ -58,11 +57,11 @@ namespace TallyConsoleApplication
         public void UpdateProgresBarInvoked(ulong uploaded)
         {
             if (!enabled) return;
-            uint uiUploaded = (uint)uploaded;
-            uint uiLength = (uint)Length;
+            ulong uiUploaded = uploaded;
+            long uiLength = Length;
             // Scales the count to tenths of the file, e.g. 512 of 2048 bytes gives 250; the modulo
             // turns a full 1000 back into 0.
-            uint uiPercent = (uint)(((long)uiUploaded * SSHProgressBar.Maximum / (long)uiLength) % SSHProgressBar.Maximum);
+            uint uiPercent = (uiLength > 0) ? (uint)(((long)uiUploaded * SSHProgressBar.Maximum / uiLength) % SSHProgressBar.Maximum) : 0u;
             // Zero becomes 1 because Minimum is 1 and a lower Value throws.
             uiPercent = (uiPercent == 0) ? 1u : (uint)uiPercent;
             SSHProgressBar.Value = (int)uiPercent;

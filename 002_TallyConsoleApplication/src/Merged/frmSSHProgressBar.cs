@@ -36,7 +36,6 @@ namespace TallyConsoleApplication
         ~frmSSHProgressBar()
         {
             if (!enabled) return;
-            Close();
         }
         #endregion
 
