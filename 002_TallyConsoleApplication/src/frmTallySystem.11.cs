@@ -685,9 +685,12 @@ parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureLi
 
                     // Level nodes are re-initialised after the interconnects and dynamic columns
                     // have been rebuilt for the new levels.
-                    foreach (LevelNode lvl in sr.LevelNodeNames)
+                    if (sr != null)
                     {
-                        lvl.InitLevelNode();
+                        foreach (LevelNode lvl in sr.LevelNodeNames)
+                        {
+                            lvl.InitLevelNode();
+                        }
                     }
 
                     for(int i = 0; i < Tables.switcherRouterDeviceList.Count; i++)
