@@ -81,7 +81,7 @@ namespace TallyConsoleApplication
                         UpdateTreeListLCPInterfaceDevice();
                         UpdateTreeListLCPPanelLayout();
                     }
-                    else if (lcpProfileSetupGridView.DataSource == Tables.LCPProfileList)
+                    else if (ParallelDeviceGridView.DataSource == Tables.LCPProfileList)
                     {
                         if ((lcpProfileSetupGridView.OriginalValue != null) && (lcpProfileSetupGridView.OriginalValue.ToString() != "")
                             && (lcpProfileSetupGridView[e.ColumnIndex, e.RowIndex].Value != null))
@@ -305,6 +305,7 @@ namespace TallyConsoleApplication
                     parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceEmberPlusList, Tables.interfaceDeviceEmberPlusList.CurrentSortOrder);
                     parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceGrassValleyLDKList, Tables.interfaceDeviceGrassValleyLDKList.CurrentSortOrder);
                     parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceModbusRtuList, Tables.interfaceDeviceModbusRtuList.CurrentSortOrder);
+                    parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceModbusAsciiList, Tables.interfaceDeviceModbusAsciiList.CurrentSortOrder);
                     parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceSmpte2110List, Tables.interfaceDeviceSmpte2110List.CurrentSortOrder);
                     parallelAddressMap.UpdateParallelInterfaceAddress(Tables.interfaceDeviceFutureList, Tables.interfaceDeviceFutureList.CurrentSortOrder);
 
@@ -439,7 +440,7 @@ namespace TallyConsoleApplication
             // LastRowDeleted is the item that was bound to the removed row. It may be null or of
             // an unexpected type when the data source has just been swapped, and in that case the
             // final else returns before any re-addressing.
-            ParallelInterfaceDevice pInterfaceDevice = (ParallelInterfaceDevice)ParallelDeviceGridView.LastRowDeleted;
+            ParallelInterfaceDevice pInterfaceDevice = ParallelDeviceGridView.LastRowDeleted as ParallelInterfaceDevice;
 
             // We might be in a state where the DataSource for the grid has just changed
             // We're adding more checks so there won't be "index out of bounds" errors
