@@ -340,8 +340,9 @@ namespace TallyConsoleApplication
                     // sql table is NOT unique on SwitcherRouterDevices
                     TopologyObject swr = Tables.switcherRouterDeviceList[i];
                     // Maps each device name to its position in the device list so devices can be
-                    // visited in name order.
-                    xref.Add(swr.Name, i);
+                    // visited in name order. A device with no name yet is left out.
+                    if (swr.Name != null)
+                        xref[swr.Name] = i;
                 }
      
                 // Visiting devices sorted by name makes newly added columns appear in alphabetical
