@@ -250,8 +250,8 @@ namespace TallyConsoleApplication
             }
 
             // Not every device node may exist, so the clear step checks for null. The header loop
-            // below still indexes up to the length of this array, which relies on at least that
-            // many children under parallelDevices.
+            // below indexes up to the length of this array, but stops at the number of children
+            // under parallelDevices.
             string[] deviceNodeNames = new string[] { "device4211", "device4212", "deviceRCP", "deviceLCP", "deviceVGPI", "deviceEmberPlus", "deviceLDK", "deviceModbusRtu", "deviceModbusAscii", "device2110", "deviceFuture" };
             foreach (string nodeName in deviceNodeNames)
             {
@@ -265,7 +265,7 @@ namespace TallyConsoleApplication
             GPIInputTree.Nodes["GPIOutNode"].Nodes.Clear();
             GPIInputTree.ClearHeaderNodes();
             GPIInputTree.AddHeaderNode(GPIInputTree.Nodes["parallelDevices"]);
-            for (int i = 0; i < deviceNodeNames.Length; i++)
+            for (int i = 0; i < deviceNodeNames.Length && i < GPIInputTree.Nodes["parallelDevices"].Nodes.Count; i++)
             {
                 GPIInputTree.AddHeaderNode(GPIInputTree.Nodes["parallelDevices"].Nodes[i]);
             }
