@@ -320,12 +320,12 @@ namespace TallyConsoleApplication
         /// <summary>
         /// Loads as a remote session. The four-argument call resolves to the
         /// folder/file/TSIName/remote overload with remote set to true. Remote details are recorded
-        /// after the load call returns.
+        /// before the load call starts.
         /// </summary>
         public void InitializeSessionLoad(string folder, string file, string TSIName, string RemoteIP, string RemotePath, string RemoteFile)
         {
-            InitializeSessionLoad(folder, file, TSIName, true);
             Session.SetRemoteSessionInfo(this, TSIName, RemoteFile, RemoteIP, RemotePath);
+            InitializeSessionLoad(folder, file, TSIName, true);
             Session.ValidateRemoteSession(Utils.__FUNCTION__("InitializeSessionLoad"), Utils.__LINE__());
             RefreshTitleHeader(this, "RefreshTitleHeader called from " + Utils.__FUNCTION__("InitializeSessionLoad") + " " + Utils.__LINE__() + " ");
             Utils.WriteDebugOutput01("StartupSessionTSI " + Config.StartupSessionTsiName + " " + Session.RemoteSessionTSIName + " " + Utils.__LINE__() + " " + Utils.__FUNCTION__("InitializeSessionLoad") + " ");
@@ -548,6 +548,10 @@ namespace TallyConsoleApplication
                             if (!String.IsNullOrEmpty(props.description))
                             {
                                 Session.metadataEntries.Add(new SessionMetadataEntry(Session.GetPropertyName(Session.SessionPropertyType.LIB_DESCRIPTION), props.description));
+                            }
+                            if (!String.IsNullOrEmpty(props.notes))
+                            {
+                                Session.metadataEntries.Add(new SessionMetadataEntry(Session.GetPropertyName(Session.SessionPropertyType.LIB_NOTES), props.notes));
                             }
 
                             if (!String.IsNullOrEmpty(props.DAName))
