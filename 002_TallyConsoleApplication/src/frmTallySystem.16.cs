@@ -145,7 +145,7 @@ namespace TallyConsoleApplication
                     {
                         UpdateTreeListRCPLayouts();
                     }
-                    else
+                    else if (monitorWallGridView[e.ColumnIndex, e.RowIndex].Value != null)
                     {
                         // This branch is for any data source that is not a monitor wall or RCP
                         // layout list, and it treats the grid as a list of tally maps.
@@ -197,7 +197,7 @@ namespace TallyConsoleApplication
         }
         private void monitorWallGridView_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.ColumnIndex == this.MonitorWallViewButtonColumn.Index)
+            if (e.RowIndex >= 0 && e.ColumnIndex == this.MonitorWallViewButtonColumn.Index)
             {
                 // Clicking the view button on a row with no name runs validation instead of
                 // opening a view. Leaving the new row first lets its empty state be validated.
