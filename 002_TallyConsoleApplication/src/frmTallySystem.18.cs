@@ -12,6 +12,8 @@ namespace TallyConsoleApplication
 {
     public partial class frmTallySystem : Form
     {
+        private bool tsiCommsAborted = false;
+
         private void SendRemoteSession()
         {
             
@@ -150,6 +152,7 @@ namespace TallyConsoleApplication
         {
             // First, make sure we are connected to all TSI systems we want to be connected to
             InitTSICommsTask();
+            if (tsiCommsAborted) return;
 
             // Then, update the firmware and send the configuration to the connected TSI systems
             InitTSIUploadTask();
@@ -157,6 +160,7 @@ namespace TallyConsoleApplication
 
         private void InitTSICommsTask()
         {
+            tsiCommsAborted = false;
             // Unselect the current cell of every grid view.
             foreach (DynamicTableGridView gridView in gridViewList)
             {
@@ -170,6 +174,7 @@ namespace TallyConsoleApplication
             {
                 // With no active system there is nothing to connect or upload, so the send stops
                 // here.
+                tsiCommsAborted = true;
                 MessageBox.Show(@"There are no active TSI systems selected.  Please make one or more TSI systems active first",
                                 @"TSI Configuration Upload Error",
                                 MessageBoxButtons.OK,
@@ -179,7 +184,7 @@ namespace TallyConsoleApplication
 
             // Validation runs only when ValidateTables is set. Any dialog result other than OK
             // aborts the whole send.
-            if (Config.ValidateTables && !ValidateSession()) return;
+            if (Config.ValidateTables && !ValidateSession()) { tsiCommsAborted = true; return; }
 
             // Are there some TSI systems we need to disconnect first? This can happen if we switch session files
             List<TSISystem> list = currentTSIConnections.GetCurrentConnections();
@@ -419,6 +424,9 @@ namespace TallyConsoleApplication
                         Quad16x9Object q = (Quad16x9Object)layoutObject;
                         // Only the first quadrant under the cursor is used. If none matches,
                         // layoutMenuObject keeps its previous value.
+                        displayNameMenuItem.Text = "< Not assigned >";
+                        unassignUMDMonitorMenuItem.Enabled = false;
+                        deleteUMDMonitorMenuItem.Enabled = false;
                         for (int i = 0; i < q.TotalObjects; i++)
                         {
                             if (q.GetContainerItem(i).displayObject.Contains(virtualMouseLocation))
@@ -785,7 +793,7 @@ namespace TallyConsoleApplication
                             {
                                 if (layoutItem is _PanelObject)
                                 {
-                                    appliedButtonChange = (layoutItem).OnDragDropToSelectedObjects(sender, mousePositionRelative.X, mousePositionRelative.Y, dragDropRequest, ref requestObject);
+                                    appliedButtonChange |= (layoutItem).OnDragDropToSelectedObjects(sender, mousePositionRelative.X, mousePositionRelative.Y, dragDropRequest, ref requestObject);
                                 }
                             }
                         }
