@@ -104,9 +104,13 @@ namespace TallyConsoleApplication
                     for (var j = 0; j < quadObj.TotalObjects; j++)
                     {
                         var containerItem = quadObj.GetContainerItem(j);
-                        // Empty quad slots are skipped. If every slot is empty, nothing is
-                        // replaced and the loop goes on to the next grid object.
-                        if (containerItem.displayObject == null) continue;
+                        // Empty quad slots are skipped. If every slot is empty, the first slot is
+                        // used.
+                        if (containerItem.displayObject.ReferencedObject == null)
+                        {
+                            if (j < quadObj.TotalObjects - 1) continue;
+                            containerItem = quadObj.GetContainerItem(0);
+                        }
 
                         var originalDisplayObject = containerItem.displayObject;
                         var newObject = monitorWall.Layout.CreateDisplayLayoutObject(layoutObjectType, originalDisplayObject.TextIsBelow, originalDisplayObject.TallyTextSize,
