@@ -155,12 +155,11 @@ namespace TallyConsoleApplication
 
                                         if (device == StatusDeviceTypes.UT_SVXV)
                                         {
-                                            // Once a quad group exists, a later quad section is
-                                            // only appended to a group whose first member has the
-                                            // same SerialID, and only if it is not already in that
-                                            // group. Sections with a different SerialID are not
-                                            // placed in any group.
-                                            if (quads.Count > 0)
+                                            // When a group for this SerialID exists, the quad
+                                            // section is only appended to a group whose first
+                                            // member has the same SerialID, and only if it is not
+                                            // already in that group.
+                                            if (quads.Exists(q => q.Count > 0 && q[0].SerialID == tempDevice.SerialID))
                                             {
                                                 for (int quadCount = 0; quadCount < quads.Count; quadCount++)
                                                 {
@@ -177,11 +176,12 @@ namespace TallyConsoleApplication
                                             }
                                             else
                                             {
-                                                // The first quad section dragged starts a group made
+                                                // A quad section with no group yet starts a group made
                                                 // from every device in the table with the same
                                                 // SerialID and a Section of 4 or less, so the whole
                                                 // quad is placed even when only one of its sections
                                                 // was dragged.
+                                                tempCollection = new List<UMDDevice>();
                                                 for (int addCount = 0; addCount < Tables.umdDeviceList.Count; addCount++)
                                                 {
                                                     if (Tables.umdDeviceList[addCount].SerialID == tempDevice.SerialID &&
@@ -295,6 +295,11 @@ namespace TallyConsoleApplication
                                     }
 
                                     UpdateTSIConfiguration(false, new TSIUpdate(GetTSIStatusDeviceRequestMessage, new object[] { device }));
+
+                                    if (obj == null)
+                                    {
+                                        continue;
+                                    }
 
                                     columnCounter++;
                                     if (columnCounter >= perRow)
