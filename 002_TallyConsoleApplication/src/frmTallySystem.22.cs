@@ -726,9 +726,9 @@ namespace TallyConsoleApplication
 
                     paintTree = true;
 
-                    // This loop counts LCPDeviceList rows while it validates the profile grid, so
-                    // the number of rows checked follows the device list, not the profile list.
-                    for (int i = 0; i < Tables.LCPDeviceList.Count; i++)
+                    // This loop counts LCPProfileList rows while it validates the profile grid, so
+                    // the number of rows checked follows the profile list.
+                    for (int i = 0; i < Tables.LCPProfileList.Count; i++)
                     {
                         if (!Config.LeanEditing)
                         {
@@ -915,9 +915,8 @@ namespace TallyConsoleApplication
 
                     paintTree = true;
 
-                    // Assumes a bound source; if no panel matched, the DataSource is null and this
-                    // cast fails.
-                    for (int i = 0; i < ((IList)GPIOutGridView.DataSource).Count; i++)
+                    // If no panel matched, the DataSource is null and no rows are checked.
+                    for (int i = 0; GPIOutGridView.DataSource != null && i < ((IList)GPIOutGridView.DataSource).Count; i++)
                     {
                         StatusIndicatorOutputs item = (StatusIndicatorOutputs)((IList)GPIOutGridView.DataSource)[i];
                         GPIOutGridView_CellChangeLogic(item, i);
@@ -1414,9 +1413,8 @@ namespace TallyConsoleApplication
                     // Dynamic columns are rebuilt for the area; tmpTallyArea may be null here.
                     UpdateTallyAreaDynamicColumns(tableGridView, tmpTallyArea);
 
-                    // Uses currentTallyArea, which keeps the previous area when no match was
-                    // found, so the loop can check rows of the wrong area.
-                    for (int i = 0; i < currentTallyArea._entryTable.Count; i++)
+                    // Uses the area looked up above; when no match was found no rows are checked.
+                    for (int i = 0; tmpTallyArea != null && i < tmpTallyArea._entryTable.Count; i++)
                     {
                         if (!Config.LeanEditing)
                         {
@@ -1834,11 +1832,11 @@ namespace TallyConsoleApplication
                         currentGridView = deviceExpGridView;
                     }
 
-                    // Reads currentGridView, which is this grid in both showTable branches unless
-                    // access was denied; in that case it can be another grid.
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; i++)
+                    // Reads this grid directly, so a denied access that leaves currentGridView on
+                    // another grid does not change which rows are checked.
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; i++)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         if (!Config.LeanEditing)
                         {
                             DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
@@ -2173,9 +2171,9 @@ namespace TallyConsoleApplication
 
                     paintTree = true;
 
-                    // The item read here is unused; only the validation call runs. This loop has
-                    // no null check, so a missing group fails on the cast.
-                    for (int i = 0; i < ((IBindingList)macroEditorGridView.DataSource).Count; i++)
+                    // The item read here is unused; only the validation call runs. A missing group
+                    // leaves the source null and no rows are checked.
+                    for (int i = 0; macroEditorGridView.DataSource != null && i < ((IBindingList)macroEditorGridView.DataSource).Count; i++)
                     {
                         RCPMacroDefinition item = (RCPMacroDefinition)((IList)macroEditorGridView.DataSource)[i];
                         if (!Config.LeanEditing)
