@@ -34,7 +34,7 @@ namespace TallyConsoleApplication
 
                 // Tally Map rows are skipped entirely, so they are neither validated nor marked as
                 // modified, but they still use up one dragged node.
-                if (m.ControlStyleName.Contains("Tally Map"))       // We don't support this for tally maps
+                if (m.ControlStyleName != null && m.ControlStyleName.Contains("Tally Map"))       // We don't support this for tally maps
                     continue;
 
                 // The node name carries the source passed with the parameter, so node oi must be
