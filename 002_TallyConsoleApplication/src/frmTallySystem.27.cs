@@ -351,7 +351,7 @@ namespace TallyConsoleApplication
                         // Cancel leaves the row under its old name, because the edited value has
                         // already been overwritten. No renames only this row. Yes renames every
                         // row that had the old name.
-                        DialogResult answer = MessageBox.Show("All rows with input name \"" + oldName + "\" will be renamed to \"" + input.Name + "\".  Continue?", "Input Name Renaming", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+                        DialogResult answer = MessageBox.Show("All rows with input name \"" + oldName + "\" will be renamed to \"" + newName + "\".  Continue?", "Input Name Renaming", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
                         if (answer == DialogResult.Cancel)
                         {
                             return;
