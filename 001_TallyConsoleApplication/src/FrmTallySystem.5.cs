@@ -224,7 +224,7 @@ namespace TallyConsoleApplication
                                                             // Interconnects whose origin starts with "*_DA::"
                                                             // are not counted as references. Null lookups are
                                                             // skipped as well.
-                                                            if (ic2 != null && !ic2.OriginName.StartsWith("*_DA::"))
+                                                            if (ic2 != null && (string.IsNullOrEmpty(ic2.OriginName) || !ic2.OriginName.StartsWith("*_DA::")))
                                                             {
                                                                 ((Hashtable)workhash[key])[ide2.Key] = ide2.Value;
                                                                 Utils.WriteDebugOutput30(string.Format("{0} found column {1} row {2}={3} cnt={4} ", Utils.__LINE__(), key, ide2.Key, ide2.Value, ((Hashtable)workhash[key]).Count), true);

@@ -202,7 +202,7 @@ namespace TallyConsoleApplication
 														if(Config.FilterDADevice == true)
 														{
 															Interconnect otherentry = (Interconnect)signalGridView.primaryKeyHashTable[signalTableEnum.Key];
-															if(otherentry != null && otherentry.OriginName.StartsWith("*_DA::") == false)
+															if(otherentry != null && (string.IsNullOrEmpty(otherentry.OriginName) || otherentry.OriginName.StartsWith("*_DA::") == false))
 															{
 																((Hashtable)usedTable[key])[signalTableEnum.Key] = signalTableEnum.Value;
 															}

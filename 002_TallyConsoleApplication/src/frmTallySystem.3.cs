@@ -93,7 +93,12 @@ namespace TallyConsoleApplication
             folderPath = Config.LocalBackupFolder;
             folderBrowser.SelectedPath = folderPath;
             folderBrowser.ShowNewFolderButton = false;
-            folderBrowser.ShowDialog();
+            if (folderBrowser.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
+            {
+                folderBrowser.Dispose();
+                folderBrowser = null;
+                return;
+            }
 
             frmFTPRestoreProgress frmProgress = new frmFTPRestoreProgress();
             frmProgress.Description = "Restoring backup from TSI " + ipAddress + "...";
@@ -604,7 +609,7 @@ namespace TallyConsoleApplication
                                                                 Interconnect intercon = (Interconnect)(signalGridView.primaryKeyHashTable[enumerator.Key]);
                                                                 if (intercon != null)
                                                                 {
-                                                                    if (!intercon.OriginName.StartsWith("*_DA::"))
+                                                                    if (string.IsNullOrEmpty(intercon.OriginName) || !intercon.OriginName.StartsWith("*_DA::"))
                                                                     {
                                                                         ((Hashtable)(tmpHash[columnNameKey]))[enumerator.Key] = enumerator.Value;
                                                                     }
