@@ -309,13 +309,17 @@ namespace TallyConsoleApplication
                 StatusDeviceTemplate.StatusDeviceInfo templateInfo = umdEntry.Port.GetStatusDeviceInfo();
 
                 // When the template allows only one section, the section is forced to "1" and
-                // locked. When the port is set but the template allows more sections, or the
+                // locked. When the template allows more sections the cell is enabled. When the
                 // template is null, the cell keeps its current enabled state.
                 if ((templateInfo != null) && (templateInfo.MaxSections == 1))
                 {
                     UMDGridView[UMDSectionColumn.Index, rowIndex].Value = "1";      // set cell value to 1
                     UMDGridView.DisableCell(UMDGridView[UMDSectionColumn.Index, rowIndex]);    // disable the cell
 
+                }
+                else if (templateInfo != null)
+                {
+                    UMDGridView.EnableCell(UMDGridView[UMDSectionColumn.Index, rowIndex]);    // enable the cell
                 }
             }
             else
@@ -438,7 +442,7 @@ namespace TallyConsoleApplication
                     int i = 0;
                     int numTimesVisited = 0;
                     // This scan covers the whole unfiltered list, not only the edited row. Each
-                    // list index is used as a grid row index.
+                    // list entry is matched to the grid row bound to it, if that row is shown.
                     for (i = 0; i < Tables.outputControlExpList.GetUnfilteredList().Count; i++)
                     {
                         if (Tables.outputControlExpList.GetUnfilteredList()[i].Name == "INTERNAL_SYSTEM_STYLE_COPY")
@@ -449,7 +453,13 @@ namespace TallyConsoleApplication
                             // read-only. Later entries with the same name are counted but left
                             // alone.
                             if ((!Tables.outputControlExpList.GetUnfilteredList()[i].ReadOnly) && (numTimesVisited == 1))
-                                grid.Rows[i].ReadOnly = true;
+                            {
+                                foreach (DataGridViewRow gridRow in grid.Rows)
+                                {
+                                    if ((object)gridRow.DataBoundItem == (object)Tables.outputControlExpList.GetUnfilteredList()[i])
+                                        gridRow.ReadOnly = true;
+                                }
+                            }
                         }
                     }
                 }
