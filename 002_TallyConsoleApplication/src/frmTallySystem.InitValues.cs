@@ -306,8 +306,8 @@ namespace TallyConsoleApplication
             // Made visible explicitly during initialization.
             lcpProfileSetupGridView.Visible = true;
             lcpProfileSetupGridView.PrimaryColumnIndex = 1;
-            // The grid is bound here, before InitializeBindingList for LCPProfileList runs further
-            // down.
+            // The grid is bound here, and bound again after InitializeBindingList for LCPProfileList
+            // runs further down.
             lcpProfileSetupGridView.DataSource = Tables.LCPProfileList;
             lcpProfileSetupGridView.DeleteColumnIndex = lcpProfileSetupGridView.PrimaryColumnIndex;
             lcpProfileSetupGridView.Columns[0].DataPropertyName = "UniqueID";
@@ -497,6 +497,7 @@ namespace TallyConsoleApplication
             InitializeBindingList(ref Tables.LCPProfileLayoutList);
             InitializeBindingList(ref Tables.LCPPanelLayoutList);
             InitializeBindingList(ref Tables.LCPProfileList);
+            lcpProfileSetupGridView.DataSource = Tables.LCPProfileList;
             InitializeBindingList(ref Tables.interfaceDeviceVGPIList);
             InitializeBindingList(ref Tables.interfaceDeviceEmberPlusList);
             InitializeBindingList(ref Tables.interfaceDeviceGrassValleyLDKList);
