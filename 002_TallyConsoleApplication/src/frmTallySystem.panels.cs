@@ -305,8 +305,8 @@ namespace TallyConsoleApplication
 							{
 								macros = macros.Substring(0, 40) + "...";
 							}
-							info += "Assigned Macros:\n" + macros + "\n\n";
-							info += "Assigned Parameters:\n" + parms;
+							info += "Assigned Macros:\n" + macros.Replace("{", "{{").Replace("}", "}}") + "\n\n";
+							info += "Assigned Parameters:\n" + parms.Replace("{", "{{").Replace("}", "}}");
 
 							// The placeholders in info are filled only here, after the macro and
 							// parameter text has been appended. The button number is shown
@@ -505,7 +505,7 @@ namespace TallyConsoleApplication
 									frmTallySystem.mainFormControl.CreatePanelLEDOnOffExpressions();
 									led = po.FindAndAssignLocalStyleToLEDOutput(po.GetRCPPanel(), tpb, "OFF");
 								}
-								for (target = 0; target < referencedObjects.Count; target++)
+								for (target = 0; tpb.LEDOutputEntry != null && target < referencedObjects.Count; target++)
 								{
 									tpb.LEDOutputEntry.GetExpressionLevelParameters().AddParameter(referencedObjects[target], NodeName.ConvertFromDragDropType(referencedObjects[target].type));
 									tpb.LEDOutputEntry.UpdateRawExpression();
@@ -831,7 +831,7 @@ namespace TallyConsoleApplication
 				// Delete with a selection asks for confirmation. Answering No swallows the key.
 				// Only Yes, or Delete with nothing selected, passes the key on to the base
 				// handler.
-				if (LayoutSource.SelectedCount > 0)
+				if (LayoutSource != null && LayoutSource.SelectedCount > 0)
 				{
 					if (MessageBox.Show("One or more panels will be removed from the layout.  Continue?", "Remove Panel(s)",
 						MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
