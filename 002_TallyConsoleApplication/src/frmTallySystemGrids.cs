@@ -461,9 +461,7 @@ namespace TallyConsoleApplication
                     }
                     else
                     {
-                        // Signals with no origin are dropped as well during the rebuild.
-                        Tables.RemoveAt(Tables.interconnectList.GetUnfilteredList(), j);
-                        j--;
+                        // Signals with no origin are not from sources and are kept as they are.
                     }
                 }
                 Tables.interconnectList.ApplyFilter();
@@ -474,12 +472,12 @@ namespace TallyConsoleApplication
                 if (!string.IsNullOrEmpty(src.Name))
                 {
                     //check if signal exists, if it doesn't add it
-                    Interconnect foundInterconnect = Tables.GetSignalEntry(src.Name);
+                    Interconnect foundInterconnect = Tables.GetSignalEntry(Session.DADeviceName + "::" + src.Name);
                     if (foundInterconnect == null)
                     {
                         foundInterconnect = new Interconnect();
                         foundInterconnect.OriginName = Session.DADeviceName + "::" + src.Name;
-                        foundInterconnect.Name = src.Name;
+                        foundInterconnect.Name = foundInterconnect.OriginName;
                         Tables.Add(Tables.interconnectList, foundInterconnect);
                     }
                     else
