@@ -30,6 +30,7 @@ namespace TallyConsoleApplication
         public frmTsiOpenSettings(TSIOpenSettings tsiSetup)
         {
             InitializeComponent();
+            TSISetup = tsiSetup;
             frmTsiOpenSettingName_Text.Text = tsiSetup.TSIName;
             frmTsiOpenSettingIP1_Text.Text = tsiSetup.IPAddress1;
             frmTsiOpenSettingIP2_Text.Text = tsiSetup.IPAddress2;
