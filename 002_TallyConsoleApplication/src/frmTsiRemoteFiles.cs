@@ -347,7 +347,7 @@ namespace TallyConsoleApplication
 
             // upload only if file exists.
 
-            if (File.Exists(ExtFile))
+            if (File.Exists(Config.LocalTempFolder + ExtFile))
             {
                 TsiSSH MyTsiSSH = new TsiSSH();
                 MyTsiSSH.TsiSSHupload(IPAddress, TsiSSH.default_tc2_directory, ExtFile, Config.LocalTempFolder, ExtFile, ts );
