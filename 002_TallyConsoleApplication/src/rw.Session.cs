@@ -309,10 +309,10 @@ namespace TallyConsoleApplication
             // level, this gives just "SW1".
             string levelDeviceStr = level != null && level.Length > 0 ? string.Format("{0}[{1}]", deviceName, level) : string.Format("{0}", deviceName);
             DynamicTableGridView signalGridView = frmTallySystem.GetGridView(GridType.SOURCE);
-            // The base column is always looked up with "device[level]", even when the level is
-            // empty and levelDeviceStr is the device name alone. If the lookup fails, inp_devCol
-            // is null and reading BaseIndex throws.
-            DynamicColumnInfo inp_devCol = signalGridView.FindDynamicColumnTarget(string.Format("{0}[{1}]", deviceName, level));
+            // The base column is looked up with levelDeviceStr, which is the device name alone
+            // when the level is empty. If the lookup fails, inp_devCol is null and reading
+            // BaseIndex throws.
+            DynamicColumnInfo inp_devCol = signalGridView.FindDynamicColumnTarget(levelDeviceStr);
             Utils.__LINE__(3062);
 
             try
@@ -429,7 +429,7 @@ namespace TallyConsoleApplication
                 // This assumes that the source just inserted appears at row sourceList.Count - 1.
                 // The cell is written only when that row is below the last grid row, which is
                 // probably the new-row line.
-                if (Tables.sourceList.Count < (signalGridView.RowCount - 1))
+                if (Tables.sourceList.Count <= (signalGridView.RowCount - 1))
                 {
                     if (signalGridView[dynamicColumn.ColumnIndex, Tables.sourceList.Count - 1].Value == null)
                     {
@@ -733,7 +733,10 @@ namespace TallyConsoleApplication
                                     // whole load.
                                     r = InsertTableMethod(s, Tables.interconnectList.GetUnfilteredList(), entry, false);
                                         if (r == TableOperationResult.CANCELLED)
+                                        {
+                                            Config.FilterDADevice = origVal;
                                             return false;
+                                        }
                                     }
 
                                     while (reader.Name == "signal_input")
@@ -768,9 +771,8 @@ namespace TallyConsoleApplication
                                 {
                                     reader.ReadEndElement();
                                     // The DA device filter setting is put back on every exit path:
-                                    // a normal end, an empty section, and an exception. A return
-                                    // of false after a cancelled insert leaves the method without
-                                    // restoring it.
+                                    // a normal end, an empty section, an exception, and a
+                                    // cancelled insert.
                                     Config.FilterDADevice = origVal;
                                     return true;
                                 }
