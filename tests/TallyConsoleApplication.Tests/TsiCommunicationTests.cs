@@ -311,6 +311,24 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 25: a live edit with accented text goes out whole, each byte of the default
+        // encoding escaped (Mono's UTF-8 gives the é two bytes).
+        [Fact]
+        public void TsiComm_LiveEdit_SendsAccentedTextWhole()
+        {
+            using (var peer = new TsiTestPeer())
+            {
+                TSISystem tsi = AddTsi(peer);
+                ConnectViaMenu(peer, tsi);
+
+                Cfg("IncrementalTSIUpdate", true);
+                Main.UpdateTSIConfiguration(new GlobalExpression { Name = "T2_TEXT", Expression = "Caméra 1" });
+
+                string sent = TsiTestPeer.Latin1.GetString(Encoding.Default.GetBytes("VCT2_TEXT\0Caméra 1\0"));
+                Assert.Equal(sent, Await(peer.TsiNet, m => m.StartsWith("VCT2_TEXT")));
+            }
+        }
+
 
         /// <summary>A router of the session on the test TSI, flagged as configuration source.</summary>
         private TopologyObject AddRouter(TSISystem tsi, string name)
