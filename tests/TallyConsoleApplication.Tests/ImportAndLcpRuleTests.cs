@@ -80,6 +80,24 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // The GPI input reader reported failure after reading its entries, so the sections after
+        // a [GPIInput] section were not read and their monitor wall was not imported.
+        [Fact]
+        public void SectionsAfterGpiInputsAreImported()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("gpi.tsc");
+                File.WriteAllLines(file, new[] { "[Total]", "GPIInputs=1", "[GPIInput]", "Base1=0 0 1", "[Layout1]", "Name=Studio Wall" });
+                DateTime giveUp = DateTime.Now.AddSeconds(30);
+                app.Dialogs.Answer = f => (f is frmTSCProgress && DateTime.Now < giveUp) || (f is frmDADevicName && ClickButton(f, "OKButton"));
+
+                app.ClickAndPick("importToolStripMenuItem", file);
+
+                Assert.True(Tables.monitorWallList.Select(w => w.Name).SequenceEqual(new[] { "Studio Wall" }), app.Dialogs.ShownText);
+            }
+        }
+
         // Generating the LCP variables read the TSI of every placed panel's device, which threw
         // for a device with no port (LCP1) or a port with no TSI (LCP2), and the save failed.
         [Fact]
