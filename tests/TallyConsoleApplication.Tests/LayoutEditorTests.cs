@@ -51,6 +51,25 @@ public class LayoutEditorTests
     }
 
     [Fact]
+    public void ButtonGroupDroppedBesideThePanelButtonsChangesNothing()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            _PanelObject panel = AddRcpPanelWithButton(app);
+            TypeName(app, TableType.RCP_BUTTON_GROUPS, "Group1");
+            app.Call("ShowRCPLayout", "Panel1");
+            // A point of the panel above its first button, where no button is.
+            Rectangle first = panel.GetButtonOverlays()[0].Boundary;
+            Point at = new Point(first.X + first.Width / 2, first.Y - 2);
+            Assert.True(panel.Contains(at));
+            Assert.Null(panel.GetButtonOverlay(at));
+            Drop(app, app.Field<CPLayoutControl>("CPLayoutWall"), Node(app, "layoutTree", "Layout", "RCPButtonGroups", "Group1"), at);
+            Assert.Null(panel.GetButtonOverlays()[4].PButton.Group);
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    [Fact]
     public void TallyMapTakesDroppedOutputAndProperties()
     {
         using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
