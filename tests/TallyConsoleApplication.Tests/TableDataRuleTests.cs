@@ -115,6 +115,20 @@ public class TableDataRuleTests
         }
     }
 
+    // A signal typed with no origin yet, then the first source: the signal stays, and the
+    // source's signal is named as adding a source names it.
+    [Fact]
+    public void FirstSourceKeepsASignalWithoutOrigin()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.SIGNALS, "SIG1");
+            LayoutEditorTests.TypeName(app, TableType.SOURCES, "CAM1");
+            Assert.Equal(new[] { Session.DADeviceName + "::CAM1", "SIG1" }, Tables.interconnectList.GetUnfilteredList().Select(i => i.Name).OrderBy(n => n, StringComparer.Ordinal));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     static string[] Outputs()
     {
         return ((TallyMapAxisOverlay)Tables.GetTallyMap("Map1").GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => ((UMDDevice)o).Name).ToArray();
