@@ -68,6 +68,26 @@ public class EditingJobTests
         Assert.False(string.IsNullOrEmpty(error));
     }
 
+    // An RCP device named, then renamed in its table: the hardware tree shows the new name.
+    [Fact]
+    public void RenamingAnRcpDeviceRenamesItsTreeNode()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.RCP_DEVICES, "RCP1");
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[grid.PrimaryColumnIndex, 0];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "RCP2";
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+            app.Pump();
+            TreeNode devices = app.Field<TreeView>("GPIInputTree").Nodes["parallelDevices"].Nodes["deviceRCP"];
+            Assert.Equal(new[] { "RCP2" }, devices.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     // ---- helpers shared by the table jobs ----
 
     static int Col(EditingJobApp app, string column)
