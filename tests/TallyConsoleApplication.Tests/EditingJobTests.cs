@@ -231,6 +231,25 @@ public class EditingJobTests
         }
     }
 
+    [Fact]
+    public void NamingATallyAreaKeepsTheOtherAreasNodes()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            // A multi control room area named in its list keeps its Layout tree node when the next
+            // area is named (each update took the areas for missing and made their nodes again).
+            TreeNodeCollection areas = app.Field<TreeView>("layoutTree").Nodes["TallyNode"].Nodes["multiCRNode"].Nodes;
+            string studioA = NodeName.Generate("Layout", "TallyArea", "Studio A");
+            LayoutEditorTests.TypeName(app, TableType.MULTI_CR_TALLY_AREA_LIST, "Studio A");
+            TreeNode node = areas[studioA];
+            Assert.NotNull(node);
+            LayoutEditorTests.TypeName(app, TableType.MULTI_CR_TALLY_AREA_LIST, "Studio B");
+            Assert.Same(node, areas[studioA]);
+            Assert.Equal(new[] { "Studio A", "Studio B" }, areas.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Empty(app.Errors);
+        }
+    }
+
 
 
     // ---- Job 30: replicate rows ----
