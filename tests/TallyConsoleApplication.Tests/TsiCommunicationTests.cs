@@ -265,6 +265,25 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Job 21 error path: no TSI is active any more, so Update TSI Configuration stops at its
+        // message; the TSI still connected from before gets no configuration.
+        [Fact]
+        public void TsiComm_SendConfiguration_NoActiveTsi_SendsNothing()
+        {
+            using (var peer = new TsiTestPeer())
+            {
+                TSISystem tsi = AddTsi(peer);
+                ConnectViaMenu(peer, tsi);
+                tsi.Active = false;
+
+                WithDialogs(() => Call(Main, "sendTSIMenuItem_Click", null, EventArgs.Empty),
+                            DialogResult.OK, () => peer.TsiNet.Messages.Contains("ZCFG:END"));
+                Pump(() => peer.TsiNet.Messages.Any(m => m.StartsWith("ZCFG")), 2000);
+
+                Assert.DoesNotContain(peer.TsiNet.Messages, m => m.StartsWith("ZCFG"));
+            }
+        }
+
         // Job 22: File → Update Selected TSI Configuration; only the chosen message groups go out.
         [Fact]
         public void TsiComm_SelectiveSend_SendsOnlySelectedGroups()
