@@ -37,6 +37,31 @@ public class TableDataRuleTests
         }
     }
 
+    // Sources sorted by a column where rows share values, then Remove Sorting from the grid's
+    // menu: the rows come back in their own order, and a table sorted again still saves them all.
+    [Fact]
+    public void RemoveSortingRestoresSourceOrder()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            string[] names = { "CAM1", "CAM2", "CAM3", "CAM4" };
+            string[] priorities = { "2", "1", "2", "1" };
+            app.AddRows(Tables.sourceList, names.Select((n, i) => (object)new Source(n) { Priority = priorities[i] }).ToArray());
+            app.Form.NavigateToTable(TableType.SOURCES);
+            app.Pump();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            EditingJobApp.Set(grid, "_selectedColumnIndex", app.Field<DataGridViewColumn>("SourcePriorityColumn").Index);
+
+            EditingJobApp.Invoke(grid, "sortAscending_Click", grid, EventArgs.Empty);
+            Assert.Equal(new[] { "1", "1", "2", "2" }, Tables.sourceList.Select(s => s.Priority));
+            EditingJobApp.Invoke(grid, "removeSort_Click", grid, EventArgs.Empty);
+            Assert.Equal(names, Tables.sourceList.Select(s => s.Name));
+
+            EditingJobApp.Invoke(grid, "sortAscending_Click", grid, EventArgs.Empty);
+            Assert.Equal(names, Tables.sourceList.GetUnsortedList().Cast<Source>().Select(s => s.Name));
+        }
+    }
+
     static string Input(string name)
     {
         return "<resource_item_entry><name>" + name + "</name><short_name><![CDATA[S" + name + "]]></short_name></resource_item_entry>";
