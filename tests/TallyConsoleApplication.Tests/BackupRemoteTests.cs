@@ -21,7 +21,7 @@ namespace TallyConsoleApplication.Tests
 
         public void Dispose() { _dialogs.Dispose(); }
 
-        // ---- restore (jobs 7 and 8) ----
+        // ---- restore ----
 
         /// <summary>Runs a restore and returns "finished", "failed: reason" or "ftp: reason".</summary>
         static string RunRestore(Func<TSIRestore, bool> start)
@@ -132,7 +132,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
     
-        // ---- backup to the TSI (jobs 23 and 24) ----
+        // ---- backup to the TSI ----
 
         static BackupRemoteConfig BackupOptions(bool mergeWithExisting = false)
         {
@@ -237,7 +237,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // ---- backup log window (job 40) ----
+        // ---- backup log window ----
 
         [Fact]
         public void BackupLog_ShowsTheLogAndDismissAsksToClearIt()
@@ -272,7 +272,7 @@ namespace TallyConsoleApplication.Tests
             Assert.Equal(System.Windows.Forms.DialogResult.Cancel, result);
         }
 
-        // ---- TSI list (job 42) ----
+        // ---- TSI list ----
 
         static List<TSIOpenSettings> StoreAndLoadTsiList(params TSIOpenSettings[] entries)
         {
@@ -318,7 +318,7 @@ namespace TallyConsoleApplication.Tests
         }
 
 
-        // ---- the TSI's Redis server (jobs 4/5, remote save commands) ----
+        // ---- the TSI's Redis server (remote save commands) ----
 
         /// <summary>
         /// A TSI list with one TSI at the Redis server's address whose credentials are stored the

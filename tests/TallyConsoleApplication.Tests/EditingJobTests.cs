@@ -37,7 +37,7 @@ public class EditingJobTests
         }
     }
 
-    // ---- Job 31: command window names (CmdProc, as frmCmdLine runs it) ----
+    // ---- Command window names (CmdProc, as frmCmdLine runs it) ----
 
     [Theory]
     [InlineData("CAM1-12", "CAM1,CAM2,CAM3,CAM4,CAM5,CAM6,CAM7,CAM8,CAM9,CAM10,CAM11,CAM12")]
@@ -119,10 +119,10 @@ public class EditingJobTests
         return app.Form.currentGridView;
     }
 
-    // ---- Job 17: import a legacy TSC configuration ----
+    // ---- Import a legacy TSC configuration ----
 
 
-    // ---- Job 26: validate configuration ----
+    // ---- Validate configuration ----
 
     [Fact]
     public void ValidateConfigurationReportsTsiWithoutAddress()
@@ -151,7 +151,7 @@ public class EditingJobTests
         }
     }
 
-    // ---- Job 28: copy / paste cells (Subroutines table: Name, Control Expression, Comment) ----
+    // ---- Copy / paste cells (Subroutines table: Name, Control Expression, Comment) ----
 
     [Fact]
     public void CopyAndPasteCellBlockThroughEditMenu()
@@ -193,7 +193,7 @@ public class EditingJobTests
         }
     }
 
-    // Issue 29, item 3: Edit > Paste with nothing copied pastes nothing and the program stays up.
+    // Edit > Paste with nothing copied pastes nothing and the program stays up.
     [Fact]
     public void PasteWithEmptyClipboardPastesNothing()
     {
@@ -210,7 +210,7 @@ public class EditingJobTests
     }
 
 
-    // ---- Job 29: insert / remove rows and columns ----
+    // ---- Insert / remove rows and columns ----
 
     [Fact]
     public void InsertAndRemoveRowThroughMenus()
@@ -252,7 +252,7 @@ public class EditingJobTests
 
 
 
-    // ---- Job 30: replicate rows ----
+    // ---- Replicate rows ----
 
     [Fact]
     public void ReplicateRowOnceAndNTimesIncrementsNames()
@@ -274,14 +274,14 @@ public class EditingJobTests
             });
             app.Click("nReplicatedRowsToolStripMenuItem");
             Assert.Equal(new[] { "CAM09", "CAM10", "CAM11", "CAM12", "CAM13" }, Subroutines().Take(5).Select(g => g.Name));
-            // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window
+            // The grid has the keys after the dialog, also once a window manager activates the main window
             // (Mono's X11 driver then sends it WM_ACTIVATE, which gave the focus to a split container).
             app.Activate();
             Assert.True(grid.Focused);
         }
     }
 
-    // ---- Job 31: command window fills the column ----
+    // ---- Command window fills the column ----
 
     [Fact]
     public void CommandWindowPastesExpandedNamesDownTheColumn()
@@ -297,13 +297,13 @@ public class EditingJobTests
             });
             app.Click("usingCommandWindowToolStripMenuItem");
             Assert.Equal(new[] { "CAM1", "CAM2", "CAM3" }, Subroutines().Take(3).Select(g => g.Comment));
-            // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
+            // The grid has the keys after the dialog, also once a window manager activates the main window.
             app.Activate();
             Assert.True(grid.Focused);
         }
     }
 
-    // ---- Job 34: search in the current table ----
+    // ---- Search in the current table ----
 
     [Fact]
     public void SearchBoxFindsMatchAndFindNextMovesOn()
@@ -318,7 +318,7 @@ public class EditingJobTests
         }
     }
 
-    // ---- Job 35: column pages ----
+    // ---- Column pages ----
 
     [Fact]
     public void MoreColumnsCyclesThroughColumnPages()
@@ -344,7 +344,7 @@ public class EditingJobTests
         }
     }
 
-    // ---- Job 36: function-key bookmarks ----
+    // ---- Function-key bookmarks ----
 
     [Fact]
     public void FunctionKeyJumpsBackToAssignedTable()
@@ -363,7 +363,7 @@ public class EditingJobTests
         }
     }
 
-    // ---- Job 37: function assistant ----
+    // ---- Function assistant ----
 
     [Fact]
     public void FunctionAssistantWritesExpressionBack()
@@ -382,13 +382,13 @@ public class EditingJobTests
             EditingJobApp.Invoke(grid, "showFuncAssist_Click", grid, EventArgs.Empty);
 
             Assert.Equal("CAM1 & CAM2", g.Expression);
-            // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
+            // The grid has the keys after the dialog, also once a window manager activates the main window.
             app.Activate();
             Assert.True(grid.Focused);
         }
     }
 
-    // ---- Job 38: customize interface ----
+    // ---- Customize interface ----
 
     [Theory]
     [InlineData("FileMenu", "ImportMenu", "importToolStripMenuItem")]
@@ -462,7 +462,7 @@ public class EditingJobTests
     }
 
 
-    // ---- Job 32: assign dropped tree items as parameters ----
+    // ---- Assign dropped tree items as parameters ----
 
     [Fact]
     public void DroppedSubroutinesBecomeParametersOfOneUmd()

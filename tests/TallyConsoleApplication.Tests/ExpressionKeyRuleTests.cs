@@ -32,7 +32,7 @@ public class ExpressionKeyRuleTests
         }
     }
 
-    // Issue 29, item 5: Tab out of a control expression drops the typed text (only Enter commits it).
+    // Tab out of a control expression drops the typed text (only Enter commits it).
     [Fact]
     public void TabOutOfAControlExpressionEndsTheEditAndKeepsTheOldValue()
     {

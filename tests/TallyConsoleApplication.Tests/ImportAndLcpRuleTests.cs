@@ -7,8 +7,8 @@ using Xunit;
 namespace TallyConsoleApplication.Tests
 {
     /// <summary>
-    /// Rules of issue 21: File > Import may run any number of times in one run, and File > Save
-    /// completes with an LCP panel layout whose LCP device has no port or TSI yet. Issue 25: an
+    /// Rules: File > Import may run any number of times in one run, and File > Save
+    /// completes with an LCP panel layout whose LCP device has no port or TSI yet. An
     /// imported serial port keeps the comm settings of the file; an imported display unit gets
     /// its port.
     /// </summary>
@@ -41,7 +41,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Issue 25, item 3: the port of an imported serial router had the device's default comm
+        // The port of an imported serial router had the device's default comm
         // settings, not those of the file's Format line (the defaults were applied after them).
         [Fact]
         public void ImportedSerialPortKeepsTheFilesCommSettings()

@@ -14,7 +14,7 @@ public class MenuJobTests
 {
     static readonly Type ConfigType = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
 
-    // ---- Job 29: insert / remove columns, select all, edit cell ----
+    // ---- Insert / remove columns, select all, edit cell ----
 
     [Fact]
     public void InsertAndRemoveColumnThroughMenus()
@@ -34,7 +34,7 @@ public class MenuJobTests
             });
             app.Click("columnsToolStripMenuItem");
             Assert.Equal(3, grid.DynamicColumnCount);
-            // Issue 41: the grid has the keys after the dialog, also once a window manager activates the main window.
+            // The grid has the keys after the dialog, also once a window manager activates the main window.
             app.Activate();
             Assert.True(grid.Focused);
 
@@ -67,7 +67,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Job 33: View > Navigate to Left / Right / Upper / Lower Control ----
+    // ---- View > Navigate to Left / Right / Upper / Lower Control ----
 
     [Fact]
     public void NavigateMenuMovesFocusBetweenPanes()
@@ -94,7 +94,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Job 53: third-party licences ----
+    // ---- Third-party licences ----
 
     [Fact]
     public void LicencesDialogShowsTheThreeLibraryLicences()
@@ -119,7 +119,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Job 50: help ----
+    // ---- Help ----
 
     [Fact]
     public void HelpMenuOpensTheProgramsChmFile()
@@ -135,7 +135,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Job 49: wizards ----
+    // ---- Wizards ----
 
     [Fact]
     public void WizardFromNavFileOpensFromHelpMenu()
@@ -168,7 +168,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Job 38: customize interface, "Use Current" kept for the next start ----
+    // ---- Customize interface, "Use Current" kept for the next start ----
 
     [Fact]
     public void CustomInterfaceChosenWithUseIsAppliedAtNextStart()
@@ -221,7 +221,7 @@ public class MenuJobTests
         }
     }
 
-    // ---- Tables (jobs.md section 4): every table opens from its tree node ----
+    // ---- Tables: every table opens from its tree node ----
 
     [Fact]
     public void EveryTableOpensFromItsTreeNode()

@@ -8,7 +8,7 @@ using TallyConsoleApplication;
 using TallyConsoleApplication.Tests;
 using Xunit;
 
-/// <summary>Menu dialogs, the TC2/TC3 switch and the port grid as they run under Mono (issue 16, items 5, 6 and 7).</summary>
+/// <summary>Menu dialogs, the TC2/TC3 switch and the port grid as they run under Mono.</summary>
 public class MonoDialogRuleTests
 {
     [Fact]

@@ -8,7 +8,7 @@ using TallyConsoleApplication;
 using TallyConsoleApplication.Tests;
 using Xunit;
 
-/// <summary>Grid jobs that ended the program or lost data under Mono (issues 16, 24 and 29).</summary>
+/// <summary>Grid jobs that ended the program or lost data under Mono.</summary>
 public class MonoGridRuleTests
 {
     static int Col(EditingJobApp app, string column)
@@ -41,7 +41,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 1: Esc after the last row is deleted while its cell is being edited.
+    // Esc after the last row is deleted while its cell is being edited.
     [Fact]
     public void EscAfterDeletingTheRowBeingEdited()
     {
@@ -61,7 +61,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 2: after Ctrl+Del on the last row, selected by a drag over its cells, the table is
+    // After Ctrl+Del on the last row, selected by a drag over its cells, the table is
     // drawn and the arrow keys move on it.
     [Fact]
     public void CtrlDelOnTheSelectedLastRowKeepsTheTableDrawn()
@@ -81,7 +81,7 @@ public class MonoGridRuleTests
             using (Bitmap bitmap = new Bitmap(grid.Width, grid.Height))
                 grid.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
             EditingJobApp.Invoke(grid, "OnKeyDown", new KeyEventArgs(Keys.Up));
-            // Found with issue 41: Up goes from the new row, which took the deleted row's place, to S1 (Mono's current
+            // Up goes from the new row, which took the deleted row's place, to S1 (Mono's current
             // cell address stayed a row further down, so Up only went back to the new row).
             Assert.Equal(0, grid.CurrentCellAddress.Y);
             Assert.Equal(new[] { "S1" }, Tables.sourceList.Select(s => s.Name));
@@ -89,7 +89,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 44, item 1: a drag from a cell below the grid and over the column header scrolls a row a move and takes the
+    // A drag from a cell below the grid and over the column header scrolls a row a move and takes the
     // range along, which a release over the header and a right press inside it keep; a column border drag after a press whose release the grid did
     // not get resizes the column.
     [Fact]
@@ -139,7 +139,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 29, item 4: Ctrl+Del after a click on another row's header deletes that row.
+    // Ctrl+Del after a click on another row's header deletes that row.
     [Fact]
     public void CtrlDelAfterARowHeaderClickDeletesThatRow()
     {
@@ -158,17 +158,17 @@ public class MonoGridRuleTests
             app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
             EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Control | Keys.Delete);
             app.Pump();
-            // Issue 32: the grid has the focus again once the dialog is closed, so the keys typed next reach it.
+            // The grid has the focus again once the dialog is closed, so the keys typed next reach it.
             Assert.True(grid.Focused);
-            // Issue 41, item 2: and once a window manager activates the main window (Mono's X11 driver then sends it
+            // And once a window manager activates the main window (Mono's X11 driver then sends it
             // WM_ACTIVATE), which gave the focus to a split container.
             app.Activate();
             Assert.True(grid.Focused);
-            // Found with issue 41: the new row, which took S3's place, is current by its address too (Mono left it a row
+            // The new row, which took S3's place, is current by its address too (Mono left it a row
             // further down, so Down skipped a row).
             Assert.Equal(2, grid.CurrentCellAddress.Y);
             Assert.Equal(new[] { "S1", "S2" }, Tables.sourceList.Select(s => s.Name));
-            // Issue 50, item 2: a name typed into the new row, its edit ended by a click below the tree's nodes, on More Columns
+            // A name typed into the new row, its edit ended by a click below the tree's nodes, on More Columns
             // or on F5; a click on a cell then gives the grid the keys, so Down moves (Mono left them with no control).
             foreach (string clicked in new[] { "sourceSignalTree", "moreColumnsButton", "F5Button" })
             {
@@ -189,7 +189,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Found with issue 29, item 1: File > Open while a picked Protocol of a switcher port is still in edit.
+    // File > Open while a picked Protocol of a switcher port is still in edit.
     [Fact]
     public void OpenSessionWhileAPickedProtocolIsInEdit()
     {
@@ -209,7 +209,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 1: Del on a range over the last two rows that takes in their Name cells.
+    // Del on a range over the last two rows that takes in their Name cells.
     [Fact]
     public void DelOnARangeOverTheLastRowsDeletesThem()
     {
@@ -230,7 +230,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 1: after Del on the last row's Name, its current cell on the new row is typed into.
+    // After Del on the last row's Name, its current cell on the new row is typed into.
     [Fact]
     public void TypingIntoTheNewRowAfterDeletingTheLastRow()
     {
@@ -267,7 +267,7 @@ public class MonoGridRuleTests
             {
                 // OK also stores every setting in HKCU; other tests' settings stay as they are.
                 EditingJobApp.SetConfig("EnableRegistryWrites", false);
-                // Issue 44, item 3: NET1 is saved alone, then shown again on the TSI Network tab as NET2 and NET3 are typed (Mono's
+                // NET1 is saved alone, then shown again on the TSI Network tab as NET2 and NET3 are typed (Mono's
                 // grid opened the lone network's editor empty, and leaving it wrote the empty name over NET1).
                 foreach (string[] names in new[] { new[] { "NET1" }, new[] { "NET2", "NET3" } })
                 {
@@ -296,7 +296,7 @@ public class MonoGridRuleTests
                             grid.EditingControl.Text = "";
                             grid.NotifyCurrentCellDirty(true);
                             grid.EndEdit();
-                            // Issue 47, item 1: NET4 typed into the new row, then a click on OK at once, with no Return or Tab.
+                            // NET4 typed into the new row, then a click on OK at once, with no Return or Tab.
                             grid.Focus();
                             grid.CurrentCell = grid[0, grid.NewRowIndex];
                             grid.BeginEdit(true);
@@ -319,7 +319,7 @@ public class MonoGridRuleTests
                     ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
                     shown = grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => (string)r.Cells[0].Value).ToArray();
-                    // Issue 50, item 1: the empty network, then NET1, then NET4, the last, deleted as the user does it (a click on its
+                    // The empty network, then NET1, then NET4, the last, deleted as the user does it (a click on its
                     // name, Esc, Delete), then OK (Mono's editor kept no text or NET4's, and OK stored it into the network that moved
                     // up; the last one deleted added an empty network while its row went, and OK failed and wrote nothing).
                     foreach (int row in new[] { 2, 0, 1 })
@@ -395,10 +395,10 @@ public class MonoGridRuleTests
                         grid.EditingControl.Text = "NET2";
                         grid.CurrentCell = grid[1, grid.CurrentCell.RowIndex];
                         grid.CurrentCell = grid[0, 0];
-                        // Issue 32, item 1: a click into the new row, then on Cancel.
+                        // A click into the new row, then on Cancel.
                         grid.Focus();
                         grid.CurrentCell = grid[0, grid.NewRowIndex];
-                        // Issue 41, item 4: Esc in it first, as Mono's X11 driver sends it to the cell's editor; the grid keeps the keys.
+                        // Esc in it first, as Mono's X11 driver sends it to the cell's editor; the grid keeps the keys.
                         Message esc = Message.Create(grid.EditingControl.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
                         if (!grid.EditingControl.PreProcessMessage(ref esc)) EditingJobApp.Invoke(grid.EditingControl, "WndProc", esc);
                         escKeptKeys = grid.Focused;
@@ -464,12 +464,12 @@ public class MonoGridRuleTests
                 grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
                 EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
                 app.Pump();
-                // Issue 32, item 1: File > Save, then the focus leaving for the tree, each from the unedited new row.
+                // File > Save, then the focus leaving for the tree, each from the unedited new row.
                 app.Click("saveToolStripMenuItem");
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 grid.CurrentCell = grid[Col(app, "UMDStyleOverrideColumn"), 0];
                 EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Return);
-                // Issue 32: Down from the unedited new row, which has no row below it on .NET.
+                // Down from the unedited new row, which has no row below it on .NET.
                 EditingJobApp.Invoke(grid, "OnKeyDown", new KeyEventArgs(Keys.Down));
                 app.Pump();
                 app.Field<TreeView>("displaysTree").Focus();
@@ -485,7 +485,7 @@ public class MonoGridRuleTests
                 app.Click("saveToolStripMenuItem");
                 Assert.Contains("<name>UMD2</name>", File.ReadAllText(file));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
-                // Issue 35, item 2: Esc on the new row's first edit, typed or only opened (F2), leaves no entry, as .NET
+                // Esc on the new row's first edit, typed or only opened (F2), leaves no entry, as .NET
                 // cancels that row; Esc after a value was committed in the row keeps it. The key goes as the grid gets it.
                 foreach (string typed in new[] { "UMD3", null, "UMD4" })
                 {
@@ -497,14 +497,14 @@ public class MonoGridRuleTests
                     if (!(bool)EditingJobApp.Invoke(grid, "ProcessCmdKey", new Message(), Keys.Escape))
                         EditingJobApp.Invoke(grid, "ProcessDialogKey", Keys.Escape);
                     app.Pump();
-                    // Issue 38, item 4: the grid has the focus after each Esc (Mono gave it to no control), so typed keys reach it.
+                    // The grid has the focus after each Esc (Mono gave it to no control), so typed keys reach it.
                     Assert.True(grid.Focused);
                 }
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "UMD1", "UMD2", "UMD4" }, Tables.umdDeviceList.Select(u => u.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
                 Assert.Empty(app.Errors);
-                // Found along issue 38: UMD2 and UMD4 share port/serial #/section (one node); UMD5 typed below them and given
+                // UMD2 and UMD4 share port/serial #/section (one node); UMD5 typed below them and given
                 // serial # 5 gets its Display Units node (Mono refused the node's index, past the last node).
                 TreeView umdTree = app.Field<TreeView>("displaysTree");
                 foreach (string value in new[] { "UMD5", "5" })
@@ -541,13 +541,13 @@ public class MonoGridRuleTests
                 app.Pump();
                 Assert.Equal(new[] { "TSI1", "TSI2", "TSI3" }, TSISystemList.tsiSystemList.Select(t => t.Name));
 
-                // Issue 35, item 1: Sources, SRC1, Enter, SRC2, Enter, then the focus leaving for the tree.
+                // Sources, SRC1, Enter, SRC2, Enter, then the focus leaving for the tree.
                 app.Form.NavigateToTable(TableType.SOURCES);
                 app.Pump();
                 grid = app.Form.currentGridView;
                 grid.Focus();
                 grid.CurrentCell = grid[Col(app, "SourceNameColumn"), grid.NewRowIndex];
-                // Issue 41, item 5: Esc on the first edit of the only row of the empty table leaves the new row current, so the
+                // Esc on the first edit of the only row of the empty table leaves the new row current, so the
                 // SRC1 typed next goes into it (Mono left no current cell).
                 foreach (string name in new[] { "SRC0", "SRC1", "SRC2" })
                 {
@@ -569,7 +569,7 @@ public class MonoGridRuleTests
                 Assert.True(grid.BeginEdit(true));
                 EditingJobApp.Invoke(grid.EditingControl, "ProcessDialogKey", Keys.Return);
                 app.Pump();
-                // Issue 50, item 3: the same with its Alias opened (F2), then Up; and Ctrl+V into the Alias cells of the last rows,
+                // The same with its Alias opened (F2), then Up; and Ctrl+V into the Alias cells of the last rows,
                 // which moves to the new row, whose Alias Mono opens for the key, then Up: no source is named (SRC3) and kept.
                 // The keys go as Mono's X11 driver sends them.
                 byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
@@ -595,7 +595,7 @@ public class MonoGridRuleTests
                 app.Click("saveToolStripMenuItem");
                 Assert.Equal(new[] { "SRC1", "SRC2" }, Tables.sourceList.Select(s => s.Name));
                 Assert.DoesNotContain("<name />", File.ReadAllText(file));
-                // Issue 38, item 3: Ctrl+F on the unedited new row, or on SRC1's Short Name, then SRC and Return typed: the text
+                // Ctrl+F on the unedited new row, or on SRC1's Short Name, then SRC and Return typed: the text
                 // goes into the search box and finds SRC1, and no row changes. The keys go as Mono's X11 driver sends them.
                 foreach (int row in new[] { grid.NewRowIndex, 0 })
                 {
@@ -613,7 +613,7 @@ public class MonoGridRuleTests
                     Assert.Equal(new Point(Col(app, "SourceNameColumn"), 0), grid.CurrentCellAddress);
                     Assert.Equal(new[] { "SRC1", "SRC2", null, null }, Tables.sourceList.Select(s => s.Name).Concat(Tables.sourceList.Select(s => s.ShortName)));
                 }
-                // Issue 38, item 2: under the collapsed Sources (Input Definitions) node, the second row renamed X9 (the
+                // Under the collapsed Sources (Input Definitions) node, the second row renamed X9 (the
                 // tree updated by a thread, or by the table's handler), then removed (Edit > Remove Row): each shown row of
                 // the I/O tree lies one row below the one before it (Mono numbered the rows after a removed hidden node
                 // from its stale row).
@@ -660,7 +660,7 @@ public class MonoGridRuleTests
             grid.NotifyCurrentCellDirty(true);
             app.Click("rowsToolStripMenuItem");
             Assert.Equal(new[] { "In1", null, "In2" }, Tables.GetTallyMap("Map1").GetTallyMapInputs().Select(i => i.Name));
-            // Issue 35, item 3: Insert > Replicated Row with the new row's editor open names that row In3.
+            // Insert > Replicated Row with the new row's editor open names that row In3.
             grid.CurrentCell = grid[0, grid.NewRowIndex];
             grid.BeginEdit(true);
             app.Click("replicatedRowToolStripMenuItem");
@@ -668,7 +668,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 5: the Control Style list of a tally map input mixes UMD and RCP LED styles.
+    // The Control Style list of a tally map input mixes UMD and RCP LED styles.
     [Fact]
     public void TallyMapInputStyleListShowsUmdAndLedStyles()
     {
@@ -685,7 +685,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 6: a blank input row (here from Insert > Row) deleted with Ctrl+Del.
+    // A blank input row (here from Insert > Row) deleted with Ctrl+Del.
     [Fact]
     public void BlankTallyMapInputRowIsDeleted()
     {
@@ -721,7 +721,7 @@ public class MonoGridRuleTests
         return grid;
     }
 
-    // Issue 24, item 5: a style picked in a tally map input's Control Style list is kept.
+    // A style picked in a tally map input's Control Style list is kept.
     [Fact]
     public void TallyMapInputKeepsPickedStyle()
     {
@@ -739,7 +739,7 @@ public class MonoGridRuleTests
         }
     }
 
-    // Issue 24, item 5: opening a UMD's Monitoring Style list and leaving it keeps the style.
+    // Opening a UMD's Monitoring Style list and leaving it keeps the style.
     [Fact]
     public void OpeningUmdStyleListKeepsStyle()
     {
@@ -757,7 +757,7 @@ public class MonoGridRuleTests
             grid.BeginEdit(true);
             grid.EndEdit();
             Assert.Equal("B", umd.ControlStyleName);
-            // Issue 41, item 3: a click on an empty style cell, nothing picked, stores no style.
+            // A click on an empty style cell, nothing picked, stores no style.
             grid.CurrentCell = grid[Col(app, "UMDControlStyleColumn"), 1];
             grid.BeginEdit(true);
             Assert.Equal("", grid.EditingControl.Text);

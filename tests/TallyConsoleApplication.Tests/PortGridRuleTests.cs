@@ -32,7 +32,7 @@ public class PortGridRuleTests
                 grid.CancelEdit();
             }
             Assert.Equal(new[] { "Generic UMD (TCP/IP)", PortDeviceType.ROUTER.ToString() }, new[] { umd.Protocol, router.Device?.Type.ToString() });
-            // Issue 41, item 3: RTR2's Protocol clicked, then RTR1's, nothing picked: RTR1 keeps its baud rate (Mono's earlier editing combo
+            // RTR2's Protocol clicked, then RTR1's, nothing picked: RTR1 keeps its baud rate (Mono's earlier editing combo
             // followed the list position and its Protocol handler reset RTR1's comm settings).
             router.BaudRate = "57600";
             foreach (int row in new[] { 1, 0 })
@@ -43,7 +43,7 @@ public class PortGridRuleTests
                 grid.CancelEdit();
             }
             Assert.Equal(new[] { "Generic Router (Serial)", "57600" }, new[] { router.Protocol, router.BaudRate });
-            // Issue 41, item 1: the Level cell of a router row with no name (the blank row below the last, which
+            // The Level cell of a router row with no name (the blank row below the last, which
             // has its entry under Mono, then the row Insert > Row puts above RTR1) opens no editor; the blank
             // row below goes once left.
             int level = app.Field<DataGridViewColumn>("RouterLevelColumn").Index;
@@ -55,7 +55,7 @@ public class PortGridRuleTests
             grid.CurrentCell = grid[level, 0];
             Assert.False(grid.BeginEdit(true));
             Assert.Equal(new[] { null, "RTR1", "RTR2" }, PortDeviceList.rtrPortDeviceList.Select(p => p.Name));
-            // Issue 44, item 2: RTR3 typed in the new row and its Level typed `a`; then a letter typed in that Level cell,
+            // RTR3 typed in the new row and its Level typed `a`; then a letter typed in that Level cell,
             // its character message posted after the key down as Mono's X11 driver posts it: one level editor opens,
             // showing `a` as it is; `a` renamed L1 and L2, L3 added there, OK: the Level cell and the router keep them.
             LayoutEditorTests.TypeName(app, TableType.RTR_PORTS, "RTR3");
@@ -64,7 +64,7 @@ public class PortGridRuleTests
             grid.EditingControl.Text = "a";
             grid.EndEdit();
             app.Pump();
-            // Issue 47, item 2: then Alt+F there, its messages sent as Mono's X11 driver and message loop send them (Alt held, the
+            // Then Alt+F there, its messages sent as Mono's X11 driver and message loop send them (Alt held, the
             // character after the key down): the File menu takes it, and no editor opens nor edit begins (Mono's grid began the
             // edit on it); Esc twice closes the menu.
             byte[] keyState = (byte[])EditingJobApp.Get(EditingJobApp.Get(typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11"), "Keyboard"), "key_state_table");
@@ -93,7 +93,7 @@ public class PortGridRuleTests
                 levels[0, 0].Value = "L1";
                 levels.Rows.Add("L2");
                 levels.Rows.Add("L3");
-                // Issue 50, item 4: a click on L3's row header, then Move Up; on L1's, then Move Down, the clicks sent as
+                // A click on L3's row header, then Move Up; on L1's, then Move Down, the clicks sent as
                 // Mono's X11 driver sends them: each moves the level clicked (Mono's header click left the current row on L1).
                 foreach (int row in new[] { 2, 0 })
                 {
@@ -125,7 +125,7 @@ public class PortGridRuleTests
         }
     }
 
-    // Issue 32, item 2: Edit > Remove Row on the second of two switcher (router) rows of one name;
+    // Edit > Remove Row on the second of two switcher (router) rows of one name;
     // then on the first of two rows of different names (Mono validated the row below it by its old index).
     [Fact]
     public void RemovingADuplicatePortRowRemovesItsOwnEntry()
@@ -146,8 +146,8 @@ public class PortGridRuleTests
         }
     }
 
-    // Issue 35, item 4: the refused second switcher (router) name, still in edit, renamed and committed;
-    // issue 38, item 1: a refused name kept by Esc, then a free name in the row below (Mono refused its
+    // The refused second switcher (router) name, still in edit, renamed and committed;
+    // a refused name kept by Esc, then a free name in the row below (Mono refused its
     // node's index, past the last node); then that row renamed to the first row's name, refused, and
     // renamed to a free name; the Hardware tree's rows stay in place.
     [Fact]

@@ -105,7 +105,7 @@ public class RouterDataRuleTests
         return EditingJobApp.Descendants(app.Form).OfType<TreeView>().SelectMany(t => t.Nodes.Cast<TreeNode>()).First(n => n.Text == text);
     }
 
-    // Issue 20, item 1: with the shipped definitions a router input typed as a number is named
+    // With the shipped definitions a router input typed as a number is named
     // with the device's prefix, offered in a Sources cell's I/O list, saved and read back.
     [Fact]
     public void RouterInputIsNamedPickedSavedAndReadBack()
@@ -153,7 +153,7 @@ public class RouterDataRuleTests
         }
     }
 
-    // Issue 20, item 1: an input picked from the I/O list in the grid's new row stays a row
+    // An input picked from the I/O list in the grid's new row stays a row
     // once the row is left (on Mono the row's entry is added on entering the new row).
     [Fact]
     public void RouterInputPickedFromTheListKeepsItsRow()
@@ -166,7 +166,7 @@ public class RouterDataRuleTests
         }
     }
 
-    // Issue 20, item 2: the Configuration Source box (offered by the shipped TCP/IP router) stays
+    // The Configuration Source box (offered by the shipped TCP/IP router) stays
     // ticked when the row's Level is committed after it.
     [Fact]
     public void ConfigurationSourceTickSurvivesLevelCommit()
@@ -194,7 +194,7 @@ public class RouterDataRuleTests
         }
     }
 
-    // Issue 20, item 3: an interconnect row without an origin device does not stop File > Save;
+    // An interconnect row without an origin device does not stop File > Save;
     // the sections after it are saved too.
     [Fact]
     public void InterconnectWithoutOriginDoesNotCutTheSave()
@@ -217,7 +217,7 @@ public class RouterDataRuleTests
         }
     }
 
-    // Issue 25, item 1: a name picked from the I/O list after an edit of another row keeps that
+    // A name picked from the I/O list after an edit of another row keeps that
     // row's name in the name index, so the import finds it and adds no second IN2.
     [Fact]
     public void PickAfterEditOfAnotherRowKeepsItsNameForTheImport()
@@ -235,7 +235,7 @@ public class RouterDataRuleTests
         });
     }
 
-    // Issue 25, item 2: a second import (the Sources table not shown) gives the router's names
+    // A second import (the Sources table not shown) gives the router's names
     // to the source that holds the input in the router's column, and adds no second source.
     [Fact]
     public void ReimportNamesTheSourceHoldingTheInput()

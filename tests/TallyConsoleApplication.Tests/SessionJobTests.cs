@@ -9,12 +9,12 @@ using Xunit;
 namespace TallyConsoleApplication.Tests
 {
     /// <summary>
-    /// Session file jobs (jobs.md §3: 1, 2, 3, 6, 9, 10, 13-16, 27) through the File menu of the
+    /// Session file jobs through the File menu of the
     /// shown main window, and the rules and error paths they rest on.
     /// </summary>
     public class SessionJobTests
     {
-        // Job 1: File > New
+        // File > New
         [Fact]
         public void NewSession_ClearsTheTablesAndTheSessionName()
         {
@@ -36,7 +36,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 1 with unsaved changes: Cancel keeps the session, No discards it.
+        // File > New with unsaved changes: Cancel keeps the session, No discards it.
         [Theory]
         [InlineData(DialogResult.Cancel, true)]
         [InlineData(DialogResult.No, false)]
@@ -55,7 +55,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 2: File > Open brings back what was saved.
+        // File > Open brings back what was saved.
         [Fact]
         public void OpenSession_FromFileMenu_RestoresTheSavedTables()
         {
@@ -84,7 +84,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 2 with a switcher port (issue 29.1): it comes back with its device and protocol, and
+        // File > Open with a switcher port: it comes back with its device and protocol, and
         // with the comm defaults of its template, set when its Protocol is picked in the grid.
         [Fact]
         public void OpenSession_SwitcherPortKeepsItsDeviceAndProtocol()
@@ -113,7 +113,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 3: File > most recently used entry opens that file.
+        // File > most recently used entry opens that file.
         [Fact]
         public void OpenRecentFile_LoadsTheFileOfTheMenuEntry()
         {
@@ -129,7 +129,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 6: File > Open Backup opens the copy Session.BackupSession makes before a save.
+        // File > Open Backup opens the copy Session.BackupSession makes before a save.
         [Fact]
         public void OpenBackup_LoadsTheCopyTakenBeforeTheLastSave()
         {
@@ -149,7 +149,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 9: File > Save writes the tables to the session's file.
+        // File > Save writes the tables to the session's file.
         [Fact]
         public void Save_WritesTheTablesToTheSessionFile()
         {
@@ -177,7 +177,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 10: File > Save As writes the chosen file, names the session after it and lists it first in the MRU.
+        // File > Save As writes the chosen file, names the session after it and lists it first in the MRU.
         [Fact]
         public void SaveAs_WritesTheChosenFileAndMakesItTheSession()
         {
@@ -196,7 +196,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 13: File > Merge asks about an entry whose name already exists and follows the answer;
+        // File > Merge asks about an entry whose name already exists and follows the answer;
         // Cancel stops the merge.
         [Theory]
         [InlineData("replaceButton", "127.0.0.2", true)]
@@ -218,7 +218,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 14: Merge As Read-Only flags the merged rows, saves only a reference to the file
+        // Merge As Read-Only flags the merged rows, saves only a reference to the file
         // (not its rows), and the reference merges the file again when the session is reopened.
         [Fact]
         public void MergeAsReadOnly_KeepsTheMergedFileAsAReference()
@@ -247,7 +247,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 15: Merge Libraries adds the library's rows without taking over its library name.
+        // Merge Libraries adds the library's rows without taking over its library name.
         [Fact]
         public void MergeLibraries_AddsTheLibraryRowsButNotItsName()
         {
@@ -269,7 +269,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 16: files named on the command line are merged with the /mo or /ml switch deciding
+        // Files named on the command line are merged with the /mo or /ml switch deciding
         // which of two same-named entries wins; the first file names the session.
         [Theory]
         [InlineData(MergeType.OVERWRITE, "127.0.0.2")]
@@ -292,7 +292,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 17: File > Import asks for the DA device name, reads the legacy TSC file on a worker
+        // File > Import asks for the DA device name, reads the legacy TSC file on a worker
         // thread behind the progress dialog and maps it into a new unsaved session.
         [Fact]
         public void ImportTsc_MapsTheFileIntoANewUnsavedSession()
@@ -314,7 +314,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 19: closing the window with unsaved changes asks to save, then whether to load the
+        // Closing the window with unsaved changes asks to save, then whether to load the
         // session at the next start; answered Yes, the file is written and the registry names it.
         [Fact]
         public void Exit_SavesAndStoresTheSessionForTheNextStart()
@@ -348,7 +348,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 16: "/ro shared.tc2 -set_tsi_ip:TSI-A,127.0.0.1" merges the file read-only (it does
+        // "/ro shared.tc2 -set_tsi_ip:TSI-A,127.0.0.1" merges the file read-only (it does
         // not name the session) and then gives the named TSI the address from the switch.
         [Fact]
         public void CommandLine_ReadOnlyFileAndTsiAddressSwitch()
@@ -376,7 +376,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 27: File > Properties edits the session metadata; it is saved and read back.
+        // File > Properties edits the session metadata; it is saved and read back.
         [Fact]
         public void SessionProperties_EditedInTheDialog_AreSavedAndReadBack()
         {

@@ -119,7 +119,7 @@ namespace TallyConsoleApplication.Tests
 
         /// <summary>
         /// Starts the console with file current on the TSI's Redis (current:tc2, read at start-up)
-        /// and opens it with job 5.
+        /// and opens it with File > Open Current Remote Configuration.
         /// </summary>
         static EditingJobApp OpenCurrent(string file, string marker)
         {

@@ -67,7 +67,7 @@ public class TableDataRuleTests
         return "<resource_item_entry><name>" + name + "</name><short_name><![CDATA[S" + name + "]]></short_name></resource_item_entry>";
     }
 
-    // Issue 20, item 5: Ctrl+Del and Yes on the last router input row removes the row without
+    // Ctrl+Del and Yes on the last router input row removes the row without
     // leaving a blank one, and the table can be left and entered again.
     [Fact]
     public void DeletingLastRouterInputLeavesNoBlankRow()
@@ -99,7 +99,7 @@ public class TableDataRuleTests
         }
     }
 
-    // Issue 20, item 7: UMDs dropped as tally map outputs, one without a port and one with,
+    // UMDs dropped as tally map outputs, one without a port and one with,
     // come back with the session.
     [Fact]
     public void TallyMapKeepsUmdOutputWithoutPort()

@@ -221,7 +221,7 @@ namespace TallyConsoleApplication.Tests
 
         #endregion
 
-        // Job 20: connect/disconnect through the File menu handler.
+        // Connect/disconnect through the File menu handler.
         [Fact]
         public void TsiComm_ConnectMenu_RegistersBothChannels_KeepsAlive_AndDisconnectUnregisters()
         {
@@ -244,7 +244,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 21: File → Update TSI Configuration sends start marker, the session tables, end marker.
+        // File → Update TSI Configuration sends start marker, the session tables, end marker.
         [Fact]
         public void TsiComm_SendConfiguration_FramesSessionTablesBetweenStartAndEndMarkers()
         {
@@ -265,7 +265,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 21 error path: no TSI is active any more, so Update TSI Configuration stops at its
+        // Error path: no TSI is active any more, so Update TSI Configuration stops at its
         // message; the TSI still connected from before gets no configuration.
         [Fact]
         public void TsiComm_SendConfiguration_NoActiveTsi_SendsNothing()
@@ -284,7 +284,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 22: File → Update Selected TSI Configuration; only the chosen message groups go out.
+        // File → Update Selected TSI Configuration; only the chosen message groups go out.
         [Fact]
         public void TsiComm_SelectiveSend_SendsOnlySelectedGroups()
         {
@@ -308,7 +308,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 25: a live edit is pushed at once to connected TSIs when incremental update is on,
+        // A live edit is pushed at once to connected TSIs when incremental update is on,
         // outside any upload markers; a backslash goes out escaped as \5c.
         [Fact]
         public void TsiComm_LiveEdit_IsPushedOnlyWithIncrementalUpdate()
@@ -330,7 +330,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 25: a live edit with accented text goes out whole, each byte of the default
+        // A live edit with accented text goes out whole, each byte of the default
         // encoding escaped (Mono's UTF-8 gives the é two bytes).
         [Fact]
         public void TsiComm_LiveEdit_SendsAccentedTextWhole()
@@ -373,7 +373,7 @@ namespace TallyConsoleApplication.Tests
             return rtr[null]._resourceItemInList.FirstOrDefault(i => i.Name == "12");
         }
 
-        // Job 18: Import Router Configurations asks the TSI (ZRCFG on TSCNet); the reply's JSON
+        // Import Router Configurations asks the TSI (ZRCFG on TSCNet); the reply's JSON
         // becomes input items of the router.
         [Fact]
         public void TsiComm_ImportRouterConfiguration_RequestsAndStoresRouterInputs()
@@ -408,7 +408,7 @@ namespace TallyConsoleApplication.Tests
             return umd;
         }
 
-        // Job 55: an SR status message from the unit on TSCNet becomes the UMD's live text, the
+        // An SR status message from the unit on TSCNet becomes the UMD's live text, the
         // value of the UMD grid's live-display column.
         [Fact]
         public void TsiComm_StatusMessage_ShowsAsUmdLiveText()
@@ -425,7 +425,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 41: Tools → UMD Direct Entry: starting direct entry for a selected UMD sends the enter
+        // Tools → UMD Direct Entry: starting direct entry for a selected UMD sends the enter
         // command, a preset button its command string, closing the dialog the end command.
         // StatusDevices.dev is not shipped, so the UMD port gets a plain status-device template.
         [Fact]
@@ -453,7 +453,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 45: Cluster active TSIs (one active TSI: its address is cleared, then set to its own).
+        // Cluster active TSIs (one active TSI: its address is cleared, then set to its own).
         [Fact]
         public void TsiComm_ClusterSingleActiveTsi_SendsTcpIpDefinitions()
         {
@@ -471,7 +471,7 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
-        // Job 46: TC2/TC3 mode switch: one VC message on TCP 10010 of every active TSI.
+        // TC2/TC3 mode switch: one VC message on TCP 10010 of every active TSI.
         [Theory]
         [InlineData(false, "tc2_read=off")]
         [InlineData(true, "tc2_read=on")]
