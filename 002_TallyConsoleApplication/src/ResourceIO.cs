@@ -148,7 +148,7 @@ namespace TallyConsoleApplication
 		    int val = -1;
             string[] span = { "" };
             // Splitting "in[1-32]" on the brackets gives span {"in", "1-32", ""}.
-            if (!String.IsNullOrEmpty(deviceSpecifications.InputList[0]))    //bug 569 crash
+            if (!String.IsNullOrEmpty(deviceSpecifications.InputList[0]))    //crash
                 span = deviceSpecifications.InputList[0].Split(new char[] { '[', ']' });
 
             if (int.TryParse(io, out val))
@@ -191,7 +191,7 @@ namespace TallyConsoleApplication
 			string prefix = "";
 			int val = -1;
 
-			foreach (string io2 in ioList)                  // bug 1516 IO's with dashes
+			foreach (string io2 in ioList)                  // IO's with dashes
 			{												// when the dash is not an indicator of a range.
 				if (io2 == io)								// For example, foobar-5	
 				{											// oppose foobar[1-5]

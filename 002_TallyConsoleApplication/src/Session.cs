@@ -47,8 +47,8 @@ namespace TallyConsoleApplication
 		private Exception _exception = null; //don't care whats raising the exception, just need the current one that gets thrown back.
 
 		private static Hashtable _columnWidthTable = null;
-		private static List<string[]> _hiddenSrcDynamicCol = null;   // holds the (bus index, number of entries in dynamic column) of inactive src names in the bus columns   (See bug #450)
-		private static List<string[]> _hiddenSigDynamicCol = null;  // holds the (bus index, number of entries in dynamic column) of inactive signal names in the bus columns  (See bug #450)
+		private static List<string[]> _hiddenSrcDynamicCol = null;   // holds the (bus index, number of entries in dynamic column) of inactive src names in the bus columns
+		private static List<string[]> _hiddenSigDynamicCol = null;  // holds the (bus index, number of entries in dynamic column) of inactive signal names in the bus columns
 
 		public static string Filename = "";
 		private static bool _modified = false;
@@ -279,7 +279,7 @@ namespace TallyConsoleApplication
 			}
 		}
 
-		// Hidden dynamic column index & total number - See bug (#450)
+		// Hidden dynamic column index & total number
 		public static List<string[]> HiddenSourceDynamicColList
 		{
 			get
@@ -288,7 +288,7 @@ namespace TallyConsoleApplication
 			}
 		}
 
-		// Hidden dynamic column index & total number - See bug (#450)
+		// Hidden dynamic column index & total number
 		public static List<string[]> HiddenSignalsDynamicColList
 		{
 			get

@@ -496,7 +496,7 @@ namespace TallyConsoleApplication
                                     // figure out which group type to store this new defintition in
                                     if (newStatDevInfo.Type == PortDeviceType.UMD)
                                     {
-                                        // filter out any UMD's that are to be exclusively paired with a particular screen (#21606)
+                                        // filter out any UMD's that are to be exclusively paired with a particular screen
                                         if (false == newStatDevInfo.IsAssociatedWithScreenDevice)
                                             umdDeviceList.Add(newStatDevInfo);
                                     }

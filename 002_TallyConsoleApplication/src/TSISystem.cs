@@ -646,7 +646,7 @@ namespace TallyConsoleApplication
 			IPAddress ipa = new IPAddress(this.IPAddress);
 			// With an invalid address no connection is attempted, but the scheduler thread is
 			// still started and the backup query below still runs.
-			if (ipa.IsValidAddress()) // Issue 109   - Prevent an attempted connection being made if there is an invalid IP address.
+			if (ipa.IsValidAddress()) // Prevent an attempted connection being made if there is an invalid IP address.
 			{
 				Utils.WriteDebugOutput06(string.Format("{0} {1} ", Utils.__FUNCTION__(), Utils.__LINE__()));
 				if (!tryPorts)
@@ -871,7 +871,7 @@ namespace TallyConsoleApplication
 				this.scheduler.Stop();
 
 
-			// Following from issue 98...  TSISocket_OnDisconnect should clear output status from UI...
+			// TSISocket_OnDisconnect should clear output status from UI...
 			Trace.TraceEvent("Clearing output status in UI");
 			frmTallySystem.mainFormControl.ResetGPIInputStatusInTreeList();
 			frmTallySystem.mainFormControl.ResetGPIOutputStatusInTreeList();
@@ -1330,7 +1330,6 @@ namespace TallyConsoleApplication
 												g.LiveDisplay = new LiveStatus(true, g.DisplayColor);
 											}
 										}
-										// Issue 221
 										// UI doesn't update the color or the LED icon.
 										// We needed to force the UI to update the GPI output cell(s).
 										frmTallySystem.GetGridView(GridType.GPI_OUTPUT).Invalidate();
@@ -1373,7 +1372,6 @@ namespace TallyConsoleApplication
 												led.LiveDisplay = new LiveStatus(true, led.DisplayColor);
 											}
 										}
-										// Issue 221
 										// UI doesn't update the color or the LED icon.
 										// We needed to force the UI to update the GPI output cell(s).
 										frmTallySystem.GetGridView(GridType.GPI_OUTPUT).Invalidate();
