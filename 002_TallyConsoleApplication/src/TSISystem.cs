@@ -813,7 +813,6 @@ namespace TallyConsoleApplication
 
 		/// <summary>
 		/// Waits for TSI to actually finish disconnecting.
-		/// Introduced as a result of Issue 98.
 		/// </summary>
 		public void WaitForDisconnect()
 		{
