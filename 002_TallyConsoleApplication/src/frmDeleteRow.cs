@@ -136,12 +136,12 @@ namespace TallyConsoleApplication
         private static void SetButtonStyle(Glass.GlassButton button, string name, string text, int x, int tabIndex)
         {
             button.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
-            button.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(33)))), ((int)(((byte)(37)))), ((int)(((byte)(41)))));
+            button.BackColor = System.Drawing.Color.FromArgb(33, 37, 41);
             button.Font = new System.Drawing.Font("Arial", 9F);
             button.Location = new System.Drawing.Point(x, 121);
             button.Name = name;
             button.OuterBorderColor = System.Drawing.Color.Gray;
-            button.ShineColor = System.Drawing.Color.FromArgb(((int)(((byte)(33)))), ((int)(((byte)(37)))), ((int)(((byte)(41)))));
+            button.ShineColor = System.Drawing.Color.FromArgb(33, 37, 41);
             button.ShowInnerBorder = false;
             button.Size = new System.Drawing.Size(85, 30);
             button.TabIndex = tabIndex;

@@ -156,8 +156,8 @@ namespace TallyConsoleApplication
 
         private static void SetComboStyle(ComboBox box, string name, int y, int tabIndex)
         {
-            box.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            box.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(42)))), ((int)(((byte)(42)))), ((int)(((byte)(42)))));
+            box.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            box.BackColor = System.Drawing.Color.FromArgb(42, 42, 42);
             box.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             box.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             box.Font = new System.Drawing.Font("Arial", 9F);
@@ -172,12 +172,12 @@ namespace TallyConsoleApplication
         private static void SetButtonStyle(Glass.GlassButton button, string name, string text, int x, int tabIndex)
         {
             button.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
-            button.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(33)))), ((int)(((byte)(37)))), ((int)(((byte)(41)))));
+            button.BackColor = System.Drawing.Color.FromArgb(33, 37, 41);
             button.Font = new System.Drawing.Font("Arial", 9F);
             button.Location = new System.Drawing.Point(x, 200);
             button.Name = name;
             button.OuterBorderColor = System.Drawing.Color.Gray;
-            button.ShineColor = System.Drawing.Color.FromArgb(((int)(((byte)(33)))), ((int)(((byte)(37)))), ((int)(((byte)(41)))));
+            button.ShineColor = System.Drawing.Color.FromArgb(33, 37, 41);
             button.ShowInnerBorder = false;
             button.Size = new System.Drawing.Size(85, 30);
             button.TabIndex = tabIndex;
