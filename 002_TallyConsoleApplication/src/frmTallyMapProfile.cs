@@ -73,7 +73,7 @@ namespace TallyConsoleApplication
                 if (String.IsNullOrEmpty(ce.Name))
                     continue;
                 int index = box.Items.Add(new StyleItem(ce));
-                if ((object)ce == (object)current)
+                if (ce == current)
                     box.SelectedIndex = index;
             }
         }
@@ -93,10 +93,10 @@ namespace TallyConsoleApplication
                 ControlExpression led = SelectedStyle(ledStyleBox);
                 ControlExpression opCtl = SelectedStyle(opCtlStyleBox);
 
-                bool changed = (object)umd != (object)_tallyMap.DefaultUMDTallyMapStyle ||
-                               (object)gpi != (object)_tallyMap.DefaultGPITallyMapStyle ||
-                               (object)led != (object)_tallyMap.DefaultLEDTallyMapStyle ||
-                               (object)opCtl != (object)_tallyMap.DefaultOpCtlTallyMapStyle;
+                bool changed = umd != _tallyMap.DefaultUMDTallyMapStyle ||
+                               gpi != _tallyMap.DefaultGPITallyMapStyle ||
+                               led != _tallyMap.DefaultLEDTallyMapStyle ||
+                               opCtl != _tallyMap.DefaultOpCtlTallyMapStyle;
 
                 _tallyMap.DefaultUMDTallyMapStyle = umd;
                 _tallyMap.DefaultGPITallyMapStyle = gpi;
