@@ -1178,7 +1178,7 @@ namespace TallyConsoleApplication
                                     if (gpiOutUnit != null)
                                     {
                                         if (!string.IsNullOrEmpty(gpiOutput.Name))
-                                            if (InsertTableMethodEx.Invoke(s, gpiOutUnit.GPIOutput, gpiOutUnit.pkGPIOutputHash, gpiOutUnit.nameGPIOutputHash, (TableEntry)gpiOutput, false) == TableOperationResult.CANCELLED)
+                                            if (InsertTableMethodEx.Invoke(s, gpiOutUnit.GPIOutput, gpiOutUnit.pkGPIOutputHash, gpiOutUnit.nameGPIOutputHash, gpiOutput, false) == TableOperationResult.CANCELLED)
                                                 return false;
                                     }
                                     // Only the start tag is consumed here because the entry's data
@@ -1300,7 +1300,7 @@ namespace TallyConsoleApplication
                                         // If the file has no device attribute and no earlier
                                         // device_name element, gpiOutUnit is still null here and
                                         // the dereference throws into the outer handler.
-                                        if (InsertTableMethodEx.Invoke(s, gpiOutUnit.GPIOutput, gpiOutUnit.pkGPIOutputHash, gpiOutUnit.nameGPIOutputHash, (TableEntry)gpiOutput, false) == TableOperationResult.CANCELLED)
+                                        if (InsertTableMethodEx.Invoke(s, gpiOutUnit.GPIOutput, gpiOutUnit.pkGPIOutputHash, gpiOutUnit.nameGPIOutputHash, gpiOutput, false) == TableOperationResult.CANCELLED)
                                             return false;
                                     }
                                     else
