@@ -108,7 +108,7 @@ namespace TallyConsoleApplication
 
                     // The free space is known once a backup query has answered.
                     if (Config.UseMinBackupFreeSpace && tsi.CurrentTotalSpace > 0 &&
-                        (long)tsi.CurrentFreeSpace < (long)Config.MinBackupFreeSpace * 1024)
+                        tsi.CurrentFreeSpace < (long)Config.MinBackupFreeSpace * 1024)
                     {
                         Trace.LogError("TSI " + tsi.IPAddress + ": free space " + tsi.CurrentFreeSpace + " bytes is below the required " + Config.MinBackupFreeSpace + "KB");
                         return BackupState.ERROR_MIN_FREE_SPACE;
