@@ -297,7 +297,7 @@ namespace TallyConsoleApplication
                             // reported an error for the pair.
                             if ((object)allPortDeviceList == (object)PortDeviceList.gpiPortDeviceList)
                             {
-                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem && allPortDeviceList[y].PortUsage != null)
+                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && allPortDeviceList[y].TSISystem == pd.TSISystem && allPortDeviceList[y].PortUsage != null)
                                 {
                                     // A GPI port whose primary COM port is "TXI-Series" is
                                     // compared on IP addresses and server ports. Any other GPI

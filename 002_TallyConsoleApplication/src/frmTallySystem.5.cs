@@ -456,7 +456,7 @@ namespace TallyConsoleApplication
                             {
                                 foreach (DataGridViewRow gridRow in grid.Rows)
                                 {
-                                    if ((object)gridRow.DataBoundItem == (object)Tables.outputControlExpList.GetUnfilteredList()[i])
+                                    if (gridRow.DataBoundItem == Tables.outputControlExpList.GetUnfilteredList()[i])
                                         gridRow.ReadOnly = true;
                                 }
                             }

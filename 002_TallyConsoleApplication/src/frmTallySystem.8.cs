@@ -792,7 +792,7 @@ namespace TallyConsoleApplication
                 int count = gpo.RenameInProgress ? 2 : 1;
                 for (int j = 0; j < count; j++) {                                              //Use the current values of gpo (j=1) and the last values of gpo (j=0) if rename in progress
                     bool rename = (j == 0) && gpo.RenameInProgress;
-                    objectInfo = rename ? (object)currentRowGpoCopy : gpo;
+                    objectInfo = rename ? currentRowGpoCopy : gpo;
                     if (objectInfo is GPIOutput) {
                         tsi.scheduler.ScheduleUpdateGPIOut((GPIOutput)objectInfo, rename, PortDeviceList.basePortAddressTable, "new_UpdateTSIStatusOutputMessages", 281);
                     } else {
