@@ -396,7 +396,7 @@ namespace TallyConsoleApplication
             {
                 for (int i = 0; i < Tables.sourceList.Count; i++)
                 {
-                    sourceEntry = (Source)Tables.sourceList[i];
+                    sourceEntry = Tables.sourceList[i];
 
                     Utils.WriteDebugOutput12(Utils.__FUNCTION__("UpdateSourceOverride") + "SourceEntry=" + sourceEntry.Name, 4);
 
@@ -431,7 +431,7 @@ namespace TallyConsoleApplication
             {
                 for (int row = 0; row < Tables.sourceList.Count; row++)
                 {
-                    Source dataEntry = (Source)Tables.sourceList[row];
+                    Source dataEntry = Tables.sourceList[row];
 
                     Trace.TraceEvent(dataEntry.Name + " " + sourceName);
                     if (dataEntry.Name == sourceName)
@@ -498,7 +498,7 @@ namespace TallyConsoleApplication
 
             for (int row = 0; row < Tables.umdDeviceList.Count; row++)
             {
-                dataEntry = (UMDDevice)Tables.umdDeviceList[row];
+                dataEntry = Tables.umdDeviceList[row];
                 if (UmdName == dataEntry.Name)
                 {
                     dataEntry.ControlOverride = TextOverride;
@@ -564,7 +564,7 @@ namespace TallyConsoleApplication
             UMDDevice dataEntry;
             for (int row = 0; row < Tables.umdDeviceList.Count; row++)
             {
-                dataEntry = (UMDDevice)Tables.umdDeviceList[row];
+                dataEntry = Tables.umdDeviceList[row];
                 if (UmdName == dataEntry.Name)
                 {
                     return dataEntry;
@@ -1154,7 +1154,7 @@ namespace TallyConsoleApplication
                 Interconnect sourceEntry;
                 for (int i = 0; i < Tables.interconnectList.Count; i++)
                 {
-                    sourceEntry = (Interconnect)Tables.interconnectList[i];
+                    sourceEntry = Tables.interconnectList[i];
 
                     if (sourceEntry.OriginName == src)
                     {
@@ -1200,7 +1200,7 @@ namespace TallyConsoleApplication
 
                 for (int i = 0; i < Tables.sourceList.Count; i++)
                 {
-                    sourceEntry = (Source)Tables.sourceList[i];
+                    sourceEntry = Tables.sourceList[i];
                     if (sourceEntry.Name == sourceName)
                     {
                         _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SOURCE, sourceEntry.PrimaryKey, ends);
