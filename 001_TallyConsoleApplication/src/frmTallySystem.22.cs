@@ -37,7 +37,7 @@ namespace TallyConsoleApplication
                     objectsWithControlExpressions.Add(Tables.destList);
 
                     for (int index = 0; index < Tables.tallyMapList.Count; index++)
-                        objectsWithControlExpressions.Add(((TallyMap) Tables.tallyMapList[index]).GetTallyMapInputs());
+                        objectsWithControlExpressions.Add(Tables.tallyMapList[index].GetTallyMapInputs());
 
                     ControlExpression newCtrlExp = null;
 
@@ -106,11 +106,11 @@ namespace TallyConsoleApplication
 
                     for (int index = 0; index < Tables.tallyMapList.Count; index++)
                     {
-                        TallyMap tm = (TallyMap) Tables.tallyMapList[index];
+                        TallyMap tm = Tables.tallyMapList[index];
 
                         for (int inputIndex = 0; inputIndex < tm.GetTallyMapInputs().Count; inputIndex++)
                         {
-                            TallyMapInput tallyMapInput = (TallyMapInput) tm.GetTallyMapInputs()[inputIndex];
+                            TallyMapInput tallyMapInput = tm.GetTallyMapInputs()[inputIndex];
 
                             if (tallyMapInput.GetMonitorControl().GetControlExpressionObject() == tempCtrlExp)
                             {
@@ -206,11 +206,11 @@ namespace TallyConsoleApplication
 
                     for (int index = 0; index < Tables.tallyMapList.Count; index++)
                     {
-                        TallyMap tm = (TallyMap)Tables.tallyMapList[index];
+                        TallyMap tm = Tables.tallyMapList[index];
 
                         for (int inputIndex = 0; inputIndex < tm.GetTallyMapInputs().Count; inputIndex++)
                         {
-                            TallyMapInput tallyMapInput = (TallyMapInput) tm.GetTallyMapInputs()[inputIndex];
+                            TallyMapInput tallyMapInput = tm.GetTallyMapInputs()[inputIndex];
 
                             if (tallyMapInput.GetMonitorControl().GetControlExpressionObject() == tempCtrlExp)
                             {
@@ -240,7 +240,7 @@ namespace TallyConsoleApplication
                 }
                 else if (e.ColumnIndex == deviceExpRCPButtonNameColumn.Index && gridViewIndex == LED_EXPRESSIONS && e.RowIndex < Tables.LEDControlExpList.Count)
                 {
-                    ControlExpression sddControlExp = (ControlExpression) Tables.LEDControlExpList[e.RowIndex];
+                    ControlExpression sddControlExp = Tables.LEDControlExpList[e.RowIndex];
 
                     foreach (RCPLayout rcpLayout in Tables.RCPLayoutList)
                     {
@@ -249,7 +249,7 @@ namespace TallyConsoleApplication
 
                         for (int gridIndex = 0; gridIndex < rcpLayout.Layout.GridObjects.Count; gridIndex++)
                         {
-                            LayoutObject lo = (LayoutObject) rcpLayout.Layout.GridObjects[gridIndex];
+                            LayoutObject lo = rcpLayout.Layout.GridObjects[gridIndex];
                             if (lo is _PanelObject)
                             {
                                 foreach (_PButton button in ((_PanelObject) lo).GetPanelButtons())
@@ -313,7 +313,7 @@ namespace TallyConsoleApplication
             {
                 for (int index = 0; index < mw.Layout.GridObjects.Count; index++)
                 {
-                    LayoutObject lo = (LayoutObject) mw.Layout.GridObjects[index];
+                    LayoutObject lo = mw.Layout.GridObjects[index];
 
                     if (lo is DisplayObject)
                     {
@@ -374,7 +374,7 @@ namespace TallyConsoleApplication
             {
                 for (int index = 0; index < mw.Layout.GridObjects.Count; index++)
                 {
-                    LayoutObject lo = (LayoutObject) mw.Layout.GridObjects[index];
+                    LayoutObject lo = mw.Layout.GridObjects[index];
 
                     if (lo is DisplayObject)
                     {
@@ -453,7 +453,7 @@ namespace TallyConsoleApplication
                     if (validated.IsValid)
                     {
                         // Only the edited device is sent, not the whole configuration.
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
 
                     SetModifiedSession(true, true);
@@ -491,10 +491,10 @@ namespace TallyConsoleApplication
                         // rows that have no node yet, such as a row that was just added.
                         if (e.RowIndex < UMDGridView.ParentTreeListNode.Nodes.Count)
                         {
-                            TreeNode node = (TreeNode) UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
+                            TreeNode node = UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
                             // The node name is rebuilt from the device's UniqueID after the edit,
                             // so later tree lookups by generated name still find this node.
-                            node.Name = NodeName.Generate("Hardware", "UMD", ((UMDDevice) Tables.umdDeviceList[e.RowIndex]).UniqueID);
+                            node.Name = NodeName.Generate("Hardware", "UMD", Tables.umdDeviceList[e.RowIndex].UniqueID);
                         }
 
                     }
@@ -505,7 +505,7 @@ namespace TallyConsoleApplication
 
                     if (validated.IsValid)
                     {
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
                 }
                 else if (e.ColumnIndex == UMDSerialIDColumn.Index)
@@ -543,8 +543,8 @@ namespace TallyConsoleApplication
 
                         if (e.RowIndex < UMDGridView.ParentTreeListNode.Nodes.Count)
                         {
-                            var node = (TreeNode) UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
-                            node.Name = NodeName.Generate("Hardware", "UMD", ((UMDDevice) Tables.umdDeviceList[e.RowIndex]).UniqueID);
+                            var node = UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
+                            node.Name = NodeName.Generate("Hardware", "UMD", Tables.umdDeviceList[e.RowIndex].UniqueID);
                         }
                     }
 
@@ -554,7 +554,7 @@ namespace TallyConsoleApplication
 
                     if (validated.IsValid)
                     {
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
                 }
                 else if (e.ColumnIndex == UMDSectionColumn.Index)
@@ -591,13 +591,13 @@ namespace TallyConsoleApplication
 
                         if (e.RowIndex < UMDGridView.ParentTreeListNode.Nodes.Count)
                         {
-                            TreeNode node = (TreeNode) UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
-                            node.Name = NodeName.Generate("Hardware", "UMD", ((UMDDevice) Tables.umdDeviceList[e.RowIndex]).UniqueID);
+                            TreeNode node = UMDGridView.ParentTreeListNode.Nodes[e.RowIndex];
+                            node.Name = NodeName.Generate("Hardware", "UMD", Tables.umdDeviceList[e.RowIndex].UniqueID);
                         }
 
                     }
 
-                    UMDDevice changedUMD = ((UMDDevice) Tables.umdDeviceList[e.RowIndex]);
+                    UMDDevice changedUMD = Tables.umdDeviceList[e.RowIndex];
                     // Monitor-wall layouts are only refreshed for ports whose device is not the
                     // tally-areas kind, and only when the device has a port at all.
                     if (changedUMD.Port != null && changedUMD.Port.GetStatusDeviceInfo().LegacyDeviceIndex != TALLY_AREAS_TAB)
@@ -646,7 +646,7 @@ namespace TallyConsoleApplication
 
                     if (validated.IsValid)
                     {
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
                 }
                 else if (e.ColumnIndex == this.UMDRawControlColumn.Index)
@@ -725,7 +725,7 @@ namespace TallyConsoleApplication
 
                     if (validated.IsValid)
                     {
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
                 }
                 else if (e.ColumnIndex == UMDStyleOverrideColumn.Index)
@@ -773,7 +773,7 @@ namespace TallyConsoleApplication
 
                     if (validated.IsValid)
                     {
-                        UpdateTSIConfiguration((object) Tables.umdDeviceList[e.RowIndex]);
+                        UpdateTSIConfiguration(Tables.umdDeviceList[e.RowIndex]);
                     }
                 }
             }
