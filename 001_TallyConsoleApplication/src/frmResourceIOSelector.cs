@@ -45,7 +45,7 @@ namespace TallyConsoleApplication
 
         public void SetTitleInputOutput(SelectionType selection)
         {
-            if ((int)selection == (int)SelectionType.INPUT)
+            if (selection == (int)SelectionType.INPUT)
             {
                 this.IOSelectionLabel.Text = "INPUTS";
             }

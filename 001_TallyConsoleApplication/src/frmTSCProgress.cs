@@ -83,7 +83,7 @@ namespace TallyConsoleApplication
 			{
 				// BeginInvoke lets the reading or sending thread continue without waiting for the
 				// label to repaint.
-				BeginInvoke(new SetGenericMessageDelegate(SetGenericMessage),new object[]{ (object)s});
+				BeginInvoke(new SetGenericMessageDelegate(SetGenericMessage),new object[]{ s});
 				return;
 			}
 			fileLabel.Text = s;
@@ -101,7 +101,7 @@ namespace TallyConsoleApplication
 		{
 			if (InvokeRequired)
 			{
-				BeginInvoke(new SetStatusMessageDelegate(SetStatusMessage),new object[]{ (object)s});
+				BeginInvoke(new SetStatusMessageDelegate(SetStatusMessage),new object[]{ s});
 				return;
 			}
 			ProgressLabel.Text = s;

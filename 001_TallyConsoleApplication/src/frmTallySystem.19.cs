@@ -479,7 +479,7 @@ namespace TallyConsoleApplication
                                     // The cast to object makes this a reference comparison with
                                     // the deleted row. Interface devices keep their entries and
                                     // only lose their port.
-                                    if ((object)gpi.Port == portDeviceGridView.LastRowDeleted)
+                                    if (gpi.Port == portDeviceGridView.LastRowDeleted)
                                     {
                                         gpi.Port = null;
                                     }

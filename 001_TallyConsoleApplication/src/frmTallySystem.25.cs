@@ -27,7 +27,7 @@ namespace TallyConsoleApplication
             
             if (e.RowIndex >= 0)
             {
-                Utils.WriteErrorLog1(String.Format("col={0} row={1} value={2} ", (int)e.ColumnIndex, (int)e.RowIndex, this.sourceGridView[e.ColumnIndex, e.RowIndex].Value),
+                Utils.WriteErrorLog1(String.Format("col={0} row={1} value={2} ", e.ColumnIndex, e.RowIndex, this.sourceGridView[e.ColumnIndex, e.RowIndex].Value),
                                 Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13099), Utils.ErrorLogMode.FILE);
                 if (e.ColumnIndex == sourceGridView.PrimaryColumnIndex)
                 {
@@ -366,7 +366,7 @@ namespace TallyConsoleApplication
             }
             else
             {
-                Utils.WriteErrorLog1(String.Format("col={0} ", (int)e.ColumnIndex), Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13494), Utils.ErrorLogMode.FILE);
+                Utils.WriteErrorLog1(String.Format("col={0} ", e.ColumnIndex), Utils.__FUNCTION__("sourceGridView_CellValueChanged"), Utils.__LINE__(13494), Utils.ErrorLogMode.FILE);
             }
         }
         private void sourceGridView_ColumnAdded(object sender, DataGridViewColumnEventArgs e)

@@ -29,7 +29,7 @@ namespace TallyConsoleApplication
                 {
                     paintTree = false;
                     TreeNode tn;
-                    tn = (TreeNode)tgv.ParentTreeListNode.Nodes[deviceName];
+                    tn = tgv.ParentTreeListNode.Nodes[deviceName];
                     if (tn != null)
                     {
                         for (int n = 0; n < tn.Nodes.Count; n++)
