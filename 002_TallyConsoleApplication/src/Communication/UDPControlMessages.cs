@@ -32,10 +32,10 @@ namespace TallyConsoleApplication.Communication
 
             // 65 is the same value as the 0x41 written by every SAVE_SETTING builder.
             _control.command = 65;
-            _control.messageSequence = (ushort)0;
-            _control.ackSequence     = (ushort)0;
-            _control.destinationDeviceIdx = (ushort)0;
-            _control.sourceDeviceIdx = (ushort)0;
+            _control.messageSequence = 0;
+            _control.ackSequence     = 0;
+            _control.destinationDeviceIdx = 0;
+            _control.sourceDeviceIdx = 0;
 
 
 
@@ -91,15 +91,15 @@ namespace TallyConsoleApplication.Communication
             var fieldData = new byte[0];
           
             // The ID is written in hex: an ID of 20 goes out as "0f:14".
-            ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1:x2}", (int)UDPProtocol.FLD_UNIT_ID, Convert.ToInt32(newID)));
+            ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1:x2}", UDPProtocol.FLD_UNIT_ID, Convert.ToInt32(newID)));
             if (!string.IsNullOrEmpty(entry.MACAddress))
             {
-                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
+                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
             }
             else
             {
                 // option to use ip address for Power Console
-                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
+                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
             }
 
             _control.fieldData = fieldData;
@@ -137,14 +137,14 @@ namespace TallyConsoleApplication.Communication
             _control.sourceDeviceIdx = 0;
 
             byte[] output = new byte[0];
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_SAVED_IPADDRESS, newIP));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_SAVED_IPADDRESS, newIP));
             if (!string.IsNullOrEmpty(entry.MACAddress))
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
             }
             else
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
             }
 
             _control.fieldData = output;
@@ -179,14 +179,14 @@ namespace TallyConsoleApplication.Communication
             _control.sourceDeviceIdx = 0;
 
             byte[] output = new byte[0];
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_SUBNET_MASK, newIP));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_SUBNET_MASK, newIP));
             if (!string.IsNullOrEmpty(entry.MACAddress))
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
             }
             else
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
             }
 
             _control.fieldData = output;
@@ -221,14 +221,14 @@ namespace TallyConsoleApplication.Communication
             _control.sourceDeviceIdx = 0;
 
             byte[] output = new byte[0];
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_GATEWAY, newIP));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_GATEWAY, newIP));
             if (!string.IsNullOrEmpty(entry.MACAddress))
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
             }
             else
             {
-                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
+                ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1}", UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
             }
 
             _control.fieldData = output;
@@ -275,7 +275,7 @@ namespace TallyConsoleApplication.Communication
             if (Utils.IsNumeric(attachedTSIInfo.TSIInterfaceID))
             {
                 ArrayOps.ByteAppendSZ(ref fieldData,
-                    string.Format("{0:x2}:{1:x2}:{2:x},{3:x2},{4}{5}", (int)UDPProtocol.FLD_NET_INFO,
+                    string.Format("{0:x2}:{1:x2}:{2:x},{3:x2},{4}{5}", UDPProtocol.FLD_NET_INFO,
                         attachedTSIInfo.FieldInstance, (int)attachedTSIInfo.NetType,
                         Convert.ToInt32(attachedTSIInfo.TSIInterfaceID), addTSI ? '+' : '-', attachedTSIInfo.TSIIPAddress));
             }
@@ -283,11 +283,11 @@ namespace TallyConsoleApplication.Communication
 
             if (!string.IsNullOrEmpty(entry.MACAddress))
             {
-                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
+                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", UDPProtocol.FLD_MAC_ADDRESS, entry.MACAddress));
             }
             else
             {
-                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", (int)UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
+                ArrayOps.ByteAppendSZ(ref fieldData, string.Format("{0:x2}:{1}", UDPProtocol.FLD_IPADDRESS, entry.IPAddress));
             }
 
             _control.fieldData = fieldData;
@@ -349,7 +349,7 @@ namespace TallyConsoleApplication.Communication
             var output = new byte[0];
             // The action code and the fixed count of 1 sit right before the name with no
             // separator. "Cfg1" gives "15:0201Cfg1".
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3}", (int)UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.DIRECTORY_SELECTED, 1, selectedDirectory));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3}", UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.DIRECTORY_SELECTED, 1, selectedDirectory));
 
 
             _control.fieldData = output;
@@ -375,7 +375,7 @@ namespace TallyConsoleApplication.Communication
             var output = new byte[0];
             // The source and destination entries are separated by a comma, so a directory name
             // that contains a comma makes the split ambiguous.
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3},{4:x2}{5:x2}{6}", (int)UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.SOURCE_RENAME, 1, sourceDir, (int)UDPProtocol.ConfigDirectoryAction.DESTINATION_RENAME, 1, destinationDir));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3},{4:x2}{5:x2}{6}", UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.SOURCE_RENAME, 1, sourceDir, (int)UDPProtocol.ConfigDirectoryAction.DESTINATION_RENAME, 1, destinationDir));
 
 
             _control.fieldData = output;
@@ -400,7 +400,7 @@ namespace TallyConsoleApplication.Communication
             _control.sourceDeviceIdx = 0;
 
             var output = new byte[0];
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3},{4:x2}{5:x2}{6}", (int)UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.SOURCE_COPY, 1, sourceDir, (int)UDPProtocol.ConfigDirectoryAction.DESTINATION_COPY, 1, destinationDir));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3},{4:x2}{5:x2}{6}", UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.SOURCE_COPY, 1, sourceDir, (int)UDPProtocol.ConfigDirectoryAction.DESTINATION_COPY, 1, destinationDir));
 
 
             _control.fieldData = output;
@@ -425,7 +425,7 @@ namespace TallyConsoleApplication.Communication
 
             var output = new byte[0];
             // The format is the same as select, using the DELETE action code (7).
-            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3}", (int)UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.DELETE, 1, dir));
+            ArrayOps.ByteAppendSZ(ref output, string.Format("{0:x2}:{1:x2}{2:x2}{3}", UDPProtocol.FLD_CONFIG_DIRECTORY, (int)UDPProtocol.ConfigDirectoryAction.DELETE, 1, dir));
 
 
             _control.fieldData = output;

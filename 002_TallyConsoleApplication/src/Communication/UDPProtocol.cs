@@ -152,12 +152,12 @@ namespace TallyConsoleApplication.Communication
         private void Initialize() 
         {
             IVHeader = new byte[8];
-            command = (byte)0;
-            messageSequence = (ushort)0;
-            ackSequence = (ushort)0;
-            destinationDeviceIdx = (ushort)0;
-            sourceDeviceIdx = (ushort)0;
-            length = (ushort)0;
+            command = 0;
+            messageSequence = 0;
+            ackSequence = 0;
+            destinationDeviceIdx = 0;
+            sourceDeviceIdx = 0;
+            length = 0;
             functionCode = 0;
             messageClass = 0;
             flags = 0;
