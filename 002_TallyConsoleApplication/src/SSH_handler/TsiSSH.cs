@@ -255,17 +255,17 @@ namespace TallyConsoleApplication.SSH_handler
 
         public bool TsiSSHupload(TsiInfo tsi4000, frmTallySystem ts)
         {
-            return (TsiSSHupload(tsi4000.ip, (SftpClient)null, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, ts));
+            return (TsiSSHupload(tsi4000.ip, null, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, ts));
         }
 
         public bool TsiSSHupload(string ip, string remotePath, string remoteFile, frmTallySystem ts)
         {
-            return (TsiSSHupload(ip, (SftpClient)null, remotePath, remoteFile, Config.LocalTempFolder, remoteFile, ts));
+            return (TsiSSHupload(ip, null, remotePath, remoteFile, Config.LocalTempFolder, remoteFile, ts));
         }
 
         public bool TsiSSHupload(string ip, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts)
         {
-            return (TsiSSHupload(ip, (SftpClient)null, remotePath, remoteFile, localPath, localFile, ts));
+            return (TsiSSHupload(ip, null, remotePath, remoteFile, localPath, localFile, ts));
         }
 
         public bool TsiSSHupload(string ip, SftpClient c, string remotePath, string remoteFile, string localPath,
@@ -412,17 +412,17 @@ namespace TallyConsoleApplication.SSH_handler
 
         public bool TsiSSHdownload(TsiInfo tsi4000, frmTallySystem ts)
         {
-            return (TsiSSHdownload(tsi4000.ip, (SftpClient)null, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, ts));
+            return (TsiSSHdownload(tsi4000.ip, null, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, ts));
         }
 
         public bool TsiSSHdownload(string ip, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts)
         {
-            return (TsiSSHdownload(ip, (SftpClient)null, remotePath, remoteFile, localPath, localFile, ts));
+            return (TsiSSHdownload(ip, null, remotePath, remoteFile, localPath, localFile, ts));
         }
 
         public bool TsiSSHdownload(string ip, string remotePath, string remoteFile, frmTallySystem ts)
         {
-            return (TsiSSHdownload(ip, (SftpClient)null, remotePath, remoteFile, Config.LocalTempFolder, remoteFile, ts));
+            return (TsiSSHdownload(ip, null, remotePath, remoteFile, Config.LocalTempFolder, remoteFile, ts));
         }
 
         public bool TsiSSHdownload(string ip, SftpClient c, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts)
@@ -1096,12 +1096,12 @@ namespace TallyConsoleApplication.SSH_handler
 
         public long GetTemplateFileSize(string ip, string remoteFile, frmTallySystem ts)
         {
-            return (GetFileSize(ip, (SftpClient)null, default_template_directory, remoteFile, ts));
+            return (GetFileSize(ip, null, default_template_directory, remoteFile, ts));
         }
 
         public long GetFileSize(string ip, string remoteDirectory, string remoteFile, frmTallySystem ts)
         {
-            return (GetFileSize(ip, (SftpClient)null, remoteDirectory, remoteFile, ts));
+            return (GetFileSize(ip, null, remoteDirectory, remoteFile, ts));
         }
 
         /// <summary>
@@ -1127,7 +1127,7 @@ namespace TallyConsoleApplication.SSH_handler
         /// </summary>
         public System.DateTime GetFileDate(string ip, string remoteDirectory, string remoteFile, frmTallySystem ts)
         {
-            return GetFileDate(ip, (SftpClient)null, remoteDirectory, remoteFile, ts);
+            return GetFileDate(ip, null, remoteDirectory, remoteFile, ts);
         }
 
         /// <summary>
@@ -1443,7 +1443,7 @@ namespace TallyConsoleApplication.SSH_handler
 
         public DateTime GetTsiFirmwareTimestamp(string ip, frmTallySystem ts)
         {
-            return (GetFileDate(ip, (SftpClient)null, default_run_directory, default_TSI4000_executable_name, ts));
+            return (GetFileDate(ip, null, default_run_directory, default_TSI4000_executable_name, ts));
         }
 
         /// <summary>
