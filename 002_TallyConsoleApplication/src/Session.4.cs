@@ -136,7 +136,7 @@ namespace TallyConsoleApplication
                                 // Clearing the entry means that elements found before the next
                                 // resource_item_entry are skipped instead of changing an item that
                                 // has already been inserted.
-                                resourceItem_Entry = (ResourceItemIO)null;
+                                resourceItem_Entry = null;
                             }
                         }
                         else if (reader.Name == id)
@@ -236,7 +236,7 @@ namespace TallyConsoleApplication
                                     {
                                         if (this.InsertTableMethod(s, Tables.monitorWallList, monitorWall_Entry, false) == TableOperationResult.CANCELLED)
                                             return false;
-                                        monitorWall_Entry = (MonitorWall)null;
+                                        monitorWall_Entry = null;
                                     }
                                 }
                                 else if (reader.Name == id)
@@ -387,11 +387,11 @@ namespace TallyConsoleApplication
                                                 // The size and font settings read earlier for this
                                                 // object are passed in here, which is why they must
                                                 // come before object_type in the file.
-                                                layoutObject = (LayoutObject)monitorWall_Entry.Layout.CreateDisplayLayoutObject(type, bTextIsBelow, (DisplayObject.TallySize)num1, customFontSize);
+                                                layoutObject = monitorWall_Entry.Layout.CreateDisplayLayoutObject(type, bTextIsBelow, (DisplayObject.TallySize)num1, customFontSize);
                                                 ((DisplayObject)layoutObject).CustomFontSize = customFontSize;
                                             }
                                             else
-                                                layoutObject = (LayoutObject)new Quad16x9Object(0, 0);
+                                                layoutObject = new Quad16x9Object(0, 0);
                                         }
                                     }
                                     // A display object has one reference_name. A Quad16x9Object
@@ -442,7 +442,7 @@ namespace TallyConsoleApplication
                                                         if (num2 >= 0 && num2 <= 3)
                                                         {
                                                             Quad16x9Object quad16x9Object = (Quad16x9Object)layoutObject;
-                                                            quad16x9Object.GetContainerItem(num2).displayObject.ReferencedObject = (object)umdDeviceByUniqueId;
+                                                            quad16x9Object.GetContainerItem(num2).displayObject.ReferencedObject = umdDeviceByUniqueId;
                                                             quad16x9Object.GetContainerItem(num2).displayObject.SectionReference[0] = umdDeviceByUniqueId;
                                                         }
                                                     }
@@ -535,7 +535,7 @@ namespace TallyConsoleApplication
                                     if (layoutObject != null & isReadUmdWidth)
                                     {
                                         monitorWall_Entry.Layout.AddLayoutObject(layoutObject, layoutObject.ReferencedObject);
-                                        layoutObject = (LayoutObject)null;
+                                        layoutObject = null;
                                         // Only the below-text flag goes back to false here. The
                                         // text size and custom font size carry over to the next
                                         // object unless that object's own elements set them again.
@@ -552,7 +552,7 @@ namespace TallyConsoleApplication
                                     // that appear outside any entry are skipped until another
                                     // monitor_wall_name is read.
                                     if (monitorWall_Entry != null)
-                                        monitorWall_Entry = (MonitorWall)null;
+                                        monitorWall_Entry = null;
                                 }
                                 else if (reader.Name == id)
                                 {
@@ -620,7 +620,7 @@ namespace TallyConsoleApplication
                                 }
                             }
                             else
-                                WriteXMLElementSet(writer, "reference_name", (string)null);
+                                WriteXMLElementSet(writer, "reference_name", null);
                         }
                         else if (gridObject is Quad16x9Object)
                         {
@@ -636,7 +636,7 @@ namespace TallyConsoleApplication
                                 if (referencedObject != null)
                                     WriteXMLElementSet(writer, "reference_name", referencedObject.UniqueID);
                                 else
-                                    WriteXMLElementSet(writer, "reference_name", (string)null);
+                                    WriteXMLElementSet(writer, "reference_name", null);
                             }
                         }
                         // Height must stay last: the loader adds the object to the wall only once
