@@ -274,7 +274,7 @@ namespace TallyConsoleApplication
                                                 return false;
                                         }
 
-                                        ITableEntry entry = ((ITableEntry)tallyArea);
+                                        ITableEntry entry = tallyArea;
                                         if (!string.IsNullOrEmpty(entry.PrimaryKey))
                                         {
                                             // The section flag decides which unique-key table
@@ -299,7 +299,7 @@ namespace TallyConsoleApplication
                                     // rebuilt from the header map.
                                     if (tallyArea != null)
                                     {
-                                        ITableEntry entry = ((ITableEntry)tallyArea);
+                                        ITableEntry entry = tallyArea;
 
                                         if (!string.IsNullOrEmpty(entry.PrimaryKey))
                                         {

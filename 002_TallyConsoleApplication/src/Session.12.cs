@@ -283,7 +283,7 @@ namespace TallyConsoleApplication
         public void ProcessSourceSortAttributes()
         {
 
-            DynamicTableGridView sourceGridView = (DynamicTableGridView)TallyConsoleApplication.frmTallySystem.GetGridView(GridType.SOURCE);
+            DynamicTableGridView sourceGridView = TallyConsoleApplication.frmTallySystem.GetGridView(GridType.SOURCE);
             ISortableBindingList sourceDataSource = Tables.sourceList;
             if (!Config.EnableColumnSorts)
             {

@@ -578,7 +578,7 @@ namespace TallyConsoleApplication
                                                     {
                                                         
                                                         reader.ReadStartElement(reader.Name);
-                                                        gpiOutUnit = Tables.GetGPIOutputUnit((string)(reader.ReadString()));
+                                                        gpiOutUnit = Tables.GetGPIOutputUnit(reader.ReadString());
                                                         reader.ReadEndElement();
 
                                                     
@@ -805,7 +805,7 @@ namespace TallyConsoleApplication
                                             // The unit is not reset at the closing controls tag
                                             // here, so later controls elements use this unit until
                                             // another unit_name appears.
-                                            gpiOutUnit = Tables.GetGPIOutputUnit((string)(reader.ReadString()));
+                                            gpiOutUnit = Tables.GetGPIOutputUnit(reader.ReadString());
                                             break;
                                         case "controls":
                                             {
@@ -1020,7 +1020,7 @@ namespace TallyConsoleApplication
                                     break;
                                 case "control_style":
                                     reader.ReadStartElement(reader.Name);
-                                    string controlStyle = (string)reader.ReadString();
+                                    string controlStyle = reader.ReadString();
                                     gpiOutput.ControlStyleName = controlStyle;
                                     reader.ReadEndElement();
                                     break;
