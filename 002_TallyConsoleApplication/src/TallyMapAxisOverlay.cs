@@ -1458,7 +1458,7 @@ namespace TallyConsoleApplication
         private void ViewTableEntry(object sender, EventArgs e)
         {
             DynamicTableGridView gridView = null;
-            object item = (object)this.selectedItems[0];
+            object item = this.selectedItems[0];
             if (item is TallyMapInput)
             {
                 gridView = frmTallySystem.GetGridView(GridType.TALLY_MAP_INPUTS);
@@ -1523,7 +1523,7 @@ namespace TallyConsoleApplication
 
         private void ViewAssignedParameters(object sender, EventArgs e)
         {
-            object item = (object)this.selectedItems[0];
+            object item = this.selectedItems[0];
             IMonitorControl monitorControl = (IMonitorControl)item;
             frmDEParameterMgr frm = new frmDEParameterMgr(false);
             frm.SetDescriptiveExpression(monitorControl.GetControlExpression(), monitorControl.GetExpressionLevelParameters());
@@ -2276,7 +2276,7 @@ namespace TallyConsoleApplication
                                 Bitmap lockImage = Properties.Resources.lock_image;
                                 // The 32 px icon overlaps the row's right edge by 12 px.
                                 g.DrawImage(lockImage, new Rectangle(curX + shapeWidth - 12, curY, 32, 32),
-                                                        new Rectangle(0, 0, (int)lockImage.Width, (int)lockImage.Height), GraphicsUnit.Pixel);
+                                                        new Rectangle(0, 0, lockImage.Width, lockImage.Height), GraphicsUnit.Pixel);
                                 lockImage.Dispose();
                             }
                         }
@@ -2555,7 +2555,7 @@ namespace TallyConsoleApplication
                                 // The icon sits past the column's slanted top. Columns lean right
                                 // as they rise, so it is offset 37 px beyond the base width.
                                 g.DrawImage(lockImage, new Rectangle(curX + shapeWidth + 37, curY + shapeHeight - 30, 32, 32),
-                                                        new Rectangle(0, 0, (int)lockImage.Width, (int)lockImage.Height), GraphicsUnit.Pixel);
+                                                        new Rectangle(0, 0, lockImage.Width, lockImage.Height), GraphicsUnit.Pixel);
                                 lockImage.Dispose(); lockImage = null;
                             }
                         }
@@ -2599,7 +2599,7 @@ namespace TallyConsoleApplication
         {
             // The area starts 30 px in, matching the offset the vertical shapes are built with,
             // and fills the whole scroll control.
-            RectangleF dragDropOverlayRect = new RectangleF (30, 0, (float)_parentScrollControl.Width, (float)_parentScrollControl.Height);
+            RectangleF dragDropOverlayRect = new RectangleF (30, 0, _parentScrollControl.Width, _parentScrollControl.Height);
             RectangleF textRect = new RectangleF(dragDropOverlayRect.Left + 6, dragDropOverlayRect.Top + 8, dragDropOverlayRect.Width - 6, dragDropOverlayRect.Height - 4);
             if (!mouseOverDragDropOverlay)
             {
@@ -2684,8 +2684,8 @@ namespace TallyConsoleApplication
             // The matrix is a pure translation. Paint applies it as g.Transform, so every shape is
             // drawn shifted by the scroll offset.
             mx = new Matrix(1, 0, 0, 1, x, y);
-            this.scrollingOffset.X = (int)x;
-            this.scrollingOffset.Y = (int)y;
+            this.scrollingOffset.X = x;
+            this.scrollingOffset.Y = y;
             return this.scrollingOffset;
         }
     }

@@ -86,7 +86,7 @@ namespace TallyConsoleApplication{
         {
             this.AllowDrop = true;
 
-            this.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Bottom)| AnchorStyles.Left| AnchorStyles.Right)));
+            this.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.AutoScroll = true;
             this.BackColor = System.Drawing.Color.Black;
             this.BackgroundImage = null;

@@ -262,7 +262,7 @@ namespace TallyConsoleApplication
                         ParameterStructure p = paramList[i];
                         if (p.Reference is TallyMapInputParameterObject)
                         {
-                            if ((object)((TallyMapInputParameterObject)p.Reference).TallyMapInput == (object)tmu)
+                            if (((TallyMapInputParameterObject)p.Reference).TallyMapInput == tmu)
                             {
                                 return true;
                             }
@@ -329,7 +329,7 @@ namespace TallyConsoleApplication
                             // The match is by reference to the exact input instance that
                             // FindTallyMapInput returned, not by name. Every parameter that
                             // matches is removed, so a duplicate entry is cleared in one pass.
-                            if ((object)((TallyMapInputParameterObject)p.Reference).TallyMapInput == (object)tmu)
+                            if (((TallyMapInputParameterObject)p.Reference).TallyMapInput == tmu)
                             {
                                 ctl.GetExpressionLevelParameters().RemoveParameter(p.ParameterName);
                                 removed = true;
@@ -357,19 +357,19 @@ namespace TallyConsoleApplication
 
                         if (outputType == TallyMapInput.OPDeviceType.UMD_DEVICE)
                         {
-                            exprStyle = (ControlExpression)this._parentTallyMapCtl.TallyMap.DefaultUMDTallyMapStyle;
+                            exprStyle = this._parentTallyMapCtl.TallyMap.DefaultUMDTallyMapStyle;
                         }
                         else if (outputType == TallyMapInput.OPDeviceType.GPI_OUTPUT)
                         {
-                            exprStyle = (ControlExpression)this._parentTallyMapCtl.TallyMap.DefaultGPITallyMapStyle;
+                            exprStyle = this._parentTallyMapCtl.TallyMap.DefaultGPITallyMapStyle;
                         }
                         else if (outputType == TallyMapInput.OPDeviceType.LED_OUTPUT)
                         {
-                            exprStyle = (ControlExpression)this._parentTallyMapCtl.TallyMap.DefaultLEDTallyMapStyle;
+                            exprStyle = this._parentTallyMapCtl.TallyMap.DefaultLEDTallyMapStyle;
                         }
                         else if (outputType == TallyMapInput.OPDeviceType.OUTPUT_CTRL)
                         {
-                            exprStyle = (ControlExpression)this._parentTallyMapCtl.TallyMap.DefaultOpCtlTallyMapStyle;
+                            exprStyle = this._parentTallyMapCtl.TallyMap.DefaultOpCtlTallyMapStyle;
                         }
 
                         //if control style has not been configured, try to automatically select one
@@ -576,7 +576,7 @@ namespace TallyConsoleApplication
             // example, a clip with left 75 and width 100 gives left 60 and right (175/30 = 5, plus
             // 1) × 30 = 180, limited to the grid width.
             int left = ((int)g.VisibleClipBounds.Left / TALLYMAP_GRID_WIDTH) * TALLYMAP_GRID_WIDTH;
-            int right = ((int)((g.VisibleClipBounds.Left + g.VisibleClipBounds.Width) / (float)TALLYMAP_GRID_WIDTH) + 1) * TALLYMAP_GRID_WIDTH;
+            int right = ((int)((g.VisibleClipBounds.Left + g.VisibleClipBounds.Width) / TALLYMAP_GRID_WIDTH) + 1) * TALLYMAP_GRID_WIDTH;
             if (right > this.gridWidth)
             {
                 right = this.gridWidth;
@@ -585,7 +585,7 @@ namespace TallyConsoleApplication
             // The same snapping is done vertically. Cells are square, so the width constant also
             // serves as the row step.
             int top = ((int)g.VisibleClipBounds.Top / TALLYMAP_GRID_WIDTH) * TALLYMAP_GRID_WIDTH;
-            int bottom = ((int)((g.VisibleClipBounds.Top + g.VisibleClipBounds.Height) / (float)TALLYMAP_GRID_WIDTH) + 1) * TALLYMAP_GRID_WIDTH;
+            int bottom = ((int)((g.VisibleClipBounds.Top + g.VisibleClipBounds.Height) / TALLYMAP_GRID_WIDTH) + 1) * TALLYMAP_GRID_WIDTH;
             if (bottom > this.gridHeight)
             {
                 bottom = this.gridHeight;
