@@ -209,34 +209,34 @@ namespace TallyConsoleApplication
                         // each pair is visited twice, once from each side. A conflict is therefore
                         // reported against both rows whenever both devices are in the table being
                         // validated.
-                        if ((object)allPortDeviceList[y] != (object)pd)
+                        if (allPortDeviceList[y] != pd)
                         {
                             // Duplicate names are only errors within the table being validated. A
                             // name reused in another list is flagged only by the virtual GPI rule
                             // below.
-                            if ((allPortDeviceList[y].Name == pd.Name) && ((object)table == (object)allPortDeviceList))
+                            if ((allPortDeviceList[y].Name == pd.Name) && (table == allPortDeviceList))
                             {
                                 validationResult.AddError(portDeviceGridView.GetExclusionPageWithColumn(PortNameColumn.Index), PortNameColumn.Index, x, portDeviceGridView._mappedColumn.DisplayedColumnIndex(PortNameColumn.Index), "Duplicate name found.  Another port device has the same name");
                             }
-                            else if ((allPortDeviceList[y].Name == pd.Name) && (allPortDeviceList[y].Type == PortDeviceType.VIRTUAL_GPI_TCPIP) && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem)
+                            else if ((allPortDeviceList[y].Name == pd.Name) && (allPortDeviceList[y].Type == PortDeviceType.VIRTUAL_GPI_TCPIP) && allPortDeviceList[y].TSISystem == pd.TSISystem)
                             {
                                 validationResult.AddError(portDeviceGridView.GetExclusionPageWithColumn(PortNameColumn.Index), PortNameColumn.Index, x, portDeviceGridView._mappedColumn.DisplayedColumnIndex(PortNameColumn.Index), "Duplicate name found between VGPI port and another device port");
                             }
-                            else if (allPortDeviceList[y].Type == PortDeviceType.PARALLEL_4212 && allPortDeviceList[y].Type == pd.Type && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem)
+                            else if (allPortDeviceList[y].Type == PortDeviceType.PARALLEL_4212 && allPortDeviceList[y].Type == pd.Type && allPortDeviceList[y].TSISystem == pd.TSISystem)
                             {
                                 validationResult.AddError(portDeviceGridView.GetExclusionPageWithColumn(PortNameColumn.Index), PortNameColumn.Index, x, portDeviceGridView._mappedColumn.DisplayedColumnIndex(PortNameColumn.Index), "Cannot define more than one TXI-series port per TSI");
                             }
-                            else if (allPortDeviceList[y].Type == PortDeviceType.VIRTUAL_GPI_TCPIP && allPortDeviceList[y].Type == pd.Type && allPortDeviceList[y].PrimaryCOMPort == pd.PrimaryCOMPort && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem)
+                            else if (allPortDeviceList[y].Type == PortDeviceType.VIRTUAL_GPI_TCPIP && allPortDeviceList[y].Type == pd.Type && allPortDeviceList[y].PrimaryCOMPort == pd.PrimaryCOMPort && allPortDeviceList[y].TSISystem == pd.TSISystem)
                             {
                                 validationResult.AddError(portDeviceGridView.GetExclusionPageWithColumn(PortNameColumn.Index), PortNameColumn.Index, x, portDeviceGridView._mappedColumn.DisplayedColumnIndex(PortNameColumn.Index), "Cannot define more than one virtual GPI port per TSI");
                             }
-                            else if (allPortDeviceList[y].GPIBaseAddress == pd.GPIBaseAddress && Utils.IsNumeric(allPortDeviceList[y].GPIBaseAddress) && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem)
+                            else if (allPortDeviceList[y].GPIBaseAddress == pd.GPIBaseAddress && Utils.IsNumeric(allPortDeviceList[y].GPIBaseAddress) && allPortDeviceList[y].TSISystem == pd.TSISystem)
                             {
                                 validationResult.AddError(portDeviceGridView.GetExclusionPageWithColumn(ParallelAddressColumn.Index), ParallelAddressColumn.Index, x, portDeviceGridView._mappedColumn.DisplayedColumnIndex(ParallelAddressColumn.Index), "Base address cannot be identical for two or more ports on the same TSI");
                             }
                             else if (allPortDeviceList[y].Type == PortDeviceType.PARALLEL_4212 &&
                                 pd.Type == PortDeviceType.VIRTUAL_GPI_TCPIP &&
-                                (object)pd.TSISystem == (object)allPortDeviceList[y].TSISystem)
+                                pd.TSISystem == allPortDeviceList[y].TSISystem)
                             {
                                 int txBase = -1;
                                 int vgpBase = -1;
@@ -266,7 +266,7 @@ namespace TallyConsoleApplication
                                     {
                                         if (txDevice.Port != null)
                                         {
-                                            if ((object)txDevice.Port.TSISystem == (object)pd.TSISystem)
+                                            if (txDevice.Port.TSISystem == pd.TSISystem)
                                             {
                                                 try
                                                 {
@@ -295,7 +295,7 @@ namespace TallyConsoleApplication
                             // The list reference picks the wording of the message and which checks
                             // apply. These checks run even when one of the rules above has already
                             // reported an error for the pair.
-                            if ((object)allPortDeviceList == (object)PortDeviceList.gpiPortDeviceList)
+                            if (allPortDeviceList == PortDeviceList.gpiPortDeviceList)
                             {
                                 if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && allPortDeviceList[y].TSISystem == pd.TSISystem && allPortDeviceList[y].PortUsage != null)
                                 {
@@ -330,11 +330,11 @@ namespace TallyConsoleApplication
                                     }
                                 }
                             }
-                            else if ((object)allPortDeviceList == (object)PortDeviceList.umdPortDeviceList)
+                            else if (allPortDeviceList == PortDeviceList.umdPortDeviceList)
                             {
                                 // PortUsage on both devices is required because the conflict
                                 // helpers read compareToPD.PortUsage without a null check.
-                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem && allPortDeviceList[y].PortUsage != null && pd.PortUsage != null)
+                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && allPortDeviceList[y].TSISystem == pd.TSISystem && allPortDeviceList[y].PortUsage != null && pd.PortUsage != null)
                                 {
                                     if (CurrentHasPrimaryCOMPortConflict(pd, allPortDeviceList[y]))
                                     {
@@ -375,9 +375,9 @@ namespace TallyConsoleApplication
                                     }
                                 }
                             }
-                            else if ((object)allPortDeviceList == (object)PortDeviceList.rtrPortDeviceList || (object)allPortDeviceList == (object)PortDeviceList.swrPortDeviceList)
+                            else if (allPortDeviceList == PortDeviceList.rtrPortDeviceList || allPortDeviceList == PortDeviceList.swrPortDeviceList)
                             {
-                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && (object)allPortDeviceList[y].TSISystem == (object)pd.TSISystem && allPortDeviceList[y].PortUsage != null && pd.PortUsage != null)
+                                if (pd.TSISystem != null && allPortDeviceList[y].TSISystem != null && allPortDeviceList[y].TSISystem == pd.TSISystem && allPortDeviceList[y].PortUsage != null && pd.PortUsage != null)
                                 {
                                     ResourceDeviceTemplate.ResourceDeviceInfo resourceDeviceInfo0 = allPortDeviceList[y].GetResourceDeviceInfo();
                                     ResourceDeviceTemplate.ResourceDeviceInfo resourceDeviceInfo1 = null;
