@@ -543,11 +543,11 @@ namespace TallyConsoleApplication
                             // Save As instead.
                             if (Config.DisableSaveInMenu)
                             {
-                                saveAsToolStripMenuItem_Click(sender, (EventArgs)e);
+                                saveAsToolStripMenuItem_Click(sender, e);
                             }
                             else
                             {
-                                saveToolStripMenuItem_Click(sender, (EventArgs)e);
+                                saveToolStripMenuItem_Click(sender, e);
                             }
                         }
                         else if (dr == DialogResult.Cancel)
@@ -562,11 +562,11 @@ namespace TallyConsoleApplication
                     {
                         if (Config.DisableSaveInMenu)
                         {
-                            saveAsToolStripMenuItem_Click(sender, (EventArgs)e);
+                            saveAsToolStripMenuItem_Click(sender, e);
                         }
                         else
                         {
-                            saveToolStripMenuItem_Click(sender, (EventArgs)e);
+                            saveToolStripMenuItem_Click(sender, e);
                         }
                     }
                 }

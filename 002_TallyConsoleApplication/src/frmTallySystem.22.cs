@@ -169,17 +169,17 @@ namespace TallyConsoleApplication
                         int i;
                         for (i = 0; i < ResourceDeviceTemplate.RDSwitcherList.Count; i++)
                         {
-                            combinedDeviceList.Add((DeviceTemplateInfo)ResourceDeviceTemplate.RDSwitcherList[i]);
+                            combinedDeviceList.Add(ResourceDeviceTemplate.RDSwitcherList[i]);
                         }
 
                         for (i = 0; i < ResourceDeviceTemplate.RDRouterList.Count; i++)
                         {
-                            combinedDeviceList.Add((DeviceTemplateInfo)ResourceDeviceTemplate.RDRouterList[i]);
+                            combinedDeviceList.Add(ResourceDeviceTemplate.RDRouterList[i]);
                         }
 
                         for (i = 0; i < ResourceDeviceTemplate.RDCPanelList.Count; i++)
                         {
-                            combinedDeviceList.Add((DeviceTemplateInfo)ResourceDeviceTemplate.RDCPanelList[i]);
+                            combinedDeviceList.Add(ResourceDeviceTemplate.RDCPanelList[i]);
                         }
 
                         for (i = 0; i < StatusDeviceTemplate.umdDeviceList.Count; i++)

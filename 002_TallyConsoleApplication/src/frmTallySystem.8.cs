@@ -704,7 +704,7 @@ namespace TallyConsoleApplication
             // that are not Parallel4212Device are skipped.
             PortDeviceList.BuildBasePortAddress();
             for (int i = 0; i < args.Length; i++) {
-                object objectInfo = (object)args[i];
+                object objectInfo = args[i];
                 if (objectInfo is Parallel4212Device) {
                     tsi.scheduler.ScheduleUpdateParallel4212Device((Parallel4212Device)objectInfo, PortDeviceList.basePortAddressTable, 1, 1);
                 }
@@ -715,7 +715,7 @@ namespace TallyConsoleApplication
             PortDeviceList.BuildBasePortAddress();
 
             for (int i = 0; i < args.Length; i++) {
-                object objectInfo = (object)args[i];
+                object objectInfo = args[i];
                 if (objectInfo is UpdateVirtualGPIOutputWrapper) {
                     UpdateVirtualGPIOutputWrapper objInfoWrapper = (UpdateVirtualGPIOutputWrapper)objectInfo;
                     // The scheduler gets the device index plus one, so a zero-based index of 0 is
