@@ -27,7 +27,7 @@ namespace TallyConsoleApplication
             {
                 // Nodes that would land past the last row are dropped, not appended. For example,
                 // dropping 10 nodes on row 95 of a 100-row table fills rows 95 to 99 only.
-                if ((int)(dragDropRecord.dropRowIndex + oi) >= datasource.Count)
+                if (dragDropRecord.dropRowIndex + oi >= datasource.Count)
                     break;
 
                 IMonitorControl m = (IMonitorControl)datasource[dragDropRecord.dropRowIndex + oi];
@@ -841,13 +841,13 @@ namespace TallyConsoleApplication
                         // device therefore drops every parameter that uses any of its GPIs.
                         if (p.objectReference is GPISpec)
                         {
-                            if ((object)((GPISpec)(p.objectReference)).GPIPortDevice == objectReference)
+                            if (((GPISpec)(p.objectReference)).GPIPortDevice == objectReference)
                                 flagToDelete = true;
                         }
                         else
                             if (p.objectReference is GPIGroupSpec)
                             {
-                                if ((object)((GPIGroupSpec)(p.objectReference)).GPIPortDevice == objectReference)
+                                if (((GPIGroupSpec)(p.objectReference)).GPIPortDevice == objectReference)
                                     flagToDelete = true;
                             }
                             else

@@ -356,7 +356,7 @@ namespace TallyConsoleApplication
 
             LayoutGrid layoutSource = ((CPLayoutControl)sender).LayoutSource;
 
-            _PanelObject pObj = panelObject as _PanelObject;
+            _PanelObject pObj = panelObject;
             _ButtonOverlay bOverlay = pObj.GetButtonOverlay(virtualMouseLocation);
             if (bOverlay != null && _PanelObject.IsLcpObject(pObj))
             {
@@ -401,7 +401,7 @@ namespace TallyConsoleApplication
                             }
                         }
 
-                        _PanelObject pObj = panelObject as _PanelObject;
+                        _PanelObject pObj = panelObject;
                         _ButtonOverlay bOverlay = pObj.GetButtonOverlay(mLoc);
 
                         if (bOverlay != null)
@@ -542,7 +542,7 @@ namespace TallyConsoleApplication
                     panelObject = ((CPLayoutControl)sender).GetPanelObject(mLoc);
                     if (panelObject != null && ((CPLayoutControl)sender).SelectedSubComponent)
                     {
-                        RCPButtonOverlay bOverlay = (RCPButtonOverlay)(((_PanelObject)(panelObject)).GetButtonOverlay(mLoc));
+                        RCPButtonOverlay bOverlay = (RCPButtonOverlay)(panelObject.GetButtonOverlay(mLoc));
                         if (bOverlay != null && bOverlay.PButton != null && bOverlay.PButton.Group == ((CPLayoutControl)sender).ReOrderGroup)
                         {
                             // Button selection mirrors pending-order membership, so the two must
@@ -919,7 +919,7 @@ namespace TallyConsoleApplication
                                 {
                                     if (bOverlay.PButton != null)
                                     {
-                                        Rectangle boundary = new Rectangle((int)bOverlay.Boundary.X - least_x, (int)bOverlay.Boundary.Y - least_y,
+                                        Rectangle boundary = new Rectangle(bOverlay.Boundary.X - least_x, bOverlay.Boundary.Y - least_y,
                                         bOverlay.Width, bOverlay.Height);
                                         bOverlay.PaintOverlay(newGraphics, boundary);
                                     }

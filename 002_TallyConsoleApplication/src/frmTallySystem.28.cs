@@ -720,7 +720,7 @@ namespace TallyConsoleApplication
             {
                 tmplist.Add(cm.GetTallyMapInputs());
             }
-            ControlExpression ctrlExpr = (ControlExpression)sdce;
+            ControlExpression ctrlExpr = sdce;
             if (exprType == (int)Constants.ExpressTypeIndex.UMDExpressionType)
             {
                 foreach (UMDDevice cm in Tables.umdDeviceList)
@@ -982,7 +982,7 @@ namespace TallyConsoleApplication
             int localHbDataCount = 0;
 
 
-            frmTallySystem main = (frmTallySystem)this;
+            frmTallySystem main = this;
 
             foreach (TSISystem tsi in list)
             {

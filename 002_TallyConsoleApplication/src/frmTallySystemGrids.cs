@@ -384,7 +384,7 @@ namespace TallyConsoleApplication
                             // Compared by reference, not by name, so only the exact resource item
                             // this source created is removed, even if another input has the same
                             // name.
-                            if ((object)foundSwitcher[null]._resourceItemInList[i] == (object)src.referencedResourceItem)
+                            if (foundSwitcher[null]._resourceItemInList[i] == src.referencedResourceItem)
                             {
                                 Tables.Remove(foundSwitcher[null]._resourceItemInList, foundSwitcher[null]._resourceItemInList[i]);
                                 break;
