@@ -497,9 +497,9 @@ namespace TallyConsoleApplication
             tsiTreeView.Nodes.Add("Undiscovered TSIs");
             tsiTreeView.Nodes.Add("Current Session TSIs");
 
-            tsiTreeView.Nodes[0].NodeFont = new System.Drawing.Font("Arial", (float)9, System.Drawing.FontStyle.Bold);
-            tsiTreeView.Nodes[1].NodeFont = new System.Drawing.Font("Arial", (float)9, System.Drawing.FontStyle.Bold);
-            tsiTreeView.Nodes[2].NodeFont = new System.Drawing.Font("Arial", (float)9, System.Drawing.FontStyle.Bold);
+            tsiTreeView.Nodes[0].NodeFont = new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Bold);
+            tsiTreeView.Nodes[1].NodeFont = new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Bold);
+            tsiTreeView.Nodes[2].NodeFont = new System.Drawing.Font("Arial", 9, System.Drawing.FontStyle.Bold);
             tsiTreeView.Nodes[0].Expand();
             tsiTreeView.Nodes[1].Expand();
             tsiTreeView.Nodes[2].Expand();

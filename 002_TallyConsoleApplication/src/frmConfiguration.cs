@@ -355,9 +355,9 @@ namespace TallyConsoleApplication
             // meaning of each index depends on the order of the combo items.
             Config.StyleADefaultIdx = styleADefaultCombo.SelectedIndex;
             Config.StyleBDefaultIdx = styleBDefaultCombo.SelectedIndex;
-            Config.GpioDeviceEnableFirmwareSupport = (int)GPIODeviceEnableFirmwareSupport_ComboBox.SelectedIndex;
-            Config.Gpi3rdPartyFirmwareSupport = (int)Gpi3rdPartyFirmwareSupport_comboBox.SelectedIndex;
-            Config.RedisWebconsoleFirmwareSupport = (int)RedisWebconsoleFirmwareSupport_comboBox.SelectedIndex;
+            Config.GpioDeviceEnableFirmwareSupport = GPIODeviceEnableFirmwareSupport_ComboBox.SelectedIndex;
+            Config.Gpi3rdPartyFirmwareSupport = Gpi3rdPartyFirmwareSupport_comboBox.SelectedIndex;
+            Config.RedisWebconsoleFirmwareSupport = RedisWebconsoleFirmwareSupport_comboBox.SelectedIndex;
             Config.CustomInterfaceFile = customInterfaceBox.Text;
             Config.StartupSessionFile = startupSessionBox.Text;
             Config.AddStatusDevicePrefix = addStatusDevicePrefix.Checked;

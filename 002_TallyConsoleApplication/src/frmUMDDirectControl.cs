@@ -252,7 +252,7 @@ namespace TallyConsoleApplication
                         if ((tsi != null) && tsi.TSISocket.IsConnected())
                         {
                             // add to the buffer
-                            tsi.scheduler.ScheduleUpdateDirectDisplayMessage(device, (object)(byte)e.KeyChar);
+                            tsi.scheduler.ScheduleUpdateDirectDisplayMessage(device, (byte)e.KeyChar);
                         }
 
                     }
@@ -334,7 +334,7 @@ namespace TallyConsoleApplication
                     TSISystem tsi = device.Port.TSISystem;
                     if ((tsi != null) && tsi.TSISocket.IsConnected())
                     {
-                        tsi.scheduler.ScheduleUpdateDirectDisplayMessage(device, (object)singleChar);
+                        tsi.scheduler.ScheduleUpdateDirectDisplayMessage(device, singleChar);
                     }
 
                 }
