@@ -48,7 +48,7 @@ namespace TallyConsoleApplication
 			_src = src;
 			// The cast runs before the null check, so a null source still gives a null ri and a
 			// null _iospec.
-			ri = (ResourceItem)src;
+			ri = src;
 
 			// Create a new IOSpec item to refer to the named resource
 			if (src != null)

@@ -398,7 +398,7 @@ namespace TallyConsoleApplication
 					}
 					else
 					{
-						UMDDevice newUmd = umdDevice.Clone() as UMDDevice;
+						UMDDevice newUmd = umdDevice.Clone();
 						newUmd.ControlStyleName = 
 							(((StatusDeviceControlExpression)ddObject.Reference[0].reference).Name);
                         newUmd.Section = umdSection;
@@ -448,7 +448,7 @@ namespace TallyConsoleApplication
                     }
                     else
 					{
-						UMDDevice newUmd = umdDevice.Clone() as UMDDevice;
+						UMDDevice newUmd = umdDevice.Clone();
 						newUmd.Section = umdSection;
 						Tables.Add(Tables.umdDeviceList, newUmd);
 						// create this entry on system, and eventually link... (as new entry)

@@ -103,7 +103,7 @@ namespace TallyConsoleApplication
 			if (Utils.ReadSwitcherRouterName(iospec, ref resourceDevice, ref level, ref io))
 			{
 				
-				_resourceDevice = (TopologyObject)Tables.GetSwitcherRouterEntry(resourceDevice);
+				_resourceDevice = Tables.GetSwitcherRouterEntry(resourceDevice);
 				_io = io;
 				_level = level;
 				if (_resourceDevice != null && !string.IsNullOrEmpty(_io))

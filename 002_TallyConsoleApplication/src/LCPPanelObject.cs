@@ -40,7 +40,7 @@ namespace TallyConsoleApplication
         public LCPLayout LCPPanelLayoutWall
         {
             get { return (LCPLayout)_cpLayout; }
-            set { _cpLayout = (LCPLayout)value; }
+            set { _cpLayout = value; }
         }
 
         public LCPDevice AssignedLcpDevice

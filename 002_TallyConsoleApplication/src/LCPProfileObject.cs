@@ -58,7 +58,7 @@ namespace TallyConsoleApplication
         public LCPLayout LCPProfileLayoutWall
         {
             get { return (LCPLayout)_cpLayout; }
-            set { _cpLayout = (LCPLayout)value; }
+            set { _cpLayout = value; }
         }
 
         public LCPProfile Profile

@@ -315,7 +315,7 @@ namespace TallyConsoleApplication
             cloneMap[this] = cloned;
 
             // Now clone all referenced objects.
-            cloned._port = (this._port != null) ? (PortDevice)(this._port.Clone()) : null;
+            cloned._port = (this._port != null) ? this._port.Clone() : null;
             // Hashtable.Clone is shallow: the copy has its own table but holds the same
             // GPIInputDefinition objects.
             cloned._pkGPIInputDefHash = (Hashtable)(this._pkGPIInputDefHash.Clone());

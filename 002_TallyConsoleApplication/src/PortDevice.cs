@@ -412,7 +412,7 @@ namespace TallyConsoleApplication
 				else if (Type == PortDeviceType.PARALLEL_FUTURE) 
 					deviceInfo = (DeviceTemplateInfo) frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["FUTURE_PARALLEL_INTERFACE"];
 				else if (Type == PortDeviceType.UMD) 
-					deviceInfo = (DeviceTemplateInfo) frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceInfoByAlias(value);
+					deviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceInfoByAlias(value);
                 else if (Type == PortDeviceType.RCP)
 					deviceInfo = (DeviceTemplateInfo)frmTallySystem.mainFormControl.GetResourceDeviceLibrary().GetResourceDeviceTable()["IMAGE_VIDEO_RCP_COM"];
                 else if (Type == PortDeviceType.LCP)

@@ -24,7 +24,7 @@ namespace TallyConsoleApplication
         public override void CopyTo(TableEntry e)
         {
             // Throws InvalidCastException unless e is a TallyType.
-            base.CopyTo((TableEntry)e);
+            base.CopyTo(e);
             ((TallyType)e)._pkType = _pkType;
  
         }
