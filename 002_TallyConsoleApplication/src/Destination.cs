@@ -38,7 +38,7 @@ namespace TallyConsoleApplication
 			originalStyleControl = monitorControl;
 
 			_rawExpression = new DescriptiveExpression();
-			userRawControlRTF.Font = new Font("Tahoma", (float)9);
+			userRawControlRTF.Font = new Font("Tahoma", 9);
 			userRawControlRTF.Multiline = false;
 
 			_uniqueID = System.Guid.NewGuid();

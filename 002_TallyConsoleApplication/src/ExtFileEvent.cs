@@ -302,7 +302,7 @@ namespace TallyConsoleApplication
             {
                 Thread thread = new Thread(task.Event) { IsBackground = true };
                 Utils.WriteDebugOutput("Starting Redis thread for " + task.IpAddress, Utils.__FUNCTION__("SubscribeToRedis"), Utils.__LINE__(), true);
-                thread.Start (task as threadParameter);
+                thread.Start (task);
             }
         }
 

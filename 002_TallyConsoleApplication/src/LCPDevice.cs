@@ -9,7 +9,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// Reserved device and output codes passed to the base class for every LCP device.
         /// </summary>
-        static char _reservedGPIOdevice = (char)'M';
+        static char _reservedGPIOdevice = 'M';
         static char _reservedGPOcode = 'm';
 
         private PrimaryKeyType _pkType;

@@ -45,7 +45,7 @@ namespace TallyConsoleApplication
             {
                 for( int col = 0 ; col < columnMap.Count ; col++ )
                 {
-                    if ( ( (DataGridViewColumn)columnMap[col]).Index == i )
+                    if ( columnMap[col].Index == i )
                     {
                         return col;
                     }
@@ -60,7 +60,7 @@ namespace TallyConsoleApplication
         {
             if ( virtIdx < columnMap.Count )
             {
-                return ( (DataGridViewColumn)columnMap[virtIdx]).Index;
+                return columnMap[virtIdx].Index;
             }
 
             // Returns -1 when the displayed index is at or past the count of visible columns.

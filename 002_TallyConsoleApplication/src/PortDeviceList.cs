@@ -405,7 +405,7 @@ namespace TallyConsoleApplication
                 return Convert.ToInt32(idx);
 
             }
-            val += ((int)idx[0] - 65 + 10) * 10;
+            val += (idx[0] - 65 + 10) * 10;
             val += Convert.ToInt32(idx[1].ToString());
             return val;
         }

@@ -653,7 +653,7 @@ namespace TallyConsoleApplication
                     ListSortDirection itemL = itemSbl.DynamicColSortOrder == SortOrder.Ascending ? 
                         ListSortDirection.Ascending
                         : ListSortDirection.Descending;
-                    itemTab.SortDynamicColumnManually(itemC, (ListSortDirection)itemL);
+                    itemTab.SortDynamicColumnManually(itemC, itemL);
                 }
             }
         }

@@ -108,7 +108,7 @@ namespace TallyConsoleApplication
             UMDDevice umd = (UMDDevice)this.MemberwiseClone();
             // Returns null unless port, raw expression and tally area are all set. Because of that
             // check, the null branches below are never taken.
-            if (!Utils.Valid( (int)1 != 0 && _port != null && _rawExpression != null && _tallyArea != null, "Object clone failed", true, Utils.LogTarget.ERRLOG, "Clone2", 126))
+            if (!Utils.Valid( 1 != 0 && _port != null && _rawExpression != null && _tallyArea != null, "Object clone failed", true, Utils.LogTarget.ERRLOG, "Clone2", 126))
                 return null;
             if (_port != null)
                 umd._port = _port.Clone();

@@ -54,7 +54,7 @@ namespace TallyConsoleApplication
         /// WriteErrorLog8 (bit 9) and WriteErrorLog9 (bit 10) pass. WriteErrorLog1, 2, 3, 4, 5 and
         /// WriteBytes1 stay silent until their bit is set at run time.
         /// </summary>
-        public static int ErrorLogVerbosity = (int)(
+        public static int ErrorLogVerbosity = (
                                                       (1 << 7)
                                                       | (1 << 9)
                                                       | (1 << 10)
@@ -2050,8 +2050,8 @@ namespace TallyConsoleApplication
 
             foreach (byte B in Bytes)
             {
-                Result.Append(HexAlphabet[(int)(B >> 4)]);
-                Result.Append(HexAlphabet[(int)(B & 0xF)]);
+                Result.Append(HexAlphabet[B >> 4]);
+                Result.Append(HexAlphabet[B & 0xF]);
             }
 
             return Result.ToString();
