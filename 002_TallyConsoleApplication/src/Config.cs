@@ -1135,7 +1135,7 @@ namespace TallyConsoleApplication
                 // Both this read and the repeat further down default to the install folder.
                 // Configuration.xml is read from and written to this folder.
                 Load(key, SAVE_CONFIG_FOLDER, ref SavedCfgFolder, InstallFolder, Convert.ToString);
-                Load(key, ERROR_LOG_VERBOSITY, ref Utils.ErrorLogVerbosity, 1664, Convert.ToInt32);
+                Load(key, ERROR_LOG_VERBOSITY, ref Utils.ErrorLogVerbosity, Constants.DefaultErrorLogVerbosity, Convert.ToInt32);
 
                 Load(key, LICENSE_TIMEOUT, ref LicenseTimeout, 5000, Convert.ToInt32);
                 Load(key, LOCAL_BACKUP_FOLDER, ref LocalBackupFolder, InstallFolder, Convert.ToString);

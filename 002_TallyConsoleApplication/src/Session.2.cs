@@ -159,7 +159,7 @@ namespace TallyConsoleApplication
 								// Files stamped later than this fixed build date prompt the user.
 								// Equal or earlier dates load silently; for example a file dated
 								// 04-15-2025 passes and one dated 04-17-2025 asks.
-								DateTime thisBuildDate = DateTime.Parse("04-16-2025", System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
+								DateTime thisBuildDate = DateTime.Parse(Build.BUILD_DATE, System.Globalization.CultureInfo.CreateSpecificCulture("en-US"));
 
 								if (sessionBuildDate > thisBuildDate)
 								{

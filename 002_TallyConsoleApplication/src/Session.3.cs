@@ -47,7 +47,7 @@ namespace TallyConsoleApplication
                     }
 
                     sessionWriter.WriteStartElement("saved_build_date");
-                    sessionWriter.WriteString(DateTime.Parse("04-16-2025", System.Globalization.CultureInfo.CreateSpecificCulture("en-US")).ToString("MM-dd-yyyy"));
+                    sessionWriter.WriteString(DateTime.Parse(Build.BUILD_DATE, System.Globalization.CultureInfo.CreateSpecificCulture("en-US")).ToString("MM-dd-yyyy"));
                     sessionWriter.WriteEndElement();
 
                     // Every Save* call up to the matching WriteEndElement writes a child of

@@ -114,7 +114,7 @@ namespace TallyConsoleApplication
                     StreamWriter sw = new StreamWriter(dumpFileName, true);
                     sw.WriteLine("======================================================>");
                     sw.WriteLine("[" + DateTime.Now.ToString() + "]");
-                    sw.WriteLine("Build: 04-16-2025 (" + 10167 + ")");
+                    sw.WriteLine("Build: " + Build.BUILD_DATE + " (" + Build.BUILD_NUMBER + ")");
                     if (!string.IsNullOrEmpty(fnc))
                     {
                         sw.WriteLine("Location: [" + fnc + "]-[" + line + "]: progress:[" + progress + "] ");
