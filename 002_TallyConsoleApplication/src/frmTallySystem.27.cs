@@ -824,7 +824,7 @@ namespace TallyConsoleApplication
                         // Numbers 103 to 122 match only a device set to use TCP/IP. Any other
                         // number, including a negative one, finds no match, so the call has no
                         // effect.
-                        if (commPortNumber >= 103 && commPortNumber <= 122 && device.Port.PortUsage.UseTCPIP)
+                        if (commPortNumber >= Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MIN && commPortNumber <= Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MAX && device.Port.PortUsage.UseTCPIP)
                         {
                             LocateAndSetGPIOutputStatus(device, gpiOutputName, gpiOutputColor, result);
                             return;

@@ -126,7 +126,7 @@ namespace TallyConsoleApplication
                         if (LocateAndSetGPIInputStatus(pd, address, result, __FUNCTION__("SetGPIInputStatusInTreeView"), __LINE__(33008)))
                             return;
                     }
-                    else if(commPortNumber>=103 && commPortNumber<= 122) // GPIOut Port From 103 to 121
+                    else if(commPortNumber>=Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MIN && commPortNumber<= Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MAX) // GPIOut Port From 103 to 121
                     {
                         if (!pd.Port.PortUsage.UseTCPIP)
                             continue;
@@ -167,7 +167,7 @@ namespace TallyConsoleApplication
 
                 }
 
-                else if(commPortNumber >=103 && commPortNumber <= 122) // GPIOut Port From 103 to 121
+                else if(commPortNumber >=Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MIN && commPortNumber <= Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MAX) // GPIOut Port From 103 to 121
                 {
                     if (LocateAndSetGPIInputStatus(gpiuTmp.InterfaceUnit, address, result, __FUNCTION__("SetGPIInputStatusInTreeView"), __LINE__(33075)))
                         return;
