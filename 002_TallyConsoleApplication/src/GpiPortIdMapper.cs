@@ -35,13 +35,13 @@ namespace TallyConsoleApplication
 
         public void Clear()
         {
-            GpiPortId = 103;
+            GpiPortId = Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MIN;
             ht.Clear();
         }
 
         public GpiPortSet()
         {
-            GpiPortId = 103;
+            GpiPortId = Constants.GPI_3RD_PARTY_DGDT_PORT_ID_MIN;
             Utils.WriteDebugOutput27(
                     $"{Path.GetFileName(Utils.__FILE__())} {Utils.__LINE__()} (new) ");
 
