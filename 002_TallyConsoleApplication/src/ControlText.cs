@@ -224,7 +224,7 @@ namespace TallyConsoleApplication
 							{
 								// Character 219 becomes one inverted space emitted as its own
 								// block.
-								if (chr == 219)
+								if (chr == Constants.CHR_INVERT_COLOUR_VALUE)
 								{
 									// inverted contol text block, make it a separate one
 									// first turn on inverted bit
