@@ -496,13 +496,13 @@ namespace TallyConsoleApplication
                     }
                     if (!string.IsNullOrEmpty(interconnect.Name))
                     {
-                        if (interconnect.Name.Length > 40)
+                        if (interconnect.Name.Length > Constants.MAX_SIGNAL_NAME_LENGTH)
                         {
                             result.AddError(signalGridView.GetExclusionPageWithColumn(SignalNameColumn.Index),
                                             SignalNameColumn.Index,
                                             row,
                                             this.signalGridView._mappedColumn.DisplayedColumnIndex(SignalNameColumn.Index),
-                                            "Signal name cannot exceed " + 40.ToString() + " characters");
+                                            "Signal name cannot exceed " + Constants.MAX_SIGNAL_NAME_LENGTH.ToString() + " characters");
                         }
                     }
                 }
@@ -753,7 +753,7 @@ namespace TallyConsoleApplication
                         {
                             foreach (string levelName in rdevice.Levels.GetLevels())
                             {
-                                if (levelName.Length > 40)
+                                if (levelName.Length > Constants.MAX_LEVEL_NAME_LENGTH)
                                 {
                                     lengthSuccess = false;
                                     break;
@@ -774,7 +774,7 @@ namespace TallyConsoleApplication
                                         RouterLevelColumn.Index,
                                         row,
                                         this.portDeviceGridView._mappedColumn.DisplayedColumnIndex(RouterLevelColumn.Index),
-                                        string.Format("Level name exceeds {0} characters", 40));
+                                        string.Format("Level name exceeds {0} characters", Constants.MAX_LEVEL_NAME_LENGTH));
                     }
 
                     if (!success)
