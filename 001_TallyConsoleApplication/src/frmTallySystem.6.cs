@@ -556,14 +556,14 @@ namespace TallyConsoleApplication
 					"Name cannot end with a space"
 				);
 			}
-			else if( item.Name.Length > 40 )
+			else if( item.Name.Length > Constants.MAX_IO_NAME_LENGTH )
 			{
 				vr.AddError (
 					resIOGridView.GetExclusionPageWithColumn ( ResourceIONameColumn.Index ),
 					ResourceIONameColumn.Index,
 					row,
 					resIOGridView._mappedColumn.DisplayedColumnIndex ( ResourceIONameColumn.Index ),
-					String.Format ( "Input name cannot exceed {0} characters", 40 )
+					String.Format ( "Input name cannot exceed {0} characters", Constants.MAX_IO_NAME_LENGTH )
 				);
 			}
 
@@ -616,14 +616,14 @@ namespace TallyConsoleApplication
 					}
 				}
 			}
-			else if( item.ShortName != null && item.ShortName.Length > 80 )
+			else if( item.ShortName != null && item.ShortName.Length > Constants.MAX_LONG_SHORT_NAME_LENGTH )
 			{
 				vr.AddError (
 					resIOGridView.GetExclusionPageWithColumn ( ResourceIOShortNameColumn.Index ),
 					ResourceIOShortNameColumn.Index,
 					row,
 					resIOGridView._mappedColumn.DisplayedColumnIndex ( ResourceIOShortNameColumn.Index ),
-					String.Format ( "Short name cannot exceed {0} characters", 80 )
+					String.Format ( "Short name cannot exceed {0} characters", Constants.MAX_LONG_SHORT_NAME_LENGTH )
 				);
 			}
 
@@ -654,14 +654,14 @@ namespace TallyConsoleApplication
 					}
 				}
 			}
-			else if( item.LongName != null && item.LongName.Length > 80 )
+			else if( item.LongName != null && item.LongName.Length > Constants.MAX_LONG_SHORT_NAME_LENGTH )
 			{
 				vr.AddError (
 					resIOGridView.GetExclusionPageWithColumn ( this.ResourceIOLongNameColumn.Index ),
 					ResourceIOLongNameColumn.Index,
 					row,
 					resIOGridView._mappedColumn.DisplayedColumnIndex ( ResourceIOLongNameColumn.Index ),
-					String.Format ( "Long name cannot exceed {0} characters", 80 )
+					String.Format ( "Long name cannot exceed {0} characters", Constants.MAX_LONG_SHORT_NAME_LENGTH )
 				);
 			}
 			return vr;
