@@ -24,11 +24,11 @@ namespace TallyConsoleApplication
                 returnResult.AddError(sourceGridView.GetExclusionPageWithColumn(sourceGridView.PrimaryColumnIndex), sourceGridView.PrimaryColumnIndex, row,
                     sourceGridView._mappedColumn.DisplayedColumnIndex(sourceGridView.PrimaryColumnIndex), "Name cannot end with a space");
             }
-            else if (("*_DA" + "::").Length + src.Name.Length > 40)
+            else if ((Constants.DA_DEVICE_NAME + "::").Length + src.Name.Length > Constants.MAX_SOURCE_NAME_LENGTH)
             {
                 // This repeats the arithmetic of the condition so the message shows the limit of
                 // 34 rather than 40.
-                int maxSrcNameLength = 40 - ("*_DA" + "::").Length;
+                int maxSrcNameLength = Constants.MAX_SOURCE_NAME_LENGTH - (Constants.DA_DEVICE_NAME + "::").Length;
 
                 returnResult.AddError(sourceGridView.GetExclusionPageWithColumn(sourceGridView.PrimaryColumnIndex), sourceGridView.PrimaryColumnIndex, row,
                     sourceGridView._mappedColumn.DisplayedColumnIndex(sourceGridView.PrimaryColumnIndex), "Source name cannot exceed " + maxSrcNameLength + " characters");
