@@ -866,11 +866,11 @@ namespace TallyConsoleApplication
                                 // Long names are shortened to the first part plus "...": a file
                                 // name over 40 characters is shown alone after the root, for
                                 // example "&1 C:\...\name.cfg".
-                                if (filename.Length > 40)
+                                if (filename.Length > Constants.MRU_DISPLAY_LENGTH)
                                 {
                                     text = String.Format("&{0} {1}...\\{2}", idx + 1, firstPart, filename);
                                 }
-                                else if (item.Length > 40)
+                                else if (item.Length > Constants.MRU_DISPLAY_LENGTH)
                                 {
                                     int startIndex = secondSlashPos + 1;
                                     // Looks for the first backslash whose remaining tail is under
@@ -878,7 +878,7 @@ namespace TallyConsoleApplication
                                     for (; startIndex < item.Length; ++startIndex)
                                     {
                                         startIndex = item.IndexOf('\\', startIndex);
-                                        if (startIndex == -1 || startIndex == lastSlashPos || item.Substring(startIndex).Length < 40)
+                                        if (startIndex == -1 || startIndex == lastSlashPos || item.Substring(startIndex).Length < Constants.MRU_DISPLAY_LENGTH)
                                         {
                                             break;
                                         }
