@@ -28,7 +28,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// 26 is the baseline name length. A firmware value only replaces it when it is larger.
         /// </summary>
-        public int MaxStatusDeviceNameLength = 26;
+        public int MaxStatusDeviceNameLength = Constants.MAX_STAT_DEV_NAME_LENGTH;
 
         public Tsi4000FirmwareProperties(String IPAddress, frmTallySystem _ts)
         {
