@@ -122,7 +122,7 @@ namespace TallyConsoleApplication
                             // it, and after that each unit can only lower it, so the limit tends
                             // to follow the smallest unit over 26. For example, units reporting 40
                             // and then 32 leave it at 32.
-                            if (frmTallySystem.MaxStatusDeviceNamelength == 26)
+                            if (frmTallySystem.MaxStatusDeviceNamelength == Constants.MAX_STAT_DEV_NAME_LENGTH)
                             {
                                 if (len > frmTallySystem.MaxStatusDeviceNamelength)
                                     frmTallySystem.MaxStatusDeviceNamelength = len;
@@ -132,7 +132,7 @@ namespace TallyConsoleApplication
 
                             // The per-unit limit does not follow the shared rule. It takes any
                             // reported value above 26 and otherwise stays at 26.
-                            MaxStatusDeviceNameLength = len > 26 ? len : MaxStatusDeviceNameLength;
+                            MaxStatusDeviceNameLength = len > Constants.MAX_STAT_DEV_NAME_LENGTH ? len : MaxStatusDeviceNameLength;
                         }
                     }
                     else if (s.Contains("FirmwareTime:"))

@@ -64,7 +64,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// Upper bound on the characters of a device name shown in the status display.
         /// </summary>
-        public static int MaxStatusDeviceNamelength = 26;
+        public static int MaxStatusDeviceNamelength = Constants.MAX_STAT_DEV_NAME_LENGTH;
 
         /// <summary>
         /// Ties a validation section to its row and table checks, the list they run over and the
