@@ -47,7 +47,7 @@ namespace TallyConsoleApplication
 			
 			// Port index 15 adds the address to the key, so each address on that port gets its own
 			// entry. Any other port keeps only its smallest address.
-			String key = (portIndex != (int) 15) ? portIndex.ToString():portIndex.ToString() + address.ToString();
+			String key = (portIndex != Constants.GPI_3RD_PARTY_PORT_IDENTIFIER) ? portIndex.ToString():portIndex.ToString() + address.ToString();
 
             if (!_tsi.ContainsKey(tsiName))
 			{
