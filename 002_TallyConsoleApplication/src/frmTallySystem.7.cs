@@ -713,17 +713,17 @@ namespace TallyConsoleApplication
                 if (parentTreeNode != null)
                 {
 
-                    string iii = NodeName.Generate("Layout", "TallyArea", tallyArea.Name);
-                    TreeNode[] searchNodes = parentTreeNode.Nodes.Find(iii, false);
+                    string nodeKey = NodeName.Generate("Layout", "TallyArea", tallyArea.Name);
+                    TreeNode[] searchNodes = parentTreeNode.Nodes.Find(nodeKey, false);
 
                     if (searchNodes.Length != 0)
                     {
                         TreeNode ourTallyAreaNode = searchNodes[0];
 
-                        iii = NodeName.Generate("Layout", "TallyType", tallyArea.Name + "::" + tallyType.Name);
+                        nodeKey = NodeName.Generate("Layout", "TallyType", tallyArea.Name + "::" + tallyType.Name);
                         // The type node is looked up by the "area::type" key produced when types
                         // are added.
-                        searchNodes = ourTallyAreaNode.Nodes.Find(iii, false);                       // search for the tally type node
+                        searchNodes = ourTallyAreaNode.Nodes.Find(nodeKey, false);                       // search for the tally type node
 
                         if (searchNodes.Length != 0)
                         {
@@ -756,9 +756,9 @@ namespace TallyConsoleApplication
                                 {
                                     // Destination keys use only the destination name, without area
                                     // or type, so the ContainsKey check is per type node.
-                                    iii = NodeName.Generate("Layout", "Destination", tallyArea.GetTallyType(tallyType.Name)._destinationList[j].Name);
+                                    nodeKey = NodeName.Generate("Layout", "Destination", tallyArea.GetTallyType(tallyType.Name)._destinationList[j].Name);
 
-                                    if (!ourTallyAreaNode.Nodes.ContainsKey(iii))
+                                    if (!ourTallyAreaNode.Nodes.ContainsKey(nodeKey))
                                     {
                                         if (j < ourTallyAreaNode.Nodes.Count)
                                         {
