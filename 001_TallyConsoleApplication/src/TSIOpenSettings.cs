@@ -116,11 +116,11 @@ namespace TallyConsoleApplication
             return address;
         }
 
-        // the UpdateAction delegate is used for reading and writing files with a local file name and path
-        public delegate bool UpdateAction1(string IPAddress, string remotePath,  string remoteFile, string localPath, string localFile, frmTallySystem ts);
+        // the LocalFileTransfer delegate is used for reading and writing files with a local file name and path
+        public delegate bool LocalFileTransfer(string IPAddress, string remotePath,  string remoteFile, string localPath, string localFile, frmTallySystem ts);
 
         // Read or Write operations on the TSI
-        static public bool TSIFilesRead(string TsiIPAddress, string remotePath, string remoteFile, string localPath, string localFile, UpdateAction1 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesRead(string TsiIPAddress, string remotePath, string remoteFile, string localPath, string localFile, LocalFileTransfer fnc, frmTallySystem ts = null)
         {
             return fnc(TsiIPAddress, remotePath, remoteFile, localPath, localFile, ts);
         }
@@ -129,7 +129,7 @@ namespace TallyConsoleApplication
         /// A read needs only one copy, so the first address that passes the check is used and the
         /// second is tried only when the first fails the check, never when the read itself fails.
         /// </summary>
-        static public bool TSIFilesRead(TSIOpenSettings TSI, string remotePath, string remoteFile, string localPath, string localFile, UpdateAction1 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesRead(TSIOpenSettings TSI, string remotePath, string remoteFile, string localPath, string localFile, LocalFileTransfer fnc, frmTallySystem ts = null)
         {
 
             if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress1))
@@ -143,7 +143,7 @@ namespace TallyConsoleApplication
             return false;
         }
 
-        static public bool TSIFilesWrite(string TsiIPAddress, string remotePath, string remoteFile, string localPath, string localFile, UpdateAction1 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesWrite(string TsiIPAddress, string remotePath, string remoteFile, string localPath, string localFile, LocalFileTransfer fnc, frmTallySystem ts = null)
         {
             return fnc(TsiIPAddress, remotePath, remoteFile, localPath, localFile, ts);
         }
@@ -152,7 +152,7 @@ namespace TallyConsoleApplication
         /// A write goes to every valid address, and the result is true only if every address
         /// attempted succeeded; with no valid address nothing is sent and false is returned.
         /// </summary>
-        static public bool TSIFilesWrite(TSIOpenSettings TSI, string remotePath, string remoteFile, string localPath, string localFile, UpdateAction1 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesWrite(TSIOpenSettings TSI, string remotePath, string remoteFile, string localPath, string localFile, LocalFileTransfer fnc, frmTallySystem ts = null)
         {
             bool ret1 = false;
             bool ret2 = false;
@@ -234,11 +234,11 @@ namespace TallyConsoleApplication
         }
 
 
-        // the UpdateAction delegate is used for reading and writing files with no local file or path
-        public delegate bool UpdateAction2(string IPAddress, string remotePath, string remoteFile, frmTallySystem ts);
+        // the RemoteFileTransfer delegate is used for reading and writing files with no local file or path
+        public delegate bool RemoteFileTransfer(string IPAddress, string remotePath, string remoteFile, frmTallySystem ts);
 
         // Read or Write operations on the TSI
-        static public bool TSIFilesRead(string TsiIPAddress, string remotePath, string remoteFile, ref UpdateAction2 fnc, frmTallySystem ts)
+        static public bool TSIFilesRead(string TsiIPAddress, string remotePath, string remoteFile, ref RemoteFileTransfer fnc, frmTallySystem ts)
         {
             return fnc(TsiIPAddress, remotePath, remoteFile, ts);
         }
@@ -246,7 +246,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// Same first-valid-address rule as the read above, for callbacks that take no local file.
         /// </summary>
-        static public bool TSIFilesRead(TSIOpenSettings TSI, string remotePath, string remoteFile, ref UpdateAction2 fnc, frmTallySystem ts)
+        static public bool TSIFilesRead(TSIOpenSettings TSI, string remotePath, string remoteFile, ref RemoteFileTransfer fnc, frmTallySystem ts)
         {
             if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress1))
             {
@@ -262,13 +262,13 @@ namespace TallyConsoleApplication
             }
         }
 
-        static public bool TSIFilesWrite(string TsiIPAddress, string remotePath, string remoteFile, ref UpdateAction2 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesWrite(string TsiIPAddress, string remotePath, string remoteFile, ref RemoteFileTransfer fnc, frmTallySystem ts = null)
         {
             // ts is not used in this operation
             return fnc(TsiIPAddress, remotePath, remoteFile, null);
         }
 
-        static public bool TSIFilesWrite(TSIOpenSettings TSI, string remotePath, string remoteFile, ref UpdateAction2 fnc, frmTallySystem ts = null)
+        static public bool TSIFilesWrite(TSIOpenSettings TSI, string remotePath, string remoteFile, ref RemoteFileTransfer fnc, frmTallySystem ts = null)
         {
             bool ret1 = false;
             bool ret2 = false;

@@ -23,7 +23,7 @@ namespace TallyConsoleApplication
         static string UploadErrorString = "Remote Session Upload Error - see error log";
         static string DownloadErrorString = "Remote Session Download Error - see error log";
 
-        public delegate bool UpdateAction3(string IPAddress, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts);
+        public delegate bool SessionFileTransfer(string IPAddress, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts);
         /// <summary>
         /// Decides whether an upload should be treated as reboot-triggering. Reboot always yields
         /// true and None always false. CheckForReboot yields the pending Session.RequiresTSIRestart
@@ -89,7 +89,7 @@ namespace TallyConsoleApplication
         public static bool LoadRemoteSessionPath(string TSIName, string TSIFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, frmTallySystem ts)
         {
             // Always a download, so no reboot handling applies.
-            TSIRemoteSession.UpdateAction3 fnc = new UpdateAction3(new TsiSSH().TsiSSHdownload);
+            TSIRemoteSession.SessionFileTransfer fnc = new SessionFileTransfer(new TsiSSH().TsiSSHdownload);
             return UpdateRemoteSessionFile(TSIName, TSIFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, fnc, false, ts);
         }
         public static bool UpdateRemoteSessionFile(string TSIName, 
@@ -98,7 +98,7 @@ namespace TallyConsoleApplication
             ref string RemoteFileName, 
             ref string TsiIpAddress, 
             ref string LocalTempPath, 
-            UpdateAction3 fnc1, 
+            SessionFileTransfer fnc1, 
             bool write, 
             frmTallySystem ts = null, 
             RebootMode reboot = RebootMode.None)
@@ -129,7 +129,7 @@ namespace TallyConsoleApplication
                 if (item.TSIName == TSIName)
                 {
                     bool bResult=false;
-                    TSIOpenSettings.UpdateAction2 fnc = new TSIOpenSettings.UpdateAction2(new TsiSSH().TsiSSHdownload);
+                    TSIOpenSettings.RemoteFileTransfer fnc = new TSIOpenSettings.RemoteFileTransfer(new TsiSSH().TsiSSHdownload);
                     // The root config list is read only when the caller gave no file name. The
                     // file then becomes the unit's first selected config. When that read fails,
                     // TSIFile stays empty and the loop moves on.
@@ -219,16 +219,16 @@ namespace TallyConsoleApplication
             TsiFile = System.IO.Path.GetFileName(TsiFile);
             if (write)
             {
-                return UpdateRemoteSessionFile(TSI, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, new UpdateAction3(service.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFile(TSI, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHupload), write, ts, reboot);
             }
-            return UpdateRemoteSessionFile(TSI, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, new UpdateAction3(service.TsiSSHdownload), write, ts, reboot);
+            return UpdateRemoteSessionFile(TSI, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHdownload), write, ts, reboot);
         }
 
         /// <summary>
         /// Works with a known unit record. The write flag picks the upload or download sequence,
         /// and fnc1 must match that direction.
         /// </summary>
-        public static bool UpdateRemoteSessionFile(TSIOpenSettings TSI, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, UpdateAction3 fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None)
+        public static bool UpdateRemoteSessionFile(TSIOpenSettings TSI, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, SessionFileTransfer fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None)
         {
             TsiSSH service = new TsiSSH();
 
@@ -385,9 +385,9 @@ namespace TallyConsoleApplication
             TsiFile= System.IO.Path.GetFileName(TsiFile);
             if (write)
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(service.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHupload), write, ts, reboot);
             }
-            return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(service.TsiSSHdownload), write, ts, reboot);
+            return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHdownload), write, ts, reboot);
 
         }
         public static bool UpdateRemotePathByIP(string TsiIpAddress, 
@@ -402,9 +402,9 @@ namespace TallyConsoleApplication
             TsiSSH service = new TsiSSH();
             if (write)
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(service.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHupload), write, ts, reboot);
             }
-            return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(service.TsiSSHdownload), write, ts, reboot);
+            return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(service.TsiSSHdownload), write, ts, reboot);
         
         }
         public static bool UpdateRemoteSessionFileByIP(string TsiIpAddress, 
@@ -412,7 +412,7 @@ namespace TallyConsoleApplication
             ref string RemoteFilePath, 
             ref string RemoteFileName, 
             ref string LocalTempPath, 
-            UpdateAction3 fnc1,
+            SessionFileTransfer fnc1,
             bool write,
             frmTallySystem ts = null,
             RebootMode reboot = RebootMode.None)
@@ -662,7 +662,7 @@ namespace TallyConsoleApplication
             string RemoteFileName = RemoteSessionFile;
             string TsiIpAddress = "";
             string LocalTempPath = Config.LocalTempFolder;
-            UpdateAction3 fnc1 = new  UpdateAction3(new TsiSSH().TsiSSHupload);
+            SessionFileTransfer fnc1 = new  SessionFileTransfer(new TsiSSH().TsiSSHupload);
             return UpdateRemoteSessionFile(RemoteSessionTSIName, RemoteSessionFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, fnc1, true, ts, reboot);
         }
 

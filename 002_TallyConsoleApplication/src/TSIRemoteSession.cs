@@ -90,18 +90,18 @@ namespace TallyConsoleApplication
 
         public static bool LoadRemoteSessionPath(string TSIName, string TSIFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, frmTallySystem ts)
         {
-            UpdateAction3 ua3 = new TsiSSH().TsiSSHdownload;
+            SessionFileTransfer ua3 = new TsiSSH().TsiSSHdownload;
             return UpdateRemoteSessionFile(TSIName, TSIFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, ua3, false, ts);
         }
 
-        public delegate bool UpdateAction3(string IPAddress, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts);
+        public delegate bool SessionFileTransfer(string IPAddress, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts);
 
         /// <summary>
         /// Finds the TSI by name and passes the transfer on to the per-TSI overload. When no file
         /// is given, the first selected remote config is used. With a null ts, the TSI list is read
         /// from the install-folder JSON file.
         /// </summary>
-        public static bool UpdateRemoteSessionFile(string TSIName, string TSIFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, UpdateAction3 fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None)
+        public static bool UpdateRemoteSessionFile(string TSIName, string TSIFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, SessionFileTransfer fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None)
         {
             bool bFoundTSI = false;
             bool bSuccessful = false;
@@ -129,7 +129,7 @@ namespace TallyConsoleApplication
 
                 if (TSI.TSIName == TSIName)
                 {
-                    TSIOpenSettings.UpdateAction2 ua2 = new TsiSSH().TsiSSHdownload;
+                    TSIOpenSettings.RemoteFileTransfer ua2 = new TsiSSH().TsiSSHdownload;
 
                     // If no tc2 was specified but remote config(s) are defined, have a go at using that configation
                     if (Utils.StringIsPopulated(TSIFile) == false && TSIOpenSettings.TSIFilesRead(TSI, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file, ref ua2, ts))
@@ -196,11 +196,11 @@ namespace TallyConsoleApplication
 
             if (write)
             {
-                return UpdateRemoteSessionFile(TSI, TsiFile, ref remotePath, ref remoteFileName, ref tsiIpAddress, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFile(TSI, TsiFile, ref remotePath, ref remoteFileName, ref tsiIpAddress, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHupload), write, ts, reboot);
             }
             else
             {
-                return UpdateRemoteSessionFile(TSI, TsiFile, ref remotePath, ref remoteFileName, ref tsiIpAddress, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHdownload), write, ts, reboot);
+                return UpdateRemoteSessionFile(TSI, TsiFile, ref remotePath, ref remoteFileName, ref tsiIpAddress, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHdownload), write, ts, reboot);
             }     
         }
 
@@ -209,7 +209,7 @@ namespace TallyConsoleApplication
         /// reads from the first valid address only. In both cases the support, extension and
         /// config-list steps must also succeed.
         /// </summary>
-        public static bool UpdateRemoteSessionFile( TSIOpenSettings TSI, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, UpdateAction3 fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None )
+        public static bool UpdateRemoteSessionFile( TSIOpenSettings TSI, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, SessionFileTransfer fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None )
         {
             TsiSSH tsiSSH = new TsiSSH();
             bool bSuccessful;
@@ -349,11 +349,11 @@ namespace TallyConsoleApplication
 
             if (write)
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHupload), write, ts, reboot);
             }
             else
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHdownload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHdownload), write, ts, reboot);
             }     
         }
 
@@ -363,11 +363,11 @@ namespace TallyConsoleApplication
 
             if (write)
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHupload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHupload), write, ts, reboot);
             }
             else
             {
-                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new UpdateAction3(tsiSSH.TsiSSHdownload), write, ts, reboot);
+                return UpdateRemoteSessionFileByIP(TsiIpAddress, TsiFile, ref RemoteFilePath, ref RemoteFileName, ref LocalTempPath, new SessionFileTransfer(tsiSSH.TsiSSHdownload), write, ts, reboot);
             }
         }
 
@@ -375,7 +375,7 @@ namespace TallyConsoleApplication
         /// Same steps as the per-TSI overload, but for one address: the config file transfer must
         /// itself succeed, since there is no second interface to fall back on.
         /// </summary>
-        public static bool UpdateRemoteSessionFileByIP(string TsiIpAddress, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string LocalTempPath, UpdateAction3 fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None )
+        public static bool UpdateRemoteSessionFileByIP(string TsiIpAddress, string TsiFile, ref string RemoteFilePath, ref string RemoteFileName, ref string LocalTempPath, SessionFileTransfer fnc1, bool write, frmTallySystem ts = null, RebootMode reboot = RebootMode.None )
         {
             TsiSSH tsiSSH = new TsiSSH();
             bool bSuccessful;
@@ -589,7 +589,7 @@ namespace TallyConsoleApplication
             string LocalTempPath = Config.LocalTempFolder;
             TsiSSH tsiSSH = new TsiSSH();
 
-            UpdateAction3 ua3 = new UpdateAction3(tsiSSH.TsiSSHupload);
+            SessionFileTransfer ua3 = new SessionFileTransfer(tsiSSH.TsiSSHupload);
 
             return UpdateRemoteSessionFile(RemoteSessionTSIName, RemoteSessionFile, ref RemoteSessionPath, ref RemoteSessionFile, ref TsiIpAddress, ref LocalTempPath, ua3, true, ts, reboot);
         }

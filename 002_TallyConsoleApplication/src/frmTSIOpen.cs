@@ -511,7 +511,7 @@ namespace TallyConsoleApplication
             {
                 if (!TSIOpenSettings.TSIFilesRead(TSI, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file,
                                                   Config.LocalTempFolder, localFile,
-                                                  new TSIOpenSettings.UpdateAction1(ssh.TsiSSHdownload), null))
+                                                  new TSIOpenSettings.LocalFileTransfer(ssh.TsiSSHdownload), null))
                     return 0;
 
                 string localPath = Utils.ConcatenatePathAndFile(Config.LocalTempFolder, localFile);
@@ -564,7 +564,7 @@ namespace TallyConsoleApplication
             TsiSSH ssh = new TsiSSH();
             bool written = TSIOpenSettings.TSIFilesWrite(TSI, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file,
                                                          Config.LocalTempFolder, TsiSSH.default_tsiroot_file,
-                                                         new TSIOpenSettings.UpdateAction1(ssh.TsiSSHupload), ts);
+                                                         new TSIOpenSettings.LocalFileTransfer(ssh.TsiSSHupload), ts);
 
             if (written && reboot)
             {
@@ -596,7 +596,7 @@ namespace TallyConsoleApplication
             TsiSSH ssh = new TsiSSH();
             bool written = TSIOpenSettings.TSIFilesWrite(IPAddress, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file,
                                                          Config.LocalTempFolder, TsiSSH.default_tsiroot_file,
-                                                         new TSIOpenSettings.UpdateAction1(ssh.TsiSSHupload), ts);
+                                                         new TSIOpenSettings.LocalFileTransfer(ssh.TsiSSHupload), ts);
 
             if (written && reboot)
             {

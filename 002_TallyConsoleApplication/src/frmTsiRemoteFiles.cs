@@ -148,7 +148,7 @@ namespace TallyConsoleApplication
         }
 
 
-        public delegate bool TSIFilesReadDelegate<T>(T TsiAddress, string remoteDirectory, string remoteFilename, string localDirectory, string localFilename, TSIOpenSettings.UpdateAction1 fnc, frmTallySystem ts);
+        public delegate bool TSIFilesReadDelegate<T>(T TsiAddress, string remoteDirectory, string remoteFilename, string localDirectory, string localFilename, TSIOpenSettings.LocalFileTransfer fnc, frmTallySystem ts);
         /// <summary>
         /// Walks the support files listed in the session metadata and fetches each through ReadFnc.
         /// It returns true when the metadata cannot be read or the list is empty. A failed file
@@ -174,7 +174,7 @@ namespace TallyConsoleApplication
                     string shortFileName = System.IO.Path.GetFileName(fileName.Filename);
                         
                         // Try to get it from the TSI
-                        TSIOpenSettings.UpdateAction1 UpdateAction = new TSIOpenSettings.UpdateAction1(new TsiSSH().TsiSSHupload);
+                        TSIOpenSettings.LocalFileTransfer UpdateAction = new TSIOpenSettings.LocalFileTransfer(new TsiSSH().TsiSSHupload);
 
                         if ( ReadFnc( TsiAddress, TsiSSH.default_tc2_directory, shortFileName, Config.LocalTempFolder, shortFileName, UpdateAction, null) == false)
                         {
@@ -201,7 +201,7 @@ namespace TallyConsoleApplication
         }
 
 
-        public delegate bool TSIFilesWriteDelegate<T>(T TsiAddress, string remoteDirectory, string remoteFilename, string localDirectory, string localFilename, TSIOpenSettings.UpdateAction1 fnc, frmTallySystem ts = null);
+        public delegate bool TSIFilesWriteDelegate<T>(T TsiAddress, string remoteDirectory, string remoteFilename, string localDirectory, string localFilename, TSIOpenSettings.LocalFileTransfer fnc, frmTallySystem ts = null);
         /// <summary>
         /// This is the upload twin of DownloadSupportFiles, with the same return rules. Here
         /// sessionFileName is a name inside the local temp folder, not a full path.
@@ -225,7 +225,7 @@ namespace TallyConsoleApplication
                     {
                     string shortFileName = System.IO.Path.GetFileName(fileName.Filename);
     
-                        TSIOpenSettings.UpdateAction1 UpdateAction = new TSIOpenSettings.UpdateAction1(new TsiSSH().TsiSSHupload);
+                        TSIOpenSettings.LocalFileTransfer UpdateAction = new TSIOpenSettings.LocalFileTransfer(new TsiSSH().TsiSSHupload);
 
                         if ( WriteFnc( TsiAddress, TsiSSH.default_tc2_directory, shortFileName, Config.LocalTempFolder, shortFileName, UpdateAction, ts) == false)
                         {
