@@ -90,8 +90,8 @@ namespace TallyConsoleApplication
 
         public static bool LoadRemoteSessionPath(string TSIName, string TSIFile, ref string RemoteFilePath, ref string RemoteFileName, ref string TsiIpAddress, ref string LocalTempPath, frmTallySystem ts)
         {
-            SessionFileTransfer ua3 = new TsiSSH().TsiSSHdownload;
-            return UpdateRemoteSessionFile(TSIName, TSIFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, ua3, false, ts);
+            SessionFileTransfer download = new TsiSSH().TsiSSHdownload;
+            return UpdateRemoteSessionFile(TSIName, TSIFile, ref RemoteFilePath, ref RemoteFileName, ref TsiIpAddress, ref LocalTempPath, download, false, ts);
         }
 
         public delegate bool SessionFileTransfer(string IPAddress, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts);
@@ -129,10 +129,10 @@ namespace TallyConsoleApplication
 
                 if (TSI.TSIName == TSIName)
                 {
-                    TSIOpenSettings.RemoteFileTransfer ua2 = new TsiSSH().TsiSSHdownload;
+                    TSIOpenSettings.RemoteFileTransfer download = new TsiSSH().TsiSSHdownload;
 
                     // If no tc2 was specified but remote config(s) are defined, have a go at using that configation
-                    if (Utils.StringIsPopulated(TSIFile) == false && TSIOpenSettings.TSIFilesRead(TSI, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file, ref ua2, ts))
+                    if (Utils.StringIsPopulated(TSIFile) == false && TSIOpenSettings.TSIFilesRead(TSI, TsiSSH.default_tsiroot_directory, TsiSSH.default_tsiroot_file, ref download, ts))
                     {
                         // Can we find the first config selected ?
                         if (frmTSIOpen.ReadCurrentConfigList(TSI) > 0)
@@ -589,9 +589,9 @@ namespace TallyConsoleApplication
             string LocalTempPath = Config.LocalTempFolder;
             TsiSSH tsiSSH = new TsiSSH();
 
-            SessionFileTransfer ua3 = new SessionFileTransfer(tsiSSH.TsiSSHupload);
+            SessionFileTransfer upload = new SessionFileTransfer(tsiSSH.TsiSSHupload);
 
-            return UpdateRemoteSessionFile(RemoteSessionTSIName, RemoteSessionFile, ref RemoteSessionPath, ref RemoteSessionFile, ref TsiIpAddress, ref LocalTempPath, ua3, true, ts, reboot);
+            return UpdateRemoteSessionFile(RemoteSessionTSIName, RemoteSessionFile, ref RemoteSessionPath, ref RemoteSessionFile, ref TsiIpAddress, ref LocalTempPath, upload, true, ts, reboot);
         }
 
         public static bool SaveRemoteSessionFileToIP(string RemoteIP, string RemotePath, string RemoteFile, frmTallySystem ts = null, RebootMode reboot = RebootMode.None)
