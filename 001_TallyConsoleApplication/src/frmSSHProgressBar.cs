@@ -71,12 +71,11 @@ namespace TallyConsoleApplication
                 return;
             }
 
-            UInt64 UploadedInt = uploaded;                                      // Keep the full 64-bit value
             UInt64 LengthInt = (UInt64)Length;                                  // Keep the full 64-bit value
 
             // The multiply is done in UInt64 so that uploaded times 1000 cannot overflow uint. For
             // example, 250000 of 1000000 bytes gives 250.
-            uint progress = (LengthInt == 0) ? 1 : (uint) (UploadedInt * (UInt64) SSHProgressBar.Maximum / LengthInt % (UInt64) SSHProgressBar.Maximum);
+            uint progress = (LengthInt == 0) ? 1 : (uint) (uploaded * (UInt64) SSHProgressBar.Maximum / LengthInt % (UInt64) SSHProgressBar.Maximum);
             // A Value below Minimum (1) would throw ArgumentOutOfRangeException.
             progress = (progress == 0) ? 1 : progress;
             // Update the progress bar
