@@ -57,11 +57,10 @@ namespace TallyConsoleApplication
         public void UpdateProgresBarInvoked(ulong uploaded)
         {
             if (!enabled) return;
-            ulong uiUploaded = uploaded;
             long uiLength = Length;
             // Scales the count to tenths of the file, e.g. 512 of 2048 bytes gives 250; the modulo
             // turns a full 1000 back into 0.
-            uint uiPercent = (uiLength > 0) ? (uint)(((long)uiUploaded * SSHProgressBar.Maximum / uiLength) % SSHProgressBar.Maximum) : 0u;
+            uint uiPercent = (uiLength > 0) ? (uint)(((long)uploaded * SSHProgressBar.Maximum / uiLength) % SSHProgressBar.Maximum) : 0u;
             // Zero becomes 1 because Minimum is 1 and a lower Value throws.
             uiPercent = (uiPercent == 0) ? 1u : (uint)uiPercent;
             SSHProgressBar.Value = (int)uiPercent;
