@@ -135,12 +135,12 @@ namespace TallyConsoleApplication
                 if (!e.Bounds.IsEmpty)
                 {
                     text = Utils.__LINE__(18655);
-                    int num = 0;
+                    int scrollBarWidth = 0;
                     if (mtv.VScrollVisible())
                     {
                         // Reserves 18 px on the right when the vertical scrollbar is showing, so
                         // the rounded rows do not run under it.
-                        num = 18;
+                        scrollBarWidth = 18;
                     }
                     if (mtv.IsHeaderNode(e.Node))
                     {
@@ -156,7 +156,7 @@ namespace TallyConsoleApplication
                             // For example, a tree 200 px wide with the scrollbar visible gives 200
                             // - 5 - 18 = 177 px. Height is trimmed by 4 px so neighbouring header
                             // bars have a gap between them.
-                            rectangle.Width = mtv.Width - 5 - num;
+                            rectangle.Width = mtv.Width - 5 - scrollBarWidth;
                             rectangle.Height = mtv.ItemHeight - 4;
                             if (e.Node.Parent == null)
                             {
@@ -232,7 +232,7 @@ namespace TallyConsoleApplication
                             Rectangle rectangle2 = NodeBounds(mtv, e.Node);
                             rectangle2.X = 0;
                             rectangle2.Y = e.Bounds.Y;
-                            rectangle2.Width = mtv.Width - 5 - num;
+                            rectangle2.Width = mtv.Width - 5 - scrollBarWidth;
                             rectangle2.Height = mtv.ItemHeight - 4;
                             UIGraphics.DrawFilledRoundRect(e.Graphics, new Pen(mtv.BackColor), new SolidBrush(Color.FromArgb(39, 42, 48)), rectangle2.X, rectangle2.Y, rectangle2.Width, rectangle2.Height, 5f);
                         }
@@ -243,7 +243,7 @@ namespace TallyConsoleApplication
                         Rectangle rectangle3 = NodeBounds(mtv, e.Node);
                         rectangle3.X = e.Bounds.X;
                         rectangle3.Y = e.Bounds.Y;
-                        rectangle3.Width = mtv.Width - 5 - num;
+                        rectangle3.Width = mtv.Width - 5 - scrollBarWidth;
                         // The selection fill uses the full ItemHeight and the indented X. The
                         // rounded bar drawn further down is painted afterwards, on top of this
                         // fill.
@@ -259,16 +259,16 @@ namespace TallyConsoleApplication
                         {
                             UIGraphics.DrawFilledRoundRectOversampled(e.Graphics, new Pen(Color.FromArgb(0, 119, 157, 165)), new SolidBrush(Color.FromArgb(93, 164, 211)), rectangle3.X, rectangle3.Y, rectangle3.Width, rectangle3.Height, 5f);
                         }
-                        int num2 = 0;
+                        int iconWidth = 0;
                         // The icon is drawn only when an ImageList exists and the node has a
-                        // non-negative ImageIndex. num2 then shifts the text right by the icon
+                        // non-negative ImageIndex. iconWidth then shifts the text right by the icon
                         // width plus a 6 px gap.
                         if (mtv.ImageList != null && e.Node.ImageIndex >= 0)
                         {
                             Image image = mtv.ImageList.Images[e.Node.ImageIndex];
                             Rectangle destRect = new Rectangle(rectangle3.X + 6, rectangle3.Y + (rectangle3.Height - image.Height) / 2, image.Width, image.Height);
                             e.Graphics.DrawImageUnscaled(image, destRect);
-                            num2 += image.Width + 6;
+                            iconWidth += image.Width + 6;
                         }
                         text = Utils.__LINE__(18805);
                         text = Utils.__LINE__(18827);
@@ -276,7 +276,7 @@ namespace TallyConsoleApplication
                         // The text X is the row indent plus 10 px padding plus any icon width. For
                         // example, Level 1 (X = 20) with a 16 px icon starts the text 20 + 10 + 22
                         // = 52 px further right.
-                        bounds2.X += rectangle3.X + 10 + num2;
+                        bounds2.X += rectangle3.X + 10 + iconWidth;
                         bounds2.Width -= rectangle3.X + 10 + 7;
                         StringFormat format2 = new StringFormat
                         {
@@ -294,7 +294,7 @@ namespace TallyConsoleApplication
                         // fill, and the text is drawn last so it stays on top.
                         rectangle3.X = 0;
                         rectangle3.Y = e.Bounds.Y;
-                        rectangle3.Width = mtv.Width - 5 - num;
+                        rectangle3.Width = mtv.Width - 5 - scrollBarWidth;
                         rectangle3.Height = mtv.ItemHeight - 4;
                         UIGraphics.DrawFilledRoundRect(e.Graphics, new Pen(e.Node.ForeColor), new SolidBrush(e.Node.BackColor), rectangle3.X, rectangle3.Y, rectangle3.Width, rectangle3.Height, 5f);
                         text = Utils.__LINE__(18854);
@@ -338,21 +338,21 @@ namespace TallyConsoleApplication
                 font = new Font(mtv.Font.FontFamily, mtv.IsHeaderNode(node) ? 11f : 9f, node.IsSelected ? FontStyle.Bold : FontStyle.Regular);
             }
             // This removes only 10 px for the scrollbar, while DrawNodesForTrees reserves 18 px.
-            int num = mtv.VScrollVisible() ? 10 : 0;
+            int scrollBarWidth = mtv.VScrollVisible() ? 10 : 0;
             if (node.Tag != null)
             {
                 Graphics graphics = mtv.CreateGraphics();
-                int num2 = (int)graphics.MeasureString(node.Tag.ToString(), font).Width + 6;
+                int tagWidth = (int)graphics.MeasureString(node.Tag.ToString(), font).Width + 6;
                 // Shifting right by half and then inflating by half on both sides leaves the left
                 // edge fixed and adds the full measured width on the right. For example, a 40 px
-                // tag gives n = 46, so the width grows by 46.
-                result.Offset(num2 / 2, 0);
-                result = Rectangle.Inflate(result, num2 / 2, 0);
+                // tag gives tagWidth = 46, so the width grows by 46.
+                result.Offset(tagWidth / 2, 0);
+                result = Rectangle.Inflate(result, tagWidth / 2, 0);
                 // The Graphics object comes from CreateGraphics and is disposed here. Only the
                 // fonts created in this method are left undisposed.
                 graphics.Dispose();
             }
-            result.Width -= num;
+            result.Width -= scrollBarWidth;
             return result;
         }
 
