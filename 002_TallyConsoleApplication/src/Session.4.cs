@@ -25,17 +25,17 @@ namespace TallyConsoleApplication
                 {
                     if (reader.NodeType == XmlNodeType.Element)
                     {
-                        string str1 = reader.Name;
+                        string elementName = reader.Name;
                         bool isEmptyElement = reader.IsEmptyElement;
                         // The empty flag is captured before ReadStartElement, because after that
                         // call the reader has moved past the tag. Empty elements are consumed with
                         // no further action.
-                        reader.ReadStartElement(str1);
+                        reader.ReadStartElement(elementName);
                         if (!isEmptyElement)
                         {
                             // A new entry starts here. Fields that come before any entry start are
                             // skipped, so that stray values are not applied to a missing item.
-                            if (str1 == "resource_item_entry")
+                            if (elementName == "resource_item_entry")
                             {
                                 resourceItem_Entry = new ResourceItemIO(resourceDevice[level]);
                                 resourceItem_Entry.ReadOnly = loadFileAsReadOnly;
@@ -44,7 +44,7 @@ namespace TallyConsoleApplication
                                 reader.Skip();
                             else
                             {
-                                switch (str1)
+                                switch (elementName)
                                 {
                                     case "name":
                                         resourceItem_Entry.Name = reader.ReadString();
@@ -114,7 +114,7 @@ namespace TallyConsoleApplication
                                         reader.ReadEndElement();
                                         continue;
                                     default:
-                                        Trace.Write1(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + str1 + ">.  Skipping...");
+                                        Trace.Write1(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + elementName + ">.  Skipping...");
                                         reader.Skip();
                                         continue;
                                 }
@@ -275,7 +275,7 @@ namespace TallyConsoleApplication
             MonitorWall monitorWall_Entry = null;
             LayoutObject layoutObject = null;
             bool bTextIsBelow = false;
-            int num1 = Config.DefaultTallyTextSize;
+            int tallyTextSize = Config.DefaultTallyTextSize;
             int customFontSize = Config.CustomTallyFontSize;
             bool isReadUmdWidth = false;
             string id = "layout";
@@ -353,7 +353,7 @@ namespace TallyConsoleApplication
                                         else
                                         {
                                             reader.ReadStartElement(reader.Name);
-                                            num1 = reader.ReadContentAsInt();
+                                            tallyTextSize = reader.ReadContentAsInt();
                                             reader.ReadEndElement();
                                         }
                                     }
@@ -387,7 +387,7 @@ namespace TallyConsoleApplication
                                                 // The size and font settings read earlier for this
                                                 // object are passed in here, which is why they must
                                                 // come before object_type in the file.
-                                                layoutObject = monitorWall_Entry.Layout.CreateDisplayLayoutObject(type, bTextIsBelow, (DisplayObject.TallySize)num1, customFontSize);
+                                                layoutObject = monitorWall_Entry.Layout.CreateDisplayLayoutObject(type, bTextIsBelow, (DisplayObject.TallySize)tallyTextSize, customFontSize);
                                                 ((DisplayObject)layoutObject).CustomFontSize = customFontSize;
                                             }
                                             else
@@ -438,12 +438,12 @@ namespace TallyConsoleApplication
                                                         // Sections are numbered from 1 and container slots
                                                         // from 0. For example, section 3 goes into slot 2,
                                                         // and any section outside 1 to 4 is ignored.
-                                                        int num2 = umdDeviceByUniqueId.Section - 1;
-                                                        if (num2 >= 0 && num2 <= 3)
+                                                        int slot = umdDeviceByUniqueId.Section - 1;
+                                                        if (slot >= 0 && slot <= 3)
                                                         {
                                                             Quad16x9Object quad16x9Object = (Quad16x9Object)layoutObject;
-                                                            quad16x9Object.GetContainerItem(num2).displayObject.ReferencedObject = umdDeviceByUniqueId;
-                                                            quad16x9Object.GetContainerItem(num2).displayObject.SectionReference[0] = umdDeviceByUniqueId;
+                                                            quad16x9Object.GetContainerItem(slot).displayObject.ReferencedObject = umdDeviceByUniqueId;
+                                                            quad16x9Object.GetContainerItem(slot).displayObject.SectionReference[0] = umdDeviceByUniqueId;
                                                         }
                                                     }
                                                 }
