@@ -47,81 +47,81 @@ internal class TSIProtocol
 
   public byte[] Ping()
   {
-    byte[] ETX = Encoding.Default.GetBytes("ZPING1".ToCharArray());
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = Encoding.Default.GetBytes("ZPING1".ToCharArray());
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] StartUpload(string cmdData)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     if (Config.ConfigOpenCloseMsgs && !string.IsNullOrEmpty(cmdData))
     {
-      ETX = Encoding.Default.GetBytes(cmdData.ToCharArray());
-      TSIProtocol.AddETX(ref ETX);
+      tsiMessage = Encoding.Default.GetBytes(cmdData.ToCharArray());
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Start Upload: Sending ZCFG:START");
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] StopUpload(string cmdData)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     if (Config.ConfigOpenCloseMsgs && !string.IsNullOrEmpty(cmdData))
     {
-      ETX = Encoding.Default.GetBytes(cmdData.ToCharArray());
-      TSIProtocol.AddETX(ref ETX);
+      tsiMessage = Encoding.Default.GetBytes(cmdData.ToCharArray());
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("End Upload: Sending ZCFG:END");
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] RegisterID(int sessionID)
   {
-    byte[] ETX = Encoding.Default.GetBytes(("ZZREG1" + sessionID.ToString()).ToCharArray());
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = Encoding.Default.GetBytes(("ZZREG1" + sessionID.ToString()).ToCharArray());
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] UnRegisterID(int sessionID)
   {
-    byte[] ETX = Encoding.Default.GetBytes(("ZZREG0" + sessionID.ToString()).ToCharArray());
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = Encoding.Default.GetBytes(("ZZREG0" + sessionID.ToString()).ToCharArray());
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] RegisterConsole()
   {
-    byte[] ETX = Encoding.Default.GetBytes("ZCONSOL1");
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = Encoding.Default.GetBytes("ZCONSOL1");
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] UnRegisterConsole()
   {
-    byte[] ETX = Encoding.Default.GetBytes("ZCONSOL0");
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = Encoding.Default.GetBytes("ZCONSOL0");
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] ConsoleCapability()
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     int num = 3;
     // The capability word 3 is sent one nibble at a time, lowest first, after a two-digit version
     // of 2. With num = 3 the nibbles are 3, 0, 0, 0, so the message reads "ZCONV:202;3000". Bits
     // 12 to 15 are never sent, because the last shift is 16 and not 12.
-    ArrayOps.ByteAppend(ref ETX, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (num & 15), (object) (num >> 4 & 15), (object) (num >> 8 & 15), (object) (num >> 16 /*0x10*/ & 15)));
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (num & 15), (object) (num >> 4 & 15), (object) (num >> 8 & 15), (object) (num >> 16 /*0x10*/ & 15)));
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public byte[] GetStatusRequest(UMDDevice umd)
   {
-    byte[] ETX = new byte[0];
-    ArrayOps.ByteAppendSZ(ref ETX, string.Format("ZSRQ{0}", (object) this.GenerateDisplayUnitPreamble(umd, umd.Section)));
-    TSIProtocol.AddETX(ref ETX);
-    return ETX;
+    byte[] tsiMessage = new byte[0];
+    ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("ZSRQ{0}", (object) this.GenerateDisplayUnitPreamble(umd, umd.Section)));
+    TSIProtocol.AddETX(ref tsiMessage);
+    return tsiMessage;
   }
 
   public void BuildResourceDeviceRequest(
@@ -227,7 +227,7 @@ internal class TSIProtocol
 
   public byte[] UpdateResourceDevice(PortDevice portDevice)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       // Router sizes of 4096 or more are sent as 2048, not as the largest value that fits. For
@@ -235,32 +235,32 @@ internal class TSIProtocol
       // these later, so values below 4096 always fit.
       int maxInputs = Convert.ToInt32(portDevice.RouterInputSize) < 4096 /*0x1000*/ ? Convert.ToInt32(portDevice.RouterInputSize) : 2048 /*0x0800*/;
       int maxOutputs = Convert.ToInt32(portDevice.RouterOutputSize) < 4096 /*0x1000*/ ? Convert.ToInt32(portDevice.RouterOutputSize) : 2048 /*0x0800*/;
-      this.BuildResourceDeviceRequest(ref ETX, portDevice.Name, portDevice, maxInputs, maxOutputs);
-      TSIProtocol.AddETX(ref ETX);
+      this.BuildResourceDeviceRequest(ref tsiMessage, portDevice.Name, portDevice, maxInputs, maxOutputs);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Resource Device ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] RequestRouterConfigImport(PortDevice portDevice)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       Utils.WriteDebugOutput33("", Utils.__FUNCTION__("RequestRouterConfigImport"), Utils.__LINE__(371), true);
-      ArrayOps.ByteAppend(ref ETX, string.Format("ZRCFG{0}\0", (object) portDevice.Name));
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZRCFG{0}\0", (object) portDevice.Name));
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateResourceItemName(
@@ -280,11 +280,11 @@ internal class TSIProtocol
     string deviceName,
     string level)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (item.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       string s;
       if (ioType == ResourceItemType.INPUT)
       {
@@ -297,7 +297,7 @@ internal class TSIProtocol
         else
         {
           if (!Config.uploadInputNames)
-            return ETX;
+            return tsiMessage;
           s = "SN";
         }
       }
@@ -308,39 +308,39 @@ internal class TSIProtocol
         if (Config.uploadOutputNames)
           s = "DN";
         else
-          return ETX;
+          return tsiMessage;
       }
       // With SendOnlySrcWithShortLongName set, a source with neither a short nor a long name
       // produces no message at all.
       if (s == "SN" && Config.SendOnlySrcWithShortLongName && string.IsNullOrEmpty(item.ShortName) && string.IsNullOrEmpty(item.LongName))
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, s);
-      ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, s);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, deviceName);
       string str = item.Name;
       if (!string.IsNullOrEmpty(level))
         str = $"{str}[{level}]";
-      ArrayOps.ByteAppendSZ(ref ETX, str);
-      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(item.Priority)));
+      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(item.Priority)));
       byte num1 = (byte) ResourceItem.GetItemStyle(item.StyleA);
       byte num2 = (byte) ResourceItem.GetItemStyle(item.StyleB);
-      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X}", (object) num1));
-      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X}", (object) num2));
-      ArrayOps.ByteAppendSZ(ref ETX, item.ShortName);
-      ArrayOps.ByteAppendSZ(ref ETX, item.LongName);
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) num1));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) num2));
+      ArrayOps.ByteAppendSZ(ref tsiMessage, item.ShortName);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, item.LongName);
       // Two fixed zero bytes, sent as "00" twice, fill the slots between the long name and the
       // alias.
-      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
-      ArrayOps.ByteAppend(ref ETX, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
-      ArrayOps.ByteAppendSZ(ref ETX, item.SourceAlias);
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
+      ArrayOps.ByteAppendSZ(ref tsiMessage, item.SourceAlias);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Resource Name ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public List<byte[]> UpdateInterconnect(Interconnect signal)
@@ -399,22 +399,22 @@ internal class TSIProtocol
       num2 += "DS".Length + signal.Name.Length + 4 + deviceName.Length + str4.Length + 3;
       while (true)
       {
-        byte[] ETX = new byte[0];
+        byte[] message = new byte[0];
         byte[] numArray = new byte[0];
         if (num3 >= num1 || num5 >= dynamicTableGridView.DynamicColumnCount)
         {
           if (num1 > 0)
             break;
-          ArrayOps.ByteAppend(ref ETX, "DS");
-          ArrayOps.ByteAppendSZ(ref ETX, signal.Name);
-          ArrayOps.ByteAppend(ref ETX, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) 0));
-          ArrayOps.ByteAppendSZ(ref ETX, deviceName);
-          ArrayOps.ByteAppendSZ(ref ETX, str4);
-          ArrayOps.ByteAppend(ref ETX, new byte[0]);
-          TSIProtocol.AddETX(ref ETX);
+          ArrayOps.ByteAppend(ref message, "DS");
+          ArrayOps.ByteAppendSZ(ref message, signal.Name);
+          ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) 0));
+          ArrayOps.ByteAppendSZ(ref message, deviceName);
+          ArrayOps.ByteAppendSZ(ref message, str4);
+          ArrayOps.ByteAppend(ref message, new byte[0]);
+          TSIProtocol.AddETX(ref message);
           Trace.TraceEvent("Sending Interconnect ->");
-          Trace.WriteBytes(ETX);
-          numArrayList.Add(ETX);
+          Trace.WriteBytes(message);
+          numArrayList.Add(message);
           break;
         }
         for (int index = num5; index < dynamicTableGridView.DynamicColumnCount; ++index)
@@ -449,21 +449,21 @@ internal class TSIProtocol
             ++num4;
           }
         }
-        ArrayOps.ByteAppend(ref ETX, "DS");
+        ArrayOps.ByteAppend(ref message, "DS");
         // A signal whose values fit in one message keeps its plain name. Once a split happens,
         // num5 is already non-zero when the header is built, so every chunk is named with the
         // count of messages queued so far. The first chunk becomes "Name_0", the next "Name_1",
         // and so on.
         string s1 = num5 != 0 ? $"{signal.Name}_{numArrayList.Count.ToString()}" : signal.Name;
-        ArrayOps.ByteAppendSZ(ref ETX, s1);
-        ArrayOps.ByteAppend(ref ETX, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) num4));
-        ArrayOps.ByteAppendSZ(ref ETX, deviceName);
-        ArrayOps.ByteAppendSZ(ref ETX, str4);
-        ArrayOps.ByteAppend(ref ETX, numArray);
-        TSIProtocol.AddETX(ref ETX);
+        ArrayOps.ByteAppendSZ(ref message, s1);
+        ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) num4));
+        ArrayOps.ByteAppendSZ(ref message, deviceName);
+        ArrayOps.ByteAppendSZ(ref message, str4);
+        ArrayOps.ByteAppend(ref message, numArray);
+        TSIProtocol.AddETX(ref message);
         Trace.TraceEvent("Sending Interconnect ->");
-        Trace.WriteBytes(ETX);
-        numArrayList.Add(ETX);
+        Trace.WriteBytes(message);
+        numArrayList.Add(message);
         // num3 counts the pairs sent so far and is compared against num1. This is how the outer
         // loop knows every value has been emitted across the split messages.
         num3 += num4;
@@ -479,35 +479,35 @@ internal class TSIProtocol
 
   public byte[] UpdateResourceOutputControl(Destination dest)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (dest.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       // Since ControlStyleName is null on this path, the condition reduces to: skip when the
       // destination is not a DA output, has no control style, and destination definitions are not
       // being uploaded.
       if (!dest.ToString().Contains("*_DA") && dest.ControlStyleName == null && (dest.ControlStyleName != null || !Config.uploadDestinationDef))
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, "OC");
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, "OC");
       string s = "";
       string str = "";
       string deviceName = "";
       Utils.ReadSwitcherRouterName(dest.DeviceOutput, ref s, ref deviceName, ref str);
       if (deviceName != null && deviceName != "")
         str = $"{str}[{deviceName}]";
-      ArrayOps.ByteAppendSZ(ref ETX, s);
-      ArrayOps.ByteAppendSZ(ref ETX, str);
-      ArrayOps.ByteAppendSZ(ref ETX, dest.RawExpression);
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, s);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, dest.RawExpression);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Resource Output Control ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   private string GenerateDisplayUnitPreamble(UMDDevice displayUnit, int section)
@@ -569,14 +569,14 @@ internal class TSIProtocol
     bool removeDevice,
     bool sendAsScreenDevice)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
       if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
-        return ETX;
+        return tsiMessage;
       StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo == null)
         throw new Exception("Exception! Status Device ID is null ");
@@ -586,9 +586,9 @@ internal class TSIProtocol
       if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
         statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo.LegacyDeviceIndex != 13)
-        this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, displayUnit.Section);
+        this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, displayUnit.Section);
       else
-        this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, 1);
+        this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, 1);
       byte num1;
       // The device index is packed into one character: 0-9 become '0'-'9', 10-35 become 'A'-'Z',
       // and anything larger becomes '/' (47). When '/' is used, the real index follows later as
@@ -599,36 +599,36 @@ internal class TSIProtocol
         num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
       else
         num1 = (byte) 47;
-      ArrayOps.ByteAppend(ref ETX, num1);
+      ArrayOps.ByteAppend(ref tsiMessage, num1);
       // Removing a device keeps the start but sends a width of 0. For example, start 4 with width
       // 8 becomes "0400".
-      ArrayOps.ByteAppend(ref ETX, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
+      ArrayOps.ByteAppend(ref tsiMessage, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
       string name;
       if (sendAsScreenDevice)
         name = displayUnit.Name;
       else
         name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
-      ArrayOps.ByteAppendSZ(ref ETX, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
       // Only the '/' escape carries the full index after the name. Direct characters already
       // encode it.
       if ((int) num1 == 47)
-        ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
       // Utils.False() gates this block, so the two extra zero fields are written only if that call
       // ever returns true.
       if (Utils.False() && !Config.legacySdMsgFormat)
       {
-        ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
-        ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}");
       }
-      TSIProtocol.AddETX(ref ETX);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Display Unit [section " + displayUnit.Section.ToString() + "] ->");
-      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateDisplayUnitIP(
@@ -637,15 +637,15 @@ internal class TSIProtocol
     IPAddress ip,
     bool sendAsScreenDevice)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
       if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
-        return ETX;
-      this.DisplayUnitPreamble(ref ETX, "SD", displayUnit, displayUnit.Section);
+        return tsiMessage;
+      this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, displayUnit.Section);
       StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo != null)
       {
@@ -658,9 +658,9 @@ internal class TSIProtocol
           num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
         else
           num1 = (byte) 47;
-        ArrayOps.ByteAppend(ref ETX, num1);
-        ArrayOps.ByteAppend(ref ETX, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
-        ArrayOps.ByteAppend(ref ETX, ip.Hex);
+        ArrayOps.ByteAppend(ref tsiMessage, num1);
+        ArrayOps.ByteAppend(ref tsiMessage, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
+        ArrayOps.ByteAppend(ref tsiMessage, ip.Hex);
         if (ip.HasPort())
         {
           if (!portDevice.OverridePrimaryIPPort)
@@ -669,43 +669,43 @@ internal class TSIProtocol
             // the port type's default primary network port. A default port is therefore left
             // implicit.
             if (!string.IsNullOrEmpty(ip.PortValue) && portDevice.PortUsage.DefaultPrimaryNetworkPort.ToString() != ip.PortValue)
-              ArrayOps.ByteAppend(ref ETX, ":" + ip.PortValueHex);
+              ArrayOps.ByteAppend(ref tsiMessage, ":" + ip.PortValueHex);
           }
           else if (!string.IsNullOrEmpty(ip.PortValue))
-            ArrayOps.ByteAppend(ref ETX, ":" + ip.PortValueHex);
+            ArrayOps.ByteAppend(ref tsiMessage, ":" + ip.PortValueHex);
         }
         string name;
         if (sendAsScreenDevice)
           name = displayUnit.Name;
         else
           name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
-        ArrayOps.ByteAppendSZ(ref ETX, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
         if ((int) num1 == 47)
-          ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
-        TSIProtocol.AddETX(ref ETX);
+          ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+        TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit (w/IP) [section " + displayUnit.Section.ToString() + "] ->");
-        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+        Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateDisplayUnitDeviceControl(
     UMDDevice displayUnit,
     StatusDeviceControlSelection statusSelection)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
       if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
-        return ETX;
+        return tsiMessage;
       StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo != null)
       {
@@ -714,55 +714,55 @@ internal class TSIProtocol
         if (statusDeviceInfo.IsScreenDevice)
           statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
         if (statusDeviceInfo.LegacyDeviceIndex != 13)
-          this.DisplayUnitPreamble(ref ETX, "SC", displayUnit, displayUnit.Section);
+          this.DisplayUnitPreamble(ref tsiMessage, "SC", displayUnit, displayUnit.Section);
         else
-          this.DisplayUnitPreamble(ref ETX, "SC", displayUnit, 1);
-        ArrayOps.ByteAppendSZ(ref ETX, displayUnit.RawExpression);
-        ArrayOps.ByteAppend(ref ETX, $"{statusSelection.AnchorPosition:X4}{statusSelection.EditPosition:X4}");
-        TSIProtocol.AddETX(ref ETX);
+          this.DisplayUnitPreamble(ref tsiMessage, "SC", displayUnit, 1);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, displayUnit.RawExpression);
+        ArrayOps.ByteAppend(ref tsiMessage, $"{statusSelection.AnchorPosition:X4}{statusSelection.EditPosition:X4}");
+        TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit Control [section " + displayUnit.Section.ToString() + "] ->");
-        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+        Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateDisplayUnitDeviceAttribute(UMDDevice displayUnit)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (displayUnit.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice portDevice = PortDeviceList.GetPortDevice(displayUnit.PortName, PortDeviceType.UMD);
       if (Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1 < 0)
-        return ETX;
+        return tsiMessage;
       StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo != null)
       {
         if (statusDeviceInfo.IsScreenDevice)
           statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
         if (statusDeviceInfo.LegacyDeviceIndex != 13)
-          this.DisplayUnitPreamble(ref ETX, "SA", displayUnit, displayUnit.Section);
+          this.DisplayUnitPreamble(ref tsiMessage, "SA", displayUnit, displayUnit.Section);
         else
-          this.DisplayUnitPreamble(ref ETX, "SA", displayUnit, 1);
+          this.DisplayUnitPreamble(ref tsiMessage, "SA", displayUnit, 1);
         // The attribute payload is fixed: "00" followed by four zeros and an empty field separated
         // by spaces, giving "000 0 0 0 ".
-        ArrayOps.ByteAppendSZ(ref ETX, string.Format("{0:X2}{1} {2} {3} {4} {5}", (object) 0, (object) 0, (object) 0, (object) 0, (object) 0, (object) ""));
-        TSIProtocol.AddETX(ref ETX);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("{0:X2}{1} {2} {3} {4} {5}", (object) 0, (object) 0, (object) 0, (object) 0, (object) 0, (object) ""));
+        TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit Attribute [section " + displayUnit.Section.ToString() + "] ->");
-        Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+        Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   private void GPIOutputPreamble(
@@ -831,7 +831,7 @@ internal class TSIProtocol
     ParallelInterfaceDevice device,
     PortAddressMapper startPortAddress)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     char ch1 = device.ReservedGPOcode;
     int num1 = 0;
     byte num2;
@@ -872,11 +872,11 @@ internal class TSIProtocol
                 num2 = (byte) 47;
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4211 || device.DeviceType == ParallelInterfaceDeviceType.RCP || device.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
               {
-                this.GPIOutputPreamble(ref ETX, "SD", statusOutput, device);
-                ArrayOps.ByteAppend(ref ETX, num2);
+                this.GPIOutputPreamble(ref tsiMessage, "SD", statusOutput, device);
+                ArrayOps.ByteAppend(ref tsiMessage, num2);
                 // Prefix RCP outputs with "RCP~" and other GPI outputs with "GPI~" when
                 // status-device prefixes are enabled.
-                ArrayOps.ByteAppendSZ(ref ETX, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
               }
               else
               {
@@ -890,7 +890,7 @@ internal class TSIProtocol
                 int num8 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
                 // Here the relative address is four hex digits rather than the three used by
                 // GPIOutputPreamble.
-                ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{(char) num8}{ch1}{num6 - num5 + num7:X4}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) num8}{ch1}{num6 - num5 + num7:X4}");
                 StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = device.Port.GetStatusDeviceInfo();
                 if (!string.IsNullOrEmpty(statusDeviceInfo.GPIOutputDeviceID))
                 {
@@ -917,26 +917,26 @@ internal class TSIProtocol
                   name = device.PortName + "::" + device.Name + "::" + statusOutput.Name;
                 else
                   name = statusOutput.Name;
-                ArrayOps.ByteAppend(ref ETX, num2);
-                ArrayOps.ByteAppendSZ(ref ETX, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{name}");
+                ArrayOps.ByteAppend(ref tsiMessage, num2);
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{name}");
               }
               // The appended index uses uniquePos, which the GPI output device lookup above may
               // have replaced with the TCP or TSI index of another device.
               if ((int) num2 == 47)
-                ArrayOps.ByteAppend(ref ETX, $"{uniquePos:X2}");
+                ArrayOps.ByteAppend(ref tsiMessage, $"{uniquePos:X2}");
               Utils.WriteDebugOutput50(string.Format("{0}-{1}", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1487)), "", "", true);
               // Modbus devices append their device address as four hex digits after the name and
               // the index.
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
               {
                 int num9 = Convert.ToInt32(device.DeviceAddress);
-                ArrayOps.ByteAppend(ref ETX, $"{num9:X4}");
+                ArrayOps.ByteAppend(ref tsiMessage, $"{num9:X4}");
               }
-              TSIProtocol.AddETX(ref ETX);
-              string stringInternal = Encoding.UTF8.GetString(ETX, 0, ETX.Length);
+              TSIProtocol.AddETX(ref tsiMessage);
+              string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
               Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1501), (object) stringInternal), true);
               Trace.TraceEvent("Sending GPI Output/RCP LED define ->");
-              Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+              Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
             }
           }
         }
@@ -946,7 +946,7 @@ internal class TSIProtocol
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateGPIOutputControl(
@@ -954,7 +954,7 @@ internal class TSIProtocol
     ParallelInterfaceDevice device,
     PortAddressMapper startPortAddress)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     char ch = device.ReservedGPOcode;
     if (device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
       Utils.WriteDebugOutput26(string.Format("{0} {1} {2} (vgpo found) ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1534), (object) device.Name), true);
@@ -980,22 +980,22 @@ internal class TSIProtocol
                 int num1 = Convert.ToInt32(device.Address);
                 int num2 = Convert.ToInt32(statusOutput.Address);
                 int num3 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
-                ArrayOps.ByteAppendSZ(ref ETX, $"SC{interfaceChar}{(char) num3}{ch}{num1 - baseAddress + num2:X4}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SC{interfaceChar}{(char) num3}{ch}{num1 - baseAddress + num2:X4}");
                 Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1578), (object) device.Name, (object) interfaceChar, (object) num3, (object) ch, (object) (num1 - baseAddress + num2)), true);
-                ArrayOps.ByteAppendSZ(ref ETX, statusOutput.RawExpression);
-                ArrayOps.ByteAppend(ref ETX, $"{0:X4}{0:X4}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, statusOutput.RawExpression);
+                ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}{0:X4}");
               }
               else
               {
-                this.GPIOutputPreamble(ref ETX, "SC", statusOutput, device);
-                ArrayOps.ByteAppendSZ(ref ETX, statusOutput.RawExpression);
+                this.GPIOutputPreamble(ref tsiMessage, "SC", statusOutput, device);
+                ArrayOps.ByteAppendSZ(ref tsiMessage, statusOutput.RawExpression);
                 // X2 is only a minimum width, so ushort.MaxValue writes "FFFF" twice, for eight F
                 // characters in total. The long form above sends eight zeros instead.
-                ArrayOps.ByteAppend(ref ETX, $"{ushort.MaxValue:X2}{ushort.MaxValue:X2}");
+                ArrayOps.ByteAppend(ref tsiMessage, $"{ushort.MaxValue:X2}{ushort.MaxValue:X2}");
               }
-              TSIProtocol.AddETX(ref ETX);
+              TSIProtocol.AddETX(ref tsiMessage);
               Trace.TraceEvent("Sending GPI Out control ->");
-              Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+              Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
             }
           }
         }
@@ -1005,7 +1005,7 @@ internal class TSIProtocol
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateParallelEmberPlusDevice(
@@ -1064,12 +1064,12 @@ internal class TSIProtocol
     PortAddressMapper startPortAddress,
     bool gpi3rdParty = false)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     char ch1 = device.ReservedDeviceCode;
     try
     {
       if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice port = device.Port;
       int baseAddress = startPortAddress.GetBaseAddress(port);
       int int32 = Convert.ToInt32(device.Address);
@@ -1094,7 +1094,7 @@ internal class TSIProtocol
         else
           name = device.Name;
         int num4 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
-        ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{(char) num4}{ch1}{int32 - baseAddress:X4}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) num4}{ch1}{int32 - baseAddress:X4}");
         IPAddress ip;
         // A ParallelIPPort of "0" means no port, so the address is built without one and
         // HexWithPort carries only the address.
@@ -1106,42 +1106,42 @@ internal class TSIProtocol
         {
           ip = new IPAddress(device.ParallelIPAddress, device.ParallelIPPort);
         }
-        ArrayOps.ByteAppend(ref ETX, num3);
+        ArrayOps.ByteAppend(ref tsiMessage, num3);
         int num6 = Convert.ToInt32(device.Size);
         // Sizes above 255 do not fit two hex digits and are sent as 128 (0x80). For example, 300
         // becomes "80" and 200 becomes "C8".
         int num7 = num6 > (int) byte.MaxValue ? 128 /*0x80*/ : num6;
         int num8 = 0;
-        ArrayOps.ByteAppendSZ(ref ETX, $"{num8:X2}{num7:X2}{ip.HexWithPort}{name}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num8:X2}{num7:X2}{ip.HexWithPort}{name}");
         if ((int) num3 == 47)
-          ArrayOps.ByteAppend(ref ETX, $"{num2:X2}");
+          ArrayOps.ByteAppend(ref tsiMessage, $"{num2:X2}");
         // Modbus devices always carry their device address. Other devices send four zeros instead,
         // but only in the non-legacy format.
         if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
         {
           int num9 = Convert.ToInt32(device.DeviceAddress);
-          ArrayOps.ByteAppend(ref ETX, $"{num9:X4}");
+          ArrayOps.ByteAppend(ref tsiMessage, $"{num9:X4}");
         }
         else if (!Config.legacySdMsgFormat)
-          ArrayOps.ByteAppend(ref ETX, $"{0:X4}");
+          ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}");
         if (!Config.legacySdMsgFormat)
         {
           Utils.WriteDebugOutput50(string.Format("{0}-{1} (calling GpioDeviceEnableSupport) ", (object) Utils.__FUNCTION__("UpdateParallelDevice"), (object) Utils.__LINE__(1790)), "", "", true);
           // The active flag is appended only when the unit firmware reports GPIO enable support,
           // so the message length depends on that query.
           if (frmTallySystem.TsiFirmware.GpioDeviceEnableSupport(device.Port.TSISystem.IPAddress, frmTallySystem.mainFormControl))
-            ArrayOps.ByteAppend(ref ETX, $"{(device.IsActive ? 1 : 0):X4}");
+            ArrayOps.ByteAppend(ref tsiMessage, $"{(device.IsActive ? 1 : 0):X4}");
         }
-        TSIProtocol.AddETX(ref ETX);
+        TSIProtocol.AddETX(ref tsiMessage);
       }
       Trace.TraceEvent("Sending 4212 device definition ->");
-      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateVirtualGPIDevice(
@@ -1149,12 +1149,12 @@ internal class TSIProtocol
     int deviceIdx,
     PortAddressMapper startPortAddress)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     char ch = device.ReservedDeviceCode;
     try
     {
       if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       PortDevice port = device.Port;
       int baseAddress = startPortAddress.GetBaseAddress(port);
       int int32 = Convert.ToInt32(device.Address);
@@ -1175,24 +1175,24 @@ internal class TSIProtocol
         // For example, 'a' with index 2 gives 'c'.
         char ch1 = (char) ((uint) ch + (uint) deviceIdx);
         // Virtual GPI devices always use port index 1 and a fixed size of 1.
-        ArrayOps.ByteAppendSZ(ref ETX, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{int32 - baseAddress:X4}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{int32 - baseAddress:X4}");
         IPAddress ip = new IPAddress(device.ParallelIPAddress);
-        ArrayOps.ByteAppend(ref ETX, num2);
-        ArrayOps.ByteAppendSZ(ref ETX, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[3] : "") + device.Name)}");
+        ArrayOps.ByteAppend(ref tsiMessage, num2);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[3] : "") + device.Name)}");
         if ((int) num2 == 47)
-          ArrayOps.ByteAppend(ref ETX, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
-        TSIProtocol.AddETX(ref ETX);
-        string stringInternal = Encoding.UTF8.GetString(ETX, 0, ETX.Length);
+          ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
+        TSIProtocol.AddETX(ref tsiMessage);
+        string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
         Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateVirtualGPIDevice"), (object) Utils.__LINE__(1904), (object) stringInternal), true);
       }
       Trace.TraceEvent("Sending Virtual GPI device definition ->");
-      Trace.WriteBytes(ETX, Utils.WriteDebugOutput62(""));
+      Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   private byte[] BuildStaticVariableRequest(
@@ -1201,35 +1201,35 @@ internal class TSIProtocol
     string value)
   {
     char ch = 'S';
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       // A unit without a port or interface yields an empty message, and so does a read-only unit
       // when read-only entries are not transmitted.
       if (umd.ReadOnly && !Config.TransmitReadOnlyEntries || umd.Port == null || umd.Port.TSISystem == null)
-        return ETX;
+        return tsiMessage;
       int index = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
       char interfaceChar = TSCTables.InterfaceIDList[index];
-      ArrayOps.ByteAppend(ref ETX, "VS");
-      ArrayOps.ByteAppendSZ(ref ETX, variableName);
-      ArrayOps.ByteAppendSZ(ref ETX, value);
+      ArrayOps.ByteAppend(ref tsiMessage, "VS");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, variableName);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, value);
       StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = umd.Port.deviceInfo as StatusDeviceTemplate.StatusDeviceInfo;
       // If the port has no status template, a partial message without ETX is returned.
       if (statusDeviceInfo == null)
-        return ETX;
+        return tsiMessage;
       if (statusDeviceInfo.IsScreenDevice)
         statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       string name = umd.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
       // 'S' marks the target as a status device, and it is followed by the prefixed device name.
-      ArrayOps.ByteAppendSZ(ref ETX, $"{interfaceChar}{ch}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
-      ArrayOps.ByteAppendSZ(ref ETX, this.GenerateDisplayUnitPreamble(umd, umd.Section));
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{ch}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, this.GenerateDisplayUnitPreamble(umd, umd.Section));
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateStatusDeviceOverride(UMDDevice umd)
@@ -1255,13 +1255,13 @@ internal class TSIProtocol
     Destination dest,
     TallyTypeIndex tallyTypeIndex)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (dest.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, "DS");
-      ArrayOps.ByteAppendSZ(ref ETX, dest.Name);
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, "DS");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, dest.Name);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
       if (tallyTypeIndex == TallyTypeIndex.PROGRAM_IDX)
         signalUsageType = SignalUsageType.SIGNAL_ONAIR;
@@ -1269,17 +1269,17 @@ internal class TSIProtocol
         signalUsageType = SignalUsageType.SIGNAL_NEXTAIR;
       // A cleared destination sends a count of 000 and an empty IO. The usage digit still reflects
       // on-air or preset.
-      ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000");
-      ArrayOps.ByteAppendSZ(ref ETX, "");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{((int) signalUsageType).ToString()}000");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, "");
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Clear Tally Destination ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateTallyDestination(
@@ -1287,13 +1287,13 @@ internal class TSIProtocol
     string signalName,
     TallyTypeIndex tallyTypeIndex)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (dest != null && dest.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, "DS");
-      ArrayOps.ByteAppendSZ(ref ETX, signalName);
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, "DS");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, signalName);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
       if (tallyTypeIndex == TallyTypeIndex.PROGRAM_IDX)
         signalUsageType = SignalUsageType.SIGNAL_ONAIR;
@@ -1309,25 +1309,25 @@ internal class TSIProtocol
           string io = ioSpec.IO;
           if (!string.IsNullOrEmpty(ioSpec.Level))
             io = $"{io}[{ioSpec.Level}]";
-          ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000{ioSpec.ResourceDevice}");
-          ArrayOps.ByteAppendSZ(ref ETX, io);
-          TSIProtocol.AddETX(ref ETX);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{((int) signalUsageType).ToString()}000{ioSpec.ResourceDevice}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, io);
+          TSIProtocol.AddETX(ref tsiMessage);
         }
       }
       else
       {
-        ArrayOps.ByteAppendSZ(ref ETX, $"{((int) signalUsageType).ToString()}000");
-        ArrayOps.ByteAppendSZ(ref ETX, "");
-        TSIProtocol.AddETX(ref ETX);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{((int) signalUsageType).ToString()}000");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, "");
+        TSIProtocol.AddETX(ref tsiMessage);
       }
       Trace.TraceEvent("Sending Tally Destination ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateTallyAreaName(
@@ -1336,19 +1336,19 @@ internal class TSIProtocol
     TallyArea tallyArea)
   {
     int index = Convert.ToInt32(tsiSystem.InterfaceNumber) - 1;
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     if (index >= 0)
     {
       char interfaceChar = TSCTables.InterfaceIDList[index];
       // Tally area numbers are written as two lowercase hex digits, so area 10 becomes "0a".
-      ArrayOps.ByteAppend(ref ETX, $"TAN{interfaceChar}{tallyAreaIdx:x2}");
-      ArrayOps.ByteAppendSZ(ref ETX, $"{tallyArea.Name}");
-      ArrayOps.ByteAppendSZ(ref ETX, $"{tallyArea.AliasName}");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, $"TAN{interfaceChar}{tallyAreaIdx:x2}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{tallyArea.Name}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{tallyArea.AliasName}");
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Tally Area Name ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateTallyArea(
@@ -1358,7 +1358,7 @@ internal class TSIProtocol
     TallyArea tallyArea,
     bool clearFlag)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     List<Destination> destinationList = (List<Destination>) null;
     try
     {
@@ -1398,15 +1398,15 @@ internal class TSIProtocol
             if (destination != null)
               ++num;
           }
-          ArrayOps.ByteAppend(ref ETX, $"TA{interfaceChar}{tallyAreaIdx:x2}{tallyTypeIdx:x2}{num:x2}");
+          ArrayOps.ByteAppend(ref tsiMessage, $"TA{interfaceChar}{tallyAreaIdx:x2}{tallyTypeIdx:x2}{num:x2}");
           foreach (Destination destination in destinationList)
           {
             if (destination != null)
-              ArrayOps.ByteAppendSZ(ref ETX, destination.DeviceOutput);
+              ArrayOps.ByteAppendSZ(ref tsiMessage, destination.DeviceOutput);
           }
-          TSIProtocol.AddETX(ref ETX);
+          TSIProtocol.AddETX(ref tsiMessage);
           Trace.TraceEvent("Sending Tally Area ->");
-          Trace.WriteBytes(ETX);
+          Trace.WriteBytes(tsiMessage);
         }
       }
     }
@@ -1414,50 +1414,50 @@ internal class TSIProtocol
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateGlobalExpressions(GlobalExpression variable)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (variable.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, "VC");
-      ArrayOps.ByteAppendSZ(ref ETX, variable.Name);
-      ArrayOps.ByteAppendSZ(ref ETX, variable.Expression);
-      TSIProtocol.AddETX(ref ETX);
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, "VC");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, variable.Name);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, variable.Expression);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Variable Control ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateLcpVariables(LCPVariable variable)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       // LCP variables are sent only when read-only entries are transmitted.
       if (!Config.TransmitReadOnlyEntries)
-        return ETX;
-      ArrayOps.ByteAppend(ref ETX, "VC");
-      ArrayOps.ByteAppendSZ(ref ETX, variable.Name);
-      ArrayOps.ByteAppendSZ(ref ETX, variable.Expression);
-      TSIProtocol.AddETX(ref ETX);
+        return tsiMessage;
+      ArrayOps.ByteAppend(ref tsiMessage, "VC");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, variable.Name);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, variable.Expression);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending LCP Variable ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdatePropertiesRouter(
@@ -1474,16 +1474,16 @@ internal class TSIProtocol
     string RouterOutputSize,
     string levels)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2425), true);
     try
     {
       if (routerPort.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       // Version 3 of the properties message (PROPERTIES_MESSAGE_VER) is used when enableC is set.
       // Otherwise version 2 is used, which omits the sizes and levels block.
-      ArrayOps.ByteAppend(ref ETX, $"PRR{(enableC ? 3 : 2).ToString()}{(delete ? "1" : "0")}");
-      ArrayOps.ByteAppendSZ(ref ETX, routerPort.Name);
+      ArrayOps.ByteAppend(ref tsiMessage, $"PRR{(enableC ? 3 : 2).ToString()}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, routerPort.Name);
       RedirectItemStyle redirectItemStyle1 = RedirectItemStyle.NONE;
       RedirectItemStyle redirectItemStyle2 = RedirectItemStyle.NONE;
       // The DA device can be forced to create all inputs and outputs, which overrides the caller's
@@ -1515,22 +1515,22 @@ internal class TSIProtocol
         Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2473), true);
         // Version 3 appends a literal 1, the input and output sizes as four lowercase hex digits,
         // and the levels string with its own terminator. For example, 256 and 64 give "01000040".
-        ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}{1}{Convert.ToInt32(RouterInputSize):x4}{Convert.ToInt32(RouterOutputSize):x4}{levels}\0");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}{1}{Convert.ToInt32(RouterInputSize):x4}{Convert.ToInt32(RouterOutputSize):x4}{levels}\0");
       }
       else
       {
         Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2484), true);
-        ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}");
       }
-      TSIProtocol.AddETX(ref ETX);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Properties (Router) >");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdatePropertiesIO(
@@ -1540,11 +1540,11 @@ internal class TSIProtocol
     string level,
     bool delete)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       if (item.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return ETX;
+        return tsiMessage;
       RedirectItemStyle redirectStyle = ResourceItem.GetRedirectStyle(item.RedirectStyle);
       RedirectItemStyle redirectItemStyle1;
       RedirectItemStyle redirectItemStyle2;
@@ -1578,38 +1578,38 @@ internal class TSIProtocol
       {
         if (item.ReentryModified)
           num |= 2;
-        ArrayOps.ByteAppend(ref ETX, "PRI");
+        ArrayOps.ByteAppend(ref tsiMessage, "PRI");
       }
       else
-        ArrayOps.ByteAppend(ref ETX, "PRO");
-      ArrayOps.ByteAppend(ref ETX, $"{num}{(delete ? "1" : "0")}");
-      ArrayOps.ByteAppendSZ(ref ETX, deviceName);
+        ArrayOps.ByteAppend(ref tsiMessage, "PRO");
+      ArrayOps.ByteAppend(ref tsiMessage, $"{num}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, deviceName);
       string str = item.Name;
       if (!string.IsNullOrEmpty(level))
         str = $"{str}[{level}]";
-      ArrayOps.ByteAppendSZ(ref ETX, str);
-      ArrayOps.ByteAppendSZ(ref ETX, item.ShortName);
-      ArrayOps.ByteAppendSZ(ref ETX, item.LongName);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, item.ShortName);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, item.LongName);
       int num1 = 0;
       // A reentry input type is sent as 1 after the two redirect styles. Everything else is sent
       // as 0.
       if (ResourceItem.GetInputType(item.InputType) == ItemInputType.REENTRY)
         num1 = 1;
-      ArrayOps.ByteAppend(ref ETX, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{num1}");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{num1}");
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Properties (Inputs) ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdatePortDefinition(PortDevice pd, int portIndex)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       int index = Convert.ToInt32(pd.TSISystem.InterfaceNumber) - 1;
@@ -1618,56 +1618,56 @@ internal class TSIProtocol
         char interfaceChar1 = TSCTables.InterfaceIDList[index];
         // portIndex is zero-based into InterfaceIDList, whereas the interface number is 1-based.
         char interfaceChar2 = TSCTables.InterfaceIDList[portIndex];
-        ArrayOps.ByteAppend(ref ETX, "PD");
-        ArrayOps.ByteAppendSZ(ref ETX, $"{interfaceChar1}{interfaceChar2}{pd.Name}");
+        ArrayOps.ByteAppend(ref tsiMessage, "PD");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar1}{interfaceChar2}{pd.Name}");
         int num1 = 0;
         if (pd.PortUsage.UseTCPIP)
         {
           ++num1;
-          ArrayOps.ByteAppendSZ(ref ETX, $"IP{num1.ToString()}");
-          ArrayOps.ByteAppendSZ(ref ETX, pd.GetIPAddress1().Hex);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{num1.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, pd.GetIPAddress1().Hex);
         }
         if (pd.PortUsage.UseSecondaryTCPIP)
         {
           ++num1;
-          ArrayOps.ByteAppendSZ(ref ETX, $"IP{num1.ToString()}");
-          ArrayOps.ByteAppendSZ(ref ETX, pd.GetIPAddress2().Hex);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{num1.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, pd.GetIPAddress2().Hex);
         }
         int num4 = 0;
         if (pd.PortUsage.UseComm)
         {
           ++num4;
           string str = pd.PrimaryCOMPort.Substring(3);
-          ArrayOps.ByteAppendSZ(ref ETX, $"SP{num4.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{num4.ToString()}");
           // Serial settings are concatenated without separators. For example, "COM2" at 9600, even
           // parity, 8 data bits and 1 stop bit gives "29600E81". An empty Parity string throws.
-          ArrayOps.ByteAppendSZ(ref ETX, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
         }
         if (pd.PortUsage.UseSecondaryComm)
         {
           ++num4;
           string str = pd.SecondaryCOMPort.Substring(3);
-          ArrayOps.ByteAppendSZ(ref ETX, $"SP{num4.ToString()}");
-          ArrayOps.ByteAppendSZ(ref ETX, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{num4.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
         }
         int num6 = 0;
         if (pd.PortUsage.UseTCPIP)
         {
           ++num6;
-          ArrayOps.ByteAppendSZ(ref ETX, $"PT{num6.ToString()}");
-          ArrayOps.ByteAppendSZ(ref ETX, pd.PrimaryIPPort);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"PT{num6.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, pd.PrimaryIPPort);
         }
         if (pd.PortUsage.UseSecondaryTCPIP)
         {
           ++num6;
-          ArrayOps.ByteAppendSZ(ref ETX, $"PT{num6.ToString()}");
-          ArrayOps.ByteAppendSZ(ref ETX, pd.SecondaryIPPort);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"PT{num6.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, pd.SecondaryIPPort);
         }
         int num9 = 0;
-        ArrayOps.ByteAppendSZ(ref ETX, $"PR{num9.ToString()}");
-        ArrayOps.ByteAppendSZ(ref ETX, pd.Protocol);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PR{num9.ToString()}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, pd.Protocol);
         int num10 = 0;
-        ArrayOps.ByteAppendSZ(ref ETX, $"PC{num10.ToString()}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PC{num10.ToString()}");
         string s;
         // Port class letter: R for router, D for display, G for 4211, 4212 or RCP, and V for
         // everything else.
@@ -1679,28 +1679,28 @@ internal class TSIProtocol
           s = "G";
         else
           s = "V";
-        ArrayOps.ByteAppendSZ(ref ETX, s);
-        TSIProtocol.AddETX(ref ETX);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, s);
+        TSIProtocol.AddETX(ref tsiMessage);
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateTCPIP(int interfaceNumber, IPAddress currentIP, IPAddress newIP)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       int index = interfaceNumber - 1;
       if (index >= 0)
       {
         char interfaceChar = TSCTables.InterfaceIDList[index];
-        ArrayOps.ByteAppend(ref ETX, "DI");
-        ArrayOps.ByteAppend(ref ETX, interfaceChar.ToString());
+        ArrayOps.ByteAppend(ref tsiMessage, "DI");
+        ArrayOps.ByteAppend(ref tsiMessage, interfaceChar.ToString());
         IPAddress ipAddress1;
         // A missing current or new address is sent as 0.0.0.0.
         if (currentIP == null)
@@ -1712,20 +1712,20 @@ internal class TSIProtocol
           ipAddress2 = new IPAddress("0.0.0.0");
         else
           ipAddress2 = newIP;
-        ArrayOps.ByteAppend(ref ETX, $"{ipAddress1.Hex}{ipAddress2.Hex}");
-        TSIProtocol.AddETX(ref ETX);
+        ArrayOps.ByteAppend(ref tsiMessage, $"{ipAddress1.Hex}{ipAddress2.Hex}");
+        TSIProtocol.AddETX(ref tsiMessage);
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateDirectDisplay(UMDDevice umd, object text)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
       int index1 = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
@@ -1743,28 +1743,28 @@ internal class TSIProtocol
           num = num1;
         }
         int index2 = num;
-        ArrayOps.ByteAppend(ref ETX, "XD");
-        ArrayOps.ByteAppend(ref ETX, $"{interfaceChar}{TSCTables.PortIndexList[index2]:X}");
-        ArrayOps.ByteAppendSZ(ref ETX, $"{((object) umd.SerialNumberOnTSI).ToString()}{umd.Section.ToString()}");
+        ArrayOps.ByteAppend(ref tsiMessage, "XD");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{interfaceChar}{TSCTables.PortIndexList[index2]:X}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{((object) umd.SerialNumberOnTSI).ToString()}{umd.Section.ToString()}");
         // Text may be a single raw byte or a string. Anything else throws on the cast and is
         // caught.
         if (text is byte)
-          ArrayOps.ByteAppend(ref ETX, (byte) text);
+          ArrayOps.ByteAppend(ref tsiMessage, (byte) text);
         else
-          ArrayOps.ByteAppend(ref ETX, (string) text);
-        ArrayOps.ByteAppend(ref ETX, (byte) 0);
+          ArrayOps.ByteAppend(ref tsiMessage, (string) text);
+        ArrayOps.ByteAppend(ref tsiMessage, (byte) 0);
       }
       // ETX is appended even when the interface number is invalid, producing a message that
       // contains only ETX.
-      TSIProtocol.AddETX(ref ETX);
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Direct Display Device Message ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] UpdateParallelPortDeviceType(List<PortDevice> pdList)
@@ -1958,110 +1958,110 @@ internal class TSIProtocol
 
   public byte[] QueryTSIDate()
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "QY");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, "QY");
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Query TSI Date ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] QueryTSITime()
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "QT");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, "QT");
+      TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Query TSI Time ->");
-      Trace.WriteBytes(ETX);
+      Trace.WriteBytes(tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] SetTSIDate(int mode, DateTime date)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "YS");
-      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      ArrayOps.ByteAppend(ref tsiMessage, "YS");
+      ArrayOps.ByteAppend(ref tsiMessage, mode.ToString("X"));
       // DayOfWeek counts Sunday as 0, so the day digit runs from 1 (Sunday) to 7 (Saturday).
-      ArrayOps.ByteAppend(ref ETX, $"{date.Year:d4}{date.Month:d2}{date.Day:d2}{((int) date.DayOfWeek + 1).ToString()}");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, $"{date.Year:d4}{date.Month:d2}{date.Day:d2}{((int) date.DayOfWeek + 1).ToString()}");
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] SetTSIDate(int mode)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "YS");
-      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      ArrayOps.ByteAppend(ref tsiMessage, "YS");
+      ArrayOps.ByteAppend(ref tsiMessage, mode.ToString("X"));
       // Nine spaces stand in for the nine characters of a date: four for the year, two each for
       // month and day, and one for the weekday.
-      ArrayOps.ByteAppend(ref ETX, "         ");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, "         ");
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] SetTSITime(int mode, int hours, int mins, int secs, int frames, int fps)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "TS");
-      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      ArrayOps.ByteAppend(ref tsiMessage, "TS");
+      ArrayOps.ByteAppend(ref tsiMessage, mode.ToString("X"));
       // Frame rate is sent minus one, so 25 fps is sent as "24" and 30 fps as "29".
-      ArrayOps.ByteAppend(ref ETX, $"{hours:d2}{mins:d2}{secs:d2}{frames:d2}{(fps - 1):d2}");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, $"{hours:d2}{mins:d2}{secs:d2}{frames:d2}{(fps - 1):d2}");
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   public byte[] SetTSITime(int mode, int fps)
   {
-    byte[] ETX = new byte[0];
+    byte[] tsiMessage = new byte[0];
     try
     {
-      ArrayOps.ByteAppend(ref ETX, "TS");
-      ArrayOps.ByteAppend(ref ETX, mode.ToString("X"));
+      ArrayOps.ByteAppend(ref tsiMessage, "TS");
+      ArrayOps.ByteAppend(ref tsiMessage, mode.ToString("X"));
       // Eight spaces take the place of hours, minutes, seconds and frames, leaving only the frame
       // rate.
-      ArrayOps.ByteAppend(ref ETX, $"        {(fps - 1):d2}");
-      TSIProtocol.AddETX(ref ETX);
+      ArrayOps.ByteAppend(ref tsiMessage, $"        {(fps - 1):d2}");
+      TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return ETX;
+    return tsiMessage;
   }
 
   private enum IOPropertiesInfo
