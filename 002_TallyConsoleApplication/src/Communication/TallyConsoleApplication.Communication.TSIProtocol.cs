@@ -131,8 +131,8 @@ internal class TSIProtocol
     int maxInputs,
     int maxOutputs)
   {
-    bool flag1 = false;
-    bool flag2 = false;
+    bool primaryIsSpecified = false;
+    bool secondaryIsSpecified = false;
     try
     {
       if (port.ReadOnly && !Config.TransmitReadOnlyEntries)
@@ -190,8 +190,8 @@ internal class TSIProtocol
       {
         // The port flags are only set on the plain-IP path. The serial and device-address paths
         // therefore always end with CommSettings rather than port overrides.
-        flag1 = port.GetIPAddress1().HasPort();
-        flag2 = port.GetIPAddress2().HasPort();
+        primaryIsSpecified = port.GetIPAddress1().HasPort();
+        secondaryIsSpecified = port.GetIPAddress2().HasPort();
         ArrayOps.ByteAppend(ref s, port.GetIPAddress1().Hex);
         ArrayOps.ByteAppend(ref s, port.GetIPAddress2().Hex);
       }
@@ -199,25 +199,25 @@ internal class TSIProtocol
       // three each, so 2048 inputs and 16 outputs give "800010".
       ArrayOps.ByteAppend(ref s, string.Format("{0:X2}{1:X3}{2:X3}", (object) info.LegacyDeviceIndex, (object) maxInputs, (object) maxOutputs));
       ArrayOps.ByteAppendSZ(ref s, deviceName);
-      string str = "";
+      string peripheralClass = "";
       // With no IP ports, the trailing field carries the serial comm settings. Otherwise it
       // becomes ":primary:secondary", where a port is filled in only when it is both present and
       // overridden. For example, ":5000:" overrides only the primary port.
-      if (!flag1 && !flag2)
+      if (!primaryIsSpecified && !secondaryIsSpecified)
       {
-        str = port.CommSettings;
+        peripheralClass = port.CommSettings;
       }
       else
       {
-        string str1 = str + ":";
-        if (port.OverridePrimaryIPPort & flag1)
+        string str1 = peripheralClass + ":";
+        if (port.OverridePrimaryIPPort & primaryIsSpecified)
           str1 += port.GetIPAddress1().PortValue;
         string str2 = str1 + ":";
-        if (port.OverrideSecondaryIPPort & flag2)
+        if (port.OverrideSecondaryIPPort & secondaryIsSpecified)
           str2 += port.GetIPAddress2().PortValue;
-        str = str2;
+        peripheralClass = str2;
       }
-      ArrayOps.ByteAppendSZ(ref s, str);
+      ArrayOps.ByteAppendSZ(ref s, peripheralClass);
     }
     catch (Exception ex)
     {
