@@ -107,11 +107,11 @@ internal class TSIProtocol
   public byte[] ConsoleCapability()
   {
     byte[] tsiMessage = new byte[0];
-    int num = 3;
+    int resourceCapability = 3;
     // The capability word 3 is sent one nibble at a time, lowest first, after a two-digit version
-    // of 2. With num = 3 the nibbles are 3, 0, 0, 0, so the message reads "ZCONV:202;3000". Bits
-    // 12 to 15 are never sent, because the last shift is 16 and not 12.
-    ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (num & 15), (object) (num >> 4 & 15), (object) (num >> 8 & 15), (object) (num >> 16 /*0x10*/ & 15)));
+    // of 2. With resourceCapability = 3 the nibbles are 3, 0, 0, 0, so the message reads
+    // "ZCONV:202;3000". Bits 12 to 15 are never sent, because the last shift is 16 and not 12.
+    ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (resourceCapability & 15), (object) (resourceCapability >> 4 & 15), (object) (resourceCapability >> 8 & 15), (object) (resourceCapability >> 16 /*0x10*/ & 15)));
     TSIProtocol.AddETX(ref tsiMessage);
     return tsiMessage;
   }
