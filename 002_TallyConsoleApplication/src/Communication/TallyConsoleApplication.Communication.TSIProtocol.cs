@@ -269,9 +269,9 @@ internal class TSIProtocol
     string deviceName,
     string level)
   {
-    byte[] numArray2 = this._UpdateResourceItemName(item, ioType, deviceName, level);
+    byte[] tsiMessage = this._UpdateResourceItemName(item, ioType, deviceName, level);
     Utils.WriteErrorLog1(string.Format("type={0} dev={1} lvl={2} ", (object) ioType, (object) deviceName, (object) level), Utils.__FUNCTION__("UpdateResourceItemName"), Utils.__LINE__(397), Utils.ErrorLogMode.FILE);
-    return numArray2;
+    return tsiMessage;
   }
 
   public byte[] _UpdateResourceItemName(
@@ -316,15 +316,15 @@ internal class TSIProtocol
         return tsiMessage;
       ArrayOps.ByteAppend(ref tsiMessage, s);
       ArrayOps.ByteAppendSZ(ref tsiMessage, deviceName);
-      string str = item.Name;
+      string name = item.Name;
       if (!string.IsNullOrEmpty(level))
-        str = $"{str}[{level}]";
-      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+        name = $"{name}[{level}]";
+      ArrayOps.ByteAppendSZ(ref tsiMessage, name);
       ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(item.Priority)));
-      byte num1 = (byte) ResourceItem.GetItemStyle(item.StyleA);
-      byte num2 = (byte) ResourceItem.GetItemStyle(item.StyleB);
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) num1));
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) num2));
+      byte nameAStyle = (byte) ResourceItem.GetItemStyle(item.StyleA);
+      byte nameBStyle = (byte) ResourceItem.GetItemStyle(item.StyleB);
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) nameAStyle));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) nameBStyle));
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.ShortName);
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.LongName);
       // Two fixed zero bytes, sent as "00" twice, fill the slots between the long name and the
