@@ -345,136 +345,136 @@ internal class TSIProtocol
 
   public List<byte[]> UpdateInterconnect(Interconnect signal)
   {
-    List<byte[]> numArrayList = new List<byte[]>();
+    List<byte[]> interconnectMessages = new List<byte[]>();
     DynamicTableGridView dynamicTableGridView = null;
-    int num1 = 0;
-    int num2 = 0;
+    int count = 0;
+    int initial_size = 0;
     try
     {
       if (signal.ReadOnly && !Config.TransmitReadOnlyEntries)
-        return numArrayList;
-      string str1 = "";
-      string str2 = "";
-      string str3 = "";
-      Utils.ReadSwitcherRouterName(signal.OriginName, ref str1, ref str2, ref str3);
-      DynamicTableGridView gridView1 = frmTallySystem.GetGridView(GridType.SIGNALS);
-      DynamicTableGridView gridView2 = frmTallySystem.GetGridView(GridType.SOURCE);
+        return interconnectMessages;
+      string deviceName = "";
+      string level = "";
+      string name = "";
+      Utils.ReadSwitcherRouterName(signal.OriginName, ref deviceName, ref level, ref name);
+      DynamicTableGridView signalsGridView = frmTallySystem.GetGridView(GridType.SIGNALS);
+      DynamicTableGridView sourceGridView = frmTallySystem.GetGridView(GridType.SOURCE);
       // For the distribution-amplifier device the values come from the source grid, keyed by the
       // referenced source. Every other device reads the signals grid, keyed by the signal itself.
-      if (str1 == Session.DADeviceName)
+      if (deviceName == Session.DADeviceName)
       {
         if (signal.referencedSource != null)
-          num1 = gridView2.GetValueCount(signal.referencedSource.UniqueID);
+          count = sourceGridView.GetValueCount(signal.referencedSource.UniqueID);
       }
       else
-        num1 = gridView1.GetValueCount(signal.UniqueID);
+        count = signalsGridView.GetValueCount(signal.UniqueID);
       SignalUsageType signalUsageType = SignalUsageType.SIGNAL_NORMAL;
-      string deviceName = str1;
-      string str4 = str3;
-      if (str2 != null && str2 != "")
-        str4 = $"{str4}[{str2}]";
+      string originDevice = deviceName;
+      string originName = name;
+      if (level != null && level != "")
+        originName = $"{originName}[{level}]";
       string primaryKey;
-      if (str1 == Session.DADeviceName)
+      if (deviceName == Session.DADeviceName)
       {
-        Source sourceEntry = Tables.GetSourceEntry(str3);
+        Source sourceEntry = Tables.GetSourceEntry(name);
         // A DA interconnect with no matching source entry returns null rather than an empty list,
         // so callers must handle both.
         if (sourceEntry == null)
           return (List<byte[]>) null;
-        dynamicTableGridView = gridView2;
+        dynamicTableGridView = sourceGridView;
         primaryKey = sourceEntry.PrimaryKey;
       }
       else
       {
-        dynamicTableGridView = gridView1;
+        dynamicTableGridView = signalsGridView;
         primaryKey = signal.PrimaryKey;
       }
-      int num3 = 0;
-      int num4 = 0;
-      int num5 = 0;
+      int total_written = 0;
+      int this_written = 0;
+      int start_dest_idx = 0;
       // Fixed overhead of each DS message before any value pairs: 2 for "DS", 4 for the usage
       // digit plus the three-hex-digit count, and 3 for the three string fields written with
       // ByteAppendSZ. For a 6-character name, a 5-character device and an 8-character IO this is
       // 2+6+4+5+8+3 = 28 bytes.
-      num2 += "DS".Length + signal.Name.Length + 4 + deviceName.Length + str4.Length + 3;
+      initial_size += "DS".Length + signal.Name.Length + 4 + originDevice.Length + originName.Length + 3;
       while (true)
       {
         byte[] message = new byte[0];
-        byte[] numArray = new byte[0];
-        if (num3 >= num1 || num5 >= dynamicTableGridView.DynamicColumnCount)
+        byte[] buffer = new byte[0];
+        if (total_written >= count || start_dest_idx >= dynamicTableGridView.DynamicColumnCount)
         {
-          if (num1 > 0)
+          if (count > 0)
             break;
           ArrayOps.ByteAppend(ref message, "DS");
           ArrayOps.ByteAppendSZ(ref message, signal.Name);
           ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) 0));
-          ArrayOps.ByteAppendSZ(ref message, deviceName);
-          ArrayOps.ByteAppendSZ(ref message, str4);
+          ArrayOps.ByteAppendSZ(ref message, originDevice);
+          ArrayOps.ByteAppendSZ(ref message, originName);
           ArrayOps.ByteAppend(ref message, new byte[0]);
           TSIProtocol.AddETX(ref message);
           Trace.TraceEvent("Sending Interconnect ->");
           Trace.WriteBytes(message);
-          numArrayList.Add(message);
+          interconnectMessages.Add(message);
           break;
         }
-        for (int index = num5; index < dynamicTableGridView.DynamicColumnCount; ++index)
+        for (int index = start_dest_idx; index < dynamicTableGridView.DynamicColumnCount; ++index)
         {
-          DynamicColumnInfo byName = dynamicTableGridView.FindDynamicColumnName(dynamicTableGridView.Columns[dynamicTableGridView.DynamicColumnIndex + index].Name);
-          object obj = dynamicTableGridView.GetValue(primaryKey, byName.Name);
-          if (obj != null && obj.ToString() != "")
+          DynamicColumnInfo columnData = dynamicTableGridView.FindDynamicColumnName(dynamicTableGridView.Columns[dynamicTableGridView.DynamicColumnIndex + index].Name);
+          object value = dynamicTableGridView.GetValue(primaryKey, columnData.Name);
+          if (value != null && value.ToString() != "")
           {
-            byte[] s = new byte[0];
-            string str6 = obj.ToString();
-            Utils.ReadSwitcherRouterName(byName.Target, ref str1, ref str2, ref str3);
-            if (str2 != null && str2 != "")
-              str6 = $"{str6}[{str2}]";
-            ArrayOps.ByteAppendSZ(ref s, str1);
-            ArrayOps.ByteAppendSZ(ref s, str6);
+            byte[] source_buffer = new byte[0];
+            string actualValueString = value.ToString();
+            Utils.ReadSwitcherRouterName(columnData.Target, ref deviceName, ref level, ref name);
+            if (level != null && level != "")
+              actualValueString = $"{actualValueString}[{level}]";
+            ArrayOps.ByteAppendSZ(ref source_buffer, deviceName);
+            ArrayOps.ByteAppendSZ(ref source_buffer, actualValueString);
             // Stop adding pairs once the next one would bring the message to MAX_MESSAGE_LENGTH
             // (320). The extra 3 leaves room for the closing bytes. The index is remembered in
-            // num5 so the next pass of the outer loop resumes at this column. A pair too long
-            // even for an empty message is left out.
-            if (num2 + numArray.Length + s.Length + 3 >= MAX_MESSAGE_LENGTH)
+            // start_dest_idx so the next pass of the outer loop resumes at this column. A pair too
+            // long even for an empty message is left out.
+            if (initial_size + buffer.Length + source_buffer.Length + 3 >= MAX_MESSAGE_LENGTH)
             {
-              if (num4 == 0)
+              if (this_written == 0)
               {
                 Trace.LogError("Interconnect destination too long for one message in signal " + signal.Name);
-                ++num3;
+                ++total_written;
                 continue;
               }
-              num5 = index;
+              start_dest_idx = index;
               break;
             }
-            ArrayOps.ByteAppend(ref numArray, s);
-            ++num4;
+            ArrayOps.ByteAppend(ref buffer, source_buffer);
+            ++this_written;
           }
         }
         ArrayOps.ByteAppend(ref message, "DS");
         // A signal whose values fit in one message keeps its plain name. Once a split happens,
-        // num5 is already non-zero when the header is built, so every chunk is named with the
-        // count of messages queued so far. The first chunk becomes "Name_0", the next "Name_1",
-        // and so on.
-        string s1 = num5 != 0 ? $"{signal.Name}_{numArrayList.Count.ToString()}" : signal.Name;
-        ArrayOps.ByteAppendSZ(ref message, s1);
-        ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) num4));
-        ArrayOps.ByteAppendSZ(ref message, deviceName);
-        ArrayOps.ByteAppendSZ(ref message, str4);
-        ArrayOps.ByteAppend(ref message, numArray);
+        // start_dest_idx is already non-zero when the header is built, so every chunk is named with
+        // the count of messages queued so far. The first chunk becomes "Name_0", the next
+        // "Name_1", and so on.
+        string theName = start_dest_idx != 0 ? $"{signal.Name}_{interconnectMessages.Count.ToString()}" : signal.Name;
+        ArrayOps.ByteAppendSZ(ref message, theName);
+        ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) this_written));
+        ArrayOps.ByteAppendSZ(ref message, originDevice);
+        ArrayOps.ByteAppendSZ(ref message, originName);
+        ArrayOps.ByteAppend(ref message, buffer);
         TSIProtocol.AddETX(ref message);
         Trace.TraceEvent("Sending Interconnect ->");
         Trace.WriteBytes(message);
-        numArrayList.Add(message);
-        // num3 counts the pairs sent so far and is compared against num1. This is how the outer
-        // loop knows every value has been emitted across the split messages.
-        num3 += num4;
-        num4 = 0;
+        interconnectMessages.Add(message);
+        // total_written counts the pairs sent so far and is compared against count. This is how
+        // the outer loop knows every value has been emitted across the split messages.
+        total_written += this_written;
+        this_written = 0;
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return numArrayList;
+    return interconnectMessages;
   }
 
   public byte[] UpdateResourceOutputControl(Destination dest)
