@@ -490,14 +490,14 @@ internal class TSIProtocol
       if (!dest.ToString().Contains("*_DA") && dest.ControlStyleName == null && (dest.ControlStyleName != null || !Config.uploadDestinationDef))
         return tsiMessage;
       ArrayOps.ByteAppend(ref tsiMessage, "OC");
-      string s = "";
-      string str = "";
       string deviceName = "";
-      Utils.ReadSwitcherRouterName(dest.DeviceOutput, ref s, ref deviceName, ref str);
-      if (deviceName != null && deviceName != "")
-        str = $"{str}[{deviceName}]";
-      ArrayOps.ByteAppendSZ(ref tsiMessage, s);
-      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+      string name = "";
+      string level = "";
+      Utils.ReadSwitcherRouterName(dest.DeviceOutput, ref deviceName, ref level, ref name);
+      if (level != null && level != "")
+        name = $"{name}[{level}]";
+      ArrayOps.ByteAppendSZ(ref tsiMessage, deviceName);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, name);
       ArrayOps.ByteAppendSZ(ref tsiMessage, dest.RawExpression);
       TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Resource Output Control ->");
