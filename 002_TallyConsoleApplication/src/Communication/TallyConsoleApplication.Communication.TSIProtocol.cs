@@ -512,7 +512,7 @@ internal class TSIProtocol
 
   private string GenerateDisplayUnitPreamble(UMDDevice displayUnit, int section)
   {
-    string str1 = "";
+    string preamble = "";
     try
     {
       if (displayUnit != null)
@@ -521,28 +521,28 @@ internal class TSIProtocol
         if (portDevice != null && portDevice.TSISystem != null)
         {
           StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = portDevice.GetStatusDeviceInfo();
-          int num1 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
-          if (num1 >= 0)
+          int interfaceDeviceIndex = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          if (interfaceDeviceIndex >= 0)
           {
-            char num2 = TSCTables.InterfaceIDList[num1];
-            int num3;
+            char idChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
+            int portAssignment;
             if (portDevice.PortUsage.UseComm && portDevice.PrimaryCOMPort != null)
             {
-              num3 = Convert.ToInt32(portDevice.PrimaryCOMPort.Substring(3)) - 1;
+              portAssignment = Convert.ToInt32(portDevice.PrimaryCOMPort.Substring(3)) - 1;
             }
             else
             {
               // When no COM port is used, the display preamble falls back to port index 1, whereas
               // the resource and GPI paths fall back to 0.
               int num4 = 1;
-              num3 = num4;
+              portAssignment = num4;
             }
-            int index = num3;
-            string str2 = str1 + $"{((object) num2).ToString()}{TSCTables.PortIndexList[index].ToString("X")}{displayUnit.SerialNumberOnTSI}";
+            int index = portAssignment;
+            string str2 = preamble + $"{((object) idChar).ToString()}{TSCTables.PortIndexList[index].ToString("X")}{displayUnit.SerialNumberOnTSI}";
             // Device types with legacy index 22 or 13 always report section "1", whatever section
             // the unit is configured with.
             string str3 = statusDeviceInfo.LegacyDeviceIndex == 22 || statusDeviceInfo.LegacyDeviceIndex == 13 ? str2 + "1" : str2 + displayUnit.SectionString;
-            str1 = str3;
+            preamble = str3;
           }
         }
       }
@@ -551,7 +551,7 @@ internal class TSIProtocol
     {
       Trace.WriteException(ex);
     }
-    return str1;
+    return preamble;
   }
 
   private void DisplayUnitPreamble(
