@@ -589,17 +589,17 @@ internal class TSIProtocol
         this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, displayUnit.Section);
       else
         this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, 1);
-      byte num1;
+      byte deviceIndex;
       // The device index is packed into one character: 0-9 become '0'-'9', 10-35 become 'A'-'Z',
       // and anything larger becomes '/' (47). When '/' is used, the real index follows later as
       // two hex digits. For example, 12 becomes 'C', and 40 becomes '/' followed by "28".
       if (statusDeviceInfo.TSIDeviceIndex < 10)
-        num1 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+        deviceIndex = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
       else if (statusDeviceInfo.TSIDeviceIndex < 36)
-        num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+        deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
       else
-        num1 = (byte) 47;
-      ArrayOps.ByteAppend(ref tsiMessage, num1);
+        deviceIndex = (byte) 47;
+      ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
       // Removing a device keeps the start but sends a width of 0. For example, start 4 with width
       // 8 becomes "0400".
       ArrayOps.ByteAppend(ref tsiMessage, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
@@ -611,7 +611,7 @@ internal class TSIProtocol
       ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
       // Only the '/' escape carries the full index after the name. Direct characters already
       // encode it.
-      if ((int) num1 == 47)
+      if ((int) deviceIndex == 47)
         ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
       // Utils.False() gates this block, so the two extra zero fields are written only if that call
       // ever returns true.
@@ -651,14 +651,14 @@ internal class TSIProtocol
       {
         if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
           statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
-        byte num1;
+        byte deviceIndex;
         if (statusDeviceInfo.TSIDeviceIndex < 10)
-          num1 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+          deviceIndex = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
         else if (statusDeviceInfo.TSIDeviceIndex < 36)
-          num1 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+          deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
         else
-          num1 = (byte) 47;
-        ArrayOps.ByteAppend(ref tsiMessage, num1);
+          deviceIndex = (byte) 47;
+        ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
         ArrayOps.ByteAppend(ref tsiMessage, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
         ArrayOps.ByteAppend(ref tsiMessage, ip.Hex);
         if (ip.HasPort())
@@ -680,7 +680,7 @@ internal class TSIProtocol
         else
           name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
         ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
-        if ((int) num1 == 47)
+        if ((int) deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit (w/IP) [section " + displayUnit.Section.ToString() + "] ->");
