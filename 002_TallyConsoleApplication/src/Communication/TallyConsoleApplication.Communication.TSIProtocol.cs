@@ -773,29 +773,29 @@ internal class TSIProtocol
   {
     try
     {
-      int num1 = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
-      if (num1 < 0)
+      int interfaceDeviceIndex = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+      if (interfaceDeviceIndex < 0)
         return;
-      char num2 = TSCTables.InterfaceIDList[num1];
-      int num3;
+      char idChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
+      int portAssignment;
       if (device.Port.PrimaryCOMPort != null)
       {
-        num3 = Convert.ToInt32(device.Port.PrimaryCOMPort.Substring(3)) - 1;
+        portAssignment = Convert.ToInt32(device.Port.PrimaryCOMPort.Substring(3)) - 1;
       }
       else
       {
         int num4 = 0;
-        num3 = num4;
+        portAssignment = num4;
       }
-      int index = num3;
-      int num5 = Convert.ToInt32(device.Port.GPIBaseAddress);
-      int num6 = Convert.ToInt32(device.Address);
-      int num7 = Convert.ToInt32(statusOutput.Address);
-      ArrayOps.ByteAppend(ref s, string.Format("{0}{1}{2:X}", (object) command, (object) num2, (object) TSCTables.PortIndexList[index]));
+      int index = portAssignment;
+      int baseAddress = Convert.ToInt32(device.Port.GPIBaseAddress);
+      int startAddress = Convert.ToInt32(device.Address);
+      int offsetAddress = Convert.ToInt32(statusOutput.Address);
+      ArrayOps.ByteAppend(ref s, string.Format("{0}{1}{2:X}", (object) command, (object) idChar, (object) TSCTables.PortIndexList[index]));
       // The address is relative to the port's GPI base: device address minus base plus output
       // address, written as three hex digits. For example, base 0x100, device 0x120 and output 5
       // give "025". A negative result would not format as three digits.
-      ArrayOps.ByteAppendSZ(ref s, string.Format("{0:X3}", (object) (num6 - num5 + num7)));
+      ArrayOps.ByteAppendSZ(ref s, string.Format("{0:X3}", (object) (startAddress - baseAddress + offsetAddress)));
     }
     catch (Exception ex)
     {
