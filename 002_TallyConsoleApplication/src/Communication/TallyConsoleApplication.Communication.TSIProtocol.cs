@@ -832,10 +832,10 @@ internal class TSIProtocol
     PortAddressMapper startPortAddress)
   {
     byte[] tsiMessage = new byte[0];
-    char ch1 = device.ReservedGPOcode;
-    int num1 = 0;
-    byte num2;
-    int uniquePos = -1;
+    char commandCode = device.ReservedGPOcode;
+    int deviceIndex = 0;
+    byte deviceIndexChar;
+    int tsiDeviceIndex = -1;
     // Apart from 4211 and RCP devices, a GPO needs a non-zero reserved code. A missing code is
     // reported to the user and logged, but the message is still built.
     if (device.DeviceType != ParallelInterfaceDeviceType.PARALLEL_4211 && device.DeviceType != ParallelInterfaceDeviceType.RCP && Convert.ToInt32(device.ReservedGPOcode) == 0)
@@ -853,57 +853,57 @@ internal class TSIProtocol
         {
           if (device != null && device.Port != null && device.Port.TSISystem != null && startPortAddress != null)
           {
-            int num4 = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
-            if (num4 >= 0)
+            int interfaceDeviceIndex = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+            if (interfaceDeviceIndex >= 0)
             {
               // Router, type-0 and RCP ports take their index from the resource template. All
               // other ports use the status template.
               if (device.Port.Type == PortDeviceType.ROUTER || (int) device.Port.Type == 0 || device.Port.Type == PortDeviceType.RCP)
-                uniquePos = device.Port.GetResourceDeviceInfo().TSIDeviceIndex;
+                tsiDeviceIndex = device.Port.GetResourceDeviceInfo().TSIDeviceIndex;
               else
-                uniquePos = device.Port.GetStatusDeviceInfo().TSIDeviceIndex;
+                tsiDeviceIndex = device.Port.GetStatusDeviceInfo().TSIDeviceIndex;
               // Same single-character index packing as for display units. An index of 36 or more
               // is sent as '/' and then appended as two hex digits once the name has been written.
-              if (uniquePos < 10)
-                num2 = (byte) (48 /*0x30*/ + uniquePos);
-              else if (uniquePos < 36)
-                num2 = (byte) (65 + uniquePos - 10);
+              if (tsiDeviceIndex < 10)
+                deviceIndexChar = (byte) (48 /*0x30*/ + tsiDeviceIndex);
+              else if (tsiDeviceIndex < 36)
+                deviceIndexChar = (byte) (65 + tsiDeviceIndex - 10);
               else
-                num2 = (byte) 47;
+                deviceIndexChar = (byte) 47;
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4211 || device.DeviceType == ParallelInterfaceDeviceType.RCP || device.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
               {
                 this.GPIOutputPreamble(ref tsiMessage, "SD", statusOutput, device);
-                ArrayOps.ByteAppend(ref tsiMessage, num2);
+                ArrayOps.ByteAppend(ref tsiMessage, deviceIndexChar);
                 // Prefix RCP outputs with "RCP~" and other GPI outputs with "GPI~" when
                 // status-device prefixes are enabled.
-                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{deviceIndex:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
               }
               else
               {
-                char interfaceChar = TSCTables.InterfaceIDList[num4];
-                int num5 = startPortAddress.GetBaseAddress(device.Port);
-                int num6 = Convert.ToInt32(device.Address);
-                int num7 = Convert.ToInt32(statusOutput.Address);
+                char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
+                int baseAddress = startPortAddress.GetBaseAddress(device.Port);
+                int startAddress = Convert.ToInt32(device.Address);
+                int offsetAddress = Convert.ToInt32(statusOutput.Address);
                 // Third-party GPI ports use the id assigned in the port id mapper, which
                 // UpdateParallelPortDeviceType sets starting at 103. Other ports use the character
                 // '0'.
-                int num8 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
                 // Here the relative address is four hex digits rather than the three used by
                 // GPIOutputPreamble.
-                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) num8}{ch1}{num6 - num5 + num7:X4}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress + offsetAddress:X4}");
                 StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = device.Port.GetStatusDeviceInfo();
                 if (!string.IsNullOrEmpty(statusDeviceInfo.GPIOutputDeviceID))
                 {
                   // The GPI output device ID switches the device index to that of the linked
                   // output device, choosing the TCP index for TCP devices.
                   statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceInfoByGPIOutDevID(statusDeviceInfo.GPIOutputDeviceID);
-                  uniquePos = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
-                  if (uniquePos < 10)
-                    num2 = (byte) (48 /*0x30*/ + uniquePos);
-                  else if (uniquePos < 36)
-                    num2 = (byte) (65 + uniquePos - 10);
+                  tsiDeviceIndex = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
+                  if (tsiDeviceIndex < 10)
+                    deviceIndexChar = (byte) (48 /*0x30*/ + tsiDeviceIndex);
+                  else if (tsiDeviceIndex < 36)
+                    deviceIndexChar = (byte) (65 + tsiDeviceIndex - 10);
                   else
-                    num2 = (byte) 47;
+                    deviceIndexChar = (byte) 47;
                 }
                 else
                   Trace.LogError("No corresponding GPI Output Device ID was found for status device " + device.PortName + ". Check StatusDevice.dev file.");
@@ -917,20 +917,20 @@ internal class TSIProtocol
                   name = device.PortName + "::" + device.Name + "::" + statusOutput.Name;
                 else
                   name = statusOutput.Name;
-                ArrayOps.ByteAppend(ref tsiMessage, num2);
-                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num1:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{name}");
+                ArrayOps.ByteAppend(ref tsiMessage, deviceIndexChar);
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{deviceIndex:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{name}");
               }
-              // The appended index uses uniquePos, which the GPI output device lookup above may
-              // have replaced with the TCP or TSI index of another device.
-              if ((int) num2 == 47)
-                ArrayOps.ByteAppend(ref tsiMessage, $"{uniquePos:X2}");
+              // The appended index uses tsiDeviceIndex, which the GPI output device lookup above
+              // may have replaced with the TCP or TSI index of another device.
+              if ((int) deviceIndexChar == 47)
+                ArrayOps.ByteAppend(ref tsiMessage, $"{tsiDeviceIndex:X2}");
               Utils.WriteDebugOutput50(string.Format("{0}-{1}", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1487)), "", "", true);
               // Modbus devices append their device address as four hex digits after the name and
               // the index.
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
               {
-                int num9 = Convert.ToInt32(device.DeviceAddress);
-                ArrayOps.ByteAppend(ref tsiMessage, $"{num9:X4}");
+                int devaddr = Convert.ToInt32(device.DeviceAddress);
+                ArrayOps.ByteAppend(ref tsiMessage, $"{devaddr:X4}");
               }
               TSIProtocol.AddETX(ref tsiMessage);
               string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
