@@ -955,7 +955,7 @@ internal class TSIProtocol
     PortAddressMapper startPortAddress)
   {
     byte[] tsiMessage = new byte[0];
-    char ch = device.ReservedGPOcode;
+    char commandCode = device.ReservedGPOcode;
     if (device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
       Utils.WriteDebugOutput26(string.Format("{0} {1} {2} (vgpo found) ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1534), (object) device.Name), true);
     else
@@ -968,20 +968,20 @@ internal class TSIProtocol
         {
           if (device != null && device.Port != null && device.Port.TSISystem != null && startPortAddress != null)
           {
-            int num = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
-            if (num >= 0)
+            int interfaceDeviceIndex = Convert.ToInt32(device.Port.TSISystem.InterfaceNumber) - 1;
+            if (interfaceDeviceIndex >= 0)
             {
               // 4212, virtual GPI over TCP/IP and the parallel types use the long SC form with the
               // port id and the reserved code. All others use the short preamble.
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4212 || device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP || PortDevice.isParallelInterfaceDeviceType(device.DeviceType))
               {
-                char interfaceChar = TSCTables.InterfaceIDList[num];
+                char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
                 int baseAddress = startPortAddress.GetBaseAddress(device.Port);
-                int num1 = Convert.ToInt32(device.Address);
-                int num2 = Convert.ToInt32(statusOutput.Address);
-                int num3 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
-                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SC{interfaceChar}{(char) num3}{ch}{num1 - baseAddress + num2:X4}");
-                Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1578), (object) device.Name, (object) interfaceChar, (object) num3, (object) ch, (object) (num1 - baseAddress + num2)), true);
+                int startAddress = Convert.ToInt32(device.Address);
+                int offsetAddress = Convert.ToInt32(statusOutput.Address);
+                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"SC{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress + offsetAddress:X4}");
+                Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1578), (object) device.Name, (object) interfaceChar, (object) id, (object) commandCode, (object) (startAddress - baseAddress + offsetAddress)), true);
                 ArrayOps.ByteAppendSZ(ref tsiMessage, statusOutput.RawExpression);
                 ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}{0:X4}");
               }
