@@ -1065,27 +1065,27 @@ internal class TSIProtocol
     bool gpi3rdParty = false)
   {
     byte[] tsiMessage = new byte[0];
-    char ch1 = device.ReservedDeviceCode;
+    char commandCode = device.ReservedDeviceCode;
     try
     {
       if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
         return tsiMessage;
       PortDevice port = device.Port;
       int baseAddress = startPortAddress.GetBaseAddress(port);
-      int int32 = Convert.ToInt32(device.Address);
-      int num1 = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
-      if (num1 >= 0)
+      int startAddress = Convert.ToInt32(device.Address);
+      int interfaceDeviceIndex = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
+      if (interfaceDeviceIndex >= 0)
       {
         StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = port.GetStatusDeviceInfo();
-        int num2 = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
-        byte num3;
-        if (num2 < 10)
-          num3 = (byte) (48 /*0x30*/ + num2);
-        else if (num2 < 36)
-          num3 = (byte) (65 + num2 - 10);
+        int deviceIndex = device.IsTCP ? statusDeviceInfo.TCPDeviceIndex : statusDeviceInfo.TSIDeviceIndex;
+        byte deviceIndexChar;
+        if (deviceIndex < 10)
+          deviceIndexChar = (byte) (48 /*0x30*/ + deviceIndex);
+        else if (deviceIndex < 36)
+          deviceIndexChar = (byte) (65 + deviceIndex - 10);
         else
-          num3 = (byte) 47;
-        char interfaceChar = TSCTables.InterfaceIDList[num1];
+          deviceIndexChar = (byte) 47;
+        char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
         string name;
         if (Config.AddStatusDevicePrefix)
           name = this.outputNamespacePrefix[3] + device.Name;
@@ -1093,8 +1093,8 @@ internal class TSIProtocol
           name = device.PortName + "::" + device.Name;
         else
           name = device.Name;
-        int num4 = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) num4}{ch1}{int32 - baseAddress:X4}");
+        int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress:X4}");
         IPAddress ip;
         // A ParallelIPPort of "0" means no port, so the address is built without one and
         // HexWithPort carries only the address.
@@ -1106,21 +1106,21 @@ internal class TSIProtocol
         {
           ip = new IPAddress(device.ParallelIPAddress, device.ParallelIPPort);
         }
-        ArrayOps.ByteAppend(ref tsiMessage, num3);
+        ArrayOps.ByteAppend(ref tsiMessage, deviceIndexChar);
         int num6 = Convert.ToInt32(device.Size);
         // Sizes above 255 do not fit two hex digits and are sent as 128 (0x80). For example, 300
         // becomes "80" and 200 becomes "C8".
-        int num7 = num6 > (int) byte.MaxValue ? 128 /*0x80*/ : num6;
-        int num8 = 0;
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{num8:X2}{num7:X2}{ip.HexWithPort}{name}");
-        if ((int) num3 == 47)
-          ArrayOps.ByteAppend(ref tsiMessage, $"{num2:X2}");
+        int maxIOCount = num6 > (int) byte.MaxValue ? 128 /*0x80*/ : num6;
+        int pointerOffset = 0;
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{pointerOffset:X2}{maxIOCount:X2}{ip.HexWithPort}{name}");
+        if ((int) deviceIndexChar == 47)
+          ArrayOps.ByteAppend(ref tsiMessage, $"{deviceIndex:X2}");
         // Modbus devices always carry their device address. Other devices send four zeros instead,
         // but only in the non-legacy format.
         if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
         {
-          int num9 = Convert.ToInt32(device.DeviceAddress);
-          ArrayOps.ByteAppend(ref tsiMessage, $"{num9:X4}");
+          int devaddr = Convert.ToInt32(device.DeviceAddress);
+          ArrayOps.ByteAppend(ref tsiMessage, $"{devaddr:X4}");
         }
         else if (!Config.legacySdMsgFormat)
           ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}");
