@@ -1150,36 +1150,36 @@ internal class TSIProtocol
     PortAddressMapper startPortAddress)
   {
     byte[] tsiMessage = new byte[0];
-    char ch = device.ReservedDeviceCode;
+    char commandCode = device.ReservedDeviceCode;
     try
     {
       if (device.ReadOnly && !Config.TransmitReadOnlyEntries)
         return tsiMessage;
       PortDevice port = device.Port;
       int baseAddress = startPortAddress.GetBaseAddress(port);
-      int int32 = Convert.ToInt32(device.Address);
-      int num1 = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
-      if (num1 >= 0)
+      int startAddress = Convert.ToInt32(device.Address);
+      int interfaceDeviceIndex = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
+      if (interfaceDeviceIndex >= 0)
       {
         StatusDeviceTemplate.StatusDeviceInfo statusDeviceInfo = port.GetStatusDeviceInfo();
-        byte num2;
+        byte deviceIndex;
         if (statusDeviceInfo.TSIDeviceIndex < 10)
-          num2 = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
+          deviceIndex = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
         else if (statusDeviceInfo.TSIDeviceIndex < 36)
-          num2 = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
+          deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
         else
-          num2 = (byte) 47;
-        char interfaceChar = TSCTables.InterfaceIDList[num1];
+          deviceIndex = (byte) 47;
+        char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
         int index = 1;
         // Each virtual GPI device gets its own code by offsetting the reserved code by its index.
         // For example, 'a' with index 2 gives 'c'.
-        char ch1 = (char) ((uint) ch + (uint) deviceIdx);
+        char ch1 = (char) ((uint) commandCode + (uint) deviceIdx);
         // Virtual GPI devices always use port index 1 and a fixed size of 1.
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{int32 - baseAddress:X4}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{startAddress - baseAddress:X4}");
         IPAddress ip = new IPAddress(device.ParallelIPAddress);
-        ArrayOps.ByteAppend(ref tsiMessage, num2);
+        ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[3] : "") + device.Name)}");
-        if ((int) num2 == 47)
+        if ((int) deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
         string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
