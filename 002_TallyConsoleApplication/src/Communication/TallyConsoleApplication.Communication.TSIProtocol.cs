@@ -1200,7 +1200,7 @@ internal class TSIProtocol
     string variableName,
     string value)
   {
-    char ch = 'S';
+    char commandCode = 'S';
     byte[] tsiMessage = new byte[0];
     try
     {
@@ -1221,7 +1221,7 @@ internal class TSIProtocol
         statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       string name = umd.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
       // 'S' marks the target as a status device, and it is followed by the prefixed device name.
-      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{ch}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{commandCode}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
       ArrayOps.ByteAppendSZ(ref tsiMessage, this.GenerateDisplayUnitPreamble(umd, umd.Section));
       TSIProtocol.AddETX(ref tsiMessage);
     }
