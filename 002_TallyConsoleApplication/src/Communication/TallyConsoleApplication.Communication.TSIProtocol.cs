@@ -1390,15 +1390,15 @@ internal class TSIProtocol
         if (index >= 0)
         {
           char interfaceChar = TSCTables.InterfaceIDList[index];
-          int num = 0;
+          int total_dest = 0;
           // Null entries are skipped both in the count and in the list, so the two-hex-digit
           // lowercase count always matches the outputs that follow.
           foreach (Destination destination in destinationList)
           {
             if (destination != null)
-              ++num;
+              ++total_dest;
           }
-          ArrayOps.ByteAppend(ref tsiMessage, $"TA{interfaceChar}{tallyAreaIdx:x2}{tallyTypeIdx:x2}{num:x2}");
+          ArrayOps.ByteAppend(ref tsiMessage, $"TA{interfaceChar}{tallyAreaIdx:x2}{tallyTypeIdx:x2}{total_dest:x2}");
           foreach (Destination destination in destinationList)
           {
             if (destination != null)
