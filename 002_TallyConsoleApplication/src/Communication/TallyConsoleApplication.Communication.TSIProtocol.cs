@@ -1484,43 +1484,43 @@ internal class TSIProtocol
       // Otherwise version 2 is used, which omits the sizes and levels block.
       ArrayOps.ByteAppend(ref tsiMessage, $"PRR{(enableC ? 3 : 2).ToString()}{(delete ? "1" : "0")}");
       ArrayOps.ByteAppendSZ(ref tsiMessage, routerPort.Name);
-      RedirectItemStyle redirectItemStyle1 = RedirectItemStyle.NONE;
-      RedirectItemStyle redirectItemStyle2 = RedirectItemStyle.NONE;
+      RedirectItemStyle shortNameRedirectStyle = RedirectItemStyle.NONE;
+      RedirectItemStyle longNameRedirectStyle = RedirectItemStyle.NONE;
       // The DA device can be forced to create all inputs and outputs, which overrides the caller's
       // flags.
       if (routerPort.Name == Session.DADeviceName && Config.CreateAllSourceOverride)
         createsAllInputs = createsAllOutputs = true;
       if (!(enableS | enableL))
       {
-        redirectItemStyle1 = RedirectItemStyle.NONE;
-        redirectItemStyle2 = RedirectItemStyle.NONE;
+        shortNameRedirectStyle = RedirectItemStyle.NONE;
+        longNameRedirectStyle = RedirectItemStyle.NONE;
       }
       else if (enableS & enableL)
       {
-        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
-        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+        shortNameRedirectStyle = RedirectItemStyle.SHORT_NAME;
+        longNameRedirectStyle = RedirectItemStyle.LONG_NAME;
       }
       else if (enableS)
       {
-        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
-        redirectItemStyle2 = RedirectItemStyle.NONE;
+        shortNameRedirectStyle = RedirectItemStyle.SHORT_NAME;
+        longNameRedirectStyle = RedirectItemStyle.NONE;
       }
       else if (enableL)
       {
-        redirectItemStyle1 = RedirectItemStyle.NONE;
-        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+        shortNameRedirectStyle = RedirectItemStyle.NONE;
+        longNameRedirectStyle = RedirectItemStyle.LONG_NAME;
       }
       if (enableC)
       {
         Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2473), true);
         // Version 3 appends a literal 1, the input and output sizes as four lowercase hex digits,
         // and the levels string with its own terminator. For example, 256 and 64 give "01000040".
-        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}{1}{Convert.ToInt32(RouterInputSize):x4}{Convert.ToInt32(RouterOutputSize):x4}{levels}\0");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) shortNameRedirectStyle}{(int) longNameRedirectStyle}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}{1}{Convert.ToInt32(RouterInputSize):x4}{Convert.ToInt32(RouterOutputSize):x4}{levels}\0");
       }
       else
       {
         Utils.WriteDebugOutput33("", Utils.__FUNCTION__("UpdatePropertiesRouter"), Utils.__LINE__(2484), true);
-        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{(int) shortNameRedirectStyle}{(int) longNameRedirectStyle}{(createsAllInputs ? 1 : 0)}{(createsAllOutputs ? 1 : 0)}{(NonVolatileXpt ? 1 : 0)}");
       }
       TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Properties (Router) >");
@@ -1546,56 +1546,56 @@ internal class TSIProtocol
       if (item.ReadOnly && !Config.TransmitReadOnlyEntries)
         return tsiMessage;
       RedirectItemStyle redirectStyle = ResourceItem.GetRedirectStyle(item.RedirectStyle);
-      RedirectItemStyle redirectItemStyle1;
-      RedirectItemStyle redirectItemStyle2;
-      int num = 0;
+      RedirectItemStyle shortNameRedirectStyle;
+      RedirectItemStyle longNameRedirectStyle;
+      int rebuild = 0;
       if (redirectStyle == RedirectItemStyle.NONE || redirectStyle == RedirectItemStyle.UNKNOWN)
       {
-        redirectItemStyle1 = RedirectItemStyle.NONE;
-        redirectItemStyle2 = RedirectItemStyle.NONE;
+        shortNameRedirectStyle = RedirectItemStyle.NONE;
+        longNameRedirectStyle = RedirectItemStyle.NONE;
       }
       else if (redirectStyle == RedirectItemStyle.SHORT_NAME)
       {
-        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
-        redirectItemStyle2 = RedirectItemStyle.NONE;
+        shortNameRedirectStyle = RedirectItemStyle.SHORT_NAME;
+        longNameRedirectStyle = RedirectItemStyle.NONE;
       }
       else if (redirectStyle == RedirectItemStyle.LONG_NAME)
       {
-        redirectItemStyle1 = RedirectItemStyle.NONE;
-        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+        shortNameRedirectStyle = RedirectItemStyle.NONE;
+        longNameRedirectStyle = RedirectItemStyle.LONG_NAME;
       }
       else
       {
-        redirectItemStyle1 = RedirectItemStyle.SHORT_NAME;
-        redirectItemStyle2 = RedirectItemStyle.LONG_NAME;
+        shortNameRedirectStyle = RedirectItemStyle.SHORT_NAME;
+        longNameRedirectStyle = RedirectItemStyle.LONG_NAME;
       }
       // The flag digit combines bit 1 for a changed redirect and bit 2 for a changed reentry, the
       // latter only for inputs, matching IO_PROP_REDIRECT and IO_PROP_REENTRY. Both changed gives
       // "3".
       if (item.RedirectModified)
-        num |= 1;
+        rebuild |= 1;
       if (item.IOType == ResourceItemType.INPUT)
       {
         if (item.ReentryModified)
-          num |= 2;
+          rebuild |= 2;
         ArrayOps.ByteAppend(ref tsiMessage, "PRI");
       }
       else
         ArrayOps.ByteAppend(ref tsiMessage, "PRO");
-      ArrayOps.ByteAppend(ref tsiMessage, $"{num}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppend(ref tsiMessage, $"{rebuild}{(delete ? "1" : "0")}");
       ArrayOps.ByteAppendSZ(ref tsiMessage, deviceName);
-      string str = item.Name;
+      string name = item.Name;
       if (!string.IsNullOrEmpty(level))
-        str = $"{str}[{level}]";
-      ArrayOps.ByteAppendSZ(ref tsiMessage, str);
+        name = $"{name}[{level}]";
+      ArrayOps.ByteAppendSZ(ref tsiMessage, name);
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.ShortName);
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.LongName);
-      int num1 = 0;
+      int reentry = 0;
       // A reentry input type is sent as 1 after the two redirect styles. Everything else is sent
       // as 0.
       if (ResourceItem.GetInputType(item.InputType) == ItemInputType.REENTRY)
-        num1 = 1;
-      ArrayOps.ByteAppend(ref tsiMessage, $"{(int) redirectItemStyle1}{(int) redirectItemStyle2}{num1}");
+        reentry = 1;
+      ArrayOps.ByteAppend(ref tsiMessage, $"{(int) shortNameRedirectStyle}{(int) longNameRedirectStyle}{reentry}");
       TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Properties (Inputs) ->");
       Trace.WriteBytes(tsiMessage);
