@@ -1615,40 +1615,40 @@ internal class TSIProtocol
       int index = Convert.ToInt32(pd.TSISystem.InterfaceNumber) - 1;
       if (index >= 0)
       {
-        char interfaceChar1 = TSCTables.InterfaceIDList[index];
+        char iChar = TSCTables.InterfaceIDList[index];
         // portIndex is zero-based into InterfaceIDList, whereas the interface number is 1-based.
-        char interfaceChar2 = TSCTables.InterfaceIDList[portIndex];
+        char pChar = TSCTables.InterfaceIDList[portIndex];
         ArrayOps.ByteAppend(ref tsiMessage, "PD");
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar1}{interfaceChar2}{pd.Name}");
-        int num1 = 0;
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{iChar}{pChar}{pd.Name}");
+        int port = 0;
         if (pd.PortUsage.UseTCPIP)
         {
-          ++num1;
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{num1.ToString()}");
+          ++port;
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{port.ToString()}");
           ArrayOps.ByteAppendSZ(ref tsiMessage, pd.GetIPAddress1().Hex);
         }
         if (pd.PortUsage.UseSecondaryTCPIP)
         {
-          ++num1;
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{num1.ToString()}");
+          ++port;
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"IP{port.ToString()}");
           ArrayOps.ByteAppendSZ(ref tsiMessage, pd.GetIPAddress2().Hex);
         }
-        int num4 = 0;
+        int uart = 0;
         if (pd.PortUsage.UseComm)
         {
-          ++num4;
-          string str = pd.PrimaryCOMPort.Substring(3);
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{num4.ToString()}");
+          ++uart;
+          string uartPort = pd.PrimaryCOMPort.Substring(3);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{uart.ToString()}");
           // Serial settings are concatenated without separators. For example, "COM2" at 9600, even
           // parity, 8 data bits and 1 stop bit gives "29600E81". An empty Parity string throws.
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{uartPort}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
         }
         if (pd.PortUsage.UseSecondaryComm)
         {
-          ++num4;
-          string str = pd.SecondaryCOMPort.Substring(3);
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{num4.ToString()}");
-          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{str}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
+          ++uart;
+          string uartSecondaryPort = pd.SecondaryCOMPort.Substring(3);
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"SP{uart.ToString()}");
+          ArrayOps.ByteAppendSZ(ref tsiMessage, $"{uartSecondaryPort}{pd.BaudRate}{pd.Parity[0]}{pd.DataBits}{pd.StopBits}");
         }
         int num6 = 0;
         if (pd.PortUsage.UseTCPIP)
@@ -1663,11 +1663,11 @@ internal class TSIProtocol
           ArrayOps.ByteAppendSZ(ref tsiMessage, $"PT{num6.ToString()}");
           ArrayOps.ByteAppendSZ(ref tsiMessage, pd.SecondaryIPPort);
         }
-        int num9 = 0;
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PR{num9.ToString()}");
+        int pcol = 0;
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PR{pcol.ToString()}");
         ArrayOps.ByteAppendSZ(ref tsiMessage, pd.Protocol);
-        int num10 = 0;
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PC{num10.ToString()}");
+        int ptype = 0;
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"PC{ptype.ToString()}");
         string s;
         // Port class letter: R for router, D for display, G for 4211, 4212 or RCP, and V for
         // everything else.
