@@ -1728,21 +1728,21 @@ internal class TSIProtocol
     byte[] tsiMessage = new byte[0];
     try
     {
-      int index1 = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
-      if (index1 >= 0)
+      int interfaceDeviceIndex = Convert.ToInt32(umd.Port.TSISystem.InterfaceNumber) - 1;
+      if (interfaceDeviceIndex >= 0)
       {
-        char interfaceChar = TSCTables.InterfaceIDList[index1];
-        int num;
+        char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
+        int serialPortIndex;
         if (umd.Port.PortUsage.UseComm && umd.Port.PrimaryCOMPort != null)
         {
-          num = Convert.ToInt32(umd.Port.PrimaryCOMPort.Substring(3)) - 1;
+          serialPortIndex = Convert.ToInt32(umd.Port.PrimaryCOMPort.Substring(3)) - 1;
         }
         else
         {
           int num1 = 0;
-          num = num1;
+          serialPortIndex = num1;
         }
-        int index2 = num;
+        int index2 = serialPortIndex;
         ArrayOps.ByteAppend(ref tsiMessage, "XD");
         ArrayOps.ByteAppend(ref tsiMessage, $"{interfaceChar}{TSCTables.PortIndexList[index2]:X}");
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"{((object) umd.SerialNumberOnTSI).ToString()}{umd.Section.ToString()}");
