@@ -1769,12 +1769,12 @@ internal class TSIProtocol
 
   public byte[] UpdateParallelPortDeviceType(List<PortDevice> pdList)
   {
-    bool flag1 = false;
-    byte[] numArray1 = new byte[0];
-    byte[] numArray2 = new byte[0];
+    bool isValidDevice = false;
+    byte[] tsiMessage = new byte[0];
+    byte[] devices = new byte[0];
     try
     {
-      char ch1 = ' ';
+      char interfaceIdChar = ' ';
       List<PortDevice> parallelPortDeviceList = new List<PortDevice>();
       if (Config.LegacyGPIDTSpec)
       {
@@ -1787,18 +1787,18 @@ internal class TSIProtocol
       // single character, so 103 is 'g'. The counter restarts on every call, so both this method
       // and the base-address method assign the same ids only when given the same list in the same
       // order. Gpi3rdPartyId is updated on the port as a side effect.
-      int num1 = 103;
+      int _3RD_PARTY_TSI_GPI_ID = 103;
       foreach (PortDevice portDevice in parallelPortDeviceList)
       {
         if (portDevice.TSISystem != null && !string.IsNullOrEmpty(portDevice.TSISystem.InterfaceNumber))
         {
-          int num2 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
-          ch1 = TSCTables.InterfaceIDList[num2];
+          int index = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          interfaceIdChar = TSCTables.InterfaceIDList[index];
           int primaryPortIdx = -1;
           if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
           {
-            portDevice.Gpi3rdPartyId = num1;
-            primaryPortIdx = num1++;
+            portDevice.Gpi3rdPartyId = _3RD_PARTY_TSI_GPI_ID;
+            primaryPortIdx = _3RD_PARTY_TSI_GPI_ID++;
           }
           else if (portDevice.PortUsage.UseTCPIP)
           {
@@ -1814,39 +1814,39 @@ internal class TSIProtocol
           }
           if (primaryPortIdx >= 0)
           {
-            int num8;
+            int deviceIdx;
             if (portDevice.Type == PortDeviceType.RCP)
             {
-              num8 = ((DeviceTemplateInfo) frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["IMAGE_VIDEO_RCP_COM"]).GPIODeviceIndex;
+              deviceIdx = ((DeviceTemplateInfo) frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()["IMAGE_VIDEO_RCP_COM"]).GPIODeviceIndex;
             }
             else if (portDevice.Type == PortDeviceType.PARALLEL_4212)
             {
-              int num9 = 0;
-              foreach (Parallel4212Device tableList4212Device in Tables.interfaceDevice4212List)
+              int gpi4212OnLanSessionCount = 0;
+              foreach (Parallel4212Device port4212 in Tables.interfaceDevice4212List)
               {
-                if (tableList4212Device.Port == portDevice && tableList4212Device.IsTCP)
-                  ++num9;
+                if (port4212.Port == portDevice && port4212.IsTCP)
+                  ++gpi4212OnLanSessionCount;
               }
               // A 4212 port with at least one TCP device reports device index 5 instead of its
               // template value.
-              num8 = num9 <= 0 ? portDevice.deviceInfo.GPIODeviceIndex : 5;
+              deviceIdx = gpi4212OnLanSessionCount <= 0 ? portDevice.deviceInfo.GPIODeviceIndex : 5;
             }
             else
-              num8 = portDevice.deviceInfo.GPIODeviceIndex;
+              deviceIdx = portDevice.deviceInfo.GPIODeviceIndex;
             try
             {
               if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
               {
-                ArrayOps.ByteAppend(ref numArray2, $"{(char) primaryPortIdx}{num8:X4}");
+                ArrayOps.ByteAppend(ref devices, $"{(char) primaryPortIdx}{deviceIdx:X4}");
               }
-              else if (num8 > -1)
+              else if (deviceIdx > -1)
               {
-                ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num8:X4}");
+                ArrayOps.ByteAppend(ref devices, $"{primaryPortIdx:X}{deviceIdx:X4}");
               }
               else if (portDevice.Type == PortDeviceType.PARALLEL_4212)
               {
-                num8 = 2;
-                ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num8:X4}");
+                deviceIdx = 2;
+                ArrayOps.ByteAppend(ref devices, $"{primaryPortIdx:X}{deviceIdx:X4}");
               }
             }
             catch (Exception ex)
@@ -1854,7 +1854,7 @@ internal class TSIProtocol
               Trace.WriteException(ex);
               Utils.WriteErrorLog("String Format Error", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2950), Utils.ErrorLogMode.FILE, true);
             }
-            flag1 = true;
+            isValidDevice = true;
           }
           else
             Utils.WriteErrorLog("Unkwnown primaryPortIdx", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2957), Utils.ErrorLogMode.FILE, true);
@@ -1862,16 +1862,16 @@ internal class TSIProtocol
       }
       // The terminator is always added, but the message is sent only if some port produced an
       // entry. The interface character is that of the last port processed.
-      ArrayOps.ByteAppend(ref numArray2, (byte) 0);
-      if (flag1)
+      ArrayOps.ByteAppend(ref devices, (byte) 0);
+      if (isValidDevice)
       {
-        ArrayOps.ByteAppend(ref numArray1, "DT");
-        ArrayOps.ByteAppend(ref numArray1, $"{ch1}");
-        ArrayOps.ByteAppend(ref numArray1, numArray2);
-        TSIProtocol.AddETX(ref numArray1);
-        Utils.WriteDebugOutput19(string.Format("{0} {1} {2}", (object) Utils.__FUNCTION__("UpdateParallelPortDeviceType"), (object) Utils.__LINE__(2970), (object) Encoding.Default.GetString(numArray1)), true);
+        ArrayOps.ByteAppend(ref tsiMessage, "DT");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{interfaceIdChar}");
+        ArrayOps.ByteAppend(ref tsiMessage, devices);
+        TSIProtocol.AddETX(ref tsiMessage);
+        Utils.WriteDebugOutput19(string.Format("{0} {1} {2}", (object) Utils.__FUNCTION__("UpdateParallelPortDeviceType"), (object) Utils.__LINE__(2970), (object) Encoding.Default.GetString(tsiMessage)), true);
         Trace.TraceEvent("Sending Device Type Message ->");
-        Trace.WriteBytes(numArray1);
+        Trace.WriteBytes(tsiMessage);
       }
     }
     catch (Exception ex)
@@ -1879,7 +1879,7 @@ internal class TSIProtocol
       Utils.WriteErrorLog("Unkwnown Processing error", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2978), Utils.ErrorLogMode.FILE, true);
       Trace.WriteException(ex);
     }
-    return numArray1;
+    return tsiMessage;
   }
 
   public byte[] UpdateParallelPortBaseAddress(List<PortDevice> pdList)
