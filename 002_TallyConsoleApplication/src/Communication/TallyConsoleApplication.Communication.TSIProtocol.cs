@@ -1885,12 +1885,12 @@ internal class TSIProtocol
   public byte[] UpdateParallelPortBaseAddress(List<PortDevice> pdList)
   {
     int num = -1;
-    bool flag = false;
-    byte[] numArray1 = new byte[0];
-    byte[] numArray2 = new byte[0];
+    bool isValidDevice = false;
+    byte[] tsiMessage = new byte[0];
+    byte[] devices = new byte[0];
     try
     {
-      char ch1 = ' ';
+      char interfaceIdChar = ' ';
       List<PortDevice> parallelPortDeviceList = new List<PortDevice>();
       if (Config.LegacyGPIDTSpec)
       {
@@ -1899,7 +1899,7 @@ internal class TSIProtocol
       }
       else if (pdList != null)
         parallelPortDeviceList = pdList;
-      int num1 = 103;
+      int _3RD_PARTY_TSI_GPI_ID = 103;
       PortDeviceList.Gpi3rdPartyInConfiguration();
       foreach (PortDevice portDevice in parallelPortDeviceList)
       {
@@ -1907,13 +1907,13 @@ internal class TSIProtocol
         // GPI.
         if (portDevice.TSISystem != null && !string.IsNullOrEmpty(portDevice.TSISystem.InterfaceNumber) && (portDevice.Type != PortDeviceType.VIRTUAL_GPI_TCPIP || frmTallySystem.TsiFirmware.Gpi3rdPartySupport(portDevice.TSISystem.IPAddress, frmTallySystem.mainFormControl)))
         {
-          int num2 = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
-          ch1 = TSCTables.InterfaceIDList[num2];
+          int index = Convert.ToInt32(portDevice.TSISystem.InterfaceNumber) - 1;
+          interfaceIdChar = TSCTables.InterfaceIDList[index];
           int primaryPortIdx = -1;
           if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
           {
-            portDevice.Gpi3rdPartyId = num1;
-            primaryPortIdx = num1++;
+            portDevice.Gpi3rdPartyId = _3RD_PARTY_TSI_GPI_ID;
+            primaryPortIdx = _3RD_PARTY_TSI_GPI_ID++;
           }
           else if (portDevice.PortUsage.UseTCPIP)
           {
@@ -1930,30 +1930,30 @@ internal class TSIProtocol
           {
             num = Convert.ToInt32(portDevice.GPIBaseAddress);
             if (portDevice.PortUsage.DeviceIs3rdPartyGPI)
-              ArrayOps.ByteAppend(ref numArray2, $"{(char) primaryPortIdx}{num:X4}");
+              ArrayOps.ByteAppend(ref devices, $"{(char) primaryPortIdx}{num:X4}");
             else
-              ArrayOps.ByteAppend(ref numArray2, $"{primaryPortIdx:X}{num:X4}");
-            Utils.WriteDebugOutput50(string.Format("{0}-{1} [{2}] ", (object) Utils.__FUNCTION__("UpdateParallelPortBaseAddress"), (object) Utils.__LINE__(3085), (object) Encoding.ASCII.GetString(numArray2)), "", "", true);
-            flag = true;
+              ArrayOps.ByteAppend(ref devices, $"{primaryPortIdx:X}{num:X4}");
+            Utils.WriteDebugOutput50(string.Format("{0}-{1} [{2}] ", (object) Utils.__FUNCTION__("UpdateParallelPortBaseAddress"), (object) Utils.__LINE__(3085), (object) Encoding.ASCII.GetString(devices)), "", "", true);
+            isValidDevice = true;
           }
         }
       }
-      ArrayOps.ByteAppend(ref numArray2, (byte) 0);
-      if (flag)
+      ArrayOps.ByteAppend(ref devices, (byte) 0);
+      if (isValidDevice)
       {
-        ArrayOps.ByteAppend(ref numArray1, "DG");
-        ArrayOps.ByteAppend(ref numArray1, $"{ch1}");
-        ArrayOps.ByteAppend(ref numArray1, numArray2);
-        TSIProtocol.AddETX(ref numArray1);
+        ArrayOps.ByteAppend(ref tsiMessage, "DG");
+        ArrayOps.ByteAppend(ref tsiMessage, $"{interfaceIdChar}");
+        ArrayOps.ByteAppend(ref tsiMessage, devices);
+        TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Parallel Device Base Address Message ->");
-        Trace.WriteBytes(numArray1);
+        Trace.WriteBytes(tsiMessage);
       }
     }
     catch (Exception ex)
     {
       Trace.WriteException(ex);
     }
-    return numArray1;
+    return tsiMessage;
   }
 
   public byte[] QueryTSIDate()
