@@ -39,9 +39,9 @@ internal class TSIProtocol
   /// When prefixes are enabled, display names are namespaced with "UMD~". Otherwise no prefix is
   /// added.
   /// </summary>
-  public string GetUmdNamesPrefix() => Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "";
+  public string GetUmdNamesPrefix() => Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "";
 
-  public static void AddETX(ref byte[] s) => ArrayOps.ByteAppend(ref s, (byte) 3);
+  public static void AddETX(ref byte[] s) => ArrayOps.ByteAppend(ref s, ETX);
 
   private void AddSessionID(ref byte[] s, int sessionID) => ArrayOps.ByteAppend(ref s, sessionID.ToString());
 
@@ -608,7 +608,7 @@ internal class TSIProtocol
         name = displayUnit.Name;
       else
         name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
-      ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+      ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name);
       // Only the '/' escape carries the full index after the name. Direct characters already
       // encode it.
       if ((int) deviceIndex == 47)
@@ -679,7 +679,7 @@ internal class TSIProtocol
           name = displayUnit.Name;
         else
           name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
-        ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name);
+        ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name);
         if ((int) deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
@@ -876,7 +876,7 @@ internal class TSIProtocol
                 ArrayOps.ByteAppend(ref tsiMessage, deviceIndexChar);
                 // Prefix RCP outputs with "RCP~" and other GPI outputs with "GPI~" when
                 // status-device prefixes are enabled.
-                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{deviceIndex:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[2] : this.outputNamespacePrefix[0]) : "") + statusOutput.Name}");
+                ArrayOps.ByteAppendSZ(ref tsiMessage, $"{deviceIndex:X2}{(!removeDevice ? Convert.ToInt32(statusOutput.Size) : 0):X2}{(Config.AddStatusDevicePrefix ? (device.DeviceType == ParallelInterfaceDeviceType.RCP ? this.outputNamespacePrefix[RCP_PREFIX] : this.outputNamespacePrefix[GPI_PREFIX]) : "") + statusOutput.Name}");
               }
               else
               {
@@ -912,7 +912,7 @@ internal class TSIProtocol
                 // path for port-prefixed, screen-associated or third-party devices. Otherwise the
                 // bare output name is used.
                 if (Config.AddStatusDevicePrefix)
-                  name = this.outputNamespacePrefix[3] + statusOutput.Name;
+                  name = this.outputNamespacePrefix[TXI_PREFIX] + statusOutput.Name;
                 else if (statusDeviceInfo.UsePortPrefixInName || statusDeviceInfo.IsAssociatedWithScreenDevice || statusDeviceInfo.Port.DeviceIs3rdPartyGPI)
                   name = device.PortName + "::" + device.Name + "::" + statusOutput.Name;
                 else
@@ -1088,7 +1088,7 @@ internal class TSIProtocol
         char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
         string name;
         if (Config.AddStatusDevicePrefix)
-          name = this.outputNamespacePrefix[3] + device.Name;
+          name = this.outputNamespacePrefix[TXI_PREFIX] + device.Name;
         else if (gpi3rdParty)
           name = device.PortName + "::" + device.Name;
         else
@@ -1178,7 +1178,7 @@ internal class TSIProtocol
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{startAddress - baseAddress:X4}");
         IPAddress ip = new IPAddress(device.ParallelIPAddress);
         ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
-        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[3] : "") + device.Name)}");
+        ArrayOps.ByteAppendSZ(ref tsiMessage, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[TXI_PREFIX] : "") + device.Name)}");
         if ((int) deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
@@ -1221,7 +1221,7 @@ internal class TSIProtocol
         statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       string name = umd.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
       // 'S' marks the target as a status device, and it is followed by the prefixed device name.
-      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{commandCode}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[1] : "") + name}");
+      ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{commandCode}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name}");
       ArrayOps.ByteAppendSZ(ref tsiMessage, this.GenerateDisplayUnitPreamble(umd, umd.Section));
       TSIProtocol.AddETX(ref tsiMessage);
     }
@@ -1482,7 +1482,7 @@ internal class TSIProtocol
         return tsiMessage;
       // Version 3 of the properties message (PROPERTIES_MESSAGE_VER) is used when enableC is set.
       // Otherwise version 2 is used, which omits the sizes and levels block.
-      ArrayOps.ByteAppend(ref tsiMessage, $"PRR{(enableC ? 3 : 2).ToString()}{(delete ? "1" : "0")}");
+      ArrayOps.ByteAppend(ref tsiMessage, $"PRR{(enableC ? PROPERTIES_MESSAGE_VER : PROPERTIES_MESSAGE_PREV_VER).ToString()}{(delete ? "1" : "0")}");
       ArrayOps.ByteAppendSZ(ref tsiMessage, routerPort.Name);
       RedirectItemStyle shortNameRedirectStyle = RedirectItemStyle.NONE;
       RedirectItemStyle longNameRedirectStyle = RedirectItemStyle.NONE;
@@ -1573,11 +1573,11 @@ internal class TSIProtocol
       // latter only for inputs, matching IO_PROP_REDIRECT and IO_PROP_REENTRY. Both changed gives
       // "3".
       if (item.RedirectModified)
-        rebuild |= 1;
+        rebuild |= IO_PROP_REDIRECT;
       if (item.IOType == ResourceItemType.INPUT)
       {
         if (item.ReentryModified)
-          rebuild |= 2;
+          rebuild |= IO_PROP_REENTRY;
         ArrayOps.ByteAppend(ref tsiMessage, "PRI");
       }
       else
