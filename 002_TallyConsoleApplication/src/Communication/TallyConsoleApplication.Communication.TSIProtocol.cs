@@ -111,7 +111,7 @@ internal class TSIProtocol
     // The capability word 3 is sent one nibble at a time, lowest first, after a two-digit version
     // of 2. With resourceCapability = 3 the nibbles are 3, 0, 0, 0, so the message reads
     // "ZCONV:202;3000". Bits 12 to 15 are never sent, because the last shift is 16 and not 12.
-    ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", (object) 2, (object) (resourceCapability & 15), (object) (resourceCapability >> 4 & 15), (object) (resourceCapability >> 8 & 15), (object) (resourceCapability >> 16 /*0x10*/ & 15)));
+    ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZCONV:2{0:d2};{1:x}{2:x}{3:x}{4:x}", 2, (resourceCapability & 15), (resourceCapability >> 4 & 15), (resourceCapability >> 8 & 15), (resourceCapability >> 16 /*0x10*/ & 15)));
     TSIProtocol.AddETX(ref tsiMessage);
     return tsiMessage;
   }
@@ -119,7 +119,7 @@ internal class TSIProtocol
   public byte[] GetStatusRequest(UMDDevice umd)
   {
     byte[] tsiMessage = new byte[0];
-    ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("ZSRQ{0}", (object) this.GenerateDisplayUnitPreamble(umd, umd.Section)));
+    ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("ZSRQ{0}", this.GenerateDisplayUnitPreamble(umd, umd.Section)));
     TSIProtocol.AddETX(ref tsiMessage);
     return tsiMessage;
   }
@@ -157,19 +157,19 @@ internal class TSIProtocol
       // TSCTables.InterfaceIDList.
       int uniquePos = Convert.ToInt32(port.TSISystem.InterfaceNumber) - 1;
       char interfaceChar = TSCTables.InterfaceIDList[uniquePos];
-      ArrayOps.ByteAppend(ref s, string.Format("DR{0}{1:X}", (object) interfaceChar, (object) TSCTables.PortIndexList[interfaceIndex]));
+      ArrayOps.ByteAppend(ref s, string.Format("DR{0}{1:X}", interfaceChar, TSCTables.PortIndexList[interfaceIndex]));
       if (info.Port.UseSecondaryComm)
       {
         if (string.IsNullOrEmpty(port.SecondaryCOMPort))
         {
           // A secondary serial port that has no COM assignment is sent as -1, which formats as
           // "FFFFFFFF".
-          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) -1));
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", -1));
         }
         else
         {
           int secondaryInterface = Convert.ToInt32(port.SecondaryCOMPort.Substring(3)) - 1;
-          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) TSCTables.PortIndexList[secondaryInterface]));
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", TSCTables.PortIndexList[secondaryInterface]));
         }
         ArrayOps.ByteAppend(ref s, "00000000");
       }
@@ -178,11 +178,11 @@ internal class TSIProtocol
         if (info.Port.UseTCPIP)
         {
           ArrayOps.ByteAppend(ref s, port.GetIPAddress1().Hex);
-          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) Convert.ToInt32(port.DeviceAddress)));
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", Convert.ToInt32(port.DeviceAddress)));
         }
         else
         {
-          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", (object) Convert.ToInt32(port.DeviceAddress)));
+          ArrayOps.ByteAppend(ref s, string.Format("{0:X8}", Convert.ToInt32(port.DeviceAddress)));
           ArrayOps.ByteAppend(ref s, "00000000");
         }
       }
@@ -197,7 +197,7 @@ internal class TSIProtocol
       }
       // The legacy device index is written as two hex digits and the input and output counts as
       // three each, so 2048 inputs and 16 outputs give "800010".
-      ArrayOps.ByteAppend(ref s, string.Format("{0:X2}{1:X3}{2:X3}", (object) info.LegacyDeviceIndex, (object) maxInputs, (object) maxOutputs));
+      ArrayOps.ByteAppend(ref s, string.Format("{0:X2}{1:X3}{2:X3}", info.LegacyDeviceIndex, maxInputs, maxOutputs));
       ArrayOps.ByteAppendSZ(ref s, deviceName);
       string peripheralClass = "";
       // With no IP ports, the trailing field carries the serial comm settings. Otherwise it
@@ -253,7 +253,7 @@ internal class TSIProtocol
     try
     {
       Utils.WriteDebugOutput33("", Utils.__FUNCTION__("RequestRouterConfigImport"), Utils.__LINE__(371), true);
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZRCFG{0}\0", (object) portDevice.Name));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("ZRCFG{0}\0", portDevice.Name));
       TSIProtocol.AddETX(ref tsiMessage);
     }
     catch (Exception ex)
@@ -270,7 +270,7 @@ internal class TSIProtocol
     string level)
   {
     byte[] tsiMessage = this._UpdateResourceItemName(item, ioType, deviceName, level);
-    Utils.WriteErrorLog1(string.Format("type={0} dev={1} lvl={2} ", (object) ioType, (object) deviceName, (object) level), Utils.__FUNCTION__("UpdateResourceItemName"), Utils.__LINE__(397), Utils.ErrorLogMode.FILE);
+    Utils.WriteErrorLog1(string.Format("type={0} dev={1} lvl={2} ", ioType, deviceName, level), Utils.__FUNCTION__("UpdateResourceItemName"), Utils.__LINE__(397), Utils.ErrorLogMode.FILE);
     return tsiMessage;
   }
 
@@ -320,17 +320,17 @@ internal class TSIProtocol
       if (!string.IsNullOrEmpty(level))
         name = $"{name}[{level}]";
       ArrayOps.ByteAppendSZ(ref tsiMessage, name);
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(item.Priority)));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", Convert.ToInt32(item.Priority)));
       byte nameAStyle = (byte) ResourceItem.GetItemStyle(item.StyleA);
       byte nameBStyle = (byte) ResourceItem.GetItemStyle(item.StyleB);
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) nameAStyle));
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", (object) nameBStyle));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", nameAStyle));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X}", nameBStyle));
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.ShortName);
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.LongName);
       // Two fixed zero bytes, sent as "00" twice, fill the slots between the long name and the
       // alias.
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
-      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", (object) Convert.ToInt32(0)));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", Convert.ToInt32(0)));
+      ArrayOps.ByteAppend(ref tsiMessage, string.Format("{0:X2}", Convert.ToInt32(0)));
       ArrayOps.ByteAppendSZ(ref tsiMessage, item.SourceAlias);
       TSIProtocol.AddETX(ref tsiMessage);
       Trace.TraceEvent("Sending Resource Name ->");
@@ -380,7 +380,7 @@ internal class TSIProtocol
         // A DA interconnect with no matching source entry returns null rather than an empty list,
         // so callers must handle both.
         if (sourceEntry == null)
-          return (List<byte[]>) null;
+          return null;
         dynamicTableGridView = sourceGridView;
         primaryKey = sourceEntry.PrimaryKey;
       }
@@ -407,7 +407,7 @@ internal class TSIProtocol
             break;
           ArrayOps.ByteAppend(ref message, "DS");
           ArrayOps.ByteAppendSZ(ref message, signal.Name);
-          ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) 0));
+          ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (int) signalUsageType, 0));
           ArrayOps.ByteAppendSZ(ref message, originDevice);
           ArrayOps.ByteAppendSZ(ref message, originName);
           ArrayOps.ByteAppend(ref message, new byte[0]);
@@ -456,7 +456,7 @@ internal class TSIProtocol
         // "Name_1", and so on.
         string theName = start_dest_idx != 0 ? $"{signal.Name}_{interconnectMessages.Count.ToString()}" : signal.Name;
         ArrayOps.ByteAppendSZ(ref message, theName);
-        ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (object) (int) signalUsageType, (object) this_written));
+        ArrayOps.ByteAppend(ref message, string.Format("{0}{1:X3}", (int) signalUsageType, this_written));
         ArrayOps.ByteAppendSZ(ref message, originDevice);
         ArrayOps.ByteAppendSZ(ref message, originName);
         ArrayOps.ByteAppend(ref message, buffer);
@@ -584,7 +584,7 @@ internal class TSIProtocol
       // them to be sent as a screen device. That entry supplies the index and the device ID used
       // below.
       if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
-        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       if (statusDeviceInfo.LegacyDeviceIndex != 13)
         this.DisplayUnitPreamble(ref tsiMessage, "SD", displayUnit, displayUnit.Section);
       else
@@ -598,7 +598,7 @@ internal class TSIProtocol
       else if (statusDeviceInfo.TSIDeviceIndex < 36)
         deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
       else
-        deviceIndex = (byte) 47;
+        deviceIndex = 47;
       ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
       // Removing a device keeps the start but sends a width of 0. For example, start 4 with width
       // 8 becomes "0400".
@@ -611,7 +611,7 @@ internal class TSIProtocol
       ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name);
       // Only the '/' escape carries the full index after the name. Direct characters already
       // encode it.
-      if ((int) deviceIndex == 47)
+      if (deviceIndex == 47)
         ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
       // Utils.False() gates this block, so the two extra zero fields are written only if that call
       // ever returns true.
@@ -650,14 +650,14 @@ internal class TSIProtocol
       if (statusDeviceInfo != null)
       {
         if (!sendAsScreenDevice && statusDeviceInfo.IsScreenDevice)
-          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
         byte deviceIndex;
         if (statusDeviceInfo.TSIDeviceIndex < 10)
           deviceIndex = (byte) (48 /*0x30*/ + statusDeviceInfo.TSIDeviceIndex);
         else if (statusDeviceInfo.TSIDeviceIndex < 36)
           deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
         else
-          deviceIndex = (byte) 47;
+          deviceIndex = 47;
         ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
         ArrayOps.ByteAppend(ref tsiMessage, $"{displayUnit.SectionStart:X2}{(!removeDevice ? displayUnit.SectionWidth : 0):X2}");
         ArrayOps.ByteAppend(ref tsiMessage, ip.Hex);
@@ -680,7 +680,7 @@ internal class TSIProtocol
         else
           name = displayUnit.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
         ArrayOps.ByteAppendSZ(ref tsiMessage, (Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name);
-        if ((int) deviceIndex == 47)
+        if (deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit (w/IP) [section " + displayUnit.Section.ToString() + "] ->");
@@ -712,7 +712,7 @@ internal class TSIProtocol
         // Control and attribute messages always redirect screen devices. There is no
         // sendAsScreenDevice option here, unlike the SD messages.
         if (statusDeviceInfo.IsScreenDevice)
-          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
         if (statusDeviceInfo.LegacyDeviceIndex != 13)
           this.DisplayUnitPreamble(ref tsiMessage, "SC", displayUnit, displayUnit.Section);
         else
@@ -745,14 +745,14 @@ internal class TSIProtocol
       if (statusDeviceInfo != null)
       {
         if (statusDeviceInfo.IsScreenDevice)
-          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+          statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
         if (statusDeviceInfo.LegacyDeviceIndex != 13)
           this.DisplayUnitPreamble(ref tsiMessage, "SA", displayUnit, displayUnit.Section);
         else
           this.DisplayUnitPreamble(ref tsiMessage, "SA", displayUnit, 1);
         // The attribute payload is fixed: "00" followed by four zeros and an empty field separated
         // by spaces, giving "000 0 0 0 ".
-        ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("{0:X2}{1} {2} {3} {4} {5}", (object) 0, (object) 0, (object) 0, (object) 0, (object) 0, (object) ""));
+        ArrayOps.ByteAppendSZ(ref tsiMessage, string.Format("{0:X2}{1} {2} {3} {4} {5}", 0, 0, 0, 0, 0, ""));
         TSIProtocol.AddETX(ref tsiMessage);
         Trace.TraceEvent("Sending Display Unit Attribute [section " + displayUnit.Section.ToString() + "] ->");
         Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
@@ -791,11 +791,11 @@ internal class TSIProtocol
       int baseAddress = Convert.ToInt32(device.Port.GPIBaseAddress);
       int startAddress = Convert.ToInt32(device.Address);
       int offsetAddress = Convert.ToInt32(statusOutput.Address);
-      ArrayOps.ByteAppend(ref s, string.Format("{0}{1}{2:X}", (object) command, (object) idChar, (object) TSCTables.PortIndexList[index]));
+      ArrayOps.ByteAppend(ref s, string.Format("{0}{1}{2:X}", command, idChar, TSCTables.PortIndexList[index]));
       // The address is relative to the port's GPI base: device address minus base plus output
       // address, written as three hex digits. For example, base 0x100, device 0x120 and output 5
       // give "025". A negative result would not format as three digits.
-      ArrayOps.ByteAppendSZ(ref s, string.Format("{0:X3}", (object) (startAddress - baseAddress + offsetAddress)));
+      ArrayOps.ByteAppendSZ(ref s, string.Format("{0:X3}", (startAddress - baseAddress + offsetAddress)));
     }
     catch (Exception ex)
     {
@@ -841,10 +841,10 @@ internal class TSIProtocol
     if (device.DeviceType != ParallelInterfaceDeviceType.PARALLEL_4211 && device.DeviceType != ParallelInterfaceDeviceType.RCP && Convert.ToInt32(device.ReservedGPOcode) == 0)
     {
       MessageBox.Show(string.Format("ZERO-LENGTH Reserved code in GPO"), "GPO upload error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-      Utils.WriteErrorLog(string.Format("ZERO-LENGTH Reserved code in GPO addr={0} name={1} devname={2} devIPA={3} devAddr={4}, devType={5} devPN={6}", (object) statusOutput.Address, (object) statusOutput.DisplayedName, (object) device.Name, (object) device.ParallelIPAddress, (object) device.Address, (object) device.DeviceType, (object) device.PortName), Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1321), Utils.ErrorLogMode.FILE, true);
+      Utils.WriteErrorLog(string.Format("ZERO-LENGTH Reserved code in GPO addr={0} name={1} devname={2} devIPA={3} devAddr={4}, devType={5} devPN={6}", statusOutput.Address, statusOutput.DisplayedName, device.Name, device.ParallelIPAddress, device.Address, device.DeviceType, device.PortName), Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1321), Utils.ErrorLogMode.FILE, true);
       Utils.Breakpoint();
     }
-    Utils.WriteDebugOutput26(string.Format("{0} {1} [{2}] reserved=[0x{3:X}] ", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1328), (object) statusOutput.Name, (object) Convert.ToInt32(device.ReservedGPOcode)), true);
+    Utils.WriteDebugOutput26(string.Format("{0} {1} [{2}] reserved=[0x{3:X}] ", Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1328), statusOutput.Name, Convert.ToInt32(device.ReservedGPOcode)), true);
     try
     {
       if (statusOutput != null)
@@ -858,7 +858,7 @@ internal class TSIProtocol
             {
               // Router, type-0 and RCP ports take their index from the resource template. All
               // other ports use the status template.
-              if (device.Port.Type == PortDeviceType.ROUTER || (int) device.Port.Type == 0 || device.Port.Type == PortDeviceType.RCP)
+              if (device.Port.Type == PortDeviceType.ROUTER || device.Port.Type == 0 || device.Port.Type == PortDeviceType.RCP)
                 tsiDeviceIndex = device.Port.GetResourceDeviceInfo().TSIDeviceIndex;
               else
                 tsiDeviceIndex = device.Port.GetStatusDeviceInfo().TSIDeviceIndex;
@@ -869,7 +869,7 @@ internal class TSIProtocol
               else if (tsiDeviceIndex < 36)
                 deviceIndexChar = (byte) (65 + tsiDeviceIndex - 10);
               else
-                deviceIndexChar = (byte) 47;
+                deviceIndexChar = 47;
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_4211 || device.DeviceType == ParallelInterfaceDeviceType.RCP || device.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
               {
                 this.GPIOutputPreamble(ref tsiMessage, "SD", statusOutput, device);
@@ -887,7 +887,7 @@ internal class TSIProtocol
                 // Third-party GPI ports use the id assigned in the port id mapper, which
                 // UpdateParallelPortDeviceType sets starting at 103. Other ports use the character
                 // '0'.
-                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
                 // Here the relative address is four hex digits rather than the three used by
                 // GPIOutputPreamble.
                 ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress + offsetAddress:X4}");
@@ -903,7 +903,7 @@ internal class TSIProtocol
                   else if (tsiDeviceIndex < 36)
                     deviceIndexChar = (byte) (65 + tsiDeviceIndex - 10);
                   else
-                    deviceIndexChar = (byte) 47;
+                    deviceIndexChar = 47;
                 }
                 else
                   Trace.LogError("No corresponding GPI Output Device ID was found for status device " + device.PortName + ". Check StatusDevice.dev file.");
@@ -922,9 +922,9 @@ internal class TSIProtocol
               }
               // The appended index uses tsiDeviceIndex, which the GPI output device lookup above
               // may have replaced with the TCP or TSI index of another device.
-              if ((int) deviceIndexChar == 47)
+              if (deviceIndexChar == 47)
                 ArrayOps.ByteAppend(ref tsiMessage, $"{tsiDeviceIndex:X2}");
-              Utils.WriteDebugOutput50(string.Format("{0}-{1}", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1487)), "", "", true);
+              Utils.WriteDebugOutput50(string.Format("{0}-{1}", Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1487)), "", "", true);
               // Modbus devices append their device address as four hex digits after the name and
               // the index.
               if (device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_ASCII || device.DeviceType == ParallelInterfaceDeviceType.PARALLEL_MODBUS_RTU)
@@ -934,7 +934,7 @@ internal class TSIProtocol
               }
               TSIProtocol.AddETX(ref tsiMessage);
               string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
-              Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateGPIOutput"), (object) Utils.__LINE__(1501), (object) stringInternal), true);
+              Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", Utils.__FUNCTION__("UpdateGPIOutput"), Utils.__LINE__(1501), stringInternal), true);
               Trace.TraceEvent("Sending GPI Output/RCP LED define ->");
               Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
             }
@@ -957,9 +957,9 @@ internal class TSIProtocol
     byte[] tsiMessage = new byte[0];
     char commandCode = device.ReservedGPOcode;
     if (device.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
-      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} (vgpo found) ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1534), (object) device.Name), true);
+      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} (vgpo found) ", Utils.__FUNCTION__("UpdateGPIOutputControl"), Utils.__LINE__(1534), device.Name), true);
     else
-      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1536), (object) device.Name), true);
+      Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", Utils.__FUNCTION__("UpdateGPIOutputControl"), Utils.__LINE__(1536), device.Name), true);
     try
     {
       if (statusOutput != null)
@@ -979,9 +979,9 @@ internal class TSIProtocol
                 int baseAddress = startPortAddress.GetBaseAddress(device.Port);
                 int startAddress = Convert.ToInt32(device.Address);
                 int offsetAddress = Convert.ToInt32(statusOutput.Address);
-                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+                int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
                 ArrayOps.ByteAppendSZ(ref tsiMessage, $"SC{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress + offsetAddress:X4}");
-                Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", (object) Utils.__FUNCTION__("UpdateGPIOutputControl"), (object) Utils.__LINE__(1578), (object) device.Name, (object) interfaceChar, (object) id, (object) commandCode, (object) (startAddress - baseAddress + offsetAddress)), true);
+                Utils.WriteDebugOutput26(string.Format("{0} {1} {2} I={3} P={4} addr={5} reserved={6}", Utils.__FUNCTION__("UpdateGPIOutputControl"), Utils.__LINE__(1578), device.Name, interfaceChar, id, commandCode, (startAddress - baseAddress + offsetAddress)), true);
                 ArrayOps.ByteAppendSZ(ref tsiMessage, statusOutput.RawExpression);
                 ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}{0:X4}");
               }
@@ -1084,7 +1084,7 @@ internal class TSIProtocol
         else if (deviceIndex < 36)
           deviceIndexChar = (byte) (65 + deviceIndex - 10);
         else
-          deviceIndexChar = (byte) 47;
+          deviceIndexChar = 47;
         char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
         string name;
         if (Config.AddStatusDevicePrefix)
@@ -1093,7 +1093,7 @@ internal class TSIProtocol
           name = device.PortName + "::" + device.Name;
         else
           name = device.Name;
-        int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? (int) PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
+        int id = device.Port.PortUsage.DeviceIs3rdPartyGPI ? PortDeviceList.gpiPortIdMapperTable.Get(device.Port.TSIName, device.PortName) : 48 /*0x30*/;
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{(char) id}{commandCode}{startAddress - baseAddress:X4}");
         IPAddress ip;
         // A ParallelIPPort of "0" means no port, so the address is built without one and
@@ -1110,10 +1110,10 @@ internal class TSIProtocol
         int num6 = Convert.ToInt32(device.Size);
         // Sizes above 255 do not fit two hex digits and are sent as 128 (0x80). For example, 300
         // becomes "80" and 200 becomes "C8".
-        int maxIOCount = num6 > (int) byte.MaxValue ? 128 /*0x80*/ : num6;
+        int maxIOCount = num6 > byte.MaxValue ? 128 /*0x80*/ : num6;
         int pointerOffset = 0;
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"{pointerOffset:X2}{maxIOCount:X2}{ip.HexWithPort}{name}");
-        if ((int) deviceIndexChar == 47)
+        if (deviceIndexChar == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{deviceIndex:X2}");
         // Modbus devices always carry their device address. Other devices send four zeros instead,
         // but only in the non-legacy format.
@@ -1126,7 +1126,7 @@ internal class TSIProtocol
           ArrayOps.ByteAppend(ref tsiMessage, $"{0:X4}");
         if (!Config.legacySdMsgFormat)
         {
-          Utils.WriteDebugOutput50(string.Format("{0}-{1} (calling GpioDeviceEnableSupport) ", (object) Utils.__FUNCTION__("UpdateParallelDevice"), (object) Utils.__LINE__(1790)), "", "", true);
+          Utils.WriteDebugOutput50(string.Format("{0}-{1} (calling GpioDeviceEnableSupport) ", Utils.__FUNCTION__("UpdateParallelDevice"), Utils.__LINE__(1790)), "", "", true);
           // The active flag is appended only when the unit firmware reports GPIO enable support,
           // so the message length depends on that query.
           if (frmTallySystem.TsiFirmware.GpioDeviceEnableSupport(device.Port.TSISystem.IPAddress, frmTallySystem.mainFormControl))
@@ -1168,22 +1168,22 @@ internal class TSIProtocol
         else if (statusDeviceInfo.TSIDeviceIndex < 36)
           deviceIndex = (byte) (65 + statusDeviceInfo.TSIDeviceIndex - 10);
         else
-          deviceIndex = (byte) 47;
+          deviceIndex = 47;
         char interfaceChar = TSCTables.InterfaceIDList[interfaceDeviceIndex];
         int index = 1;
         // Each virtual GPI device gets its own code by offsetting the reserved code by its index.
         // For example, 'a' with index 2 gives 'c'.
-        char ch1 = (char) ((uint) commandCode + (uint) deviceIdx);
+        char ch1 = (char) (commandCode + (uint) deviceIdx);
         // Virtual GPI devices always use port index 1 and a fixed size of 1.
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"SD{interfaceChar}{TSCTables.PortIndexList[index]:X}{ch1}{startAddress - baseAddress:X4}");
         IPAddress ip = new IPAddress(device.ParallelIPAddress);
         ArrayOps.ByteAppend(ref tsiMessage, deviceIndex);
         ArrayOps.ByteAppendSZ(ref tsiMessage, $"{0:X2}{1:X2}{ip.Hex}{((Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[TXI_PREFIX] : "") + device.Name)}");
-        if ((int) deviceIndex == 47)
+        if (deviceIndex == 47)
           ArrayOps.ByteAppend(ref tsiMessage, $"{statusDeviceInfo.TSIDeviceIndex:X2}");
         TSIProtocol.AddETX(ref tsiMessage);
         string stringInternal = Encoding.UTF8.GetString(tsiMessage, 0, tsiMessage.Length);
-        Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", (object) Utils.__FUNCTION__("UpdateVirtualGPIDevice"), (object) Utils.__LINE__(1904), (object) stringInternal), true);
+        Utils.WriteDebugOutput26(string.Format("{0} {1} {2} ", Utils.__FUNCTION__("UpdateVirtualGPIDevice"), Utils.__LINE__(1904), stringInternal), true);
       }
       Trace.TraceEvent("Sending Virtual GPI device definition ->");
       Trace.WriteBytes(tsiMessage, Utils.WriteDebugOutput62(""));
@@ -1218,7 +1218,7 @@ internal class TSIProtocol
       if (statusDeviceInfo == null)
         return tsiMessage;
       if (statusDeviceInfo.IsScreenDevice)
-        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[(object) statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
+        statusDeviceInfo = frmTallySystem.mainFormControl.GetStatusDeviceLibrary().GetStatusDeviceTable()[statusDeviceInfo.DynamicDisplayID] as StatusDeviceTemplate.StatusDeviceInfo;
       string name = umd.FormatStatusDeviceNameOnTSI(statusDeviceInfo.DeviceID);
       // 'S' marks the target as a status device, and it is followed by the prefixed device name.
       ArrayOps.ByteAppendSZ(ref tsiMessage, $"{interfaceChar}{commandCode}{(Config.AddStatusDevicePrefix ? this.outputNamespacePrefix[UMD_PREFIX] : "") + name}");
@@ -1359,7 +1359,7 @@ internal class TSIProtocol
     bool clearFlag)
   {
     byte[] tsiMessage = new byte[0];
-    List<Destination> destinationList = (List<Destination>) null;
+    List<Destination> destinationList = null;
     try
     {
       if (tallyArea != null)
@@ -1671,7 +1671,7 @@ internal class TSIProtocol
         string s;
         // Port class letter: R for router, D for display, G for 4211, 4212 or RCP, and V for
         // everything else.
-        if (pd.Type == PortDeviceType.ROUTER || (int) pd.Type == 0)
+        if (pd.Type == PortDeviceType.ROUTER || pd.Type == 0)
           s = "R";
         else if (pd.Type == PortDeviceType.UMD)
           s = "D";
@@ -1752,7 +1752,7 @@ internal class TSIProtocol
           ArrayOps.ByteAppend(ref tsiMessage, (byte) text);
         else
           ArrayOps.ByteAppend(ref tsiMessage, (string) text);
-        ArrayOps.ByteAppend(ref tsiMessage, (byte) 0);
+        ArrayOps.ByteAppend(ref tsiMessage, 0);
       }
       // ETX is appended even when the interface number is invalid, producing a message that
       // contains only ETX.
@@ -1862,14 +1862,14 @@ internal class TSIProtocol
       }
       // The terminator is always added, but the message is sent only if some port produced an
       // entry. The interface character is that of the last port processed.
-      ArrayOps.ByteAppend(ref devices, (byte) 0);
+      ArrayOps.ByteAppend(ref devices, 0);
       if (isValidDevice)
       {
         ArrayOps.ByteAppend(ref tsiMessage, "DT");
         ArrayOps.ByteAppend(ref tsiMessage, $"{interfaceIdChar}");
         ArrayOps.ByteAppend(ref tsiMessage, devices);
         TSIProtocol.AddETX(ref tsiMessage);
-        Utils.WriteDebugOutput19(string.Format("{0} {1} {2}", (object) Utils.__FUNCTION__("UpdateParallelPortDeviceType"), (object) Utils.__LINE__(2970), (object) Encoding.Default.GetString(tsiMessage)), true);
+        Utils.WriteDebugOutput19(string.Format("{0} {1} {2}", Utils.__FUNCTION__("UpdateParallelPortDeviceType"), Utils.__LINE__(2970), Encoding.Default.GetString(tsiMessage)), true);
         Trace.TraceEvent("Sending Device Type Message ->");
         Trace.WriteBytes(tsiMessage);
       }
@@ -1933,12 +1933,12 @@ internal class TSIProtocol
               ArrayOps.ByteAppend(ref devices, $"{(char) primaryPortIdx}{num:X4}");
             else
               ArrayOps.ByteAppend(ref devices, $"{primaryPortIdx:X}{num:X4}");
-            Utils.WriteDebugOutput50(string.Format("{0}-{1} [{2}] ", (object) Utils.__FUNCTION__("UpdateParallelPortBaseAddress"), (object) Utils.__LINE__(3085), (object) Encoding.ASCII.GetString(devices)), "", "", true);
+            Utils.WriteDebugOutput50(string.Format("{0}-{1} [{2}] ", Utils.__FUNCTION__("UpdateParallelPortBaseAddress"), Utils.__LINE__(3085), Encoding.ASCII.GetString(devices)), "", "", true);
             isValidDevice = true;
           }
         }
       }
-      ArrayOps.ByteAppend(ref devices, (byte) 0);
+      ArrayOps.ByteAppend(ref devices, 0);
       if (isValidDevice)
       {
         ArrayOps.ByteAppend(ref tsiMessage, "DG");
