@@ -566,9 +566,10 @@ namespace TallyConsoleApplication.Communication
 			{
 				if (this._pNetwork != null)
 				{
-					// Closes the previous client before a new one replaces it. Client is assumed
-					// to be non-null at this point.
-					this._pNetwork.Client.Close();
+					// Closes the previous client before a new one replaces it. Client is null
+					// once a timed-out Connect has closed that client.
+					if (this._pNetwork.Client != null)
+						this._pNetwork.Client.Close();
 					this._pNetwork.Close();
 				}
 				Trace.TraceEvent("Initiating synchronous connect request to " + IP + ":" + port.ToString() + " ...");
@@ -616,7 +617,8 @@ namespace TallyConsoleApplication.Communication
 			{
 				if (this._pNetwork != null)
 				{
-					this._pNetwork.Client.Close();
+					if (this._pNetwork.Client != null)
+						this._pNetwork.Client.Close();
 					this._pNetwork.Close();
 				}
 				Utils.WriteDebugOutput23($"{Utils.__FUNCTION__("Connect")} {Utils.__LINE__()} port={port} ", true);

@@ -169,6 +169,38 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void ConnectAfterTimedOutAttemptConnects()
+    {
+        object saved = EditingJobApp.Get(typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config"), "ConnectTimeout");
+        using (System.Net.Sockets.Socket busy = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp))
+        using (System.Net.Sockets.TcpClient queued = new System.Net.Sockets.TcpClient())
+        using (TsiTestPeer peer = new TsiTestPeer(listenTscNet: false))
+        {
+            // A unit that does not answer: its listen queue is full, so a connect to it hangs.
+            busy.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0));
+            busy.Listen(0);
+            int busyPort = ((System.Net.IPEndPoint)busy.LocalEndPoint).Port;
+            queued.Connect(System.Net.IPAddress.Loopback, busyPort);
+            Network net = new Network(Network.TsiNetworkType.TSINET);
+            ManualResetEvent failed = new ManualResetEvent(false);
+            net.OnConnectFailed += (s, e) => failed.Set();
+            try
+            {
+                EditingJobApp.SetConfig("ConnectTimeout", 500);
+                net.Connect("127.0.0.1", busyPort);
+                Assert.True(failed.WaitOne(10000), "first attempt did not time out");
+                net.Connect("127.0.0.1", peer.TsiNet.Port);
+                Assert.True(peer.TsiNet.WaitConnected());
+            }
+            finally
+            {
+                net.Disconnect();
+                EditingJobApp.SetConfig("ConnectTimeout", saved);
+            }
+        }
+    }
+
     static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
     {
         foreach (TreeNode n in nodes)
