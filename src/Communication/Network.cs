@@ -187,13 +187,14 @@ namespace TallyConsoleApplication.Communication
 
         /// <summary>
         /// Join blocks until the receive loop sees recvQuitFlag, which can take up to
-        /// Config.NetworkDelay after the flag is set. The constructor is the only place the thread
-        /// is started, so a Network cannot receive again after Stop.
+        /// Config.NetworkDelay after the flag is set. On the receive thread itself (an OnReceive
+        /// handler) there is no Join: the loop ends when the handler returns. The constructor is
+        /// the only place the thread is started, so a Network cannot receive again after Stop.
         /// </summary>
         public void Stop()
 		{
 			recvQuitFlag = true;
-			if(t_DataReceive.IsAlive)
+			if(t_DataReceive.IsAlive && Thread.CurrentThread != t_DataReceive)
 				t_DataReceive.Join();
 			ConnectivityTimer.Stop();
 			KeepAliveTimer.Stop();

@@ -201,6 +201,30 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void FailedReplyFromReceiveHandlerDisconnects()
+    {
+        using (TsiTestPeer peer = new TsiTestPeer(listenTscNet: false))
+        {
+            Network net = new Network(Network.TsiNetworkType.TSINET);
+            ManualResetEvent handled = new ManualResetEvent(false);
+            net.OnReceive += (s, e) =>
+            {
+                // The unit has closed the connection: a reply still goes out, a later one fails.
+                Thread.Sleep(200);
+                for (int i = 0; i < 5 && net.SendAlways(Encoding.ASCII.GetBytes("ZPING1\x03")); i++)
+                    Thread.Sleep(100);
+                handled.Set();
+            };
+            net.NonAsyncConnect("127.0.0.1", peer.TsiNet.Port, 3000);
+            Assert.True(peer.TsiNet.WaitConnected());
+            peer.TsiNet.Send("ZPING1");
+            peer.TsiNet.CloseClient();
+            Assert.True(handled.WaitOne(10000), "receive handler did not return");
+            Assert.False(net.IsConnected());
+        }
+    }
+
     static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
     {
         foreach (TreeNode n in nodes)
