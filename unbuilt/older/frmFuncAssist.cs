@@ -437,9 +437,8 @@ namespace TallyConsoleApplication
             if (result != null)
             {
                 SelectFunction(result);
+                SetBraceValidationStatus(result.FunctionClosed);
             }
-
-            SetBraceValidationStatus(result.FunctionClosed);
         }
 
         private void frmFuncAssist_Shown(object sender, EventArgs e)
