@@ -957,7 +957,7 @@ namespace TallyConsoleApplication
             {
                 return;
             }
-            ts.ShowUploadDoneStatusMessage(ts, null, Constants.ErrorState.AllOk);
+            ts.ShowUploadDoneStatusMessage(ts, null, error ? Constants.ErrorState.Error : Constants.ErrorState.AllOk);
         }
     }
 }
