@@ -288,10 +288,10 @@ namespace TallyConsoleApplication
                 }
                 else if (item.validationSection == ValidationSection.GPI_INPUT_DEFINITIONS)
                 {
-                    // The same parallel interface lists as the device entries above, except the
-                    // VGPI list. Each device carries its own GPI input definition table.
+                    // The same parallel interface lists as the device entries above. Each device
+                    // carries its own GPI input definition table.
                     foreach (IList tableList2 in new IList[] { Tables.interfaceDevice4211List, Tables.interfaceDevice4212List, Tables.interfaceDeviceRCPList,
-                        Tables.interfaceDeviceEmberPlusList, Tables.interfaceDeviceGrassValleyLDKList, Tables.interfaceDeviceModbusRtuList,
+                        Tables.interfaceDeviceVGPIList, Tables.interfaceDeviceEmberPlusList, Tables.interfaceDeviceGrassValleyLDKList, Tables.interfaceDeviceModbusRtuList,
                         Tables.interfaceDeviceModbusAsciiList, Tables.interfaceDeviceSmpte2110List, Tables.interfaceDeviceFutureList})
                     {                        
                         if (result.IsValid == false)

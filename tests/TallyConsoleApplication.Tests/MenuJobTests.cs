@@ -221,6 +221,40 @@ public class MenuJobTests
         }
     }
 
+    // ---- Validate configuration: a virtual GPI receiver's GPI input definitions ----
+
+    [Fact]
+    public void ValidateConfigurationChecksGpiInputDefinitionsOfVirtualGpiReceivers()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            app.Form.RemoveDataSources();
+            Tables.Add(TSISystemList.tsiSystemList, new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "10.0.0.1" });
+            Tables.Add(PortDeviceList.gpiPortDeviceList, new PortDevice { Name = "VG1", Type = PortDeviceType.VIRTUAL_GPI_TCPIP, ParallelPort = "Virtual GPI", GPIBaseAddress = "0", TSIName = "TSI1" });
+            VirtualGPIDevice receiver = new VirtualGPIDevice { Name = "VG1", PortName = "VG1", ParallelIPAddress = "10.0.0.2" };
+            // Two definitions on the same input number.
+            receiver.GPIInputDefTable.Add(new GPIInputDefinition { Name = "Cam1", Value = "1" });
+            receiver.GPIInputDefTable.Add(new GPIInputDefinition { Name = "Cam2", Value = "1" });
+            Tables.Add(Tables.interfaceDeviceVGPIList, receiver);
+            app.Form.UpdateUIAfterSessionLoad();
+
+            List<string> errors = new List<string>();
+            app.OnDialogUntil<frmSessionValidate>(dlg =>
+            {
+                DataGridView grid = (DataGridView)EditingJobApp.Get(dlg, "errorGridView");
+                if (grid.Rows.Count == 0) return false;
+                foreach (DataGridViewRow row in grid.Rows)
+                    errors.Add(Convert.ToString(row.Cells[3].Value));
+                EditingJobApp.ClickButton(dlg, "OK");
+                return true;
+            });
+            app.Click("validateConfigurationToolStripMenuItem");
+
+            Assert.Contains("Duplicate GPI input number was found for row index 1 and 0", errors);
+            Assert.Empty(app.Errors);
+        }
+    }
+
     // ---- Tables: every table opens from its tree node ----
 
     [Fact]

@@ -183,6 +183,7 @@ namespace TallyConsoleApplication
                         Tables.interfaceDevice4211List,
                         Tables.interfaceDevice4212List,
                         Tables.interfaceDeviceRCPList,
+                        Tables.interfaceDeviceVGPIList,
                         Tables.interfaceDeviceEmberPlusList,
                         Tables.interfaceDeviceGrassValleyLDKList,
                         Tables.interfaceDeviceModbusRtuList,
