@@ -514,10 +514,8 @@ namespace TallyConsoleApplication
                     break;
 
                 case TableType.MODBUS_ASCII_DEVICES:
-                    // This Modbus ASCII call uses the Modbus RTU key tables, so keys and names are
-                    // checked against the RTU entries.
-                    NavigateToThirdPartyGPITable<ParallelModbusAsciiDevice>(uniqueIDPKTables.interfaceDeviceModbusRtu,
-                                                                                namePKTables.interfaceDeviceModbusRtu,
+                    NavigateToThirdPartyGPITable<ParallelModbusAsciiDevice>(uniqueIDPKTables.interfaceDeviceModbusAscii,
+                                                                                namePKTables.interfaceDeviceModbusAscii,
                                                                                 new string[] { "48", "80" },
                                                                                 PortDeviceList.ParallelModbusAsciiPorts(),
                                                                                 Tables.interfaceDeviceModbusAsciiList,

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one, and its levels moved after row header clicks; a duplicate row, and a row above another, removed; a refused duplicate name renamed.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one, and its levels moved after row header clicks; a duplicate row, and a row above another, removed; a refused duplicate name renamed; Modbus ASCII devices keyed in their own tables.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -196,6 +196,30 @@ public class PortGridRuleTests
                 }
             }
             Assert.Equal(new[] { "SWR_PORTS1", "SWR_PORTS2", "SWR_PORTS4", "RTR_PORTS1", "RTR_PORTS2", "RTR_PORTS4" }, Tables.switcherRouterDeviceList.GetUnfilteredList().Select(s => s.Name));
+            Assert.Empty(app.Errors);
+        }
+    }
+
+    // A Modbus RTU device MB1, then a Modbus ASCII device MB1 renamed MB2: each table keeps its own device under its name.
+    [Fact]
+    public void ModbusAsciiDevicesAreKeyedInTheirOwnTables()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, TableType.MODBUS_RTU_DEVICES, "MB1");
+            LayoutEditorTests.TypeName(app, TableType.MODBUS_ASCII_DEVICES, "MB1");
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[grid.PrimaryColumnIndex, 0];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "MB2";
+            grid.NotifyCurrentCellDirty(true);
+            grid.EndEdit();
+            app.Pump();
+            PrimaryKeyTables keys = app.Form.uniqueIDPKTables, names = app.Form.namePKTables;
+            Assert.Same(Tables.interfaceDeviceModbusRtuList.Single(), keys.interfaceDeviceModbusRtu["MB1"]);
+            Assert.Same(Tables.interfaceDeviceModbusAsciiList.Single(), keys.interfaceDeviceModbusAscii["MB2"]);
+            Assert.Same(Tables.interfaceDeviceModbusRtuList.Single(), ((Tables.NameKey)names.interfaceDeviceModbusRtu["MB1"]).Entry);
+            Assert.Same(Tables.interfaceDeviceModbusAsciiList.Single(), ((Tables.NameKey)names.interfaceDeviceModbusAscii["MB2"]).Entry);
             Assert.Empty(app.Errors);
         }
     }
