@@ -497,8 +497,8 @@ namespace TallyConsoleApplication
                     break;
                 case TableType.MODBUS_ASCII_DEVICES:
                     NavigateToThirdPartyGPITable<ParallelModbusAsciiDevice>(
-                        uniqueIDPKTables.interfaceDeviceModbusRtu,
-                        namePKTables.interfaceDeviceModbusRtu,
+                        uniqueIDPKTables.interfaceDeviceModbusAscii,
+                        namePKTables.interfaceDeviceModbusAscii,
                         new string[] { "48", "80" },
                         PortDeviceList.ParallelModbusAsciiPorts(),
                         Tables.interfaceDeviceModbusAsciiList,
