@@ -42,9 +42,9 @@ namespace TallyConsoleApplication
 
         private bool portDeviceConfigPanel_DeviceUrl_CellChangeLogic()
         {
-            // we have no idea how long UserName might be, just enforce that it's not ""
+            // we have no idea how long the device URL might be, just enforce that it's not ""
 
-            bool isValid = (String.IsNullOrEmpty(UserName_textBox.Text)) ? false : true;
+            bool isValid = (String.IsNullOrEmpty(DeviceUrl_textbox.Text)) ? false : true;
 
             portDeviceConfigPanel_DeviceUrl_SetColoursValid(isValid);
             return (isValid);

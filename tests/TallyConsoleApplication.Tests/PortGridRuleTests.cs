@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
-/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one, and its levels moved after row header clicks; a duplicate row, and a row above another, removed; a refused duplicate name renamed; Modbus ASCII devices keyed in their own tables.</summary>
+/// <summary>Port grid: the Protocol list of a table shown after another port table; the Protocol cells of two ports opened in turn; the Level cell of a nameless router row, and a letter and Alt+F typed in a named one, and its levels moved after row header clicks; a duplicate row, and a row above another, removed; a refused duplicate name renamed; Modbus ASCII devices keyed in their own tables; the device URL judged by its own box.</summary>
 public class PortGridRuleTests
 {
     [Fact]
@@ -221,6 +221,22 @@ public class PortGridRuleTests
             Assert.Same(Tables.interfaceDeviceModbusRtuList.Single(), ((Tables.NameKey)names.interfaceDeviceModbusRtu["MB1"]).Entry);
             Assert.Same(Tables.interfaceDeviceModbusAsciiList.Single(), ((Tables.NameKey)names.interfaceDeviceModbusAscii["MB2"]).Entry);
             Assert.Empty(app.Errors);
+        }
+    }
+
+    // The device URL box of the port panel judged with the URL left empty and a user name typed, then the other way round.
+    [Fact]
+    public void DeviceUrlIsJudgedByItsOwnBox()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            TextBox url = app.Field<TextBox>("DeviceUrl_textbox"), user = app.Field<TextBox>("UserName_textBox");
+            url.Text = "";
+            user.Text = "admin";
+            Assert.False((bool)app.Call("portDeviceConfigPanel_DeviceUrl_CellChangeLogic"));
+            url.Text = "http://127.0.0.1/";
+            user.Text = "";
+            Assert.True((bool)app.Call("portDeviceConfigPanel_DeviceUrl_CellChangeLogic"));
         }
     }
 

@@ -121,12 +121,11 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// This checks UserName_textBox, not a URL field. The device URL colour therefore follows
-        /// whether the user name is filled in.
+        /// Only null or empty URL text fails. The device URL colour follows the result.
         /// </summary>
         private bool portDeviceConfigPanel_DeviceUrl_CellChangeLogic()
         {
-            bool valid = (string.IsNullOrEmpty(this.UserName_textBox.Text) ? false : true);
+            bool valid = (string.IsNullOrEmpty(this.DeviceUrl_textbox.Text) ? false : true);
             this.portDeviceConfigPanel_DeviceUrl_SetColoursValid(valid);
             return valid;
         }
