@@ -142,9 +142,8 @@ namespace TallyConsoleApplication
 		{
 			if (to == null)
 				return;
-			// Called with a spec whose device failed to resolve, _resourceDevice is null and the
-			// Name access throws.
-			if (to.Name == null || to.Name != _resourceDevice.Name)
+			// A spec whose device failed to resolve belongs to no topology object and is left as is.
+			if (to.Name == null || _resourceDevice == null || to.Name != _resourceDevice.Name)
 				return;
 			// A level still present needs no change; otherwise the first step maps an old node
 			// name onto its renamed one.

@@ -137,6 +137,16 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // Updating the levels of the interconnects read the device name of a signal whose origin
+        // names no device, and the router level edit ended in a null reference.
+        [Fact]
+        public void LevelUpdateOfASpecWithoutDevice_LeavesItAsIs()
+        {
+            IOSpec spec = new IOSpec();
+            spec.UpdateLeveList(new TopologyObject { Name = "RTR1" });
+            Assert.Equal("", spec.ResourceDevice);
+        }
+
         static bool ClickButton(Form form, string buttonField)
         {
             ((Button)EditingJobApp.Get(form, buttonField)).PerformClick();
