@@ -181,7 +181,8 @@ namespace TallyConsoleApplication.CommandProcessor
                                 else if (nextChar == ',')       // ending of first range
                                 {
                                     // The first comma abandons range parsing: the prefix is kept
-                                    // and each comma-separated piece is appended to it.
+                                    // and each comma-separated piece that does not already start
+                                    // with it is appended to it.
                                     separatedNames.Add(minRange);        // add to known range list
                                     minRange = "";
                                     bSeparate = true;                           // remember that we are using comma separated style
@@ -379,7 +380,8 @@ namespace TallyConsoleApplication.CommandProcessor
             string[] cmdResult = new string[separatedNames.Count];
             for (int index = 0; index < separatedNames.Count; index++)
             {
-                cmdResult[index] = prefix + separatedNames[index].Trim();           // get rid of spaces before and after first and last outputs
+                string name = separatedNames[index].Trim();           // get rid of spaces before and after first and last outputs
+                cmdResult[index] = name.StartsWith(prefix) ? name : prefix + name;
             }
             return cmdResult;
         }

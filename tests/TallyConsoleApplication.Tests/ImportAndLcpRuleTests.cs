@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using TallyConsoleApplication.CommandProcessor;
 using Xunit;
 
 namespace TallyConsoleApplication.Tests
@@ -135,6 +136,19 @@ namespace TallyConsoleApplication.Tests
                     File.Delete(file);
                 }
             }
+        }
+
+        // A comma list naming each item in full (the command window's own example "MC1,MC4")
+        // had the first item's prefix put before the later items again: MC1, MCMC4.
+        [Fact]
+        public void CommandWindowCommaListOfFullNames_GivesTheListedNames()
+        {
+            string[] names = null;
+            string error = null;
+            Assert.True(new CmdProc().ParseCommand("MC1,MC4", ref names, ref error), error);
+            Assert.Equal(new[] { "MC1", "MC4" }, names);
+            Assert.True(new CmdProc().ParseCommand("CAM1,2", ref names, ref error), error);
+            Assert.Equal(new[] { "CAM1", "CAM2" }, names);
         }
 
         // Updating the levels of the interconnects read the device name of a signal whose origin
