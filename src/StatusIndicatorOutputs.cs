@@ -43,8 +43,8 @@ namespace TallyConsoleApplication
 
         public override void CopyTo(TableEntry e)
         {
-            // Shallow copy: the copy shares the same MonitorControl, expression and RTF box
-            // objects as the source, so editing one changes both.
+            // Shallow copy: the copy shares the same MonitorControl and expression objects as
+            // the source, so editing one changes both; the RTF box text is copied into its own.
             base.CopyTo(e);
             ((StatusIndicatorOutputs)e).monitorControl = monitorControl;
             ((StatusIndicatorOutputs)e).originalStyleControl = originalStyleControl;
@@ -54,7 +54,7 @@ namespace TallyConsoleApplication
             ((StatusIndicatorOutputs)e)._address = _address;
             ((StatusIndicatorOutputs)e)._size = _size;
             ((StatusIndicatorOutputs)e)._tallyArea = _tallyArea;
-            ((StatusIndicatorOutputs)e).userRawControlRTF = userRawControlRTF;
+            ((StatusIndicatorOutputs)e).userRawControlRTF.Rtf = userRawControlRTF.Rtf;
             ((StatusIndicatorOutputs)e)._pkType = _pkType;
             ((StatusIndicatorOutputs)e)._displayColor = _displayColor;
         }

@@ -161,6 +161,21 @@ namespace TallyConsoleApplication.Tests
             Assert.Equal("", spec.ResourceDevice);
         }
 
+        // A copy of an LED output shared the source's raw control text box, so setting the copy's
+        // raw control changed the source's RTF text while its raw control stayed the old one.
+        [Fact]
+        public void RawControlSetOnACopiedLed_LeavesTheSourcesText()
+        {
+            CPanelLED source = new CPanelLED();
+            source.UserDefinedRawControl = "SOURCETEXT";
+            CPanelLED copy = new CPanelLED();
+            source.CopyTo(copy);
+            copy.UserDefinedRawControl = "COPYTEXT";
+            Assert.Contains("SOURCETEXT", source.RTFUserDefinedRawControl);
+            Assert.DoesNotContain("COPYTEXT", source.RTFUserDefinedRawControl);
+            Assert.Contains("COPYTEXT", copy.RTFUserDefinedRawControl);
+        }
+
         static bool ClickButton(Form form, string buttonField)
         {
             ((Button)EditingJobApp.Get(form, buttonField)).PerformClick();
