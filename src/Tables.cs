@@ -253,13 +253,13 @@ namespace TallyConsoleApplication
             if (h == null) // Perhaps its a subtable
                 if (table is BindingList<GlobalExpression>)
                 {
-                    h = pkTables.lcpConfigurationVariables;
-                    n = nameTables.lcpConfigurationVariables;
+                    h = pkTables.globalControlExp;
+                    n = nameTables.globalControlExp;
                 }
                 else if (table is BindingList<LCPVariable>)
                 {
-                    h = pkTables.globalControlExp;
-                    n = nameTables.globalControlExp;
+                    h = pkTables.lcpConfigurationVariables;
+                    n = nameTables.lcpConfigurationVariables;
                 }
                 else if (((IList)table).Count > 0)
                 {

@@ -154,6 +154,25 @@ public class TableDataRuleTests
         }
     }
 
+    // A loaded global subroutine expression is kept in the global expressions' lookup,
+    // not in that of the LCP variables.
+    [Fact]
+    public void LoadedGlobalExpressionIsInTheGlobalExpressionLookup()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            string file = app.PathOf("glob.tc2");
+            File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session><global_expression>" +
+                "<global_expression_entry><style_name>G1</style_name><control_expression><![CDATA[1]]></control_expression></global_expression_entry>" +
+                "</global_expression></session></TallyConsoleApplication>");
+            app.ClickAndPick("openToolStripMenuItem", file);
+            Assert.Equal(new[] { "G1" }, Tables.GetExtendedGlobalTable("").globalExpressionTableEntries.Select(g => g.Name));
+            Assert.True(app.Form.uniqueIDPKTables.globalControlExp.ContainsKey("G1"));
+            Assert.True(app.Form.namePKTables.globalControlExp.ContainsKey("G1"));
+            Assert.False(app.Form.uniqueIDPKTables.lcpConfigurationVariables.ContainsKey("G1"));
+        }
+    }
+
     static string[] Outputs()
     {
         return ((TallyMapAxisOverlay)Tables.GetTallyMap("Map1").GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => ((UMDDevice)o).Name).ToArray();
