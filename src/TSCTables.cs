@@ -1555,10 +1555,9 @@ namespace TallyConsoleApplication
                             // Produces names such as "PANEL1-LED3".
                             rcpDevice.Name = panel.ControlPanel.Name.ToString() + "-" + ro.OutputName.ToString();
                             rcpDevice.Serial = ro.OutputName;
-                            rcpDevice.Port = panel.ControlPanel.Port;
-                            // Assigning the panel's port is likely to share the port with the
-                            // panel, so setting GPIBaseAddress here may also change the panel's
-                            // port.
+                            rcpDevice.Port = panel.ControlPanel.Port.Clone();
+                            // Each LED gets its own copy of the panel's port, so setting
+                            // GPIBaseAddress here leaves the panel's port and the other LEDs alone.
                             rcpDevice.Port.GPIBaseAddress = ro.Control;
 
                             Tables.Add(Tables.interfaceDeviceRCPList, rcpDevice);

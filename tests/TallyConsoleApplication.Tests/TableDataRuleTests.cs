@@ -173,6 +173,35 @@ public class TableDataRuleTests
         }
     }
 
+    // Two LED outputs of one imported control panel: the panel's port keeps its own base
+    // address, not that of the last LED.
+    [Fact]
+    public void ImportedPanelLedsLeaveThePanelPortAddress()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            string file = app.PathOf("panel.tsc");
+            File.WriteAllLines(file, new[] { "[Total]", "[Resource1]", "Name=PANEL1", "Port=0 2", "Type=RCP", "Format=9600/8/none",
+                "[ResourceOutput1]", "Name=LED1", "Resource=PANEL1", "Control=10", "TVar=0",
+                "[ResourceOutput2]", "Name=LED2", "Resource=PANEL1", "Control=20", "TVar=0" });
+            DateTime giveUp = DateTime.Now.AddSeconds(30);
+            app.Dialogs.Answer = f => (f is frmTSCProgress && DateTime.Now < giveUp) || (f is frmDADevicName && ClickOk(f));
+
+            app.ClickAndPick("importToolStripMenuItem", file);
+
+            RCPDevice[] leds = Tables.interfaceDeviceRCPList.Where(d => d.Name.StartsWith("PANEL1-")).ToArray();
+            Assert.Equal(new[] { "PANEL1-LED1", "PANEL1-LED2" }, leds.Select(d => d.Name));
+            PortDevice panelPort = PortDeviceList.gpiPortDeviceList.Single();
+            Assert.Null(panelPort.GPIBaseAddress);
+        }
+    }
+
+    static bool ClickOk(Form form)
+    {
+        ((Button)EditingJobApp.Get(form, "OKButton")).PerformClick();
+        return true;
+    }
+
     static string[] Outputs()
     {
         return ((TallyMapAxisOverlay)Tables.GetTallyMap("Map1").GetTallyMapControl().OutputAxisControl.ObjectOverlay).GetItems().Cast<object>().Select(o => ((UMDDevice)o).Name).ToArray();
