@@ -16,10 +16,12 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Moves the value to the new key and removes the old one. If the two keys are equal, the
-        /// entry is deleted. A missing old key leaves a null value under the new key.
+        /// entry is left as it is. A missing old key leaves a null value under the new key.
         /// </summary>
         public void Rename(Hashtable hash, Object oldKey, Object newKey)
         {
+            if (Equals(oldKey, newKey))
+                return;
             // Both steps must run in this order: removing the old key first would lose the value.
             hash[newKey] = hash[oldKey];
             hash.Remove(oldKey);

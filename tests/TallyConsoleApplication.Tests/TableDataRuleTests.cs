@@ -154,6 +154,17 @@ public class TableDataRuleTests
         }
     }
 
+    // A device renamed to the name it has (the name left unchanged) keeps its lookup entry.
+    [Fact]
+    public void RenameToTheSameNameKeepsTheEntry()
+    {
+        PrimaryKeyTables tables = new PrimaryKeyTables();
+        object entry = new object();
+        tables.gpiOutputs["GPI1"] = entry;
+        tables.Rename(tables.gpiOutputs, "GPI1", "GPI1");
+        Assert.Same(entry, tables.gpiOutputs["GPI1"]);
+    }
+
     // A loaded global subroutine expression is kept in the global expressions' lookup,
     // not in that of the LCP variables.
     [Fact]
