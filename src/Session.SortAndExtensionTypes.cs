@@ -70,14 +70,15 @@ namespace TallyConsoleApplication
             }
 
             /// <summary>
-            /// Reads one simple element; ReadStartElement moves onto the content, so the Name
-            /// passed to readElementValue is the name of the current node after that move, not
-            /// necessarily the element that was just opened.
+            /// Reads one simple element; its name is taken before ReadStartElement moves onto the
+            /// content, so readElementValue is given the element that was just opened.
             /// </summary>
             public void readElement()
             {
+                m_reader.MoveToContent();
+                string s = m_reader.Name;
                 m_reader.ReadStartElement();
-                readElementValue(m_reader.Name);
+                readElementValue(s);
                 m_reader.ReadEndElement();
             }
 
@@ -136,8 +137,10 @@ namespace TallyConsoleApplication
 
             public void readElement()
             {
+                m_reader.MoveToContent();
+                string s = m_reader.Name;
                 m_reader.ReadStartElement();
-                readElementValue(m_reader.Name);
+                readElementValue(s);
                 m_reader.ReadEndElement();
             }
 
@@ -206,8 +209,10 @@ namespace TallyConsoleApplication
 
             public void readElement()
             {
+                m_reader.MoveToContent();
+                string s = m_reader.Name;
                 m_reader.ReadStartElement();
-                readElementValue(m_reader.Name);
+                readElementValue(s);
                 m_reader.ReadEndElement();
             }
 

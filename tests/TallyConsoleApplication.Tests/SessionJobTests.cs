@@ -469,6 +469,21 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // An extension element read without naming it keeps its text under its own name.
+        [Fact]
+        public void ExtensionElementReadByItsOwnName_KeepsItsText()
+        {
+            foreach (string reader in new[] { "XMLExtensionHeader", "XMLSourceExtension", "XmlUmdExtension" })
+            {
+                Type type = typeof(Session).GetNestedType(reader, System.Reflection.BindingFlags.NonPublic);
+                object element = Activator.CreateInstance(type, new System.Xml.XmlTextReader(new StringReader("<name>CAM 1</name>")));
+
+                type.GetMethod("readElement", Type.EmptyTypes).Invoke(element, null);
+
+                Assert.Equal("CAM 1", type.GetField("name", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(element));
+            }
+        }
+
         // What Open/Save As do after a successful load or save: list the file first and rebuild the menu.
         static void AddToRecentFiles(SessionJobApp app, string file)
         {
