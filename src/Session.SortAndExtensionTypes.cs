@@ -640,7 +640,7 @@ namespace TallyConsoleApplication
 
             // The trailing backslash is required because the backup path is built by plain string
             // concatenation; for example, folder C:\Bak, session show.tc2 at 14:05:09 gives
-            // C:\Bak\show-20240101_020509 plus the default extension.
+            // C:\Bak\show-20240101_140509 plus the default extension.
             Path = Utils.GetDirectoryWithTrailingBackslash(Config.BackupFilesFolder);
 
             var dt = DateTime.Now;
