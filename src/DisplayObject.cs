@@ -186,11 +186,11 @@ namespace TallyConsoleApplication
 				{
 					// Picture and text overlays are anchored at opposite edges so they never
 					// overlap.
-					_displayOverlay.Anchor = (_textIsBelow == true) ? Anchor.BOTTOM : Anchor.TOP;
+					_displayOverlay.Anchor = (_textIsBelow == true) ? Anchor.TOP : Anchor.BOTTOM;
 				}
 				if (_textOverlay != null)
 				{
-					_textOverlay.Anchor = (_textIsBelow == true) ? Anchor.TOP : Anchor.BOTTOM;
+					_textOverlay.Anchor = (_textIsBelow == true) ? Anchor.BOTTOM : Anchor.TOP;
 				}
 			}
 		}

@@ -449,6 +449,30 @@ public class EditingJobTests
         }
     }
 
+    [Fact]
+    public void MonitorWallTextAboveAndBelowMoveTheText()
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            MonitorWall wall = new MonitorWall();
+            wall.Name = "Studio Wall";
+            app.AddRows(Tables.monitorWallList, wall);
+            app.Call("ShowMonitorWall", "Studio Wall");
+            app.Click("DisplayDual4x3MenuItem");
+            DisplayObject display = (DisplayObject)wall.Layout.GridObjects[0];
+            wall.Layout.SelectObject(display);
+            ObjectOverlay text = (ObjectOverlay)EditingJobApp.Get(display, "_textOverlay");
+            ObjectOverlay picture = (ObjectOverlay)EditingJobApp.Get(display, "_displayOverlay");
+            // A new display has its text below the picture.
+            Assert.Equal(new[] { Anchor.BOTTOM, Anchor.TOP }, new[] { text.Anchor, picture.Anchor });
+
+            app.Call("aboveDisplayMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { Anchor.TOP, Anchor.BOTTOM }, new[] { text.Anchor, picture.Anchor });
+            app.Call("belowDisplayMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { Anchor.BOTTOM, Anchor.TOP }, new[] { text.Anchor, picture.Anchor });
+        }
+    }
+
     static TreeNode FindNode(TreeView tree, string text)
     {
         Stack<TreeNode> todo = new Stack<TreeNode>(tree.Nodes.Cast<TreeNode>());
