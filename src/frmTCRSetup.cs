@@ -149,7 +149,7 @@ namespace TallyConsoleApplication
                 if (_tsi.ReceivedClockTimeFromTSI && !showedClockTimeSettings)
                 {
                     syncTCPortBox.Checked = _tsi.TCSyncToInternalClock;
-                    holdTimeBox.Checked = _tsi.TCSyncToInternalClock;
+                    holdTimeBox.Checked = _tsi.TCHoldOnPortFault;
                     decodeDelayBox.Checked = _tsi.TCCompensateDecodeDelay;
                     showedClockTimeSettings = true;
                 }

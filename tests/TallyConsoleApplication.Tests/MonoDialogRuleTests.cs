@@ -87,4 +87,38 @@ public class MonoDialogRuleTests
             Assert.Empty(app.Errors);
         }
     }
+
+    [Fact]
+    public void TcrSetupShowsTheUnitsHoldSetting()
+    {
+        Type config = typeof(frmTallySystem).Assembly.GetType("TallyConsoleApplication.Config");
+        string[] names = { "TSIConnectPort", "TSCNetConnectPort" };
+        object[] saved = names.Select(n => EditingJobApp.Get(config, n)).ToArray();
+        using (TsiTestPeer peer = new TsiTestPeer())
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            frmTCRSetup dlg = null;
+            try
+            {
+                EditingJobApp.SetConfig(names[0], peer.TsiNet.Port);
+                EditingJobApp.SetConfig(names[1], peer.TscNet.Port);
+                TSISystem tsi = new TSISystem { Name = "TSI1", InterfaceNumber = "1", IPAddress = "127.0.0.1", Active = true };
+                app.AddRows(TSISystemList.tsiSystemList, tsi);
+                dlg = new frmTCRSetup(tsi);
+                app.WaitFor(() => peer.TsiNet.Messages.Contains("QT"));
+                // The unit holds time on a fault and does not sync to its internal clock.
+                peer.TsiNet.SendRaw(System.Text.Encoding.ASCII.GetBytes("TR211020300429\x03"));
+                app.WaitFor(() => tsi.ReceivedClockTimeFromTSI);
+                dlg.UpdateClockOptions();
+                Assert.False(((CheckBox)EditingJobApp.Get(dlg, "syncTCPortBox")).Checked);
+                Assert.True(((CheckBox)EditingJobApp.Get(dlg, "holdTimeBox")).Checked);
+                Assert.Equal(2, (int)EditingJobApp.Invoke(dlg, "GetTimeMode"));
+            }
+            finally
+            {
+                if (dlg != null) { EditingJobApp.Invoke(dlg, "frmTCRSetup_FormClosing", null, null); dlg.Dispose(); }
+                for (int i = 0; i < names.Length; i++) EditingJobApp.SetConfig(names[i], saved[i]);
+            }
+        }
+    }
 }
