@@ -472,8 +472,13 @@ namespace TallyConsoleApplication
 
         private void cancelButton_Click(object sender, EventArgs e)
         {
-            // Nothing is copied into Config on Cancel, but edits made in the network grid are
-            // already in Config.networkList in memory.
+            // Nothing is copied into Config on Cancel. Edits made in the network grid are already
+            // in Config.networkList in memory, so the list is read again from the saved file.
+            if (networkTableIsDirty)
+            {
+                Config.networkList.Clear();
+                Config.LoadConfigurationXML();
+            }
             DialogResult = DialogResult.Cancel;
             Close();
         }

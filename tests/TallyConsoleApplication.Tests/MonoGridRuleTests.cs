@@ -384,6 +384,7 @@ public class MonoGridRuleTests
             try
             {
                 bool leftUnedited = false, escKeptKeys = false;
+                string[] opened = null, typed = null;
                 app.OnDialogUntil<frmConfiguration>(d =>
                 {
                     DataGridView grid = (DataGridView)EditingJobApp.Get(d, "networkGridView");
@@ -403,9 +404,11 @@ public class MonoGridRuleTests
                         if (!grid.EditingControl.PreProcessMessage(ref esc)) EditingJobApp.Invoke(grid.EditingControl, "WndProc", esc);
                         escKeptKeys = grid.Focused;
                         ((Control)EditingJobApp.Get(d, "cancelButton")).Focus();
+                        typed = networks.Cast<TSINetwork>().Select(n => n.Name).ToArray();
                         EditingJobApp.ClickButton(d, "Cancel");
                         return true;
                     }
+                    opened = networks.Cast<TSINetwork>().Select(n => n.Name).ToArray();
                     ((TabControl)EditingJobApp.Get(d, "RemoteSessionTab")).SelectedTab = (TabPage)EditingJobApp.Get(d, "TSINetTab");
                     grid.CurrentCell = grid[0, grid.NewRowIndex];
                     grid.BeginEdit(true);
@@ -419,7 +422,9 @@ public class MonoGridRuleTests
                     return false;
                 });
                 app.Click("configurationToolStripMenuItem");
-                Assert.Equal(new[] { "NET1", "NET2" }, networks.Cast<TSINetwork>().Select(n => n.Name));
+                Assert.Equal(opened.Concat(new[] { "NET1", "NET2" }), typed);
+                // Cancel drops the typed networks again.
+                Assert.Equal(opened, networks.Cast<TSINetwork>().Select(n => n.Name));
                 Assert.True(escKeptKeys);
                 Assert.Empty(app.Errors);
             }

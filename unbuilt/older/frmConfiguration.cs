@@ -466,7 +466,12 @@ namespace TallyConsoleApplication
         private void cancelButton_Click(object sender, EventArgs e)
         {
             // Nothing is written to Config on cancel. Edits already made to the bound network list
-            // stay in memory, but they are not saved to file.
+            // are dropped by reading the list again from file.
+            if (networkTableIsDirty)
+            {
+                Config.networkList.Clear();
+                Config.LoadConfigurationXML();
+            }
             DialogResult = DialogResult.Cancel;
             Close();
         }
