@@ -46,8 +46,9 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
-		/// Only references are copied; both destinations then share the spec, controls, RTF box and
-		/// raw expression, and the copy keeps the same unique ID.
+		/// Only references are copied; both destinations then share the spec, controls and raw
+		/// expression, the RTF box text is copied into the copy's own, and the copy keeps the same
+		/// unique ID.
 		/// </summary>
 		public override void CopyTo(TableEntry e)
 		{
@@ -58,7 +59,7 @@ namespace TallyConsoleApplication
 			dest._rawExpression = _rawExpression;
 			dest.monitorControl = monitorControl;
 			dest.originalStyleControl = originalStyleControl;
-			dest.userRawControlRTF = userRawControlRTF;
+			dest.userRawControlRTF.Rtf = userRawControlRTF.Rtf;
 
 			dest._uniqueID = _uniqueID;
 			dest._pkType = _pkType;
