@@ -126,7 +126,7 @@ namespace TallyConsoleApplication
         }
         /// <summary>
         /// Copies references, not copies of the objects, so afterwards both entries share the same
-        /// port, controls and expressions.
+        /// port, controls and expressions; the RTF box text is copied into the copy's own.
         /// </summary>
         public override void CopyTo(TableEntry e)
         {
@@ -146,7 +146,7 @@ namespace TallyConsoleApplication
             ((UMDDevice)e)._rawExpression = _rawExpression;
             ((UMDDevice)e).monitorControl = monitorControl;
             ((UMDDevice)e).originalStyleControl = originalStyleControl;
-            ((UMDDevice)e).userRawControlRTF = userRawControlRTF;
+            ((UMDDevice)e).userRawControlRTF.Rtf = userRawControlRTF.Rtf;
             ((UMDDevice)e)._pkType = _pkType;
         }
         public PrimaryKeyType PrimaryKeyType
