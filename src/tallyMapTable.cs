@@ -77,7 +77,7 @@ namespace TallyConsoleApplication
 			(e as TallyMapInput).monitorControl = monitorControl;
 			(e as TallyMapInput)._localRawExpression = _localRawExpression;
 			(e as TallyMapInput)._remoteRawExpression = _remoteRawExpression;
-			(e as TallyMapInput).userRawControlRTF = userRawControlRTF;
+			(e as TallyMapInput).userRawControlRTF.Rtf = userRawControlRTF.Rtf;
 			(e as TallyMapInput)._pkType = _pkType;
 		}
 
