@@ -161,8 +161,9 @@ namespace TallyConsoleApplication.Tests
             Assert.Equal("", spec.ResourceDevice);
         }
 
-        // A copy of an LED output shared the source's raw control text box, so setting the copy's
-        // raw control changed the source's RTF text while its raw control stayed the old one.
+        // A copy of an LED output, a destination, a UMD or a tally map input shared the source's raw
+        // control text box, so setting the copy's raw control changed the source's RTF text while
+        // its raw control stayed the old one.
         [Fact]
         public void RawControlSetOnACopiedLed_LeavesTheSourcesText()
         {
@@ -174,6 +175,30 @@ namespace TallyConsoleApplication.Tests
             Assert.Contains("SOURCETEXT", source.RTFUserDefinedRawControl);
             Assert.DoesNotContain("COPYTEXT", source.RTFUserDefinedRawControl);
             Assert.Contains("COPYTEXT", copy.RTFUserDefinedRawControl);
+
+            Destination sourceDest = new Destination();
+            sourceDest.UserDefinedRawControl = "SOURCETEXT";
+            Destination copyDest = new Destination();
+            sourceDest.CopyTo(copyDest);
+            copyDest.UserDefinedRawControl = "COPYTEXT";
+            Assert.DoesNotContain("COPYTEXT", sourceDest.RTFUserDefinedRawControl);
+            Assert.Contains("COPYTEXT", copyDest.RTFUserDefinedRawControl);
+
+            UMDDevice sourceUmd = new UMDDevice();
+            sourceUmd.UserDefinedRawControl = "SOURCETEXT";
+            UMDDevice copyUmd = new UMDDevice();
+            sourceUmd.CopyTo(copyUmd);
+            copyUmd.UserDefinedRawControl = "COPYTEXT";
+            Assert.DoesNotContain("COPYTEXT", sourceUmd.RTFUserDefinedRawControl);
+            Assert.Contains("COPYTEXT", copyUmd.RTFUserDefinedRawControl);
+
+            TallyMapInput sourceInput = new TallyMapInput();
+            sourceInput.UserDefinedRawControl = "SOURCETEXT";
+            TallyMapInput copyInput = new TallyMapInput();
+            sourceInput.CopyTo(copyInput);
+            copyInput.UserDefinedRawControl = "COPYTEXT";
+            Assert.DoesNotContain("COPYTEXT", sourceInput.RTFUserDefinedRawControl);
+            Assert.Contains("COPYTEXT", copyInput.RTFUserDefinedRawControl);
         }
 
         static bool ClickButton(Form form, string buttonField)
