@@ -378,20 +378,21 @@ namespace TallyConsoleApplication
                         for (int i = 0; i < Tables.extendedGlobalExpList.Count; i++)
                         {
                             tableName = Tables.extendedGlobalExpList[i];
-                            // Tables with an empty name get no node. Their slot i still counts in
-                            // the insert position below.
+                            // Tables with an empty name get no node and take no slot in the
+                            // insert position below.
                             if (!string.IsNullOrEmpty(tableName.Name))
                             {
                                 string test = $"globalControlNode:{tableName.Name}";
                                 if (!expressionTree.Nodes.ContainsKey(test))
                                 {
-                                    // Inserting at globalsNodeIndex plus i places each table's
-                                    // node in list order after the globals node. This is skipped
-                                    // when a node with that key already exists anywhere at the top
-                                    // level.
-                                    TreeNode x = expressionTree.Nodes.Insert(globalsNodeIndex + i, $"globalControlNode:{tableName.Name}", Tables.extendedGlobalExpList[i].Name);
+                                    // Inserting at globalsNodeIndex, which steps past the node of
+                                    // each named table, places each table's node in list order
+                                    // after the globals node. This is skipped when a node with
+                                    // that key already exists anywhere at the top level.
+                                    TreeNode x = expressionTree.Nodes.Insert(globalsNodeIndex, $"globalControlNode:{tableName.Name}", Tables.extendedGlobalExpList[i].Name);
                                     expressionTree.AddHeaderNode(x);
                                 }
+                                globalsNodeIndex++;
                             }
                         }
                     }                    

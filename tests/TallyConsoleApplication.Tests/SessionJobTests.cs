@@ -113,6 +113,29 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // File > Open of a session whose subroutines sit in a titled table: the untitled table
+        // has no node of its own, and the titled ones get theirs after "Subroutines", in order.
+        [Fact]
+        public void OpenSession_TitledSubroutineTablesGetTheirTreeNodes()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string file = app.PathOf("titled.tc2");
+                File.WriteAllText(file, "<TallyConsoleApplication><version>1.0000</version><session><global_expression>" +
+                    "<global_expression_entry title=\"T1\"><style_name>G1</style_name><control_expression><![CDATA[1]]></control_expression></global_expression_entry>" +
+                    "<global_expression_entry title=\"T2\"><style_name>G2</style_name><control_expression><![CDATA[0]]></control_expression></global_expression_entry>" +
+                    "</global_expression></session></TallyConsoleApplication>");
+
+                app.ClickAndPick("openToolStripMenuItem", file);
+
+                Assert.True(Tables.GetExtendedGlobalTable("T1") != null, "not loaded; dialogs: " + app.Dialogs.ShownText);
+                Assert.Empty(app.Dialogs.Unhandled);
+                TreeView tree = app.Field<TreeView>("expressionTree");
+                int subroutines = tree.Nodes["globalControlNode"].Index;
+                Assert.Equal(new[] { subroutines + 1, subroutines + 2 }, new[] { tree.Nodes["globalControlNode:T1"].Index, tree.Nodes["globalControlNode:T2"].Index });
+            }
+        }
+
         // File > most recently used entry opens that file.
         [Fact]
         public void OpenRecentFile_LoadsTheFileOfTheMenuEntry()

@@ -414,13 +414,15 @@ namespace TallyConsoleApplication
                             if (String.IsNullOrEmpty(tbl.Name) == false)
                             {
                                 string globalTableNodeName = "globalControlNode" + ":" + tbl.Name;
-                                // Tables with an empty name get no node. A new table node goes at
-                                // startIndex + i, so root order follows table list order.
+                                // Tables with an empty name get no node and take no slot. A new
+                                // table node goes at startIndex, which steps past the node of each
+                                // named table, so root order follows table list order.
                                 if (expressionTree.Nodes.ContainsKey(globalTableNodeName) == false )
                                 {
-                                    TreeNode treeNode = expressionTree.Nodes.Insert(startIndex + i, "globalControlNode:" + tbl.Name, Tables.extendedGlobalExpList[i].Name); ;
+                                    TreeNode treeNode = expressionTree.Nodes.Insert(startIndex, "globalControlNode:" + tbl.Name, Tables.extendedGlobalExpList[i].Name); ;
                                     expressionTree.AddHeaderNode(treeNode);
                                 }
+                                ++startIndex;
                             }
                         }
                     }
