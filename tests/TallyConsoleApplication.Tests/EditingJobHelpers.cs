@@ -266,6 +266,23 @@ internal sealed class EditingJobApp : IDisposable
     /// Clicks a menu item of the main window as the user would. The Edit and Insert items follow
     /// the grid selection through a 500 ms timer, so the click waits until the item is enabled.
     /// </summary>
+    // File > Validate Configuration; the messages its error list shows.
+    public List<string> ValidationErrors()
+    {
+        List<string> errors = new List<string>();
+        OnDialogUntil<frmSessionValidate>(dlg =>
+        {
+            DataGridView grid = (DataGridView)Get(dlg, "errorGridView");
+            if (grid.Rows.Count == 0) return false;
+            foreach (DataGridViewRow row in grid.Rows)
+                errors.Add(Convert.ToString(row.Cells[3].Value));
+            ClickButton(dlg, "OK");
+            return true;
+        });
+        Click("validateConfigurationToolStripMenuItem");
+        return errors;
+    }
+
     public void Click(string menuItemField)
     {
         ToolStripItem item = Field<ToolStripItem>(menuItemField);

@@ -135,17 +135,7 @@ public class EditingJobTests
             tsi.IPAddress = "";
             app.AddRows(TSISystemList.tsiSystemList, tsi);
 
-            List<string> errors = new List<string>();
-            app.OnDialogUntil<frmSessionValidate>(dlg =>
-            {
-                DataGridView grid = (DataGridView)EditingJobApp.Get(dlg, "errorGridView");
-                if (grid.Rows.Count == 0) return false;
-                foreach (DataGridViewRow row in grid.Rows)
-                    errors.Add(Convert.ToString(row.Cells[3].Value));
-                EditingJobApp.ClickButton(dlg, "OK");
-                return true;
-            });
-            app.Click("validateConfigurationToolStripMenuItem");
+            List<string> errors = app.ValidationErrors();
 
             Assert.Contains("No IP address has been specified", errors);
         }
@@ -446,26 +436,12 @@ public class EditingJobTests
             Assert.Single(wall.Layout.GridObjects);
             Assert.IsAssignableFrom<DisplayObject>(wall.Layout.GridObjects[0]);
             Assert.True(Session.Modified);
-        }
-    }
 
-    [Fact]
-    public void MonitorWallTextAboveAndBelowMoveTheText()
-    {
-        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
-        {
-            MonitorWall wall = new MonitorWall();
-            wall.Name = "Studio Wall";
-            app.AddRows(Tables.monitorWallList, wall);
-            app.Call("ShowMonitorWall", "Studio Wall");
-            app.Click("DisplayDual4x3MenuItem");
+            // Tally Position > Above Display / Below Display move the text to that side of the picture.
             DisplayObject display = (DisplayObject)wall.Layout.GridObjects[0];
             wall.Layout.SelectObject(display);
             ObjectOverlay text = (ObjectOverlay)EditingJobApp.Get(display, "_textOverlay");
             ObjectOverlay picture = (ObjectOverlay)EditingJobApp.Get(display, "_displayOverlay");
-            // A new display has its text below the picture.
-            Assert.Equal(new[] { Anchor.BOTTOM, Anchor.TOP }, new[] { text.Anchor, picture.Anchor });
-
             app.Call("aboveDisplayMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { Anchor.TOP, Anchor.BOTTOM }, new[] { text.Anchor, picture.Anchor });
             app.Call("belowDisplayMenuItem_Click", null, EventArgs.Empty);

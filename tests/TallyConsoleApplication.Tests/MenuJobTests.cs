@@ -238,17 +238,7 @@ public class MenuJobTests
             Tables.Add(Tables.interfaceDeviceVGPIList, receiver);
             app.Form.UpdateUIAfterSessionLoad();
 
-            List<string> errors = new List<string>();
-            app.OnDialogUntil<frmSessionValidate>(dlg =>
-            {
-                DataGridView grid = (DataGridView)EditingJobApp.Get(dlg, "errorGridView");
-                if (grid.Rows.Count == 0) return false;
-                foreach (DataGridViewRow row in grid.Rows)
-                    errors.Add(Convert.ToString(row.Cells[3].Value));
-                EditingJobApp.ClickButton(dlg, "OK");
-                return true;
-            });
-            app.Click("validateConfigurationToolStripMenuItem");
+            List<string> errors = app.ValidationErrors();
 
             Assert.Contains("Duplicate GPI input number was found for row index 1 and 0", errors);
             Assert.Empty(app.Errors);
