@@ -474,9 +474,10 @@ namespace TallyConsoleApplication
                                 }
                                 else
                                 {
-                                    // From here bindTable points at the sub-list that was found,
-                                    // so the CopyTo and PK re-keying below act on that list's row.
-                                    bindTable = t.globalExpressionTableEntries;
+                                    // From here bindTable points at the unfiltered sub-list that
+                                    // was found, so the CopyTo and PK re-keying below act on that
+                                    // list's row, even one the filter hides.
+                                    bindTable = t.globalExpressionTableEntries.GetUnfilteredList();
                                     idx = bindTable.IndexOf(replacedObject);
                                 }
                             }

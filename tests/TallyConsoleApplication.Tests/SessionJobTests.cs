@@ -241,6 +241,26 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // File > Merge replacing a comment row (">>", hidden by its table's filter) that stands
+        // in another titled table: the hidden row takes the merged expression.
+        [Fact]
+        public void Merge_ReplacesAHiddenCommentRowOfAnotherTitledTable()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                string own = app.PathOf("own.tc2"), other = app.PathOf("other.tc2");
+                foreach (string[] f in new[] { new[] { own, "T1", "old" }, new[] { other, "T2", "new" } })
+                    File.WriteAllText(f[0], "<TallyConsoleApplication><version>1.0000</version><session><global_expression><global_expression_entry title=\"" + f[1] +
+                        "\"><style_name>&gt;&gt;N</style_name><control_expression><![CDATA[" + f[2] + "]]></control_expression></global_expression_entry></global_expression></session></TallyConsoleApplication>");
+                app.ClickAndPick("openToolStripMenuItem", own);
+                app.Dialogs.Answer = f => f is frmDuplicateDialog && ClickButton(f, "replaceButton");
+
+                app.ClickAndPick("mergeToolStripMenuItem", other);
+
+                Assert.True("new" == Tables.GetExtendedGlobalTable("T1").globalExpressionTableEntries.GetUnfilteredList().Single().Expression, "dialogs: " + app.Dialogs.ShownText);
+            }
+        }
+
         // Merge As Read-Only flags the merged rows, saves only a reference to the file
         // (not its rows), and the reference merges the file again when the session is reopened.
         [Fact]
