@@ -566,13 +566,13 @@ namespace TallyConsoleApplication
                                 // object, so everything else that holds that object sees the new
                                 // values.
                                 old.CopyTo(((Interconnect)targetInterconnectList[idxInterconnect]));
-                                // The PK hash is re-keyed to the imported key, but its value is
-                                // the imported object "old", not the list row it was copied into.
-                                // The name hash is rebuilt with a null OwnerID, so a later merge
-                                // in this session treats the name as owned by someone else.
+                                // The PK hash is re-keyed to the imported key, and both hashes
+                                // point at the list row the data was copied into. The name hash
+                                // is rebuilt with a null OwnerID, so a later merge in this
+                                // session treats the name as owned by someone else.
                                 frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects.Remove(oldSource.referencedInterconnect.PrimaryKey);
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects[old.PrimaryKey] = old;
-                                frmTallySystem.mainFormControl.namePKTables.interconnects[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = old };
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects[old.PrimaryKey] = targetInterconnectList[idxInterconnect];
+                                frmTallySystem.mainFormControl.namePKTables.interconnects[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = targetInterconnectList[idxInterconnect] };
                             }
                             if (idxDest >= 0)
                             {
@@ -584,8 +584,8 @@ namespace TallyConsoleApplication
                                 ((Source)entryToAdd).referencedDestination = ((Destination)targetDestList[idxDest]);
                                 old.CopyTo(((Destination)targetDestList[idxDest]));
                                 frmTallySystem.mainFormControl.uniqueIDPKTables.destinations.Remove(oldSource.referencedDestination.PrimaryKey);
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations[old.PrimaryKey] = old;
-                                frmTallySystem.mainFormControl.namePKTables.destinations[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = old };
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations[old.PrimaryKey] = targetDestList[idxDest];
+                                frmTallySystem.mainFormControl.namePKTables.destinations[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = targetDestList[idxDest] };
                             }
                             if (idxInput >= 0)
                             { // Need to replace item in the device table as well
@@ -599,8 +599,8 @@ namespace TallyConsoleApplication
                                 ((Source)entryToAdd).referencedResourceItem = ((ResourceItemIO)inList[idxInput]);
                                 old.CopyTo(((ResourceItemIO)inList[idxInput]));
                                 device[null].pkInputs.Remove(oldSource.referencedResourceItem.PrimaryKey);
-                                device[null].pkInputs[old.PrimaryKey] = old;
-                                device[null].nameInputsHash[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = old };
+                                device[null].pkInputs[old.PrimaryKey] = inList[idxInput];
+                                device[null].nameInputsHash[old.PrimaryName] = new NameKey() { Name = old.PrimaryName, OwnerID = null, Entry = inList[idxInput] };
                             }
                             ((Source)entryToAdd).CopyTo(((Source)bindTable[idx]));    // Don't remove old from gridview, just replace the entry it points to
                             // Remove comes before the store so that an unchanged key (oldPK ==

@@ -261,6 +261,34 @@ namespace TallyConsoleApplication.Tests
             }
         }
 
+        // File > Merge replacing a source: the lookups by key and by name find the signal, copy
+        // destination and DA input rows the source keeps, not the merged file's copies.
+        [Fact]
+        public void Merge_ReplacedSourceRowsAreTheOnesTheLookupsFind()
+        {
+            using (SessionJobApp app = new SessionJobApp())
+            {
+                app.Build(() => app.AddSource("CAM1"));
+                string other = app.PathOf("other.tc2");
+                app.SaveTo(other);
+                app.Click("newToolStripMenuItem");
+                app.Build(() => app.AddSource("CAM1"));
+                app.Dialogs.Answer = f => f is frmDuplicateDialog && ClickButton(f, "replaceButton");
+
+                app.ClickAndPick("mergeToolStripMenuItem", other);
+
+                Source src = Tables.sourceList.Single();
+                ResourceDevice da = Tables.GetSwitcherRouterEntry(Session.DADeviceName)[null];
+                foreach (object[] row in new[] { new object[] { src.referencedInterconnect, app.Form.uniqueIDPKTables.interconnects, app.Form.namePKTables.interconnects },
+                    new object[] { src.referencedDestination, app.Form.uniqueIDPKTables.destinations, app.Form.namePKTables.destinations }, new object[] { src.referencedResourceItem, da.pkInputs, da.nameInputsHash } })
+                {
+                    ITableEntry entry = (ITableEntry)row[0];
+                    Assert.Same(entry, ((System.Collections.Hashtable)row[1])[entry.PrimaryKey]);
+                    Assert.Same(entry, ((Tables.NameKey)((System.Collections.Hashtable)row[2])[entry.PrimaryName]).Entry);
+                }
+            }
+        }
+
         // Merge As Read-Only flags the merged rows, saves only a reference to the file
         // (not its rows), and the reference merges the file again when the session is reopened.
         [Fact]
