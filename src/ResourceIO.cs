@@ -144,40 +144,46 @@ namespace TallyConsoleApplication
             }
 
             bool ret = false;
-            bool bInputTypeNumeric       = false;
-		    int val = -1;
-            string[] span = { "" };
-            // Splitting "in[1-32]" on the brackets gives span {"in", "1-32", ""}.
-            if (!String.IsNullOrEmpty(deviceSpecifications.InputList[0]))    //crash
-                span = deviceSpecifications.InputList[0].Split(new char[] { '[', ']' });
+            // Each entry is tried in turn, and the name is valid when it fits any one of them.
+            foreach (string entry in deviceSpecifications.InputList)
+            {
+                bool bInputTypeNumeric       = false;
+                int val = -1;
+                string[] span = { "" };
+                // Splitting "in[1-32]" on the brackets gives span {"in", "1-32", ""}.
+                if (!String.IsNullOrEmpty(entry))    //crash
+                    span = entry.Split(new char[] { '[', ']' });
 
-            if (int.TryParse(io, out val))
-            {   // XML device definition input list not required and yet all user input is numeric.
-                bInputTypeNumeric = true;
-            }
-            if (!String.IsNullOrEmpty(span[0]) && !bInputTypeNumeric)
-            {   // device def input list exists
-                // Removes the first entry's prefix from the name; e.g. "in5" with prefix "in"
-                // leaves "5".
-                string[] parts = io.Split(new string[] {span[0]}, 2, System.StringSplitOptions.None);
-                if (parts.Length > 1 && int.TryParse(parts[1], out val))
-                {   // device def input list exists and user input is numeric
+                if (int.TryParse(io, out val))
+                {   // XML device definition input list not required and yet all user input is numeric.
                     bInputTypeNumeric = true;
                 }
-            }
-            if (bInputTypeNumeric)           // user input is numeric
-            {
-                // A first entry with no brackets has no span[1], so this index throws.
-                if (span[1] == "-") // no input range
-                    ret = true;     // all numeric I/O accepted
+                if (!String.IsNullOrEmpty(span[0]) && !bInputTypeNumeric)
+                {   // device def input list exists
+                    // Removes the entry's prefix from the name; e.g. "in5" with prefix "in"
+                    // leaves "5".
+                    string[] parts = io.Split(new string[] {span[0]}, 2, System.StringSplitOptions.None);
+                    if (parts.Length > 1 && int.TryParse(parts[1], out val))
+                    {   // device def input list exists and user input is numeric
+                        bInputTypeNumeric = true;
+                    }
+                }
+                // An entry with no brackets has no range, so the name is judged as a non-numeric one.
+                if (bInputTypeNumeric && span.Length > 1)           // user input is numeric
+                {
+                    if (span[1] == "-") // no input range
+                        ret = true;     // all numeric I/O accepted
+                    else
+                        ret = MatchNumericInput(deviceSpecifications.InputList, val, span[1]);
+                }
                 else
-                    ret = MatchNumericInput(deviceSpecifications.InputList, val, span[1]);
-            }
-            else
-            {   // user input is not numeric. If input list count is 1, then no '*' shorthand specified, meaning all are acceptable.
-                // Non-numeric names pass only when the device lists at most one entry.
-                if (deviceSpecifications.InputList.Length <= 1)  // if no inputList is in XML def (there is ALWAYS a '[' in a valid input list entry)
-                    ret = true;     // all alphanumerics accepted
+                {   // user input is not numeric. If input list count is 1, then no '*' shorthand specified, meaning all are acceptable.
+                    // Non-numeric names pass only when the device lists at most one entry.
+                    if (deviceSpecifications.InputList.Length <= 1)  // if no inputList is in XML def (there is ALWAYS a '[' in a valid input list entry)
+                        ret = true;     // all alphanumerics accepted
+                }
+                if (ret)
+                    break;
             }
 			return ret;
 		}

@@ -153,6 +153,32 @@ public class RouterDataRuleTests
         }
     }
 
+    // With an I/O list of two input ranges for the router's protocol, a number
+    // in the second range is named as one in the first is.
+    [Fact]
+    public void RouterInputInSecondRangeIsNamed()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            string dev = app.PathOf("two.dev");
+            File.WriteAllText(dev, "<DeviceIOList><device><device_id>Generic Router (TCP/IP)</device_id><name>Two ranges</name>" +
+                "<input_range><prefix>SRC</prefix><minrange>1</minrange><maxrange>4</maxrange></input_range>" +
+                "<input_range><prefix>IN</prefix><minrange>1</minrange><maxrange>256</maxrange></input_range></device></DeviceIOList>");
+            EditingJobApp.Invoke(app.Field<object>("rIO"), "LoadXMLDefinition", dev);
+            OpenRouterSession(app, "GENERIC_ROUTER_IP");
+            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
+            Application.DoEvents();
+            DynamicTableGridView grid = app.Form.currentGridView;
+            object list = grid.DataSource;
+            grid.DataSource = null;
+            ((IBindingList)list).AddNew();
+            grid.DataSource = list;
+            Application.DoEvents();
+            grid[app.Field<DataGridViewColumn>("ResourceIONameColumn").Index, 0].Value = "20";
+            Assert.Equal("IN20", Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList[0].Name);
+        }
+    }
+
     // An input picked from the I/O list in the grid's new row stays a row
     // once the row is left (on Mono the row's entry is added on entering the new row).
     [Fact]
