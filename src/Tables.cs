@@ -1909,14 +1909,14 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// This returns null for a null or empty device name. The device is looked up by name in
-        /// the unfiltered list before the level indexer is applied.
+        /// This returns null for a null, empty or unknown device name. The device is looked up by
+        /// name in the unfiltered list before the level indexer is applied.
         /// </summary>
         public static BindingList<ResourceItemIO> GetResourceInputs(string deviceName, string level)
         {
             if (!string.IsNullOrEmpty(deviceName))
             {
-                ResourceDevice rd = GetSwitcherRouterEntry(deviceName)[level];
+                ResourceDevice rd = GetSwitcherRouterEntry(deviceName)?[level];
                 if (rd != null)
                     return rd._resourceItemInList;
             }
@@ -1928,7 +1928,7 @@ namespace TallyConsoleApplication
         {
             if (!string.IsNullOrEmpty(deviceName))
             {
-                ResourceDevice rd = GetSwitcherRouterEntry(deviceName)[level];
+                ResourceDevice rd = GetSwitcherRouterEntry(deviceName)?[level];
                 if (rd != null)
                     return rd._resourceItemOutList;
             }

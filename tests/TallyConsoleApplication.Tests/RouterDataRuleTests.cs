@@ -179,6 +179,18 @@ public class RouterDataRuleTests
         }
     }
 
+    // The input and output lists of a router name the session does not hold are null.
+    [Fact]
+    public void UnknownRouterHasNoInputOrOutputList()
+    {
+        using (SessionJobApp app = new SessionJobApp())
+        {
+            OpenRouterSession(app, "GENERIC_ROUTER_IP");
+            Assert.Null(Tables.GetResourceInputs("RTR2", "V"));
+            Assert.Null(Tables.GetResourceOutputs("RTR2", "V"));
+        }
+    }
+
     // An input picked from the I/O list in the grid's new row stays a row
     // once the row is left (on Mono the row's entry is added on entering the new row).
     [Fact]
