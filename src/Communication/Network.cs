@@ -800,6 +800,8 @@ namespace TallyConsoleApplication.Communication
 				SendAlways(buffer);
 				return true;
 			}
+			if (this.txBufferPut + buffer.Length > this.txBuffer.Length)
+				Array.Resize(ref this.txBuffer, this.txBufferPut + buffer.Length);
 			Array.Copy(buffer, 0, this.txBuffer, this.txBufferPut, buffer.Length);
 			this.txBufferPut += buffer.Length;
 			this.KeepAliveTimer.Interval = KeepAliveMessageTimeout; // no keep-alives needed while connected

@@ -161,6 +161,11 @@ public class RuleTests
                 string text = "VC" + new string('A', 1600);
                 Assert.True(net.Send(Encoding.ASCII.GetBytes(text + "\x03")));
                 Assert.True(SpinWait.SpinUntil(() => peer.TsiNet.Messages.Contains(text), 5000));
+                // SendImmediate after bytes queued with Send: both go out, the buffer grows for them.
+                string queued = "VC" + new string('B', 900), late = "VC" + new string('C', 1600);
+                Assert.True(net.Send(Encoding.ASCII.GetBytes(queued + "\x03")));
+                Assert.True(net.SendImmediate(Encoding.ASCII.GetBytes(late + "\x03")));
+                Assert.True(SpinWait.SpinUntil(() => peer.TsiNet.Messages.Contains(queued) && peer.TsiNet.Messages.Contains(late), 5000));
             }
             finally
             {
