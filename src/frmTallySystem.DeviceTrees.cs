@@ -163,9 +163,8 @@ namespace TallyConsoleApplication
                 }
             }
 
-            // Insert index 1 is used after the first device is returned, because the iterator has
-            // already advanced devIndex. So with an empty tree and devices A, B, C, the nodes are
-            // inserted at 1, 2 and 3.
+            // The iterator has already advanced devIndex, so the insert index is held to the
+            // node count. So with an empty tree and devices A, B, C, the nodes go in at 0, 1 and 2.
             int devIndex = 0;
             while ((nthDevice = iterate(deviceName, ref devIndex)) != null)
             {
@@ -177,7 +176,7 @@ namespace TallyConsoleApplication
                     {
                         // Node key and node text are both the device name, so
                         // getDevice(devNode.Name) in the removal pass finds the device again.
-                        deviceNode.Nodes.Insert(devIndex, nodeName, nthDevice.Name);
+                        deviceNode.Nodes.Insert(Math.Min(devIndex, deviceNode.Nodes.Count), nodeName, nthDevice.Name);
                     }
                 }
             }

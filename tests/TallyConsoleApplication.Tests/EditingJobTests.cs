@@ -88,6 +88,26 @@ public class EditingJobTests
         }
     }
 
+    // Third-party GPI devices named in their table show under their device type's node.
+    [Theory]
+    [InlineData(TableType.EMBER_PLUS_DEVICES, "deviceEmberPlus")]
+    [InlineData(TableType.GRASS_VALLEY_LDK_DEVICES, "deviceLDK")]
+    [InlineData(TableType.MODBUS_RTU_DEVICES, "deviceModbusRtu")]
+    [InlineData(TableType.MODBUS_ASCII_DEVICES, "deviceModbusAscii")]
+    [InlineData(TableType.SMPTE_2110_DEVICES, "device2110")]
+    [InlineData(TableType.FUTURE_DEVICES, "deviceFuture")]
+    public void ThirdPartyGpiDevicesFollowTheirTable(TableType table, string typeNode)
+    {
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            LayoutEditorTests.TypeName(app, table, "DEV1");
+            LayoutEditorTests.TypeName(app, table, "DEV2");
+            TreeView tree = app.Field<TreeView>("GPIInputTree");
+            Assert.Equal(new[] { "DEV1", "DEV2" }, tree.Nodes["parallelDevices"].Nodes[typeNode].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Empty(app.Errors);
+        }
+    }
+
     // ---- helpers shared by the table jobs ----
 
     static int Col(EditingJobApp app, string column)

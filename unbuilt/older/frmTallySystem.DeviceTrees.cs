@@ -363,7 +363,7 @@ namespace TallyConsoleApplication
                                 string tns = pd.Name;
                                 if (!tn.Nodes.ContainsKey(tns))
                                 {
-                                    tn.Nodes.Insert(index, tns, pd.Name);
+                                    tn.Nodes.Insert(Math.Min(index, tn.Nodes.Count), tns, pd.Name);
                                 }
                             }
                         }
