@@ -634,9 +634,9 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							// From here on, the offset is the current child count, so i + Count
-							// lies past the end for any i > 0 and Insert would throw.
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceEmberPlusList[i].Name);
+							// From here on, each new node goes in at the current child count,
+							// after every node already present.
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceEmberPlusList[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceEmberPlusList[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}
@@ -649,7 +649,7 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceGrassValleyLDKList[i].Name);
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceGrassValleyLDKList[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceGrassValleyLDKList[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}
@@ -662,7 +662,7 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceModbusRtuList[i].Name);
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceModbusRtuList[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceModbusRtuList[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}
@@ -675,7 +675,7 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceModbusAsciiList[i].Name);
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceModbusAsciiList[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceModbusAsciiList[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}
@@ -688,7 +688,7 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceSmpte2110List[i].Name);
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceSmpte2110List[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceSmpte2110List[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}
@@ -701,7 +701,7 @@ namespace TallyConsoleApplication
 
 						if (!gpiInTreeNode.Nodes.ContainsKey(nodeKeyTmp))
 						{
-							treeNodeTmp = gpiInTreeNode.Nodes.Insert(i + gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceFutureList[i].Name);
+							treeNodeTmp = gpiInTreeNode.Nodes.Insert(gpiInTreeNode.Nodes.Count, nodeKeyTmp, Tables.interfaceDeviceFutureList[i].Name);
 							treeNodeTmp.Tag = Tables.interfaceDeviceFutureList[i];
 							GPIInputTree.AddHeaderNode(treeNodeTmp);
 						}

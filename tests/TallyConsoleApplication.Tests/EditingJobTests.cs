@@ -88,7 +88,7 @@ public class EditingJobTests
         }
     }
 
-    // Third-party GPI devices named in their table show under their device type's node.
+    // Third-party GPI devices named in their table show under their device type's node and as GPI inputs.
     [Theory]
     [InlineData(TableType.EMBER_PLUS_DEVICES, "deviceEmberPlus")]
     [InlineData(TableType.GRASS_VALLEY_LDK_DEVICES, "deviceLDK")]
@@ -104,6 +104,9 @@ public class EditingJobTests
             LayoutEditorTests.TypeName(app, table, "DEV2");
             TreeView tree = app.Field<TreeView>("GPIInputTree");
             Assert.Equal(new[] { "DEV1", "DEV2" }, tree.Nodes["parallelDevices"].Nodes[typeNode].Nodes.Cast<TreeNode>().Select(n => n.Text));
+            TreeNode inputs = tree.Nodes["GPIInNode"];
+            Assert.Equal(new[] { "DEV1", "DEV2" }, inputs.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.True(app.Field<bool>("paintTree"));
             Assert.Empty(app.Errors);
         }
     }

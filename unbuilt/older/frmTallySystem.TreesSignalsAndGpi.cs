@@ -724,9 +724,9 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceEmberPlusList[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        // Because the index is at least the current node count, these devices are
+                        // The index is the current node count, so these devices are
                         // placed after every node already present.
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceEmberPlusList[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceEmberPlusList[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceEmberPlusList[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
@@ -741,7 +741,7 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceGrassValleyLDKList[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceGrassValleyLDKList[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceGrassValleyLDKList[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceGrassValleyLDKList[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
@@ -756,7 +756,7 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceModbusRtuList[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceModbusRtuList[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceModbusRtuList[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceModbusRtuList[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
@@ -771,7 +771,7 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceModbusAsciiList[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceModbusAsciiList[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceModbusAsciiList[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceModbusAsciiList[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
@@ -786,7 +786,7 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceSmpte2110List[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceSmpte2110List[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceSmpte2110List[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceSmpte2110List[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
@@ -801,7 +801,7 @@ public partial class frmTallySystem : Form
                     nodeName = NodeName.Generate("ParallelInputs", "GPI", Tables.interfaceDeviceFutureList[i].Name);
                     if (!parentNode.Nodes.ContainsKey(nodeName))
                     {
-                        tmpTreeNode = parentNode.Nodes.Insert(i + parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceFutureList[i].Name);
+                        tmpTreeNode = parentNode.Nodes.Insert(parentNode.Nodes.Count, nodeName, Tables.interfaceDeviceFutureList[i].Name);
                         tmpTreeNode.Tag = Tables.interfaceDeviceFutureList[i];
                         GPIInputTree.AddHeaderNode(tmpTreeNode);
                     }
