@@ -88,7 +88,8 @@ public class EditingJobTests
         }
     }
 
-    // Third-party GPI devices named in their table show under their device type's node and as GPI inputs.
+    // Third-party GPI devices named in their table show under their device type's node and as GPI
+    // inputs; a removed one leaves the GPI inputs.
     [Theory]
     [InlineData(TableType.EMBER_PLUS_DEVICES, "deviceEmberPlus")]
     [InlineData(TableType.GRASS_VALLEY_LDK_DEVICES, "deviceLDK")]
@@ -107,6 +108,11 @@ public class EditingJobTests
             TreeNode inputs = tree.Nodes["GPIInNode"];
             Assert.Equal(new[] { "DEV1", "DEV2" }, inputs.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(app.Field<bool>("paintTree"));
+            DynamicTableGridView grid = app.Form.currentGridView;
+            grid.CurrentCell = grid[grid.PrimaryColumnIndex, 0];
+            app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+            app.Click("removeRowToolStripMenuItem");
+            Assert.Equal(new[] { "DEV2" }, inputs.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Empty(app.Errors);
         }
     }

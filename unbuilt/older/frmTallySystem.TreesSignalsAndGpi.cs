@@ -623,6 +623,12 @@ public partial class frmTallySystem : Form
 	                if ((childInterfaceUnit is Parallel4211Device && !uniqueIDPKTables.interfaceDevice4211.ContainsKey(parentNode.Nodes[i].Text)) ||
 	                    (childInterfaceUnit is Parallel4212Device && !uniqueIDPKTables.interfaceDevice4212.ContainsKey(parentNode.Nodes[i].Text)) ||
 	                    (childInterfaceUnit is RCPDevice && !uniqueIDPKTables.interfaceDeviceRCP.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelEmberPlusDevice && !uniqueIDPKTables.interfaceDeviceEmberPlus.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelGrassValleyLDKDevice && !uniqueIDPKTables.interfaceDeviceGrassValleyLDK.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelModbusRtuDevice && !uniqueIDPKTables.interfaceDeviceModbusRtu.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelModbusAsciiDevice && !uniqueIDPKTables.interfaceDeviceModbusAscii.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelSmpte2110Device && !uniqueIDPKTables.interfaceDeviceSmpte2110.ContainsKey(parentNode.Nodes[i].Text)) ||
+	                    (childInterfaceUnit is ParallelFutureDevice && !uniqueIDPKTables.interfaceDeviceFuture.ContainsKey(parentNode.Nodes[i].Text)) ||
 	                    (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) == null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) == null) ||
 	                    childInterfaceUnit == null)
 	                {
