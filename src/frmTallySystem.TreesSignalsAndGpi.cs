@@ -743,10 +743,15 @@ namespace TallyConsoleApplication
 					{
 						ParallelInterfaceDevice interfaceDeviceTmp = Tables.gpiOutList[i].InterfaceUnit;
 
-						// Only 4211, 4212 and virtual GPI units are checked here. Output units for
-						// other interface types are kept regardless.
+						// Each unit is dropped when its device is gone from its type's table.
 						if ((interfaceDeviceTmp is Parallel4211Device) && (!this.uniqueIDPKTables.interfaceDevice4211.ContainsKey(Tables.gpiOutList[i].Name))
 						|| (interfaceDeviceTmp is Parallel4212Device) && (!this.uniqueIDPKTables.interfaceDevice4212.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelEmberPlusDevice) && (!this.uniqueIDPKTables.interfaceDeviceEmberPlus.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelGrassValleyLDKDevice) && (!this.uniqueIDPKTables.interfaceDeviceGrassValleyLDK.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelModbusRtuDevice) && (!this.uniqueIDPKTables.interfaceDeviceModbusRtu.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelModbusAsciiDevice) && (!this.uniqueIDPKTables.interfaceDeviceModbusAscii.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelSmpte2110Device) && (!this.uniqueIDPKTables.interfaceDeviceSmpte2110.ContainsKey(Tables.gpiOutList[i].Name))
+						|| (interfaceDeviceTmp is ParallelFutureDevice) && (!this.uniqueIDPKTables.interfaceDeviceFuture.ContainsKey(Tables.gpiOutList[i].Name))
 						|| (interfaceDeviceTmp is VirtualGPIDevice) && (!this.uniqueIDPKTables.interfaceDeviceVGPI.ContainsKey(Tables.gpiOutList[i].Name)))
 						{
 							// Tables.RemoveAt is used rather than a direct list removal. Stepping

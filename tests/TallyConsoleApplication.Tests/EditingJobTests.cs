@@ -117,6 +117,35 @@ public class EditingJobTests
         }
     }
 
+    // An Ember+ device read from a session, then its row removed: its GPI output unit goes too.
+    [Fact]
+    public void RemovingALoadedEmberPlusDeviceRemovesItsGpiOutputs()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "ember-" + Guid.NewGuid().ToString("N") + ".tc2");
+        using (EditingJobApp app = EditingJobApp.Start().WithNewSession())
+        {
+            try
+            {
+                LayoutEditorTests.TypeName(app, TableType.EMBER_PLUS_DEVICES, "EP1");
+                Exception ex = null;
+                Assert.True(new Session(app.Form).SaveSession(file, ref ex, app.Form), Convert.ToString(ex));
+                app.Click("newToolStripMenuItem");
+                app.Call("InitializeSessionLoad", file);
+                app.WaitFor(() => Tables.GetGPIOutputUnit("EP1") != null, 20000);
+                app.Pump(200);
+                app.Form.NavigateToTable(TableType.EMBER_PLUS_DEVICES);
+                DynamicTableGridView grid = app.Form.currentGridView;
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, 0];
+                app.OnDialog<frmDeleteRow>(d => EditingJobApp.ClickButton(d, "Yes"));
+                app.Click("removeRowToolStripMenuItem");
+                Assert.Null(Tables.GetGPIOutputUnit("EP1"));
+                Assert.Empty(app.Field<TreeView>("GPIInputTree").Nodes["GPIOutNode"].Nodes);
+                Assert.Empty(app.Errors);
+            }
+            finally { File.Delete(file); }
+        }
+    }
+
     // ---- helpers shared by the table jobs ----
 
     static int Col(EditingJobApp app, string column)

@@ -850,6 +850,12 @@ public partial class frmTallySystem : Form
                     // so are virtual units for which neither port type is found.
                     if ((childInterfaceUnit is Parallel4211Device && !uniqueIDPKTables.interfaceDevice4211.ContainsKey(Tables.gpiOutList[i].Name)) ||
                         (childInterfaceUnit is Parallel4212Device && !uniqueIDPKTables.interfaceDevice4212.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelEmberPlusDevice && !uniqueIDPKTables.interfaceDeviceEmberPlus.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelGrassValleyLDKDevice && !uniqueIDPKTables.interfaceDeviceGrassValleyLDK.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelModbusRtuDevice && !uniqueIDPKTables.interfaceDeviceModbusRtu.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelModbusAsciiDevice && !uniqueIDPKTables.interfaceDeviceModbusAscii.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelSmpte2110Device && !uniqueIDPKTables.interfaceDeviceSmpte2110.ContainsKey(Tables.gpiOutList[i].Name)) ||
+                        (childInterfaceUnit is ParallelFutureDevice && !uniqueIDPKTables.interfaceDeviceFuture.ContainsKey(Tables.gpiOutList[i].Name)) ||
                         (childInterfaceUnit is VirtualGPIDevice && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_TCPIP) == null && PortDeviceList.GetVgpiPortDevice(childInterfaceUnit.Name, PortDeviceType.VIRTUAL_GPI_SERIAL) == null) )
                     {
                         // Removal goes through Tables.RemoveAt and not the list itself. The step
