@@ -539,7 +539,8 @@ namespace TallyConsoleApplication
                             // re-keyed, because after the CopyTo below the old PKs are no longer
                             // in the hash tables.
                             gridViewSource.RemoveRowKey(oldPK);
-                            interconnectGridView.RemoveRowKey(oldSource.referencedInterconnect.PrimaryKey);
+                            if (oldSource.referencedInterconnect != null)
+                                interconnectGridView.RemoveRowKey(oldSource.referencedInterconnect.PrimaryKey);
 
                             IList targetInterconnectList;
                             IList targetDestList;
