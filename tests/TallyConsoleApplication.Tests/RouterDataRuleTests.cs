@@ -105,6 +105,21 @@ public class RouterDataRuleTests
         return EditingJobApp.Descendants(app.Form).OfType<TreeView>().SelectMany(t => t.Nodes.Cast<TreeNode>()).First(n => n.Text == text);
     }
 
+    // Types a name into a new row of RTR1's Level V input names.
+    static void TypeInputName(SessionJobApp app, string name)
+    {
+        app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
+        Application.DoEvents();
+        DynamicTableGridView grid = app.Form.currentGridView;
+        // A row as the grid's new-row click adds it (grid unbound meanwhile, see EditingJobApp.AddRows).
+        object list = grid.DataSource;
+        grid.DataSource = null;
+        ((IBindingList)list).AddNew();
+        grid.DataSource = list;
+        Application.DoEvents();
+        grid[app.Field<DataGridViewColumn>("ResourceIONameColumn").Index, 0].Value = name;
+    }
+
     // With the shipped definitions a router input typed as a number is named
     // with the device's prefix, offered in a Sources cell's I/O list, saved and read back.
     [Fact]
@@ -114,22 +129,13 @@ public class RouterDataRuleTests
         {
             OpenRouterSession(app, "GENERIC_ROUTER_IP");
             TopologyObject rtr = Tables.GetSwitcherRouterEntry("RTR1");
-            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
-            Application.DoEvents();
-            DynamicTableGridView grid = app.Form.currentGridView;
-            // A row as the grid's new-row click adds it (grid unbound meanwhile, see EditingJobApp.AddRows).
-            object list = grid.DataSource;
-            grid.DataSource = null;
-            ((IBindingList)list).AddNew();
-            grid.DataSource = list;
-            Application.DoEvents();
-            grid[app.Field<DataGridViewColumn>("ResourceIONameColumn").Index, 0].Value = "5";
+            TypeInputName(app, "5");
             Assert.Equal("IN5", rtr["V"]._resourceItemInList[0].Name);
 
             app.AddSource("S1");
             app.Form.NavigateToTable(TableType.SOURCES);
             Application.DoEvents();
-            grid = app.Form.currentGridView;
+            DynamicTableGridView grid = app.Form.currentGridView;
             int col = grid.Columns.Cast<DataGridViewColumn>().First(c => c.Index >= grid.DynamicColumnIndex && c.HeaderText.Contains("RTR1")).Index;
             List<string> offered = null;
             app.Dialogs.Answer = f =>
@@ -166,15 +172,7 @@ public class RouterDataRuleTests
                 "<input_range><prefix>IN</prefix><minrange>1</minrange><maxrange>256</maxrange></input_range></device></DeviceIOList>");
             EditingJobApp.Invoke(app.Field<object>("rIO"), "LoadXMLDefinition", dev);
             OpenRouterSession(app, "GENERIC_ROUTER_IP");
-            app.Form.NavigateToTable(TableType.RESOURCE_IO_ITEMS, Node(app, "RTR1 Level V - Input Names").Name);
-            Application.DoEvents();
-            DynamicTableGridView grid = app.Form.currentGridView;
-            object list = grid.DataSource;
-            grid.DataSource = null;
-            ((IBindingList)list).AddNew();
-            grid.DataSource = list;
-            Application.DoEvents();
-            grid[app.Field<DataGridViewColumn>("ResourceIONameColumn").Index, 0].Value = "20";
+            TypeInputName(app, "20");
             Assert.Equal("IN20", Tables.GetSwitcherRouterEntry("RTR1")["V"]._resourceItemInList[0].Name);
         }
     }
